@@ -1,0 +1,17 @@
+using UnityEngine;
+
+using SettingParams = DataTable.GameDefine.GameSetting.SETTING_PARAMS;
+
+/// <summary>
+/// A plain data holder for one notice. Nothing here checks or converts the fields.
+/// </summary>
+public class AnnouncementInfo
+{
+    public int id;
+    public int Seq;
+    public AnnouncementKind kind;
+    public long time;
+    public string banner;
+    public string title;
+    public string content;
+}

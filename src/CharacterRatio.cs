@@ -1,0 +1,7 @@
+/// <summary>
+/// Record holding a single float Ratio.
+/// </summary>
+public class CharacterRatio
+{
+    public float Ratio;
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Percentage buff granted by a friendship effect.
+/// </summary>
+[Serializable]
+public class FriendEffectData
+{
+    public int BuffPercent;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Table of coin exchange values.
+/// </summary>
+public class GameCoinExchangeTabData
+{
+	public uint[] Values;
+}

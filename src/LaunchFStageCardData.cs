@@ -1,0 +1,9 @@
+/// <summary>
+/// Card paired with the fragment stage it opens.
+/// </summary>
+public struct LaunchFStageCardData
+{
+	public int card;
+
+	public int stage;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Account login method.
+/// </summary>
+public enum LoginType
+{
+	Fast,
+	Facebook
+}

@@ -1,0 +1,11 @@
+namespace MapPlayCommonDefine
+{
+	/// <summary>
+	/// Map play state.
+	/// </summary>
+	public enum MapPlayState
+	{
+		None,
+		Play
+	}
+}

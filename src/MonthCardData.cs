@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MonthCardData
+{
+	/// <summary>
+	/// Expiry instant stored as a raw long in UTC; convert before comparing with local time.
+	/// </summary>
+	public long expireTime; //UTC 到期時間	
+}

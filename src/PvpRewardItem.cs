@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class PvpRewardItem : MonoBehaviour
+{
+    public UITexture Icon;
+    public UILabel ItemName;
+    public UILabel AmountLabel;
+    public int ItemID;
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+
+    /// <summary>
+    /// Shows one reward item; an unknown item id leaves the old name, but the next line then
+    /// dereferences null.
+    /// </summary>
+    public void SetData(UpdatedItemData data)
+    {
+        var itemData = DataStore.GetItemData(data.item);
+        if (itemData != null)
+        {
+            ItemName.text = itemData.Name;
+        }
+        // ItemID is what OnItemClick in PvpRewardInfo uses to open the item hint.
+        ItemID = itemData.ID;
+        ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, data.item, Icon);
+        AmountLabel.text = data.amount.ToString();
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of PvP reward.
+/// </summary>
+public enum PvpRewardKind
+{
+	Score,
+	Prestige,
+	Rank
+}

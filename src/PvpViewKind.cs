@@ -1,0 +1,8 @@
+/// <summary>
+/// Tabs of the PvP view.
+/// </summary>
+public enum PvpViewKind
+{
+	Rank,
+	Report
+}

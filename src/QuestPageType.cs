@@ -1,0 +1,10 @@
+/// <summary>
+/// Quest page tabs.
+/// </summary>
+public enum QuestPageType
+{
+	Story,
+	Activity,
+	Special,
+	Explore
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Scroll view item.
+/// </summary>
+public class ScrollViewItem : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Swipe direction. None is 0.
+/// </summary>
+public enum ShortCutDirection
+{
+	None,
+	Up,
+	Right,
+	Down,
+	Left
+}

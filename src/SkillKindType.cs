@@ -1,0 +1,8 @@
+/// <summary>
+/// Body or magic skill kind.
+/// </summary>
+public enum SkillKindType
+{
+	SKT_BODY_SKILL,
+	SKT_MAGIC_SKILL
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Passive or active skill table.
+/// </summary>
+public enum SkillTableType
+{
+	passitive,
+	active
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Direction of a slide animation.
+/// </summary>
+public enum SlideKind
+{
+	In,
+	Out
+}

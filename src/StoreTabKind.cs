@@ -1,0 +1,9 @@
+/// <summary>
+/// Tabs of the store screen.
+/// </summary>
+public enum StoreTabKind
+{
+	Gacha,
+	Store,
+	Charge
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Map transport step kinds.
+/// </summary>
+public enum TransportType
+{
+	None,
+	Start,
+	End,
+	Transport,
+	TransToMap
+}

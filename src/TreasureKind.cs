@@ -1,0 +1,9 @@
+/// <summary>
+/// Treasure kinds on the map.
+/// </summary>
+public enum TreasureKind
+{
+	Regular,
+	Rare,
+	NpcGet
+}

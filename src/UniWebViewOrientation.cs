@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Web view orientation.
+/// </summary>
+public enum UniWebViewOrientation
+{
+	Portrait,
+	LandScape
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Source of an equipment item shown in its hint.
+/// </summary>
+public enum eEquipmentResource
+{
+	None,
+	Stage,
+	Activities,
+	EquipmentStore,
+	FreeText
+}

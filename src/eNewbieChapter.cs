@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Tutorial chapter ids. 8 is skipped, NBS_SECOND_BATTLE is 9, and the chapters after it follow on
+/// from 10.
+/// </summary>
+public enum eNewbieChapter
+{
+	NBS_STORY_INTRO = 1,
+	NBS_CHOOSE_ROLE,
+	NBS_FIRST_BATTLE,
+	NBS_SET_NAME,
+	NBS_FIRST_DWAW_CARD,
+	NBS_EDIT_TEAM,
+	NBS_ENHANCE_CARD,
+	NBS_SECOND_BATTLE = 9,
+	NBS_EQUIPMENT,
+	NBS_ENHANCE_EQUIPMENT,
+	NBS_SHIP_SYSTEM_BUY,
+	NBS_SHIP_JOB,
+	NBS_TOWN_SYSTEM_EXPLORE,
+	NBS_THIRD_BATTLE,
+	NBS_CARD_REFINE,
+	NBS_CARD_RANK_UP,
+	NBS_SHIP_SYSTEM_TAKE,
+	NBS_SHIP_SYSTEM_ENHANCE,
+	NBS_TOWN_SYSTEM_TAVERN,
+	NBS_TOWN_SYSTEM_SMITH,
+	NBS_CARD_GIVE_PRESENT,
+	NBS_OPEN_FRIENDSHIP_STAGE,
+	NBS_ENTER_FRIENDSHIP_STAGE,
+	NBS_PLAY_PVP,
+	NBS_PVP_REWARDS,
+	NBS_PLAY_INFINITE_BATTLE,
+	/// <summary>
+	/// NBS_FINISH is 99 and marks the tutorial as done, set apart from the chapter sequence.
+	/// </summary>
+	NBS_FINISH = 99
+}
