@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SettingParams = DataTable.GameDefine.GameSetting.SETTING_PARAMS;
 
 /// <summary>
 /// A plain data holder for one notice. Nothing here checks or converts the fields.

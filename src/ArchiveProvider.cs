@@ -1,6 +1,5 @@
 #define ENABLE_LOG
 
-using P31;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -127,7 +126,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   private IEnumerator loadServerHashAsync(System.Action<bool> callback)
   {
     bool success = true;
-    using (HttpClient http = HttpClient.startDownload(this.contentServer, "manifest.json", (System.Action) null))
+    using (HttpClient http = HttpClient.startDownload(this.contentServer, "manifest.json", (System.Action<HttpClient>) null))
     {
       while (!http.isDone)
         yield return (object) null;
@@ -155,7 +154,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         success = false;
       }
     }
-    using (HttpClient http2 = HttpClient.startDownload(this.contentServer, ArchiveProvider.bundleDir + "manifest.json", (System.Action) null))
+    using (HttpClient http2 = HttpClient.startDownload(this.contentServer, ArchiveProvider.bundleDir + "manifest.json", (System.Action<HttpClient>) null))
     {
       while (!http2.isDone)
         yield return (object) null;
@@ -380,7 +379,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       path = info.serverPath + "?" + hash;
     else
       path = info.serverPath;
-    HttpClient httpClient = unit.downloader = HttpClient.startDownload(this.contentServer, path, (System.Action) null);
+    HttpClient httpClient = unit.downloader = HttpClient.startDownload(this.contentServer, path, (System.Action<HttpClient>) null);
     httpClient.timeoutSeconds = 180f;
     info.setDownloading(true);
     info.fireStartLoadingEvent(httpClient);
@@ -405,7 +404,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       // key missing from the server manifest never counts as expired.
       if (File.Exists(info2.localPath) && !this.isLocalHashExpired(info2.isBundle, info2.key))
       {
-        unit.downloader = HttpClient.startDownload("file://", info2.localPath, (System.Action) null);
+        unit.downloader = HttpClient.startDownload("file://", info2.localPath, (System.Action<HttpClient>) null);
         info2.fireStartLoadingEvent(unit.downloader);
       }
       else if (info2.priority == LoadingPriority.Low)

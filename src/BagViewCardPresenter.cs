@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using gcl;
 
 public class BagViewCardPresenter
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using P31RestKit;
-using Mst;
 using UnityEngine;
-using P31.Localize;
 
 /// <summary>
 /// Starts at 1 while ContestKind starts at 0, so casting between the two shifts modes.

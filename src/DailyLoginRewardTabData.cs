@@ -1,5 +1,4 @@
 using LitJson;
-using NetLib;
 
 /// <summary>
 /// Login reward row: the day count and the item groups given.

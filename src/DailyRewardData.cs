@@ -1,4 +1,3 @@
-using NetLib;
 
 /// <summary>
 /// Player daily reward progress: last gain value and current day.

@@ -1,5 +1,4 @@
 using Holoville.HOTween;
-using P31RestKit;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;

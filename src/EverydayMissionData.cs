@@ -1,4 +1,3 @@
-using NetLib;
 
 /// <summary>
 /// Daily mission row; Next links to another mission ID.

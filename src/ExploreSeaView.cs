@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ItemData;
-using UMM;
 
 /// <summary>
 /// Sea exploration screen. Each explore spends AP on the server. With the all-explore toggle on,

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// A single reward screen, built lazily from a prefab under "UI Root", with one tab for login gifts

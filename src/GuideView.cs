@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using P31RestKit;
 
 /// <summary>
 /// Overlay that blocks normal input and lets through only the tap or swipe that the current

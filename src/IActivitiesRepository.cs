@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Mst;
-using P31RestKit;
 
 
 /// <summary>

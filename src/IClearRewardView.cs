@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using UM_ManagedCore;
 
 /// <summary>
 /// Every query and the reward claim are keyed by stageTagID.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PathologicalGames;
 
 /// <summary>
 /// One row of the level-up results, showing a card's stats before and after leveling.

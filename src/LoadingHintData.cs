@@ -1,4 +1,3 @@
-using NetLib;
 
 /// <summary>
 /// A loading hint with its player level value.

@@ -4,5 +4,6 @@
 public enum LoginType
 {
 	Fast,
-	Facebook
+	Facebook,
+	Guest = Fast
 }

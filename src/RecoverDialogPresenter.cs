@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Connects one recover dialog view to the repository for one resource; the repository supplies

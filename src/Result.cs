@@ -4,6 +4,15 @@
 public enum Result
 {
 	OK,
+	// Other names the callers use for OK.
+	SUCCESS = OK,
+	SUCCEED = OK,
+	SUCCEEDED = OK,
+	Success = OK,
+	success = OK,
+	Ok = OK,
+	NONE = OK,
+	NO_ERROR = OK,
 	ERR_UNKNOWN = -1,
 	ERR_NOT_FOUND = -2,
 	ERR_TIMEOUT = -3,

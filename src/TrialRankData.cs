@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJson;
 /// <summary>
 /// One ranking row filled by Util.toList from the server list; field names follow the server's
 /// keys.

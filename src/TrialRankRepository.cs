@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleJson;
 using System.Collections;
 using System.Collections.Generic;
 

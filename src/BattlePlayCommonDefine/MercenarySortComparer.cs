@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BasicInfoTable = DataTable.BasicInfoCsvSetting;
 
 namespace BattlePlayCommonDefine
 {

@@ -1,0 +1,53 @@
+// The text screen and touch of the example: prints what is shown and clicks, types and presses keys by name.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public static class TextScreen
+{
+	/// <summary>Every active object that shows or takes something: its path, label text, sprite name, input value.</summary>
+	public static string Print()
+	{
+		var text = new StringBuilder("[" + Application.loadedLevelName + "]\n");
+		foreach (var root in EngineLoop.Roots()) Print(root.transform, root.name, text);
+		return text.ToString();
+	}
+
+	static void Print(Transform t, string path, StringBuilder text)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		var parts = new List<string>();
+		var input = t.GetComponent<UIInput>();
+		if (input != null) parts.Add("input \"" + input.value + "\"");
+		var label = t.GetComponent<UILabel>();
+		if (label != null && label.enabled && !string.IsNullOrEmpty(label.text) && (input == null || input.label != label)) parts.Add("\"" + label.text + "\"");
+		var sprite = t.GetComponent<UISprite>();
+		if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) parts.Add("sprite " + sprite.spriteName);
+		if (t.GetComponent<UIButton>() != null || t.GetComponent<UIEventListener>() != null) parts.Add("[click]");
+		if (parts.Count > 0) text.Append(path).Append("  ").Append(string.Join("  ", parts)).Append('\n');
+		foreach (Transform child in t) Print(child, path + "/" + child.name, text);
+	}
+
+	/// <summary>An active object by its printed path, or by its name alone.</summary>
+	public static GameObject Find(string path)
+	{
+		var found = GameObject.Find(path);
+		if (found != null) return found;
+		foreach (var root in EngineLoop.Roots())
+		{
+			var t = path.StartsWith(root.name + "/") ? root.transform.Find(path.Substring(root.name.Length + 1)) : null;
+			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		}
+		return null;
+	}
+
+	public static void Click(GameObject go) { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
+
+	public static void Type(GameObject go, string value)
+	{
+		var input = go.GetComponent<UIInput>();
+		input.value = value;
+		go.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+	}
+}

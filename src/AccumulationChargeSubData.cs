@@ -1,0 +1,9 @@
+/// <summary>
+/// Reward for a charged total; Charge is also the ID sent when claiming.
+/// </summary>
+public class AccumulationChargeSubData
+{
+	public string Name;
+	public int Charge;
+	public ItemGroup[] Reward;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The player's state in one accumulated-charge activity, keyed by event ID in PlayerInfo. Only the
+/// missing RemindManager reads it; its fields come with that job.
+/// </summary>
+public class ActivityAccChargeData
+{
+}

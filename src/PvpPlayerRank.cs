@@ -1,0 +1,10 @@
+/// <summary>
+/// A player's line in the PVP ranking ("otherList", "selfData").
+/// </summary>
+public class PvpPlayerRank
+{
+	public int Rank;
+	public string Name;
+	public int Score;
+	public int Prestige;
+}

@@ -1,0 +1,5 @@
+// In-app billing stand-in: IapProduct, a product the store knows.
+public class IapProduct
+{
+	public string id;
+}
