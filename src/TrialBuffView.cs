@@ -1,17 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-/// <summary>
-/// Contract between the buff shop panel and TrialBuffPresenter; the presenter subscribes to
-/// OnSelectBuff and pushes data back through the other members.
-/// </summary>
-public interface ITrialBuffView
-{
-	event System.Action<int> OnSelectBuff;
-	void Close();
-	void SetCrystalCount(int count);
-	void AddDatas(Dictionary<int ,TrialBuffData>datas);
-}  
 public class TrialBuffView : MonoBehaviour ,ITrialBuffView{
 	public UIGrid grid;
 	public GameObject BuffPrefab;
