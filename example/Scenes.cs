@@ -7,7 +7,7 @@ using UnityEngine;
 public static class Scenes
 {
 	static readonly (string scene, string[] roots)[] all = {
-		("Logo", new[] { "App", "AudioBox", "LoadingTransition", "FadingLogo" }),
+		("Logo", new[] { "App", "LoadingTransition", "FadingLogo" }),
 		("Login", new[] { "UI Root" }),
 		("Main", new[] { "UI Root" }),
 		("MapPlay", new[] { "MapPlay", "UI Root" }),

@@ -29,15 +29,27 @@ public static class TextScreen
 		foreach (Transform child in t) Print(child, path + "/" + child.name, text);
 	}
 
-	/// <summary>An active object by its printed path, or by its name alone.</summary>
+	/// <summary>An active object by its printed path, the end of that path, or its name alone.</summary>
 	public static GameObject Find(string path)
 	{
 		var found = GameObject.Find(path);
 		if (found != null) return found;
 		foreach (var root in EngineLoop.Roots())
 		{
-			var t = path.StartsWith(root.name + "/") ? root.transform.Find(path.Substring(root.name.Length + 1)) : null;
-			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			var t = Find(root.transform, root.name, path);
+			if (t != null) return t.gameObject;
+		}
+		return null;
+	}
+
+	static Transform Find(Transform t, string printed, string path)
+	{
+		if (!t.gameObject.activeInHierarchy) return null;
+		if (printed == path || printed.EndsWith("/" + path)) return t;
+		foreach (Transform child in t)
+		{
+			var found = Find(child, printed + "/" + child.name, path);
+			if (found != null) return found;
 		}
 		return null;
 	}

@@ -176,10 +176,12 @@ public class ActivitiesRepository : IActivitiesRepository
     #endregion
 
     /// <summary>
-    /// This has an empty body, so act is never called.
+    /// A month card is bought on the store's charge page, so this sends the player there; act is
+    /// not called, as the events page is built anew when the player comes back.
     /// </summary>
     public void Send_BuyMonthCard(eMonthCardKind kind, Action act)
     {
+        MainUI.ChangePage(MainFuncKind.Store, true);
     }
 
     public void Send_GetMonthCardGift(eMonthCardKind kind, Action act)

@@ -824,7 +824,7 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
                     if (gotItems != null && gotItems.Count > 0)
                     {
                         var got = gotItems[0];
-                        var view = OpenTreasureView.ShowEffect(DropItemUI.TreasureKind.Rare, got.ID, got.Num);
+                        var view = OpenTreasureView.ShowEffect(TreasureKind.Rare, got.ID, got.Num);
                         view.dialog.transform.localPosition = Vector3.zero;
                     }
                 });

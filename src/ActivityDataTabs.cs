@@ -13,4 +13,5 @@ public class ActivityDataTabs
 	public Dictionary<int, ChargeAmountSubData[]> ChargeAmountTab { get; set; }
 	public Dictionary<int, ConsumeSubData[]> ConsumeTab { get; set; }
 	public Dictionary<int, AccumulationLoginSubData[]> AccumulationLoginTab { get; set; }
+	public InviteTabData[] InviteTab { get; set; }
 }

@@ -216,7 +216,7 @@ public class BagViewCardPresenter
 		listchild.EffectSprite.gameObject.SetActive(false);
 		// Cards of the EnemiesFullGround job and common material cards get no buttons, no
 		// friendship gauge and no battle power. Their button callbacks below are still assigned.
-		if (data.data.Job == (int)CardPropType.EnemiesFullGround || data.IsCommonMaterial)
+		if (data.data.Job == (int)eCardJob.ExpMaterial || data.IsCommonMaterial)
 		{
 			listchild.SetBtnActive(false, false, false);
 			listchild.FriendshipPointLbl.gameObject.SetActive(false);
@@ -595,7 +595,7 @@ public class BagViewCardPresenter
                 // enumeration order.
                 foreach (KeyValuePair<int, ItemInfoTabData> itemInfo in DataStore.itemInfoTab)
                 {
-                    if (itemInfo.Value.Function == (int)PropType.CharacterFragment && itemInfo.Value.Values.Length > 0 && itemInfo.Value.Values [0] ==  data.CombinationID) {
+                    if (itemInfo.Value.Function == (int)ItemEffectType.IET_ADD_ROLE && itemInfo.Value.Values.Length > 0 && itemInfo.Value.Values [0] ==  data.CombinationID) {
                         group.ID = itemInfo.Key;
                         break;
                     }

@@ -207,13 +207,13 @@ public class BagViewEquipPresenter
         SetNormalData_SubData(listchild, data);
         // Refine items only get the refine button, and corvee items get no buttons. Corvee returns
         // early, so no refine marker is set for it.
-        if (data.equipmentData.Kind == (byte)eArticleKind.refine)  //洗炼
+        if (data.equipmentData.Kind == (byte)EquipmentType.Treasure)  //洗炼
         {
             listchild.SetBtnActive(false, true, false);
             listchild.BtnLb2.text = GlobalString.EquipmentRefine;
             listchild.mBtn2Act = DoRefineAct;
         }
-        else if (data.equipmentData.Kind == (byte)eArticleKind.corvee) //劳作
+        else if (data.equipmentData.Kind == (byte)EquipmentType.Material) //劳作
         {
             listchild.SetBtnActive(false, false, false);
             return;
@@ -256,7 +256,7 @@ public class BagViewEquipPresenter
         CardDataController.SetFrame(eFrameSpKind.item, data.equipmentData.BaseRank, listchild.FrameSp);
         ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, data.itemData.Icon, listchild.Icon);
         listchild.RankGroup.SetEquipRankSp(data.equipmentData);
-        if (data.equipmentData.Kind == (byte)eArticleKind.corvee) //劳作
+        if (data.equipmentData.Kind == (byte)EquipmentType.Material) //劳作
         {
             listchild.EffectSprite.gameObject.SetActive(false);
             listchild.Effect.text = string.Empty;
@@ -335,7 +335,7 @@ public class BagViewEquipPresenter
         // The tick is read from the selection set, so a recycled row always shows the state of the
         // serial it now holds.
         listchild.SetSelect(OnSetSellSelectNum(data.Serial) > 0 ? true : false);
-        if (data.equipmentData.Kind == (byte)eArticleKind.corvee)  //劳作
+        if (data.equipmentData.Kind == (byte)EquipmentType.Material)  //劳作
         {
             listchild.Effect.text = string.Empty;
             listchild.EffectSprite.gameObject.SetActive(false);
@@ -492,7 +492,7 @@ public class BagViewEquipPresenter
                 // The combine animation plays first and the reward hint opens from its callback,
                 // so the two never overlap.
                 EquipmentCommonAni.CreateShowData(equipmentInfo.BaseRank, ResourceMgr.IconKind.IK_PROP, itemInfo.Icon
-                    , GlobalString.Text_SuccessCombine, () => RewardHintUI.CreateShowData(data));
+                    , GlobalString.Text_SuccessCombine, () => RewardHintUI.CreateShowData(data), EquipmentCommonAni.EffectKind.Combine);
                 // After a combine, fragment counts and upgrade markers have changed, so the
                 // markers and the current tab are rebuilt. A failed combine changes nothing.
                 view.SetTabRemind(RemindManager.instance.CheckAllEquipmentRefineRemind(), RemindManager.instance.CheckAllEquipmentMaterialRemind());

@@ -392,7 +392,7 @@ public class BagViewPropsPresenter
     /// </summary>
     public void DoFragmentHintAct(FragmentData data)
     {
-        if (data.FragmentKind == (int)Defines.Rank.STAGE_FRAGMENT)
+        if (data.FragmentKind == (int)FragmentType.Stage)
         {
             ItemHintView.CreateShowDataByID(data.ID);
         }
@@ -429,11 +429,11 @@ public class BagViewPropsPresenter
 
         switch (iteminfo.itemData.Category)
         {
-            case (int)Defines.AssetGroupKind.PROP:
+            case (int)ItemType.Prop:
                 return CheckCanUseProp(iteminfo);
-            case (int)Defines.AssetGroupKind.LUCKY_BAG:
+            case (int)ItemType.LuckyBag:
                 return true;
-            case (int)Defines.AssetGroupKind.KEY:
+            case (int)ItemType.Key:
                 return true;
             default:
                 return false;
@@ -449,9 +449,9 @@ public class BagViewPropsPresenter
         ItemInfoTabData infoTabData = DataStore.GetItemInfoTabData(iteminfo.ID);
         if (infoTabData != null)
         {
-            if (infoTabData.Function == (int)Defines.PropFunction.BATTLE_POTION
-                || infoTabData.Function == (int)Defines.PropFunction.CONQUEST_TIME
-                || infoTabData.Function == (int)Defines.PropFunction.CONQUEST_ADD)
+            if (infoTabData.Function == (int)ItemEffectType.IET_ADD_SP
+                || infoTabData.Function == (int)ItemEffectType.IET_ADD_CONTEST_PT
+                || infoTabData.Function == (int)ItemEffectType.IET_ADD_EXPLORE_PT)
             {
                 return infoTabData.BFAmount == 0;
             }
@@ -468,13 +468,13 @@ public class BagViewPropsPresenter
 
         switch (iteminfo.itemData.Category)
         {
-            case (int)Defines.AssetGroupKind.PROP:
+            case (int)ItemType.Prop:
                 UseItem_Prop(iteminfo);
                 break;
-            case (int)Defines.AssetGroupKind.LUCKY_BAG:
+            case (int)ItemType.LuckyBag:
                 UseItem_LuckyBag(iteminfo);
                 break;
-            case (int)Defines.AssetGroupKind.KEY:
+            case (int)ItemType.Key:
                 UseItem_Key(iteminfo);
                 break;
             default:
@@ -555,7 +555,7 @@ public class BagViewPropsPresenter
             int keyitemserial = -1;
             foreach (KeyValuePair<int, ItemInfo> v in DataStore.player.Items)
             {
-                if (v.Value.itemData.Category == (int)Defines.AssetGroupKind.KEY
+                if (v.Value.itemData.Category == (int)ItemType.Key
                     && chestData.LockLevel == v.Value.ID)
                 {
                     keyitemserial = v.Value.Serial;
@@ -639,7 +639,7 @@ public class BagViewPropsPresenter
     public void DoCombineAct(int id, FragmentData data)
     {
         App.playSound(AudioBox.instance.Magic02Sound);
-        if (data.FragmentKind == (int)Defines.Rank.ITEM_FRAGMENT)
+        if (data.FragmentKind == (int)FragmentType.Prop)
         {
             ServerProxy.itemCombine(id, delegate(Result result) {
                 if (result == Result.SUCCESS)
@@ -669,7 +669,7 @@ public class BagViewPropsPresenter
                 }
             });
         }
-        else if (data.FragmentKind == (int)Defines.Rank.STAGE_FRAGMENT)
+        else if (data.FragmentKind == (int)FragmentType.Stage)
         {
             // A stage fragment whose stage the player already has is refused before any request is
             // sent.

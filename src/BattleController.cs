@@ -117,11 +117,11 @@ public class BattleController : MonoBehaviour {
         }
 
         if (isBossBgmLoad) {
-            group.add(AssetLoader.loadMusic, "Boss", snd => bossBgm = snd);
+            group.add<string, AudioClip>(AssetLoader.loadMusic, "Boss", snd => bossBgm = snd);
         }
         group
-            .add(AssetLoader.loadMusic, bgMusic, snd => bgm = snd)
-            .add(platte.loadEffect, EffectManager.shadowEffectName, false, obj => obj)
+            .add<string, AudioClip>(AssetLoader.loadMusic, bgMusic, snd => bgm = snd)
+            .add<string, bool, GameObject>(platte.loadEffect, EffectManager.shadowEffectName, false, obj => obj)
             ;
         
         //Load Sound Words
@@ -132,13 +132,13 @@ public class BattleController : MonoBehaviour {
 
         if ( false == battleDataProvider.isTestScene ) {
             var questStageData = MapPlayCommonDefine.StaticDatas.questStageData;
-            group.add(AssetLoader.loadBattleBackground, questStageData.BGImage, sprite => background = sprite);
+            group.add<string, Sprite>(AssetLoader.loadBattleBackground, questStageData.BGImage, sprite => background = sprite);
         }
 
-        group.add(AssetLoader.loadEffect, EffectManager.SHOW_BOSS_EFFECT_NAME, obj => obj);
+        group.add<string, GameObject>(AssetLoader.loadEffect, EffectManager.SHOW_BOSS_EFFECT_NAME, obj => obj);
 
         foreach ( var effectName in RoleController.requiredEffects ) {
-            group.add(AssetLoader.loadEffect, effectName, obj => obj);
+            group.add<string, GameObject>(AssetLoader.loadEffect, effectName, obj => obj);
         }
 
         {

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BattlePlayCommonDefine;
 
 /// <summary>
 /// Opening state: fixes the action order, then runs enemies to their battle positions and moves on

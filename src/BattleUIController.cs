@@ -1196,7 +1196,7 @@ public class BattleUIController : MonoBehaviour
         skillUI.Show(false);
 
         string confirmMsg = string.Empty;
-        if(skillData.Target == SkillTargetType.ST_PARTNER)
+        if(skillData.Target == SkillTargetType.STT_TO_PARTNER)
         {
             myBattleController.m_currentCmdData.eTargetType = BattlePlayCommonDefine.eActionTargetType.AT_PARTNER;
             confirmMsg = GlobalString.Msg_SureToUseSKillToAllPartners;
@@ -1305,7 +1305,7 @@ public class BattleUIController : MonoBehaviour
 
                 SkillTableData skillData = cData.roleSkillDatas[myBattleController.m_currentCmdData.iActinoID];
                 //资料表的目标amount是拿来记录技能目标是全体还是单一目标
-                if (skillData.Amount == SkillAmountType.SAT_TARGET_GIVEN)
+                if (skillData.Amount == SkillAmountType.SAT_TARGET_TO_ONE)
                 {
                     myBattleController.m_currentCmdData.iTargetPos = (int)roleData.m_RolePos;
                 }
@@ -1394,7 +1394,7 @@ public class BattleUIController : MonoBehaviour
         mercenarySkillUI.Show(false);
 
         string confirmMsg = string.Empty;
-        if(skillData.Target == SkillTargetType.ST_PARTNER)
+        if(skillData.Target == SkillTargetType.STT_TO_PARTNER)
         {
             myBattleController.m_currentCmdData.eTargetType = BattlePlayCommonDefine.eActionTargetType.AT_PARTNER;
             confirmMsg = GlobalString.Msg_SureToUseSKillToAllPartners;

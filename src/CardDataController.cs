@@ -50,7 +50,7 @@ public static class CardDataController
             {
                 // Values[0] holds the card ID for activate-cell items. The length check keeps
                 // empty value arrays from throwing.
-                if (d.Value.Function == eItemFunction.ITEM_FUNCTION_ACTIVITE_CELL && d.Value.Values.Length > 0 && d.Value.Values[0] == c.ID)
+                if (d.Value.Function == (int)ItemEffectType.IET_ADD_ROLE && d.Value.Values.Length > 0 && d.Value.Values[0] == c.ID)
                 {
                     Action cAction = AdditionAct;
                     ItemHintView.CreateShowDataByID(d.Key, 1, 0, cAction, false);
@@ -72,7 +72,7 @@ public static class CardDataController
         {
             foreach (KeyValuePair<int, ItemInfoTabData> d in DataStore.itemInfoTab)
             {
-                if (d.Value.Function == eItemFunction.ITEM_FUNCTION_ACTIVITE_CELL && d.Value.Values.Length > 0 && d.Value.Values[0] == ID)
+                if (d.Value.Function == (int)ItemEffectType.IET_ADD_ROLE && d.Value.Values.Length > 0 && d.Value.Values[0] == ID)
                 {
                     Action cAction = AdditionAct;
                     bool cIsInBattle = isInBattle;
@@ -91,7 +91,7 @@ public static class CardDataController
         ItemInfoTabData d = DataStore.GetItemInfoTabData(ID);
         // This is the reverse mapping. An activate-cell item whose card is not a soldier opens the
         // card hint instead of the item hint.
-        if (d != null && d.Function == eItemFunction.ITEM_FUNCTION_ACTIVITE_CELL && d.Values.Length > 0)
+        if (d != null && d.Function == (int)ItemEffectType.IET_ADD_ROLE && d.Values.Length > 0)
         {
             CardData ck = DataStore.GetCardData((int)d.Values[0]);
             // A soldier-job card stays an item, so its hint falls through to the item view with
@@ -140,7 +140,7 @@ public static class CardDataController
     {
         if (info == null) { return string.Empty; }
 
-        if (info.itemData != null && info.itemData.Category == DataCenter.ITEM_CATEGORY_EQUIPMENT && info.SubData != null)
+        if (info.itemData != null && info.itemData.Category == (byte)ItemType.Equipment && info.SubData != null)
         {
             // With no enhancement, the name is coloured but no "+0" is appended.
             if (info.SubData.RankValue == 0)
@@ -167,7 +167,7 @@ public static class CardDataController
     {
         if (info == null || info.itemData == null) { return string.Empty; }
 
-        if (info.itemData.Category != DataCenter.ITEM_CATEGORY_EQUIPMENT)
+        if (info.itemData.Category != (byte)ItemType.Equipment)
         { return info.itemData.Name; }
 
         return GetNameColor(info.equipmentData.BaseRank, info.itemData.Name);
@@ -205,7 +205,7 @@ public static class CardDataController
     {
         // Cards whose RankDownIdx is one of the player base IDs take the player's name instead of
         // the table name.
-        if (cardData != null && (cardData.RankDownIdx == DataCenter.PLAYER_CARD_BASE_ID_M || cardData.RankDownIdx == DataCenter.PLAYER_CARD_BASE_ID_F))
+        if (cardData != null && (cardData.RankDownIdx == GlobalConst.MainRole_Male_1 || cardData.RankDownIdx == GlobalConst.MainRole_Female_1))
         {
             // A null playerName falls back to the current player's name, while an empty string
             // passed in is used as given.
@@ -331,7 +331,7 @@ public static class CardDataController
         name = data.Name;
         kind = eFrameSpKind.item;
 
-        if (data.Category == DataCenter.ITEM_CATEGORY_EQUIPMENT)
+        if (data.Category == (byte)ItemType.Equipment)
         {
             EquipmentData ed = DataStore.GetEquipmentData(data.ID);
             // Missing equipment data gives category 0, which GetRankColor shows as white.
@@ -341,13 +341,13 @@ public static class CardDataController
             textureName = data.Icon;
             return;
         }
-        else if (data.Category == DataCenter.ITEM_CATEGORY_FRAGMENT)
+        else if (data.Category == (byte)ItemType.Fragment)
         {
             kind = eFrameSpKind.fragment;
             FragmentData fd = DataStore.GetFragmentData(data.ID);
             // The fragment data is read without a null check, so every fragment item needs a
             // fragment table entry.
-            if (fd.FragmentKind == DataCenter.ITEM_FRAGMENT_KIND_EQUIPMENT)
+            if (fd.FragmentKind == (byte)FragmentType.Equipment)
             {
                 EquipmentData ed = DataStore.GetEquipmentData(fd.CombinationID);
                 if (ed == null) { category = 0; }
@@ -359,14 +359,14 @@ public static class CardDataController
                 textureName = ee.Icon;
                 return;
             }
-            else if (fd.FragmentKind == DataCenter.ITEM_FRAGMENT_KIND_CHARACTER)
+            else if (fd.FragmentKind == (byte)FragmentType.Character)
             {
                 // Character fragments show the card portrait. If the card is the main role, the
                 // name becomes the fragment name built from the player's name.
                 SetItemTextureWithFrame_Card(true, name, fd.CombinationID, out iconKind, out textureName, out category, out name);
                 return;
             }
-            else if (fd.FragmentKind == DataCenter.ITEM_FRAGMENT_KIND_ITEM)
+            else if (fd.FragmentKind == (byte)FragmentType.Prop)
             {
                 category = 0;
                 iconKind = ResourceMgr.IconKind.IK_PROP;
@@ -379,7 +379,7 @@ public static class CardDataController
         // Items that are neither equipment nor a handled fragment kind use their Rare as the
         // colour category. Activate-cell items instead use the card they unlock.
         ItemInfoTabData ii = DataStore.GetItemInfoTabData(data.ID);
-        if (ii == null || ii.Function != eItemFunction.ITEM_FUNCTION_ACTIVITE_CELL)
+        if (ii == null || ii.Function != (int)ItemEffectType.IET_ADD_ROLE)
         {
             category = (byte)data.Rare;
             iconKind = ResourceMgr.IconKind.IK_PROP;
@@ -446,25 +446,25 @@ public static class CardDataController
     public static byte GetFragmentCategoryKind(ItemData data, out eFrameSpKind kind)
     {
         kind = eFrameSpKind.item;
-        if (data.Category == DataCenter.ITEM_CATEGORY_EQUIPMENT)
+        if (data.Category == (byte)ItemType.Equipment)
         {
             EquipmentData ed = DataStore.GetEquipmentData(data.ID);
             if (ed == null) { return 0; }
             return ed.BaseRank;
         }
-        else if (data.Category == DataCenter.ITEM_CATEGORY_FRAGMENT)
+        else if (data.Category == (byte)ItemType.Fragment)
         {
             kind = eFrameSpKind.fragment;
             FragmentData fd = DataStore.GetFragmentData(data.ID);
             // The equipment and character kinds mirror SetItemTextureWithFrame. Other fragment
             // kinds return 0 with the fragment frame.
-            if (fd.FragmentKind == DataCenter.ITEM_FRAGMENT_KIND_EQUIPMENT)
+            if (fd.FragmentKind == (byte)FragmentType.Equipment)
             {
                 EquipmentData ed = DataStore.GetEquipmentData(fd.CombinationID);
                 if (ed == null) { return 0; }
                 return ed.BaseRank;
             }
-            else if (fd.FragmentKind == DataCenter.ITEM_FRAGMENT_KIND_CHARACTER)
+            else if (fd.FragmentKind == (byte)FragmentType.Character)
             {
                 CardData cd = DataStore.GetCardData(fd.CombinationID);
                 if (cd == CardData.Null) { return 0; }
@@ -520,7 +520,7 @@ public static class CardDataController
         if (data == null) { return 255; }
 
         //隊長
-        if (data.ID == DataCenter.PLAYER_CARD_BASE_ID_M || data.ID == DataCenter.PLAYER_CARD_BASE_ID_F)
+        if (data.ID == GlobalConst.MainRole_Male_1 || data.ID == GlobalConst.MainRole_Female_1)
         {
             // Player base cards are capped at rank value 1.
             return 1;
@@ -683,10 +683,10 @@ public static class CardDataController
     {
         switch (kind)
         {
-            case DataCenter.EQUIP_KIND_WEAPON: return GlobalString.Text_EquipmentKindWeapen;
-            case DataCenter.EQUIP_KIND_ARMOR: return GlobalString.Text_EquipmentKindArmor;
-            case DataCenter.EQUIP_KIND_RING: return GlobalString.Text_EquipmentKindRing;
-            case DataCenter.EQUIP_KIND_TREASURE: return GlobalString.Text_EquipmentKindTreasure;
+            case (byte)EquipmentType.Weapon: return GlobalString.Text_EquipmentKindWeapen;
+            case (byte)EquipmentType.Armor: return GlobalString.Text_EquipmentKindArmor;
+            case (byte)EquipmentType.Ring: return GlobalString.Text_EquipmentKindRing;
+            case (byte)EquipmentType.Treasure: return GlobalString.Text_EquipmentKindTreasure;
             default: return string.Empty;
         }
     }
@@ -713,10 +713,10 @@ public static class CardDataController
     {
         switch (job)
         {
-            case (byte)eJobKind.JOB_SWORDMAN: return GlobalString.Text_Job1;
-            case (byte)eJobKind.JOB_BOW_GUN: return GlobalString.Text_Job2;
-            case (byte)eJobKind.JOB_HOLYAVENGER: return GlobalString.Text_Job3;
-            case (byte)eJobKind.JOB_BLADEMASTER: return GlobalString.Text_Job4;
+            case (byte)eCardJob.Fighter: return GlobalString.Text_Job1;
+            case (byte)eCardJob.Warrior: return GlobalString.Text_Job2;
+            case (byte)eCardJob.Wizard: return GlobalString.Text_Job3;
+            case (byte)eCardJob.Thief: return GlobalString.Text_Job4;
         }
 
         return string.Empty;
@@ -726,11 +726,11 @@ public static class CardDataController
     {
         switch (job)
         {
-            case (byte)eJobKind.JOB_SWORDMAN: return "icon_fighter";
-            case (byte)eJobKind.JOB_BOW_GUN: return "icon_warrior";
-            case (byte)eJobKind.JOB_HOLYAVENGER: return "icon_wizard";
-            case (byte)eJobKind.JOB_BLADEMASTER: return "icon_thief";
-            case (byte)eJobKind.JOB_SOLDIER: return "icon_all_career";
+            case (byte)eCardJob.Fighter: return "icon_fighter";
+            case (byte)eCardJob.Warrior: return "icon_warrior";
+            case (byte)eCardJob.Wizard: return "icon_wizard";
+            case (byte)eCardJob.Thief: return "icon_thief";
+            case (byte)eCardJob.ExpMaterial: return "icon_all_career";
         }
 
         return string.Empty;
@@ -784,8 +784,8 @@ public static class CardDataController
 
     public static bool CheckIsMainRole(int id)
     {
-        return id == DataCenter.PLAYER_CARD_BASE_ID_M || id == DataCenter.PLAYER_RANK1_CARD_BASE_ID_M
-            || id == DataCenter.PLAYER_CARD_BASE_ID_F || id == DataCenter.PLAYER_RANK1_CARD_BASE_ID_F;
+        return id == GlobalConst.MainRole_Male_1 || id == GlobalConst.MainRole_Male_2
+            || id == GlobalConst.MainRole_Female_1 || id == GlobalConst.MainRole_Female_2;
     }
     #endregion
 
@@ -849,14 +849,14 @@ public static class CardDataController
     {
         switch (category)
         {
-            case (byte)eCategory.Item: return GlobalString.Props;
-            case (byte)eCategory.Equipment: return GlobalString.Equipment;
-            case (byte)eCategory.LuckyBag: return GlobalString.Category_LuckyBag;
-            case (byte)eCategory.Gifts: return GlobalString.Category_Gifts;
-            case (byte)eCategory.Fragment: return GlobalString.Category_Fragment;
-            case (byte)eCategory.Other: return GlobalString.Category_Other;
-            case (byte)eCategory.SkillBook: return GlobalString.Category_SkillBook;
-            case (byte)eCategory.Key: return GlobalString.Category_Key;
+            case (byte)ItemType.Prop: return GlobalString.Props;
+            case (byte)ItemType.Equipment: return GlobalString.Equipment;
+            case (byte)ItemType.LuckyBag: return GlobalString.Category_LuckyBag;
+            case (byte)ItemType.Gift: return GlobalString.Category_Gifts;
+            case (byte)ItemType.Fragment: return GlobalString.Category_Fragment;
+            case (byte)ItemType.Other: return GlobalString.Category_Other;
+            case (byte)ItemType.SkillBook: return GlobalString.Category_SkillBook;
+            case (byte)ItemType.Key: return GlobalString.Category_Key;
         }
 
         return string.Empty;
@@ -886,7 +886,7 @@ public static class CardDataController
 
             switch (friendshipData.Data[i].Condition)
             {
-                case DataCenter.FRIENDSHIP_CONDITION_FRIENDSHIPID:
+                case (int)FriendshipConditionType.Character:
                     // A null team list skips team-member conditions entirely.
                     if (teamCards == null) { break; }
 
@@ -917,7 +917,7 @@ public static class CardDataController
 
                     break;
 
-                case DataCenter.FRIENDSHIP_CONDITION_EQUIP_BASE_ID:
+                case (int)FriendshipConditionType.Equipment:
                     if (equipments == null) { break; }
                     // Any equipped item whose RankUpBaseID matches sets the flag. Later matches do
                     // not change the result.
@@ -1037,8 +1037,8 @@ public static class CardDataController
         int totalPower = 0;
 
         // Loop index i serves both as the team slot and as the job index for the ship bonus. It
-        // covers eJobKind.NUM slots.
-        for (int i = 0; i < (int)eJobKind.NUM; i++)
+        // covers every team slot.
+        for (int i = 0; i < player.Team.Length; i++)
         {
             // Empty slots return no card and add nothing to the total.
             CardInfo card = player.GetCardInfo(player.Team[i]);
@@ -1094,9 +1094,9 @@ public static class CardDataController
         }
 
         // not treasure first
-        if (a.equipmentData.Kind != (int)eEquipmentKind.EK_TREASURE && b.equipmentData.Kind == (int)eEquipmentKind.EK_TREASURE)
+        if (a.equipmentData.Kind != (int)EquipmentType.Treasure && b.equipmentData.Kind == (int)EquipmentType.Treasure)
             return 1;
-        else if (a.equipmentData.Kind == (int)eEquipmentKind.EK_TREASURE && b.equipmentData.Kind != (int)eEquipmentKind.EK_TREASURE)
+        else if (a.equipmentData.Kind == (int)EquipmentType.Treasure && b.equipmentData.Kind != (int)EquipmentType.Treasure)
             return -1;
 
         // Kind, LimitRank, rank value and level all rise upward, and ID breaks the final tie.

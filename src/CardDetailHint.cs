@@ -954,7 +954,7 @@ public class CardDetailHint : MonoBehaviour , ICardDetailHint
         SkillName.text = mSkillGroup[idx].skilldata.Name;
         SkillMarquee.enabled = true;
         SkillMarquee.ReSet();
-        SkillMarquee.SetData(mSkillGroup[idx].skillIntro, MarqueeDelay, MarqueeMovingDist, true);
+        SkillMarquee.SetData(mSkillGroup[idx].skillIntro, MarqueeDelay, MarqueeMovingDist, true, false);
     }
 
     /// <summary>

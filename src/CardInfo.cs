@@ -1473,7 +1473,7 @@ public class CardInfo
             int lv = GetSkillLevelAtPos(i);
 
             SkillTableData skillData = DataStore.GetSkillTableData(skillID);
-            if (skillData != null && skillData.SkillType == SkillType.ST_PASSIVE_SKILL)
+            if (skillData != null && skillData.SkillType == SkillTableType.passitive)
             {
                 foreach (EffectData effect in skillData.effectDatas)
                 {

@@ -46,7 +46,7 @@ public class CardRepository : ICardRepository
 
         foreach (KeyValuePair<int, CardInfo> pair in DataStore.player.Cards)
         {
-            if (pair.Value.data.Job == (int)eJobKind.GAIA)
+            if (pair.Value.data.Job == (int)eCardJob.ExpMaterial)
                 continue;
 
             if (DataStore.cardMaterialTab.ContainsValue(pair.Value.ID))

@@ -2656,6 +2656,21 @@ public class DataStore {
     }
 
     /// <summary>
+    /// ConstantTab ids read as plain ints.
+    /// </summary>
+    public static class CONSTANT_ID {
+        public const int CONST_ROLE_MAX_LEVEL = 93;
+    }
+
+    /// <summary>
+    /// Tutorial progress (PlayerInfo.newbie) from which a part of the game is open: from the second
+    /// battle on, a stage is entered with an ally of the player's own choosing.
+    /// </summary>
+    public enum NewbieMask {
+        ENTER_STAGE = 9,
+    }
+
+    /// <summary>
     /// 指定した定義体の値を返す 
     /// </summary>
     /// <param name="functionNo">用に設定している固定値</param>

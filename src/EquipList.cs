@@ -158,7 +158,7 @@ public class EquipList : MonoBehaviour
         foreach (KeyValuePair<int, ItemInfo> data in DataStore.player.Items)
         {
             //不是裝備則不列入
-            if (data.Value.itemData == null || data.Value.itemData.Category != (int)DataCenterController.ItemCategory.Equipment)
+            if (data.Value.itemData == null || data.Value.itemData.Category != (int)ItemType.Equipment)
                 continue;
             //資料為空
             if (data.Value.equipmentData == null)

@@ -214,7 +214,7 @@ public class EquipRefinePresenter
     public void OnRefineSp()
     {
         App.playSound(AudioBox.instance.Btn03Sound);
-        RefineSp.CreateShowData(mSerial, false, view.CheckRefineSpBtnEnable(mSerial), RefineSpAct);
+        RefineSp.CreateShowData(mSerial, false, view.CheckRefineSpBtnEnable(mSerial), RefineSpAct, null);
     }
 
     private void GoToExchangeMoney()

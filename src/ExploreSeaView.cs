@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ItemData;
 
 /// <summary>
 /// Sea exploration screen. Each explore spends AP on the server. With the all-explore toggle on,

@@ -73,8 +73,8 @@ public class GetCardAniPanel : MonoBehaviour
 
     /// <summary>
     /// data holds item rewards. Only items with function 13 carry a card id in Values[0].
-    /// tmpCardBook is updated in place, with each kept item id marked 1. A null or empty result
-    /// calls callback at once without opening the panel.
+    /// tmpCardBook, keyed by card id as the player's card book is, is updated in place, with each
+    /// kept card marked 1. A null or empty result calls callback at once without opening the panel.
     /// </summary>
     public static void Create ( List<ItemGroup> data, Dictionary<int, byte> tmpCardBook, Action callback = null )
     {
@@ -98,15 +98,15 @@ public class GetCardAniPanel : MonoBehaviour
                 {
                     array.Add( new sGetCardData(
                         (int)r.Values[0],
-                        !tmpCardBook.ContainsKey( data[i].ID ) || tmpCardBook[data[i].ID] != 1 ) ); // 取得したのが初回ならtrue
+                        !tmpCardBook.ContainsKey( (int)r.Values[0] ) || tmpCardBook[(int)r.Values[0]] != 1 ) ); // 取得したのが初回ならtrue
 
-                    if ( tmpCardBook.ContainsKey( data[i].ID ) )
+                    if ( tmpCardBook.ContainsKey( (int)r.Values[0] ) )
                     {
-                        tmpCardBook[data[i].ID] = 1;
+                        tmpCardBook[(int)r.Values[0]] = 1;
                     }
                     else
                     {
-                        tmpCardBook.Add( data[i].ID, 1 );    // リストに追加
+                        tmpCardBook.Add( (int)r.Values[0], 1 );    // リストに追加
                     }
                 }
             }

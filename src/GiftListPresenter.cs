@@ -57,8 +57,8 @@ public class GiftListPresenter {
     {
 		// True only while the player's newbie step matches the item, so outside the tutorial no
 		// item counts.
-		if (DataStore.player.newbie == (int)NewbieStoryType.GetAkItem && ID == 10301007 ||
-		    DataStore.player.newbie == (int)NewbieStoryType.GetHansakuItem && ID == 10302001)
+		if (DataStore.player.newbie == (int)eNewbieChapter.NBS_CARD_GIVE_PRESENT && ID == 10301007 ||
+		    DataStore.player.newbie == (int)eNewbieChapter.NBS_OPEN_FRIENDSHIP_STAGE && ID == 10302001)
 			return true;
 
 		return false;

@@ -2650,6 +2650,17 @@ public class GlobalString
         get { return sp.GetString("Text_PvpRestop"); }
     }
     
+    // 战报: 时间, 挑战者, 被挑战者
+    public static string Text_PvpReportWin
+    {
+        get { return sp.GetString("Text_PvpReportWin"); }
+    }
+    
+    public static string Text_PvpReportLose
+    {
+        get { return sp.GetString("Text_PvpReportLose"); }
+    }
+    
     //所需数量
     public static string Text_NeedRequire
     {

@@ -310,7 +310,7 @@ public class ItemHintView : MonoBehaviour , IItemHintView
 		{
 			ResourceMgr.SetSkillAgainstSp (info.equipmentData.EffectKind, EffectSprite);
 		}
-		string rankValueStr					= CardDataController.RankValueLimit (info.equipmentData);
+		byte rankValueStr					= CardDataController.RankValueLimit (info.equipmentData);
 		CardDataController.SetRankValueSp (rankValueStr, info.SubData.RankValue, RankValueSp, false);
 	}
 

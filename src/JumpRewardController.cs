@@ -27,15 +27,15 @@ public class JumpRewardController : MonoBehaviour
     /// </summary>
     public static void loadRewardIcons(CallbackGroup group)
     {
-        group.add(
+        group.add<string, Sprite>(
             AssetLoader.loadJumpRewardIcon,
             cardSpriteName,
             s => { return s; })
-        .add(
+        .add<string, Sprite>(
             AssetLoader.loadJumpRewardIcon,
             goldSpriteName,
             s => { return s; })
-        .add(
+        .add<string, Sprite>(
             AssetLoader.loadJumpRewardIcon,
             expSpriteName,
             s => { return s; });

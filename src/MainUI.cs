@@ -168,7 +168,7 @@ public class MainUI : MonoBehaviour {
         // destroyed screen isn't called.
         DataStore.player.onChanged += LoadData;
 
-        ServerProxy.updateFightingPoints(DataStore.player.TeamCardsFightingPoints);
+        ServerProxy.updateFightingPoints(DataStore.player.TeamCardsFightingPoints, null);
 
     }
 

@@ -41,15 +41,15 @@ public class MapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider {
 	{
 		var stageData = MapPlayCommonDefine.StaticDatas.questStageData;
 		CallbackGroup group = new CallbackGroup()
-			.add(AssetLoader.loadMusic, stageData.BGMusic, clip => bgm = clip)
-			.add(AssetLoader.loadMap, stageData.StageData, m => map = m)
+			.add<string, AudioClip>(AssetLoader.loadMusic, stageData.BGMusic, clip => bgm = clip)
+			.add<string, tk2dTileMap>(AssetLoader.loadMap, stageData.StageData, m => map = m)
 			;
 		// The event table is loaded only in Normal state; GetSceneEventData likewise returns null
 		// in any other state.
 		if (MapPlayCommonDefine.StaticDatas.playState == MapPlayCommonDefine.MapPlayState.Normal)
 		{
 			// 獲得場景的 event 表
-			group.add(AssetLoader.loadMapEvent, stageData.StageEvent, asset => mapEventData = asset);
+			group.add<string, TextAsset>(AssetLoader.loadMapEvent, stageData.StageEvent, asset => mapEventData = asset);
 		}
 		// Steps the loader's wait enumerator by hand so this coroutine yields whatever it yields
 		// until every queued load has called back.

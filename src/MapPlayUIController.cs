@@ -440,13 +440,13 @@ public class MapPlayUIController : MonoBehaviour
 		switch (_CurrentSelRoleState)
 		{
 		case eSelRoleStates.ST_SEL_ITEM_EFFECTED_ROLE:
-			SelItemEfectedRole(data.m_RolePos);
+			SelItemEfectedRole((int)data.m_RolePos);
 			break;
 		case eSelRoleStates.ST_SEL_USE_SKILL_ROLE:
-			SelUseSkillRole(data.m_RolePos);
+			SelUseSkillRole((int)data.m_RolePos);
 			break;
 		case eSelRoleStates.ST_SEL_SKILL_EFFECTED_ROLE:
-			SelSkillEffectedRole(data.m_RolePos);
+			SelSkillEffectedRole((int)data.m_RolePos);
 			break;
 		}
 		characterUI.Show(false);

@@ -32,7 +32,7 @@ public class MercenaryUI : MonoBehaviour
 		UIEventListener.Get(SortingBtn).onClick = OnSorting;
 		// The view is given preload(), which finishes the background texture before the ally list
 		// is requested.
-		myView = new View(gameObject, GlobalString.Text_ChoiceMercenaryTitle, preload());
+		myView = new View(gameObject, GlobalString.Text_ChoiceMercenaryTitle, null, preload());
 		myView.OnShow += OnShow;
 		myView.OnBack += OnBack;
 	}

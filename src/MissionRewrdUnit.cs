@@ -1,7 +1,9 @@
 /// <summary>
-/// The player's state of one mission reward, keyed by ID in PlayerInfo.MissionReward. Nothing in
-/// the code reads it yet; its fields come with the job that does.
+/// The player's state of one daily mission, keyed by its questdata ID in PlayerInfo.MissionReward:
+/// how far it has got and whether its reward was claimed.
 /// </summary>
 public class MissionRewrdUnit
 {
+    public int Count;
+    public bool Got;
 }

@@ -545,7 +545,7 @@ public class NewbiePresenter
             {
                 MapPlayCommonDefine.StaticDatas.mercenaryDatas.Clear();
                 PlayDataMgr.Instance.SetEnterStageData(enterStageData);
-                MapPlayController.enterMap();
+                MapPlayController.enterMap(null);
             }
         });
     }

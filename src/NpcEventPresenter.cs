@@ -444,10 +444,10 @@ public class NpcEventRepository : INpcEventRepository
 		DataMgr.AddNewItem(itemID, quantity);
 		
 		var itemData = DataStore.GetItemData(itemID);
-		if( itemData!=null && itemData.Category == (byte)eITEM_CATEGORY.ITEM_NORMAL)
+		if( itemData!=null && itemData.Category == ItemCategory.ITEM)
 		{
 			var itemInfo = DataStore.GetItemInfoTabData(itemData.ID);
-			if(itemInfo!=null && itemInfo.Function == (int)eITEM_FUNCTION.ADD_MONEY)
+			if(itemInfo!=null && itemInfo.Function == (int)ItemEffectType.IET_GET_MONEY)
 			{
 				// Money items also go into the run's money totals and refresh the display.
 				DataMgr.gotMoney += quantity;

@@ -1,7 +1,9 @@
 /// <summary>
-/// The player's state of one progress reward, keyed by ID in PlayerInfo.ProgressReward. Nothing in
-/// the code reads it yet; its fields come with the job that does.
+/// The player's state of one achievement, keyed by its questdata ID in PlayerInfo.ProgressReward:
+/// how far it has got and whether its reward was claimed.
 /// </summary>
 public class ProgressRewardUnit
 {
+    public int Count;
+    public bool Got;
 }

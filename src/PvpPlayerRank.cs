@@ -3,8 +3,10 @@
 /// </summary>
 public class PvpPlayerRank
 {
+	public string accountID;
 	public int Rank;
 	public string Name;
 	public int Score;
 	public int Prestige;
+	public int[] fightingPoints;
 }

@@ -156,7 +156,7 @@ public class PvpView : MonoBehaviour
     void CheckRemindReport()
     {
         NGUITools.SetActive(RemindReportObj, false);
-        if (RemindManager.instance.CheckPvpReportRemind())
+        if (RemindManager.instance.CheckPvpRemind())
         {
             NGUITools.SetActive(RemindReportObj, true);
         }
@@ -233,6 +233,8 @@ public class PvpView : MonoBehaviour
                 {
                     var rankObj = NGUITools.AddChild(gameObject, pvpRankPrefab);
                     pvpRankTabView = rankObj.GetComponent<PvpRankTabView>();
+                    pvpRankTabView.OnViewTeamMember += TrialRankPresenter.ViewMember;
+                    pvpRankTabView.OnChallenge += OnChallenge;
 
                     object temp;
                     // The view is created before the payload is parsed, so a success without
@@ -323,6 +325,49 @@ public class PvpView : MonoBehaviour
                 }
             });
         }
+    }
+
+    /// <summary>
+    /// With no tries left the refill dialog opens; otherwise the server pairs the fight, sending the
+    /// opponent's team and the battle's seed, and the PvP battle scene starts.
+    /// </summary>
+    void OnChallenge(string targetAccount, int targetRank, string targetName)
+    {
+        App.playSound(AudioBox.instance.AdventureSound);
+        if (DataStore.player.PVPRemainTimes <= 0)
+        {
+            RecoverDialogView.CreateRecoerPVP();
+            return;
+        }
+        ServerProxy.enterPVP(targetAccount, targetRank, (result, data) =>
+        {
+            if (result == Result.OK)
+            {
+                var dic = data as Dictionary<string, object>;
+                object obj;
+                PlayDataMgr.Instance.ClearDatas();
+                PlayDataMgr.Instance.enemyRoleDatas = new RoleData[Global.Max_Squad_Size_AWar];
+                if (dic.TryGetValue("enemyPVPData", out obj))
+                {
+                    var enemy = Util.convertObject<PvpMatchData>(obj);
+                    DataStore.player.SetEnemyShip(enemy.currentShip);
+                    for (int i = 0; i < enemy.teamCards.Count; i++)
+                    {
+                        PlayDataMgr.Instance.SetEnemyRoleDatas((uint)i, enemy.teamCards[i], enemy.equipments, targetName,
+                            enemy.cardSharedDatas, enemy.teamCards, enemy.team, enemy.battlePos);
+                    }
+                }
+                if (dic.TryGetValue("randomKey", out obj))
+                {
+                    BattleController.arKey = Convert.ToInt32(obj);
+                }
+                BattleController.enterPvpBattle(null);
+            }
+            else if (result != Result.ERR_HANDLED)
+            {
+                SimpleMsgBox.ShowMsg(result);
+            }
+        });
     }
 
     void OnRefreshBtnClick(GameObject g)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 /// <summary>
 /// Panel for one quest stage. At most one instance exists at a time, and it is reached through the
@@ -71,7 +70,7 @@ public class QuestStageDetailView : MonoBehaviour {
     /// <summary>
     /// Clears the static slot so that a later Create can open a new panel.
     /// </summary>
-    void OnDestory() {
+    void OnDestroy() {
         Instance = null;
     }    
 

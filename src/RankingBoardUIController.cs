@@ -117,7 +117,7 @@ public class RankingBoardUIController : MonoBehaviour
 
         // The predicate reports success only when a clip was returned, and it stores that clip for
         // ShowWinUI.
-        group.add(AssetLoader.loadMusic, "VictoryBG_01", clip => (VictoryBgMusic = clip) != null);
+        group.add<string, AudioClip>(AssetLoader.loadMusic, "VictoryBG_01", clip => (VictoryBgMusic = clip) != null);
 
         var effectNames = new string[] { EffectManager.fxOverStar01EffectName, EffectManager.fxOverStar02EffectName, EffectManager.fxReward01EffectName };
         AssetLoader.loadEffects(effectNames, group);
@@ -352,16 +352,16 @@ public class RankingBoardUIController : MonoBehaviour
 					bool isNewCard = false;
 					if(PlayDataMgr.Instance.OldCardBook.ContainsKey(PlayDataMgr.Instance.gotPartnerIDs[i]))
 					{
-						if(PlayDataMgr.Instance.OldCardBook[PlayDataMgr.Instance.gotPartnerIDs[i]] != (byte)eCardState.Had)
+						if(PlayDataMgr.Instance.OldCardBook[PlayDataMgr.Instance.gotPartnerIDs[i]] != (byte)IllustrationKind.Own)
 						{
 							isNewCard = true;
-							PlayDataMgr.Instance.OldCardBook[PlayDataMgr.Instance.gotPartnerIDs[i]] = (byte)eCardState.Had;
+							PlayDataMgr.Instance.OldCardBook[PlayDataMgr.Instance.gotPartnerIDs[i]] = (byte)IllustrationKind.Own;
 						}
 					}
 					else
 					{
 						isNewCard = true;
-						PlayDataMgr.Instance.OldCardBook.Add(PlayDataMgr.Instance.gotPartnerIDs[i], (byte)eCardState.Had);
+						PlayDataMgr.Instance.OldCardBook.Add(PlayDataMgr.Instance.gotPartnerIDs[i], (byte)IllustrationKind.Own);
 					}
 					
 					TweenParms newTweenParm = new TweenParms()
@@ -680,7 +680,7 @@ public class RankingBoardUIController : MonoBehaviour
         PlayerInfo playerInfo = DataStore.player;
         // An invite is offered only for a non-friend mercenary, when the player's friend list
         // still has room and no invite has yet been sent this stage.
-        if (mercenaryData != null && mercenaryData.kind != (byte)eFRIEND.NormalFRIEND && playerInfo.FriendDatas.Count < playerInfo.MaxFriendNum && !CheckHadInvitedFriend())
+        if (mercenaryData != null && mercenaryData.kind != MercenaryData.eMercenaryKind.MK_FRIEND && playerInfo.FriendDatas.Count < playerInfo.MaxFriendNum && !CheckHadInvitedFriend())
         {
             ShowFriendInviteUI();
         }

@@ -393,7 +393,7 @@ public class RoleAIManager
 		ArrayList tempTargets = new ArrayList();
 		RoleData [] targetDatas = null;
 		if (m_RoleData.bIsPlayer) {
-			if (targetType == BattlePlayCommonDefine.eActionTargetType.AT_ENEMY) {
+			if (targetType == BattlePlayCommonDefine.eActionTargetType.AT_PARTNER) {
 				targetDatas = m_BattleController.playerRoleDatas;
 			}
 			else 
@@ -403,7 +403,7 @@ public class RoleAIManager
 		}
 		else 
 		{
-			if( targetType == BattlePlayCommonDefine.eActionTargetType.AT_ENEMY)
+			if( targetType == BattlePlayCommonDefine.eActionTargetType.AT_PARTNER)
 			{
 				targetDatas = m_BattleController.enemyRoleDatas;				
 			}
@@ -439,7 +439,7 @@ public class RoleAIManager
 		ArrayList tempTargets = new ArrayList();
 		RoleData [] targetDatas = null;
 		if (m_RoleData.bIsPlayer) {
-			if (targetType == BattlePlayCommonDefine.eActionTargetType.AT_ENEMY) {
+			if (targetType == BattlePlayCommonDefine.eActionTargetType.AT_PARTNER) {
 				targetDatas = m_BattleController.playerRoleDatas;
 			}
 			else 
@@ -449,7 +449,7 @@ public class RoleAIManager
 		}
 		else 
 		{
-			if( targetType == BattlePlayCommonDefine.eActionTargetType.AT_ENEMY)
+			if( targetType == BattlePlayCommonDefine.eActionTargetType.AT_PARTNER)
 			{
 				targetDatas = m_BattleController.enemyRoleDatas;				
 			}
@@ -568,7 +568,7 @@ public class RoleAIManager
 			}
 			SkillTableData skillData = m_RoleData.roleSkillDatas[bossSkillPos];
 			
-			if( skillData.Target == SkillTargetType.STT_OWN)
+			if( skillData.Target == SkillTargetType.STT_TO_PARTNER)
 			{			
 				inputData.eTargetType = BattlePlayCommonDefine.eActionTargetType.AT_PARTNER;	
 			}
@@ -613,7 +613,7 @@ public class RoleAIManager
 		
 		foreach( BattlePlayCommonDefine.UseItemData useItemData in useItems)
 		{
-			if( useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.ET_NOT_DAZE_REBORN)
+			if( useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.IET_REBORN)
 			{
 				if( useItemData.itemInfoTabData.Values[0] > curHighValue)
 				{
@@ -651,7 +651,7 @@ public class RoleAIManager
 			int skillLev = m_RoleData.m_CardInfo.GetSkillLevelAtPos(i);
 			foreach( EffectData effectData in m_RoleData.roleSkillDatas[i].effectDatas)
 			{
-				if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_NOT_DAZE_REBORN)
+				if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_REBORN)
 				{
 					if( effectData.getEffectValue( 0, skillLev) > curHighValue)
 					{
@@ -723,7 +723,7 @@ public class RoleAIManager
 		
 		foreach( BattlePlayCommonDefine.UseItemData useItemData in useItems)
 		{
-			if( useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.ET_RECOVER_HP)
+			if( useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.IET_RECOVER_HP_RATE)
 			{
 				if( useItemData.itemInfoTabData.Values[0] > curHighValue)
 				{
@@ -760,7 +760,7 @@ public class RoleAIManager
 			int skillLev = m_RoleData.m_CardInfo.GetSkillLevelAtPos(i);
 			foreach( EffectData effectData in m_RoleData.roleSkillDatas[i].effectDatas)
 			{
-				if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_DAMAGE_AND_AUG)
+				if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_RECOVER)
 				{
 					//恢复 HP固定值
 					if( effectData.getEffectValue( 0, skillLev) > curHighHP)
@@ -769,7 +769,7 @@ public class RoleAIManager
 						skillPos = i;
 					}
 				}
-				else if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_DAMAGE_AND_AUGMAX)
+				else if( effectData.EffectID == (int) BattlePlayCommonDefine.eEffectType.ET_RECOVER_RATE)
 				{
 					//恢复 当前Partner MAX HP百分比
 					float noRateValue = m_RoleData.MaxHP * effectData.getEffectValue( 0, skillLev) /100;
@@ -887,7 +887,7 @@ public class RoleAIManager
 		foreach( BattlePlayCommonDefine.UseItemData useItemData in useItems)
 		{
 			if( useItemData.itemInfoTabData.Function == (int) effectType 
-				|| useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.ET_REMOVE_ALL_BAD_STATUS)
+				|| useItemData.itemInfoTabData.Function == (int) BattlePlayCommonDefine.eItemEffectType.IET_REMOVE_ALL_NEGATIVE_STATUS)
 			{
 				// There is no break, so the last matching item in the list wins. A remove-all item
 				// matches as well as the specific one.
@@ -1183,7 +1183,7 @@ public class RoleAIManager
 			SkillTableData skillData = m_RoleData.roleSkillDatas[skillResultValue];
 				
 			//根据技能值确定技能目标 以及攻击目标
-			if( skillData != null && skillData.Target == SkillTargetType.STT_OWN)
+			if( skillData != null && skillData.Target == SkillTargetType.STT_TO_PARTNER)
 			{
 				inputData.eTargetType = BattlePlayCommonDefine.eActionTargetType.AT_PARTNER;	
 			}

@@ -327,10 +327,10 @@ public class RoleController : MonoBehaviour
 				
 				// The same rounded value is shown and subtracted. AddHP's last argument suppresses
 				// its own popup.
-				int poisonHurtVal = (int)System.Math.Round(eff.hurtValue, MidpointRounding.AwayFromZero);
+				int poisonHurtVal = (int)System.Math.Round((double)eff.hurtValue, MidpointRounding.AwayFromZero);
 				string poisonHurtTxt = string.Format(GlobalString.Msg_PoisonHurt,m_RoleData.Name,poisonHurtVal);
 				myBattleController.battleUIController.SetCurrentMessage(poisonHurtTxt);
-				int currentHP = myBattleController.AddHP(m_RoleData, -(int)System.Math.Round(eff.hurtValue, MidpointRounding.AwayFromZero), false, true); //displayed already, don't need AddHp to show it
+				int currentHP = myBattleController.AddHP(m_RoleData, -(int)System.Math.Round((double)eff.hurtValue, MidpointRounding.AwayFromZero), false, true); //displayed already, don't need AddHp to show it
 				if(currentHP <= 0){
 					poisonHurtTxt = string.Format(GlobalString.Msg_PoisonDie,m_RoleData.Name);
 					myBattleController.battleUIController.AddCurrentMessage(poisonHurtTxt);
@@ -343,7 +343,7 @@ public class RoleController : MonoBehaviour
 				HitMsgController hitMsgCtrl = hitMsg.GetComponent<HitMsgController>();
 				hitMsgCtrl.ShowPosionHurt(-eff.hurtValue);
 				
-				int poisonHurtVal = (int)System.Math.Round(eff.hurtValue, MidpointRounding.AwayFromZero);
+				int poisonHurtVal = (int)System.Math.Round((double)eff.hurtValue, MidpointRounding.AwayFromZero);
 				// Map play changes HP directly and clamps it at 0 only on death.
 				m_RoleData.HP = m_RoleData.HP - poisonHurtVal;
 				string poisonHurtTxt = string.Format(GlobalString.Msg_PoisonHurt,m_RoleData.Name,poisonHurtVal);
@@ -1091,7 +1091,7 @@ public class RoleController : MonoBehaviour
 	{
 		m_BeAttackedValue = 0;
 
-		float STR = RoleSkillEffectMgr.Instance.GetBodySkillBaseCK(attackerData, attackerSkillData, m_RoleData, 0f,true);
+		float STR = RoleSkillEffectMgr.Instance.GetBodySkillBaseCK(attackerData, attackerSkillData, m_RoleData, inputSTR,true);
 
 		int eventMissNum = 0;
 		
@@ -2686,8 +2686,8 @@ public class RoleController : MonoBehaviour
 		EffectInfo eff = m_RoleData.GetEffectInfo(eEffectType.ET_POISON);
 		if(eff!=null){
 			
-			int poisonHurtVal = (int)System.Math.Round(eff.hurtValue, MidpointRounding.AwayFromZero);
-			int currentHP = myBattleController.arAddHP(m_RoleData, -(int)System.Math.Round(eff.hurtValue, MidpointRounding.AwayFromZero));
+			int poisonHurtVal = (int)System.Math.Round((double)eff.hurtValue, MidpointRounding.AwayFromZero);
+			int currentHP = myBattleController.arAddHP(m_RoleData, -(int)System.Math.Round((double)eff.hurtValue, MidpointRounding.AwayFromZero));
 			if(currentHP <= 0){
 				arDie(this);
 				isTargetDead = true;

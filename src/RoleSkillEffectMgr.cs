@@ -364,7 +364,7 @@ public class RoleSkillEffectMgr
 	/// Returns only the change an effect makes, as a fresh CharacterValues; the caller adds it to
 	/// the unit's own values. An effect type not listed returns the fresh object unchanged.
 	/// </summary>
-	public CharacterValues ChangeCharacterValueEffect(EffectData effect, CharacterValues baseValues, CharacterValues equipmentValues, CharacterValues totalValues, int skillLv)
+	public CharacterValues ChangeCharacterValueEffect(EffectData effect, CharacterValues baseValues, CharacterValues equipmentValues, CharacterValues totalValues, int skillLv = 1)
 	{
 		CharacterValues characterValues = new CharacterValues();
 		switch ((BattlePlayCommonDefine.eEffectType)effect.EffectID)

@@ -53,7 +53,7 @@ public class ShipJobPresenter {
     public ShipJobPresenter(IShipJobUI view, IShipJobRepository repository) {
         this.view = view;
         this.repository = repository;
-        Init();
+        App.startCoroutine(Init());
     }
 
     public IEnumerator Init() {

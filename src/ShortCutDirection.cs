@@ -7,5 +7,6 @@ public enum ShortCutDirection
 	Up,
 	Right,
 	Down,
-	Left
+	Left,
+	Invalid = None
 }

@@ -102,7 +102,7 @@ public class SkillUIController : MonoBehaviour, IBackUI {
             }
             if (data.roleSkillDatas[i].SkillType 
                 == SkillTableType.active && 
-                data.roleSkillDatas[i].Target==SkillTargetType.enemy)
+                data.roleSkillDatas[i].Target==SkillTargetType.STT_TO_ENEMY)
             {
                 AddSkillItem(data.roleSkillDatas[i], data.MP, i);
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Reflection.Emit;
 
 /// <summary>
 /// Shows one quest stage entry: name, level requirement, and clear, perfect and new flags.

@@ -1,4 +1,3 @@
-using ItemData;
 
 public class ExploreExpCoin
 {

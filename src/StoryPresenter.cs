@@ -89,10 +89,7 @@ public class StoryPresenter : MonoBehaviour
 		}
 	}
 	
-	/// <summary>
-	/// Unity only calls a method named OnDestroy, so this one is not run by the engine as spelled.
-	/// </summary>
-	void OnDestory()
+	void OnDestroy()
 	{
 		view.OnClickView -= PlayStory;
 	}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 /// <summary>
 /// Popup for a quick-clear result; it can repeat the clear and then refreshes itself in place.
 /// </summary>

@@ -72,7 +72,7 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 	#region INTERFACE (COPY)
 	public TextAsset GetSceneEventData()
 	{
-		if (MapPlayCommonDefine.StaticDatas.playState == PlayState.PlayingStory)
+		if (MapPlayCommonDefine.StaticDatas.playState == MapPlayCommonDefine.MapPlayState.Normal)
 			return sceneEventData;
 		
 		return null;
@@ -320,7 +320,7 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 		}
 		else // == 1
 		{
-			lStageLevel = DataStore.player.Level + MapPlayCommonDefine.StaticDatas.questStageData.LevelNum;
+			lStageLevel = (int)DataStore.player.Level + MapPlayCommonDefine.StaticDatas.questStageData.LevelNum;
 		}
 
 		return lStageLevel;
@@ -648,7 +648,7 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 		LoadEventEnemy();
 		// Treasures are placed only in story play, which is the same condition GetSceneEventData
 		// uses.
-		if (MapPlayCommonDefine.StaticDatas.playState == PlayState.PlayingStory)
+		if (MapPlayCommonDefine.StaticDatas.playState == MapPlayCommonDefine.MapPlayState.Normal)
 			LoadTreasure();
 	}
 
@@ -874,11 +874,11 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 			switch (itemdata.Category)
 			{
 				case (int)ItemCategory.ITEM: ItemInfoTabData itemInfoTab = DataStore.GetItemInfoTabData(lItemId);
-					if (itemInfoTab != null && itemInfoTab.Function == (int)ItemFunctionType.ENERGY_CRACK_GET) // 에너지 파편의 경우
+					if (itemInfoTab != null && itemInfoTab.Function == (int)ItemEffectType.IET_ADD_EXPLORE_PT) // 에너지 파편의 경우
 					{
 						// For energy-fragment items, the amount comes from the second value of the
 						// item's info row and not from the default of 1.
-						lItem.Num = itemInfoTab.Values[1];
+						lItem.Num = (int)itemInfoTab.Values[1];
 					}
 					break;
 				case (int)ItemCategory.CHEST:

@@ -7,5 +7,6 @@ public enum TransportType
 	Start,
 	End,
 	Transport,
-	TransToMap
+	TransToMap,
+	NO = None
 }

@@ -5,5 +5,6 @@ public enum TreasureKind
 {
 	Regular,
 	Rare,
-	NpcGet
+	NpcGet,
+	Normal = Regular
 }

@@ -59,7 +59,7 @@ public class TrialRankPresenter
 		}
 
 	}
-	void ViewMember(string accountID, string playerName, int[] fightPoint)
+	public static void ViewMember(string accountID, string playerName, int[] fightPoint)
 	{
 		ServerProxy.getPVPPlayerTeamInfo(accountID, 
 			(Result result, object data)=>{

@@ -266,7 +266,7 @@ public class TrialSelectView : MonoBehaviour {
                     BattleController.arKey = randomKey;
                 }
 
-                BattleController.enterTrialBattle();
+                BattleController.enterTrialBattle(null);
             }
             else if (result != Result.ERR_HANDLED)
             {

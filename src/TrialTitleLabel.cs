@@ -17,7 +17,7 @@ public class TrialTitleLabel : MonoBehaviour {
         {
             string title = GlobalString.getString(TrialTitle);
             string level = GlobalString.getString(TrialLevel);
-            trialLabel.text = string.Format(GlobalString.getString(GlobalString.TrialPvpTitle), title, level);
+            trialLabel.text = string.Format(GlobalString.TrialPvpTitle, title, level);
         }
     }
 

@@ -175,6 +175,16 @@ public static class Util
 		return list == null ? null : (List<T>)convertObject(list, typeof(List<T>));
 	}
 
+	// 辞書をリストにする: T が KeyValuePair なら組, それ以外は値.
+	public static List<T> toList<T>(this IDictionary dictionary)
+	{
+		var result = new List<T>();
+		foreach (DictionaryEntry entry in dictionary) {
+			result.Add(entry.Value is T ? (T)entry.Value : (T)Activator.CreateInstance(typeof(T), entry.Key, entry.Value));
+		}
+		return result;
+	}
+
 	public static Dictionary<K, V> toDictionary<K, V>(this Dictionary<string, object> json)
 	{
 		return json == null ? null : (Dictionary<K, V>)convertObject(json, typeof(Dictionary<K, V>));
@@ -228,6 +238,11 @@ public static class Util
 	}
 
 	public static T getComponent<T>(this GameObject obj) where T : Component
+	{
+		return obj == null ? null : obj.GetComponent<T>();
+	}
+
+	public static T getComponent<T>(this Component obj) where T : Component
 	{
 		return obj == null ? null : obj.GetComponent<T>();
 	}

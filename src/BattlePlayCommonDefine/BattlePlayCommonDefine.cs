@@ -139,6 +139,7 @@ namespace BattlePlayCommonDefine
 		RAC_DEFENCE,
 		RAC_USE_ITEM,
 		RAC_USE_MERCENARY_SKILL,
+		RAC_STANDBY,
 		RAC_MAX
 	}
 }

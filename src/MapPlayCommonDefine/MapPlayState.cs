@@ -6,6 +6,8 @@ namespace MapPlayCommonDefine
 	public enum MapPlayState
 	{
 		None,
-		Play
+		Play,
+		Start,	// entered afresh: the map starts at its start block
+		Normal = Start
 	}
 }

@@ -9,6 +9,7 @@ namespace MapPlayCommonDefine
 		MD_RIGHT,
 		MD_DOWN,
 		MD_LEFT,
-		MD_MAX
+		MD_MAX,
+		MD_BOTTOM = MD_UP	// the lowest direction, where loops over all four stop
 	}
 }

@@ -70,6 +70,8 @@ public class GameServer : IDisposable
 	public PlayerState State { get; private set; }
 	public Content Content { get; private set; }
 
+	/// <summary>Every endpoint; a test may replace one to answer as a failing server would.</summary>
+	public Routes Routes { get { return routes; } }
 	private readonly Routes routes = new Routes();
 	private HttpListener listener;
 

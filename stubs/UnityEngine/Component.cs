@@ -6,7 +6,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal bool awoken, enabledCalled, started;
-		internal Action updateCall, lateUpdateCall;
+		internal Action updateCall, lateUpdateCall, fixedUpdateCall;
 		internal bool callsResolved;
 
 		public GameObject gameObject { get; internal set; }

@@ -40,6 +40,8 @@ namespace UnityEngine
 			if (update != null && update.GetParameters().Length == 0) c.updateCall = (Action)Delegate.CreateDelegate(typeof(Action), c, update);
 			var late = FindMessage(c.GetType(), "LateUpdate");
 			if (late != null && late.GetParameters().Length == 0) c.lateUpdateCall = (Action)Delegate.CreateDelegate(typeof(Action), c, late);
+			var fixedUpdate = FindMessage(c.GetType(), "FixedUpdate");
+			if (fixedUpdate != null && fixedUpdate.GetParameters().Length == 0) c.fixedUpdateCall = (Action)Delegate.CreateDelegate(typeof(Action), c, fixedUpdate);
 		}
 
 		public static void Added(Component c)

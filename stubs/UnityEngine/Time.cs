@@ -16,6 +16,16 @@ namespace UnityEngine
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		static float levelLoadTime;
+		public static float fixedTime { get; private set; }
+
+		/// <summary>Whether another fixed step fits in the game time so far; takes it if so.</summary>
+		internal static bool NextFixedStep()
+		{
+			if (fixedDeltaTime <= 0f || fixedTime + fixedDeltaTime > time) return false;
+			if (time - fixedTime > maximumDeltaTime) fixedTime = time - maximumDeltaTime;
+			fixedTime += fixedDeltaTime;
+			return true;
+		}
 
 		internal static void Advance(float step)
 		{
@@ -30,7 +40,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = fixedTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;

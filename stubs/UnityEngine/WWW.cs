@@ -90,6 +90,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone && body != null ? body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public int bytesDownloaded { get { return bytes.Length; } }
+		public int size { get { return bytes.Length; } }
 
 		public Texture2D texture
 		{
@@ -100,6 +101,8 @@ namespace UnityEngine
 				return texture;
 			}
 		}
+
+		public Texture2D textureNonReadable { get { return texture; } }
 
 		public AudioClip audioClip { get { return GetAudioClip(false); } }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Keys of GachaInfoTab: the gacha machines the server describes.
+/// </summary>
+public enum GachaKindType
+{
+	MainGachaMachine = 1,
+}

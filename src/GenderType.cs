@@ -1,0 +1,7 @@
+/// <summary>
+/// PlayerInfo.Gender as ChooseRole sends it.
+/// </summary>
+public enum GenderType
+{
+	MALE = 1
+}
