@@ -52,6 +52,7 @@ public sealed class Harness : IDisposable
 	{
 		var game = new Harness("new-device-" + Guid.NewGuid().ToString("N"), false);
 		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
+		game.Run(0.5f);
 		game.Click("UI Root/Login/StartBtn", 0f);
 		game.RunUntilMain();
 		return game;

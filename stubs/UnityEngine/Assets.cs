@@ -211,7 +211,11 @@ namespace UnityEngine
 	/// <summary>Done at once: the bundle is read when it is created.</summary>
 	public sealed class AssetBundleCreateRequest : AsyncOperation
 	{
-		internal AssetBundleCreateRequest(AssetBundle bundle) { assetBundle = bundle; isDone = true; }
+		// As in Unity, the bundle is ready a frame later, never within the call that asks for it.
+		readonly int readyFrame;
+		internal AssetBundleCreateRequest(AssetBundle bundle) { assetBundle = bundle; readyFrame = Time.frameCount + 1; }
+
+		public override bool isDone { get { return Time.frameCount >= readyFrame; } }
 
 		public AssetBundle assetBundle { get; private set; }
 	}

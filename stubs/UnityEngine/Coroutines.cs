@@ -19,7 +19,7 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; }
+		public virtual bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;

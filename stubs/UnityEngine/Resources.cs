@@ -2,7 +2,8 @@
 //   { "name": "...", "active": true, "layer": 5, "tag": "...",
 //     "components": [ "TypeName", { "type": "TypeName", "field": value, ... } ],
 //     "children": [ { "name": "...", ... } ] }
-// A field value may be a number, string, bool or enum name; [x,y,z] for a vector or colour; a path from the prefab's
+// A field value may be a number, string, bool or enum name; [x,y,z] for a vector or colour; the name of a blank
+// placeholder asset for a texture, sound or other asset; a path from the prefab's
 // root ("Panel/Label") or an inline child description for an object reference; a count for a list or array of
 // objects (that many blank children "0", "1", ... under a child named after the field); or an array of those.
 // Every serialized field (public, or [SerializeField]) still empty after that is filled as the engine's
@@ -224,6 +225,9 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(type))
 			{
 				GameObject target;
+				// An asset (texture, sound, ...) named in a description is a blank placeholder of that name.
+				if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) && value.ValueKind == JsonValueKind.String)
+					return Blank(type, value.GetString());
 				if (value.ValueKind == JsonValueKind.Object)
 				{
 					var fields = new List<KeyValuePair<Component, JsonElement>>();
