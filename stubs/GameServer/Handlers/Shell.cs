@@ -1,5 +1,6 @@
 // The start and the shell: login, game server select, /home, and MainUI's and the system menu's calls.
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServerStandIn;
@@ -14,6 +15,76 @@ public class Shell : Area
 		routes.Add("/mailbox", Mailbox);
 		routes.Add("/updateFightingPoints", UpdateFightingPoints);
 		routes.Add("/delPlayerAllGameDatas", DelPlayerAllGameDatas);
+		routes.Add("/newBie/ChooseRole", ChooseRole);
+		routes.Add("/newBie/ChooseName", ChooseName);
+		routes.Add("/newBie/finish", FinishChapter);
+	}
+
+	/// <summary>The tutorial's main chapters in order (eNewbieChapter; 8 is skipped), then 99, finished.</summary>
+	static readonly int[] chapters = { 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 99 };
+
+	static int NextChapter(int chapter)
+	{
+		int i = Array.IndexOf(chapters, chapter);
+		return i < 0 || i + 1 >= chapters.Length ? 99 : chapters[i + 1];
+	}
+
+	/// <summary>{gender: 1 male, 2 female} -> the captain card of that gender joins the team's first slot; the first battle is next.</summary>
+	static JsonObject ChooseRole(Request request)
+	{
+		int gender = (int)request.Body["gender"];
+		if (gender != 1 && gender != 2 || (int)request.Player.Info["newbie"] != 2)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var cards = request.Player.Table(DataType.CARD_LIST);
+		int serial = cards.Count + 1;
+		var card = new JsonObject { ["Serial"] = serial, ["ID"] = gender == 1 ? 1014003 : 1014004, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) };
+		var team = request.Player.Info["Team"].DeepClone().AsArray();
+		team[0] = serial;
+		return new JsonObject { ["data"] = new JsonArray(request.Player.Append(DataType.CARD_LIST, card),
+			request.Player.UpdateInfo(new JsonObject { ["Gender"] = gender, ["Team"] = team, ["newbie"] = NextChapter(2) })) };
+	}
+
+	/// <summary>{name, reset}: the tutorial's name entry (reset false) moves on to the next chapter; a rename (reset true) only renames.</summary>
+	static JsonObject ChooseName(Request request)
+	{
+		string name = ((string)request.Body["name"] ?? "").Trim();
+		if (name.Length == 0)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var fields = new JsonObject { ["Name"] = name };
+		int newbie = (int)request.Player.Info["newbie"];
+		if (request.Body["reset"]?.GetValue<bool>() != true && newbie == 4)
+			fields["newbie"] = NextChapter(newbie);
+		return new JsonObject { ["data"] = new JsonArray(request.Player.UpdateInfo(fields)) };
+	}
+
+	/// <summary>
+	/// {step}: an optional chapter (in ignoreNewbieSteps: PvP, trial) is done, or else the current main chapter;
+	/// -> gotItems, the seed's "newbieRewards" for that step, added to the player's items.
+	/// </summary>
+	static JsonObject FinishChapter(Request request)
+	{
+		int step = (int)request.Body["step"];
+		var player = request.Player;
+		var ignored = (player.Info["ignoreNewbieSteps"] ?? new JsonArray()).AsArray();
+		var blocks = new JsonArray();
+		var optional = ignored.FirstOrDefault(n => (int)n == step);
+		if (optional != null)
+		{
+			var rest = new JsonArray(ignored.Where(n => (int)n != step).Select(n => (JsonNode)(int)n).ToArray());
+			blocks.Add(player.UpdateInfo(new JsonObject { ["ignoreNewbieSteps"] = rest }));
+		}
+		else
+		{
+			blocks.Add(player.UpdateInfo(new JsonObject { ["newbie"] = NextChapter((int)player.Info["newbie"]) }));
+		}
+		var got = (request.State.Seed["newbieRewards"]?[step.ToString()] ?? new JsonArray()).DeepClone().AsArray();
+		var items = player.Table(DataType.ITEM_LIST);
+		foreach (var item in got)
+		{
+			int serial = items.Select(pair => (int)pair.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
+			blocks.Add(player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = (int)item["ID"], ["Num"] = (int)item["Num"] }));
+		}
+		return new JsonObject { ["gotItems"] = got, ["data"] = blocks };
 	}
 
 	/// <summary>{loginType, token, rawId, device} -> sessionID, serverList; a new token makes a new player.</summary>
