@@ -18,6 +18,49 @@ public class Shell : Area
 		routes.Add("/newBie/ChooseRole", ChooseRole);
 		routes.Add("/newBie/ChooseName", ChooseName);
 		routes.Add("/newBie/finish", FinishChapter);
+		routes.Add("/achievement/mission", Mission);
+		routes.Add("/achievement/progress", Achievement);
+	}
+
+	/// <summary>No body: the player's MissionReward and ProgressReward. {missionId}: claims a daily mission.</summary>
+	static JsonObject Mission(Request request)
+	{
+		if (request.Body["missionId"] == null)
+			return new JsonObject { ["data"] = new JsonArray(request.Player.UpdateInfo(new JsonObject {
+				["MissionReward"] = request.Player.Info["MissionReward"]?.DeepClone() ?? new JsonObject(),
+				["ProgressReward"] = request.Player.Info["ProgressReward"]?.DeepClone() ?? new JsonObject() })) };
+		return Claim(request, "MissionReward", (int)request.Body["missionId"]);
+	}
+
+	/// <summary>{achievementId}: claims an achievement.</summary>
+	static JsonObject Achievement(Request request)
+	{
+		return Claim(request, "ProgressReward", (int)request.Body["achievementId"]);
+	}
+
+	/// <summary>
+	/// A questdata row whose Count reached its Value and not yet claimed: marks it Got and gives its RewardEXP and
+	/// Amount of RewardID; else ERR_INVALID_REQUEST.
+	/// </summary>
+	static JsonObject Claim(Request request, string list, int id)
+	{
+		var row = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(request.Server.Content.Root, "questdata.json")))[id.ToString()];
+		var units = (request.Player.Info[list] ?? new JsonObject()).DeepClone().AsObject();
+		var unit = units[id.ToString()];
+		if (row == null || unit == null || (bool)unit["Got"] || (int)unit["Count"] < (int)row["Value"])
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		unit["Got"] = true;
+		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { [list] = units, ["Exp"] = (int)request.Player.Info["Exp"] + (int)row["RewardEXP"] }));
+		if ((int)row["Amount"] > 0)
+			blocks.Add(AddItem(request.Player, (int)row["RewardID"], (int)row["Amount"]));
+		return new JsonObject { ["data"] = blocks };
+	}
+
+	static JsonObject AddItem(Player player, int id, int num)
+	{
+		var items = player.Table(DataType.ITEM_LIST);
+		int serial = items.Select(pair => (int)pair.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
+		return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = id, ["Num"] = num });
 	}
 
 	/// <summary>The tutorial's main chapters in order (eNewbieChapter; 8 is skipped), then 99, finished.</summary>
@@ -78,12 +121,8 @@ public class Shell : Area
 			blocks.Add(player.UpdateInfo(new JsonObject { ["newbie"] = NextChapter((int)player.Info["newbie"]) }));
 		}
 		var got = (request.State.Seed["newbieRewards"]?[step.ToString()] ?? new JsonArray()).DeepClone().AsArray();
-		var items = player.Table(DataType.ITEM_LIST);
 		foreach (var item in got)
-		{
-			int serial = items.Select(pair => (int)pair.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
-			blocks.Add(player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = (int)item["ID"], ["Num"] = (int)item["Num"] }));
-		}
+			blocks.Add(AddItem(player, (int)item["ID"], (int)item["Num"]));
 		return new JsonObject { ["gotItems"] = got, ["data"] = blocks };
 	}
 

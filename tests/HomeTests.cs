@@ -1,0 +1,43 @@
+// Job 4, the Home page: the everyday missions and their badge (EverydayMissionView, UpdateManager, RemindManager).
+using System.Linq;
+using Xunit;
+
+public class HomeTests
+{
+	const string Rows = "EverydayMissionView(Clone)/ScrollView/Grid/";
+
+	[Fact]
+	public void TheMissionButtonListsTheMissionsAndClaimingOneGivesItsReward()
+	{
+		using var game = Harness.Start();
+		Assert.NotNull(game.Find("HomeUI(Clone)/missionBtn/missionRemind"));
+		game.Click("HomeUI(Clone)/missionBtn", 2f);
+		Assert.Contains("labelTitle  \"" + GlobalString.Text_EverydayMission + "\"", game.Screen);
+		Assert.Contains(Rows + "0/NameLbl  \"Recruit 1 sailor(s)\"", game.Screen);
+		Assert.Contains(Rows + "0/RewardLbl  \"EXP 10  Stamina Potion x1\"", game.Screen);
+		Assert.DoesNotContain("Clear 10 stage(s)", game.Screen);
+		game.Click(Rows + "0/GetBtn", 2f);
+		var player = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
+		Assert.True((bool)player.Info["MissionReward"]["1"]["Got"]);
+		Assert.Equal(130, (int)player.Info["Exp"]);
+		Assert.Equal(2, player.Data["items"].AsObject().Count);
+		Assert.Contains(Rows + "2/DoneLbl  \"" + GlobalString.Text_Done + "\"", game.Screen);
+		Assert.Contains("ExpLbl  \"130/300\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AClaimedAchievementGivesWayToTheNextOfItsChainAndTheBadgeGoesWhenNothingIsLeft()
+	{
+		using var game = Harness.Start();
+		game.Click("HomeUI(Clone)/missionBtn", 2f);
+		game.Click(Rows + "1/GetBtn", 2f);
+		Assert.Contains("NameLbl  \"Reach level 10\"", game.Screen);
+		Assert.Contains("ProgressLbl  \"0/10\"", game.Screen);
+		Assert.True(RemindManager.instance.CheckEverydayMissionRemind());
+		game.Click(Rows + "0/GetBtn", 2f);
+		Assert.False(RemindManager.instance.CheckEverydayMissionRemind());
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Null(game.Find("HomeUI(Clone)/missionBtn/missionRemind"));
+	}
+}
