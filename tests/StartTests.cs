@@ -27,6 +27,7 @@ public class StartTests
 		Assert.Contains("\"Captain Test\"", screen);
 		Assert.Contains("\"12345\"", screen);
 		Assert.Equal(DataStore.GetConstantTabData(55), DataStore.serverConfig.ApRecoverTime);
+		game.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -67,8 +68,7 @@ public class StartTests
 	{
 		using var game = Harness.Start();
 		game.Server.State.Sessions.Clear();
-		ServerProxy.mailbox((result, mails) => { });
-		game.Run(1f);
+		game.Click("buttonMail");
 		Assert.Contains(StaticString.InvalidSessionMessage, game.Screen);
 		game.Click("SimpleMsgBox/OkBtn", 0f);
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Login" && DataStore.session.sid == null), game.Screen);
