@@ -1,0 +1,38 @@
+// Job 3, the Main shell (MainUI, View, ViewManager) and job 6, the system menu's screens.
+using UnityEngine;
+using Xunit;
+
+public class MainShellTests
+{
+	[Fact]
+	public void TheMenuOpensItsScreensUnderTheTitleBarAndBackReturnsThroughThemToHome()
+	{
+		using var game = Harness.Start();
+		game.Click("SmallBtnGroupR/buttonMessage", 2f);
+		Assert.Contains("labelTitle  \"" + GlobalString.Text_SystemMenu + "\"", game.Screen);
+		game.Click("MenuUI(Clone)/Grid/thankListBtn", 2f);
+		Assert.Contains("labelTitle  \"" + GlobalString.Text_ThankList + "\"", game.Screen);
+		Assert.Contains("ContentLbl  \"Thank you for sailing with us!", game.Screen);
+		Assert.Null(game.Find("MenuUI(Clone)/Grid/thankListBtn"));
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.NotNull(game.Find("MenuUI(Clone)/Grid/thankListBtn"));
+		Assert.Equal(2, ViewManager.instance.Count);
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Null(game.Find("MenuUI(Clone)"));
+		Assert.NotNull(game.Find("HomeUI(Clone)/missionBtn"));
+		Assert.Equal(1, ViewManager.instance.Count);
+		Assert.Equal(800f, MainUI.instance.backTitleRoot.transform.localPosition.y);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void EscapeOnHomeAsksToQuitAndOkQuits()
+	{
+		using var game = Harness.Start();
+		Input.PressKey(KeyCode.Escape);
+		game.Run(0.5f);
+		Assert.Contains(GlobalString.AskQuitGame, game.Screen);
+		game.Click("SimpleMsgBox/OkBtn", 0.5f);
+		Assert.True(EngineLoop.QuitRequested);
+	}
+}
