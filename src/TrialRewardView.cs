@@ -61,6 +61,7 @@ public class TrialRewardView : MonoBehaviour {
         }
 
         instance = this;
+        UIEventListener.Get(OkBtn).onClick += g => Destroy(gameObject);
         OkBtn.SetActive(false);
         // The reward item is read once here; Start and OpenTreasureBox look it up by this id.
         RewardID = DataStore.player.InfiniteBattleExtraReward.item;
