@@ -39,10 +39,11 @@ public sealed class Harness : IDisposable
 		return new Harness(deviceId, loggedInBefore, dataDir);
 	}
 
-	/// <summary>The finished-tutorial player, logged in, on the Main scene's Home page.</summary>
-	public static Harness Start()
+	/// <summary>The finished-tutorial player, logged in, on the Main scene's Home page; setUp may change its server state first.</summary>
+	public static Harness Start(Action<Player> setUp = null)
 	{
 		var game = new Harness(FinishedPlayerDevice, true);
+		if (setUp != null) setUp(game.Server.State.Players[Login.hashAccountId(FinishedPlayerDevice)]);
 		game.RunUntilMain();
 		return game;
 	}

@@ -1,0 +1,196 @@
+// Jobs 38 and 39, the contest: the contest menu, the PvP arena and the trial tower; and the rules they rest on.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class ContestTests
+{
+	/// <summary>The player at a level where both contests are open (ConstantTab 40 and 41).</summary>
+	static Harness StartContest(Action<Player> setUp = null)
+	{
+		return Harness.Start(player =>
+		{
+			player.Info["Level"] = 20;
+			if (setUp != null) setUp(player);
+		});
+	}
+
+	/// <summary>The row of a list (an active child of the object at listPath) that shows the text.</summary>
+	static GameObject Row(Harness game, string listPath, string text)
+	{
+		var list = game.Find(listPath);
+		Assert.True(list != null, "no " + listPath + " on the screen:\n" + game.Screen);
+		foreach (Transform row in list.transform)
+			if (row.gameObject.activeInHierarchy && row.GetComponentsInChildren<UILabel>().Any(label => label.text == text))
+				return row.gameObject;
+		throw new Xunit.Sdk.XunitException("no row showing " + text + " in " + listPath + ":\n" + game.Screen);
+	}
+
+	static void Click(Harness game, GameObject row, string child)
+	{
+		TextScreen.Click(row.transform.Find(child).gameObject);
+		game.Run(1f);
+	}
+
+	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+	[Fact]
+	public void TheContestMenuOpensTheArenaWithItsRanksReportsRewardsAndTeams()
+	{
+		using var game = StartContest();
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		var screen = game.Screen;
+		Assert.Contains("\"Tries left today: 5\"", screen);
+		Assert.Contains("RankTabTemplate(Clone)/RankLabel  \"Rank 12\"", screen);
+		Assert.True(screen.IndexOf("\"Red Beard\"") < screen.IndexOf("\"Sea Witch\"") && screen.IndexOf("\"Sea Witch\"") < screen.IndexOf("\"Old Salt\""), screen);
+
+		game.Click("PvpPanel(Clone)/ReportTab");
+		screen = game.Screen;
+		Assert.True(screen.IndexOf("Captain Test lost to Red Beard") < screen.IndexOf("Sea Witch lost to Captain Test"), screen);
+
+		game.Click("PvpPanel(Clone)/RewardBtn");
+		game.Click("PvpRewardPanel(Clone)/RankTab");
+		var reward = Row(game, "PvpRewardPanel(Clone)/RankTab/RankList", "Reach rank 100");
+		Click(game, reward, "GetRewardBtn");
+		Assert.Equal("Received", reward.transform.Find("GetRewardLabel").GetComponent<UILabel>().text);
+		Assert.Contains(100, game.Server.State.Players.Values.First().Info["GotRankPresents"].AsArray().Select(rank => (int)rank));
+		Assert.Equal(2, DataStore.player.GetItemNum(10201001));
+		game.Click("PvpRewardPanel(Clone)/CloseBtn");
+		game.Click("PvpPanel(Clone)/RankTab");
+
+		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Red Beard"), "ViewTeamBtn");
+		screen = game.Screen;
+		Assert.Contains("Members/memberObjects/1/MemberName  \"Deckhand\"", screen);
+		Assert.Contains("PvpMemberPanel(Clone)/BattlePowerLabel  \"Power 1460\"", screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheTrialTowerClearsKnownFloorsAtOnceOpensItsBonusChestSellsBuffsAndRanks()
+	{
+		using var game = StartContest();
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		Assert.Contains("\"Today's tier: B\"", game.Screen);
+		Assert.Contains("\"Tries left today: 3\"", game.Screen);
+
+		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		Assert.Contains("LevelLable  \"Floor 1\nCleared at once\"", game.Screen);
+		game.Click("TrialSelectPanel(Clone)/Easy/StartBtn");
+		Assert.Contains("TrialVictory/CrystalAmountLabel  \"10\"", game.Screen);
+		game.Click("TrialVictory/OkBtn");
+		game.Click("TrialSelectPanel(Clone)/Normal/StartBtn");
+		Assert.Contains("CrystalCountLabel  \"Crystals: 30\"", game.Screen);
+		game.Click("TrialVictory/OkBtn");
+		game.Click("TrialRewardPanel(Clone)/Box1/treasureCollider", 3f);
+		Assert.Contains("GetItemLabel  \"Got Stamina Potion x1\"", game.Screen);
+		game.Click("TrialRewardPanel(Clone)/OkBtn");
+		Assert.Null(game.Find("TrialRewardPanel(Clone)"));
+
+		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
+		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Strength"), "Background");
+		Assert.Contains("TrialBuffPanel(Clone)/StrLabel  \"+5%\"", game.Screen);
+		Assert.Contains("TrialBuffPanel(Clone)/CrystalLabel  \"Crystals: 15\"", game.Screen);
+		game.Click("TrialBuffPanel(Clone)/CloseBtn");
+		Assert.Contains("STRLabel  \"STR +5%\"", game.Screen);
+
+		game.Click("UI Root/MainUI/backBtn");
+		game.Click("TrialMainPanel(Clone)/RankBtn", 2f);
+		game.Click("TrialRankPanel(Clone)/TabB");
+		var self = Row(game, "TrialRankPanel(Clone)/grid", "Captain Test");
+		Assert.Equal("No.2", self.transform.Find("RankLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Floor 2", self.transform.Find("FloorLabel").GetComponent<UILabel>().text);
+		Click(game, Row(game, "TrialRankPanel(Clone)/grid", "Red Beard"), "ViewPartyBtn");
+		Assert.Contains("Members/PlayerLabel  \"Red Beard\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void EachContestStaysLockedBelowItsLevel()
+	{
+		using var game = Harness.Start(player => player.Info["Level"] = 15);
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn");
+		Assert.Contains("CentralMsg(Clone)/mMsgLbl  \"Opens at level 20.\"", game.Screen);
+		Assert.Null(game.Find("TrialMainPanel(Clone)"));
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		Assert.NotNull(game.Find("PvpPanel(Clone)"));
+		Assert.Null(game.Find("ContestPanel(Clone)/TrialBtn"));
+	}
+
+	[Fact]
+	public void TheArenaClosesOnSundayEveningAndItsCountdownCountsToThatHour()
+	{
+		using var game = StartContest();
+		// Sunday 2024-01-07 21:00 UTC: past ConstantTab 86 (Sunday) at 87 (20:00).
+		DataStore.serverTime = new DateTimeOffset(2024, 1, 7, 21, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+		game.Click("UI Root/MainUI/Contest", 2f);
+		Assert.Contains("PvPCountDownLbl  \"Arena reset in 6d 22h\"", game.Screen);
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		Assert.Contains("StopPvpBoard/StopPvpLabel", game.Screen);
+		Assert.Null(game.Find("RankTabTemplate(Clone)"));
+		game.Click("PvpPanel(Clone)/ReportTab");
+		Assert.Null(game.Find("StopPvpBoard"));
+	}
+
+	[Fact]
+	public void ArenaRewardsFollowTheFinalRankBandTodaysScoreAndTheRanksReached()
+	{
+		using var game = StartContest(player => { player.Info["Score"] = 60; player.Info["scoreUpdateTime"] = Now; });
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		game.Click("PvpPanel(Clone)/RewardBtn");
+		Func<GameObject, bool> open = row => row.transform.Find("GetRewardBtn").GetComponent<Collider>().enabled;
+		Assert.True(open(Row(game, "ScoreList", "60 points today")));
+		Assert.False(open(Row(game, "ScoreList", "100 points today")));
+		Click(game, Row(game, "ScoreList", "20 points today"), "GetRewardBtn");
+		Assert.Equal("Received", Row(game, "ScoreList", "20 points today").transform.Find("GetRewardLabel").GetComponent<UILabel>().text);
+		Assert.Equal(6, DataStore.player.GetItemNum(10101001));
+
+		game.Click("PvpRewardPanel(Clone)/PrestigeTab");
+		Assert.Contains("\"[00FF00]2-10[-]\"", game.Screen);
+		Assert.Contains("\"11-50\"", game.Screen);
+		Assert.Contains("\"51 and below\"", game.Screen);
+
+		game.Click("PvpRewardPanel(Clone)/RankTab");
+		Assert.False(open(Row(game, "RankList", "Reach rank 500")));
+		Assert.True(open(Row(game, "RankList", "Reach rank 100")));
+		Assert.False(open(Row(game, "RankList", "Reach rank 10")));
+	}
+
+	[Fact]
+	public void TheTrialTowerDoesNotStartWithoutATryLeftToday()
+	{
+		using var game = StartContest(player =>
+		{
+			player.Info["InfiniteBattleRemainContines"] = 0;
+			player.Info["InfiniteBattleRemainContinesUpdateTime"] = Now;
+		});
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		Assert.Contains("\"Tries left today: 0\"", game.Screen);
+		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		Assert.Contains("mMsgLbl  \"No tries left today.\"", game.Screen);
+		Assert.Null(game.Find("TrialSelectPanel(Clone)"));
+	}
+
+	[Fact]
+	public void TrialBuffsCostTheirCrystalsAndAreRefusedWithoutEnough()
+	{
+		using var game = StartContest(player => { player.Info["Crystal"] = 12; player.Info["CrystalUpdateTime"] = Now; });
+		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
+		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Strength"), "Background");
+		Assert.Contains("mMsgLbl  \"Not enough crystals.\"", game.Screen);
+		Assert.Null(game.Server.State.Players.Values.First().Info["InfiniteBattleBuffEffect"]);
+		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Vitality"), "Background");
+		Assert.Contains("TrialBuffPanel(Clone)/CrystalLabel  \"Crystals: 2\"", game.Screen);
+		Assert.Contains("TrialBuffPanel(Clone)/HpLabel  \"+5%\"", game.Screen);
+	}
+}
