@@ -41,7 +41,7 @@ public class ContestTests
 	public void TheContestMenuOpensTheArenaWithItsRanksReportsRewardsAndTeams()
 	{
 		using var game = StartContest();
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		var screen = game.Screen;
 		Assert.Contains("\"Tries left today: 5\"", screen);
@@ -73,7 +73,7 @@ public class ContestTests
 	public void TheTrialTowerClearsKnownFloorsAtOnceOpensItsBonusChestSellsBuffsAndRanks()
 	{
 		using var game = StartContest();
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		Assert.Contains("\"Today's tier: B\"", game.Screen);
 		Assert.Contains("\"Tries left today: 3\"", game.Screen);
@@ -98,7 +98,7 @@ public class ContestTests
 		game.Click("TrialBuffPanel(Clone)/CloseBtn");
 		Assert.Contains("STRLabel  \"STR +5%\"", game.Screen);
 
-		game.Click("UI Root/MainUI/backBtn");
+		game.Click("MainUI/backTitleRoot/backBtn");
 		game.Click("TrialMainPanel(Clone)/RankBtn", 2f);
 		game.Click("TrialRankPanel(Clone)/TabB");
 		var self = Row(game, "TrialRankPanel(Clone)/grid", "Captain Test");
@@ -113,9 +113,9 @@ public class ContestTests
 	public void EachContestStaysLockedBelowItsLevel()
 	{
 		using var game = Harness.Start(player => player.Info["Level"] = 15);
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn");
-		Assert.Contains("CentralMsg(Clone)/mMsgLbl  \"Opens at level 20.\"", game.Screen);
+		Assert.Contains("mMsgLbl  \"Opens at level 20.\"", game.Screen);
 		Assert.Null(game.Find("TrialMainPanel(Clone)"));
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		Assert.NotNull(game.Find("PvpPanel(Clone)"));
@@ -128,7 +128,7 @@ public class ContestTests
 		using var game = StartContest();
 		// Sunday 2024-01-07 21:00 UTC: past ConstantTab 86 (Sunday) at 87 (20:00).
 		DataStore.serverTime = new DateTimeOffset(2024, 1, 7, 21, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		Assert.Contains("PvPCountDownLbl  \"Arena reset in 6d 22h\"", game.Screen);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		Assert.Contains("StopPvpBoard/StopPvpLabel", game.Screen);
@@ -141,7 +141,7 @@ public class ContestTests
 	public void ArenaRewardsFollowTheFinalRankBandTodaysScoreAndTheRanksReached()
 	{
 		using var game = StartContest(player => { player.Info["Score"] = 60; player.Info["scoreUpdateTime"] = Now; });
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		game.Click("PvpPanel(Clone)/RewardBtn");
 		Func<GameObject, bool> open = row => row.transform.Find("GetRewardBtn").GetComponent<Collider>().enabled;
@@ -170,7 +170,7 @@ public class ContestTests
 			player.Info["InfiniteBattleRemainContines"] = 0;
 			player.Info["InfiniteBattleRemainContinesUpdateTime"] = Now;
 		});
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		Assert.Contains("\"Tries left today: 0\"", game.Screen);
 		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
@@ -182,7 +182,7 @@ public class ContestTests
 	public void TrialBuffsCostTheirCrystalsAndAreRefusedWithoutEnough()
 	{
 		using var game = StartContest(player => { player.Info["Crystal"] = 12; player.Info["CrystalUpdateTime"] = Now; });
-		game.Click("UI Root/MainUI/Contest", 2f);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
 		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
