@@ -157,6 +157,9 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
     {
         BelowCenterOnChild.onFinished = new SpringPanel.OnFinished(Instance.DoDragAct);
         UpperCenterOnChild.onFinished = new SpringPanel.OnFinished(Instance.UpperCenterFinished);
+        // The pages are built after the pager's Start, so centring once now loads the first page
+        // (or the PrePageKind page) through DoDragAct.
+        BelowCenterOnChild.Recenter();
     }
 
     public static void CreateSpecialMeet()

@@ -56,12 +56,13 @@ public class MailBoxPresenter
     {
         MailChild child = obj.GetComponent<MailChild>();
         child.Index = index;
-        if (index >= mails.Count)
+        // The wrap content shows or hides the pooled rows by position, so a row past the last mail
+        // is emptied rather than hidden.
+        foreach (Transform part in obj.transform)
         {
-            NGUITools.SetActive(obj, false);
-            return;
+            NGUITools.SetActive(part.gameObject, index < mails.Count);
         }
-        NGUITools.SetActive(obj, true);
+        if (index >= mails.Count) return;
 
         MailInfo mail = mails[index];
         child.TitleLbl.text = mail.Title;

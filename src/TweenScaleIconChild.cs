@@ -16,7 +16,12 @@ public class TweenScaleIconChild : MonoBehaviour
 
     public Action<int> SelectAct;
 
-    void OnClick()
+    void Awake()
+    {
+        UIEventListener.Get(gameObject).onClick = DoSelect;
+    }
+
+    private void DoSelect(GameObject obj)
     {
         if (SelectAct != null) SelectAct(ID);
     }

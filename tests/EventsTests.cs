@@ -1,0 +1,154 @@
+// Job 11, the events screen (every page from the Main scene's events button), and the event rules it rests on.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+public class EventsTests
+{
+	internal static JsonObject Info(Harness game) { return game.Server.State.Sessions.Values.First().Info; }
+
+	static Harness OpenEvents()
+	{
+		var game = Harness.Start();
+		game.Click("FuncBtns/Activity", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Below/Grid/0/0/TitleLbl")), game.Screen);
+		return game;
+	}
+
+	/// <summary>Clicks the strip's icon of the event named so and waits for its page.</summary>
+	static string Page(Harness game, string name)
+	{
+		var line = game.Screen.Split('\n').First(l => l.EndsWith("/IconLbl  \"" + name + "\""));
+		var icon = line.Substring(0, line.IndexOf("/IconLbl"));
+		var index = icon.Substring(icon.LastIndexOf('/') + 1);
+		game.Click(icon, 0f);
+		var page = "Below/Grid/" + index + "/" + index + "/";
+		Assert.True(game.RunUntil(() => game.Screen.Contains(page)), game.Screen);
+		game.Run(0.5f);
+		return page;
+	}
+
+	static string Line(Harness game, string path)
+	{
+		return game.Screen.Split('\n').FirstOrDefault(l => l.Split("  ")[0].EndsWith(path)) ?? "";
+	}
+
+	[Fact]
+	public void TheEventsButtonListsTheOpenEventsAndTheExchangePageTradesGemsForCoins()
+	{
+		using var game = OpenEvents();
+		var strip = string.Join(",", game.Screen.Split('\n').Where(l => l.Contains("/IconLbl")).Select(l => l.Split('"')[1]));
+		Assert.Equal("Month Card,Coin Exchange,Limited Sale,Charge Days,Charge Rewards,Daily Charge,Big Spender,Invite Friends,Login Bonus,Crew Meal,Gift Code", strip);
+		Assert.Contains("\"Month Card\"", Line(game, "0/0/TitleLbl"));
+
+		var page = Page(game, "Coin Exchange");
+		Assert.Contains("\"Exchanges left today: 3/3\"", Line(game, page + "DailyExchangeInfoLbl"));
+		Assert.Contains("\"10\"", Line(game, page + "CostLbl"));
+		game.Click(page + "ExchangeBtn");
+		Assert.Contains("\"Exchanges left today: 2/3\"", Line(game, page + "DailyExchangeInfoLbl"));
+		Assert.Contains("\"20\"", Line(game, page + "CostLbl"));
+		Assert.Equal(290, (int)Info(game)["StoreCoin"]);
+		Assert.Equal(12345 + 1400, (int)Info(game)["GameCoin"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ListPagesClaimWhatTheProgressReachesOnce()
+	{
+		using var game = OpenEvents();
+		var page = Page(game, "Charge Days");
+		Assert.Contains("\"Days so far: 3\"", Line(game, page + "DaysLbl"));
+		Assert.Contains("\"Claimed\"", Line(game, "Grid/1/Btn"));
+		Assert.False(game.Find(page + "Scroll/Grid/7/Btn").GetComponent<UIButton>().isEnabled);
+		game.Click(page + "Scroll/Grid/3/Btn");
+		game.Run(1f);
+		Assert.Contains("\"Claimed\"", Line(game, page + "Scroll/Grid/3/Btn"));
+		Assert.Equal(300 + 60, (int)Info(game)["StoreCoin"]);
+		Assert.Equal(new[] { 1, 3 }, Info(game)["AccumulationDays"]["201"]["GotRewards"].AsArray().Select(n => (int)n));
+
+		page = Page(game, "Limited Sale");
+		Assert.Contains("\"[ff0000]0/3[-]\"", Line(game, page + "Scroll/Grid/2/TargetNumLbl"));
+		Assert.False(game.Find(page + "Scroll/Grid/2/Btn").GetComponent<UIButton>().isEnabled);
+		game.Click(page + "Scroll/Grid/1/Btn");
+		game.Run(1f);
+		Assert.Contains("\"1 left\"", Line(game, page + "Scroll/Grid/1/NumInfoLbl"));
+		Assert.Equal(360 - 50, (int)Info(game)["StoreCoin"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AGiftCodeIsTakenOnceAndAWrongOrExpiredCodeSaysWhy()
+	{
+		using var game = OpenEvents();
+		var page = Page(game, "Gift Code");
+		game.Click(page + "SubmitBtn");
+		Assert.Equal(300, (int)Info(game)["StoreCoin"]);
+		foreach (var (code, message) in new[] { ("NOPE", "Wrong code."), ("SUMMER", "This code has expired."), ("CREW42", "This code was already used by someone else."),
+			("WELCOME", "Gift code accepted!"), ("WELCOME", "You already used this code.") })
+		{
+			game.Type(page + "GiftCode", code, 0.2f);
+			Assert.Contains("\"" + message + "\"", Line(game, "mMsgLbl"));
+			game.Run(3f);
+		}
+		Assert.Equal(400, (int)Info(game)["StoreCoin"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AnInviteCodeIsEnteredOnceThenItsRewardsAreTaken()
+	{
+		using var game = OpenEvents();
+		var page = Page(game, "Invite Friends");
+		Assert.Contains("\"captain-1\"", Line(game, page + "InviteCodeLbl"));
+		Assert.Contains("\"Enter a code\"", Line(game, "Grid/1/Btn"));
+		game.Click(page + "Scroll/Grid/1/Btn");
+		game.Type(page + "SubUI/CodeInput", "captain-1");
+		game.Click(page + "SubUI/OkBtn");
+		Assert.NotNull(game.Find(page + "SubUI"));
+		Assert.False((bool)Info(game)["EnterInviteCode"]);
+		game.Type(page + "SubUI/CodeInput", "captain-2");
+		game.Click(page + "SubUI/OkBtn");
+		Assert.Null(game.Find(page + "SubUI"));
+		Assert.Contains("\"Claim\"", Line(game, "Grid/1/Btn"));
+		Assert.Equal(1, (int)game.Server.State.Players.Values.First(p => (string)p.Info["accountID"] == "captain-2").Info["InviteCodeNum"]);
+		game.Click(page + "Scroll/Grid/1/Btn");
+		game.Click(page + "Scroll/Grid/2/Btn");
+		game.Run(1f);
+		Assert.Contains("\"Claimed\"", Line(game, "Grid/1/Btn"));
+		Assert.Contains("\"Claimed\"", Line(game, "Grid/2/Btn"));
+		Assert.False(game.Find(page + "Scroll/Grid/3/Btn").GetComponent<UIButton>().isEnabled);
+		Assert.Equal(350, (int)Info(game)["StoreCoin"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheCrewMealIsTakenOnceAServerDay()
+	{
+		using var game = OpenEvents();
+		var page = Page(game, "Crew Meal");
+		Assert.Contains("30 SP", Line(game, page + "ExplainLbl"));
+		game.Click(page + "OKBtn");
+		Assert.Equal(30, (int)Info(game)["BonusAP"]);
+		Assert.False(game.Find(page + "OKBtn").GetComponent<Collider>().enabled);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void RemindDotsShowWhereARewardCanBeTakenNow()
+	{
+		using var game = OpenEvents();
+		string Dots() => string.Join(",", game.Screen.Split('\n').Where(l => l.Contains("/RemindObj")).Select(l => l.Split("/Upper/Grid/")[1].Split('/')[0]));
+		// Month card (none held), charge days (3 days), charge rewards (600 charged), big spender (150 spent),
+		// invite (1 friend), login bonus (2 days), the meal; not the daily charge (nothing charged today).
+		Assert.Equal("0,3,4,6,7,8,9", Dots());
+		var page = Page(game, "Big Spender");
+		game.Click(page + "Scroll/Grid/100/Btn");
+		page = Page(game, "Crew Meal");
+		game.Click(page + "OKBtn");
+		Assert.Equal("0,3,4,7,8", Dots());
+		Assert.True(RemindManager.instance.CheckAllActivitiesRemind());
+		game.AssertNoExceptions();
+	}
+}

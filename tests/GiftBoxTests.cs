@@ -1,0 +1,29 @@
+// Job 14, the gift box from the Main scene's present button: today's login gift and the level gifts.
+using System.Linq;
+using Xunit;
+
+public class GiftBoxTests
+{
+	[Fact]
+	public void ThePresentButtonGivesTodaysLoginGiftAndTheReachedLevelGiftsOnce()
+	{
+		using var game = Harness.Start();
+		game.Click("buttonPresent", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Grid/0/Title  \"Today's gift\"")), game.Screen);
+		Assert.Contains("Grid/1/Title  \"Tomorrow's gift\"", game.Screen);
+		Assert.Contains("Grid/0/IconNum/0  \"1500\"", game.Screen);
+		game.Click("Grid/0/Btn");
+		Assert.Contains("Grid/0/Btn  \"Claimed\"", game.Screen);
+		Assert.Equal(12345 + 1500, (int)EventsTests.Info(game)["GameCoin"]);
+		Assert.Equal(3, (int)EventsTests.Info(game)["DailyReward"]["Day"]);
+		Assert.False(game.Find("Grid/1/Btn").GetComponent<UIButton>().isEnabled);
+
+		game.Click("TabLevel");
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Grid/1/Title  \"Level 10 gift\"")), game.Screen);
+		Assert.False(game.Find("Grid/1/Btn").GetComponent<UIButton>().isEnabled);
+		game.Click("Grid/0/Btn");
+		Assert.Contains("Grid/0/Btn  \"Claimed\"", game.Screen);
+		Assert.Equal(350, (int)EventsTests.Info(game)["StoreCoin"]);
+		game.AssertNoExceptions();
+	}
+}
