@@ -100,6 +100,7 @@ public class EventsTests
 	public void AnInviteCodeIsEnteredOnceThenItsRewardsAreTaken()
 	{
 		using var game = OpenEvents();
+		var friend = game.Server.State.Login("friend-device-token");
 		var page = Page(game, "Invite Friends");
 		Assert.Contains("\"captain-1\"", Line(game, page + "InviteCodeLbl"));
 		Assert.Contains("\"Enter a code\"", Line(game, "Grid/1/Btn"));
@@ -108,11 +109,11 @@ public class EventsTests
 		game.Click(page + "SubUI/OkBtn");
 		Assert.NotNull(game.Find(page + "SubUI"));
 		Assert.False((bool)Info(game)["EnterInviteCode"]);
-		game.Type(page + "SubUI/CodeInput", "captain-2");
+		game.Type(page + "SubUI/CodeInput", (string)friend.Info["accountID"]);
 		game.Click(page + "SubUI/OkBtn");
 		Assert.Null(game.Find(page + "SubUI"));
 		Assert.Contains("\"Claim\"", Line(game, "Grid/1/Btn"));
-		Assert.Equal(1, (int)game.Server.State.Players.Values.First(p => (string)p.Info["accountID"] == "captain-2").Info["InviteCodeNum"]);
+		Assert.Equal(1, (int)friend.Info["InviteCodeNum"]);
 		game.Click(page + "Scroll/Grid/1/Btn");
 		game.Click(page + "Scroll/Grid/2/Btn");
 		game.Run(1f);
