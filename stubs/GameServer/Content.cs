@@ -74,12 +74,14 @@ public class Content
 	}
 
 	// Asset types of a placeholder bundle by the path's folder, first match wins; "Sprite:_0" is a
-	// Sprite named after the path plus "_0" (card portraits are asked for as "<name>_0" and "<name>_2").
+	// Sprite named after the path plus "_0" (card portraits are asked for as "<name>_0" and "<name>_2");
+	// "GameObject@Characters/Role" is the prefab description Assets/Resources/Characters/Role.json.
 	private static readonly (string folder, string[] assets)[] families = {
 		("backgrounds/battle/", new[] { "Sprite", "Texture2D" }),
 		("backgrounds/", new[] { "Texture2D" }),
 		("cards/", new[] { "Texture2D", "Sprite:_0", "Sprite:_1", "Sprite:_2" }),
 		("characters/textures/", new[] { "Texture2D" }),
+		("characters/", new[] { "GameObject@Characters/Role" }),
 		("effects/soundwords/", new[] { "Sprite" }),
 		("icons/atlas/", new[] { "GameObject" }),
 		("icons/jumpreward/", new[] { "Sprite" }),
@@ -109,8 +111,11 @@ public class Content
 		var assets = new JsonArray();
 		foreach (var asset in families.First(family => path.StartsWith(family.folder)).assets)
 		{
-			var parts = asset.Split(':');
-			assets.Add(new JsonObject { ["name"] = name + (parts.Length > 1 ? parts[1] : ""), ["type"] = parts[0] });
+			var parts = asset.Split(':', '@');
+			var entry = new JsonObject { ["name"] = name + (asset.Contains(':') ? parts[1] : ""), ["type"] = parts[0] };
+			if (asset.Contains('@'))
+				entry["prefab"] = parts[1];
+			assets.Add(entry);
 		}
 		return Encoding.UTF8.GetBytes(new JsonObject { ["assets"] = assets }.ToJsonString());
 	}

@@ -177,7 +177,11 @@ namespace UnityEngine
 			switch (type)
 			{
 				case "GameObject":
-					return Resources.Load(entry.TryGetProperty("prefab", out value) ? value.GetString() : name, typeof(GameObject));
+					if (!entry.TryGetProperty("prefab", out value)) return Resources.Load(name, typeof(GameObject));
+					// A prefab description shared by many assets: each gets its own copy, named as the bundle names it.
+					var prefab = Resources.LoadUncached(value.GetString(), typeof(GameObject));
+					prefab.name = name;
+					return prefab;
 				case "TextAsset":
 					string text = !entry.TryGetProperty("text", out value) ? "" : value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
 					return new TextAsset(text) { name = name };

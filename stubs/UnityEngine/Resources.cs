@@ -58,7 +58,7 @@ namespace UnityEngine
 			return EngineLoop.ResourcesRoot == null ? null : Path.Combine(EngineLoop.ResourcesRoot, path + ".json");
 		}
 
-		static Object LoadUncached(string path, Type type)
+		internal static Object LoadUncached(string path, Type type)
 		{
 			string file = DescriptionFile(path);
 			string name = Path.GetFileName(path);

@@ -1,0 +1,138 @@
+// Map play: entering a stage (its enemies and chest items from the stage's table row), the items picked up
+// on the map, leaving a cleared stage with its rewards, and giving a stage up.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServerStandIn;
+
+public class Map : Area
+{
+	public override void Register(Routes routes)
+	{
+		routes.Add("/mapPlay/enterStage", EnterStage);
+		routes.Add("/mapPlay/updateItems", UpdateItems);
+		routes.Add("/mapPlay/exitStage", ExitStage);
+		routes.Add("/battlePlay/giveUp", GiveUp);
+	}
+
+	/// <summary>The stage's row of data/localization/en/StageDataTab.json, or null.</summary>
+	static JsonObject StageRow(Request request, int stageId)
+	{
+		var file = Path.Combine(request.Server.Content.Root, "localization", "en", "StageDataTab.json");
+		return JsonNode.Parse(File.ReadAllText(file))[stageId.ToString()] as JsonObject;
+	}
+
+	/// <summary>
+	/// {stageId, mercenaryAccount} -> EnterStageData: the table's enemy pools as the enemies the map
+	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items.
+	/// The stage is remembered until exitStage or giveUp.
+	/// </summary>
+	static JsonObject EnterStage(Request request)
+	{
+		int stageId = (int)request.Body["stageId"];
+		var row = StageRow(request, stageId);
+		if (row == null)
+			return GameServer.Reply(Result.ERR_NOT_FOUND);
+		int level = (int)(row["LevelNum"] ?? 1) + ((int)(row["LevelRule"] ?? 0) == 1 ? (int)request.Player.Info["Level"] : 0);
+		Func<JsonNode, JsonArray> enemies = pool => new JsonArray((pool as JsonArray ?? new JsonArray(pool?.DeepClone())).Where(e => e != null)
+			.Select(e => (JsonNode)new JsonObject { ["enemyID"] = e["ID"]?.DeepClone(), ["rewardID"] = e["RewardID"]?.DeepClone() ?? 0, ["giveMoney"] = 10 * level, ["giveExp"] = 5 * level }).ToArray());
+		Func<string, JsonArray> items = name => new JsonArray((row[name] as JsonArray ?? new JsonArray())
+			.Select(t => (JsonNode)new JsonObject { ["ID"] = t["ItemID"]?.DeepClone(), ["Num"] = 1 }).ToArray());
+		var data = new JsonObject {
+			["StageLV"] = level,
+			["EnemyList"] = enemies(row["Enemys"]),
+			["EnemyListFront"] = enemies(row["FrontEnemys"]),
+			["EnemyListBack"] = enemies(row["BackEnemys"]),
+			["BossList"] = enemies(row["Boss"]),
+			["RewardItems"] = new JsonArray(),
+			["MapNormalItems"] = items("Treasures"),
+			["MapRareItems"] = items("RareTreasures"),
+			["MapNPCItems"] = items("NpcTreasures"),
+			["launchFStageCards"] = new JsonArray(),
+			["hadInvitedAllay"] = false,
+		};
+		for (int i = 1; i <= 5; i++)
+		{
+			data["EnemyListElite" + i] = enemies((row["EliteEnemys"] as JsonArray)?.ElementAtOrDefault(i - 1));
+			data["EnemyListEvent" + i] = enemies((row["EventEnemys"] as JsonArray)?.ElementAtOrDefault(i - 1));
+		}
+		request.Player.Data["stage"] = stageId;
+		return new JsonObject { ["EnterStageData"] = data };
+	}
+
+	/// <summary>{addItems, delItems: [{item, amount}]}: the items picked up and used on the map; using more than is held is refused.</summary>
+	static JsonObject UpdateItems(Request request)
+	{
+		var items = request.Player.Table(DataType.ITEM_LIST);
+		Func<int, JsonObject> held = id => items.Select(p => p.Value.AsObject()).FirstOrDefault(i => (int)i["ID"] == id);
+		foreach (var del in request.Body["delItems"]?.AsArray() ?? new JsonArray())
+		{
+			var item = held((int)del["item"]);
+			if (item == null || (int)item["Num"] < (int)del["amount"])
+				return GameServer.Reply(Result.ERR_INCORRECT_DATA);
+		}
+		var blocks = new JsonArray();
+		foreach (var add in request.Body["addItems"]?.AsArray() ?? new JsonArray())
+		{
+			var item = held((int)add["item"]);
+			if (item == null)
+			{
+				int serial = items.Select(p => (int)p.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
+				blocks.Add(request.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = add["item"].DeepClone(), ["Num"] = add["amount"].DeepClone() }));
+			}
+			else
+				blocks.Add(request.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = item["Serial"].DeepClone(), ["Num"] = (int)item["Num"] + (int)add["amount"] }));
+		}
+		foreach (var del in request.Body["delItems"]?.AsArray() ?? new JsonArray())
+		{
+			var item = held((int)del["item"]);
+			int left = (int)item["Num"] - (int)del["amount"];
+			blocks.Add(left > 0 ? request.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = item["Serial"].DeepClone(), ["Num"] = left })
+			                    : request.Player.Remove(DataType.ITEM_LIST, (int)item["Serial"]));
+		}
+		return new JsonObject { ["data"] = blocks };
+	}
+
+	/// <summary>
+	/// {exp, coins, cards, clearStageRank, death} for the entered stage: the exp and coins are added, each
+	/// card joins the player's cards, the stage is cleared with its best rank -> exitStageAckData.
+	/// </summary>
+	static JsonObject ExitStage(Request request)
+	{
+		var stage = request.Player.Data["stage"];
+		if (stage == null)
+			return GameServer.Reply(Result.ERR_INCORRECT_DATA);
+		request.Player.Data.Remove("stage");
+		var body = request.Body;
+		int exp = (int)body["exp"], coins = (int)body["coins"], rank = (int)body["clearStageRank"];
+		var info = request.Player.Info;
+		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["Exp"] = (int)info["Exp"] + exp, ["GameCoin"] = (int)info["GameCoin"] + coins }));
+		var cardTable = request.Player.Table(DataType.CARD_LIST);
+		foreach (var card in body["cards"]?.AsArray() ?? new JsonArray())
+		{
+			int serial = cardTable.Select(p => (int)p.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
+			blocks.Add(request.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = card.DeepClone(), ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) }));
+		}
+		var quests = request.Player.Table(DataType.QUEST_LIST);
+		var old = quests[stage.ToString()];
+		var quest = new JsonObject { ["ID"] = stage.DeepClone(), ["rank"] = Math.Max(rank, (int)(old?["rank"] ?? 0)), ["state"] = 2, ["Times"] = (int)(old?["Times"] ?? 0) + 1 };
+		blocks.Add(old == null ? request.Player.Append(DataType.QUEST_LIST, quest) : request.Player.Update(DataType.QUEST_LIST, quest));
+		var ack = new JsonObject {
+			["items"] = new JsonArray(),
+			["realRewards"] = new JsonObject { ["exp"] = exp, ["coins"] = coins, ["cards"] = body["cards"]?.DeepClone() ?? new JsonArray(), ["clearStageRank"] = rank, ["deathCards"] = body["death"]?.DeepClone() ?? new JsonArray(), ["enemies"] = new JsonArray() },
+			["playerLv"] = info["Level"].DeepClone(),
+			["levelUpCards"] = new JsonArray(),
+			["launchFStageCards"] = new JsonArray(),
+		};
+		return new JsonObject { ["exitStageAckData"] = ack, ["data"] = blocks };
+	}
+
+	/// <summary>{enemies}: the stage is left without rewards.</summary>
+	static JsonObject GiveUp(Request request)
+	{
+		request.Player.Data.Remove("stage");
+		return new JsonObject();
+	}
+}
