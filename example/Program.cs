@@ -1,6 +1,6 @@
 // The start. Options: --server URL (the login server; default $LOGIN_SERVER or http://127.0.0.1:8080),
 // --seconds N (run N seconds of game time without input, print the screen and stop), --data DIR (the device's storage).
-// Commands on standard input: click PATH | type PATH = TEXT | key NAME | frames N | wait SECONDS | print | quit
+// Commands on standard input: click PATH | type PATH = TEXT | drag PATH = DX DY | key NAME | frames N | wait SECONDS | print | quit
 using System;
 using UnityEngine;
 
@@ -40,14 +40,16 @@ public static class Program
 				case "quit": return 0;
 				case "click":
 				case "type":
+				case "drag":
 					var parts = arg.Split(" = ", 2);
 					var target = TextScreen.Find(parts[0]);
 					if (target == null) { Console.WriteLine("no active object " + parts[0]); break; }
 					if (words[0] == "click") TextScreen.Click(target);
+					else if (words[0] == "drag") { var d = (parts.Length > 1 ? parts[1] : "0 0").Split(' ', StringSplitOptions.RemoveEmptyEntries); TextScreen.Drag(target, new Vector2(float.Parse(d[0]), float.Parse(d[1]))); }
 					else TextScreen.Type(target, parts.Length > 1 ? parts[1] : "");
 					EngineLoop.RunSeconds(1f);
 					break;
-				default: Console.WriteLine("commands: click PATH | type PATH = TEXT | key NAME | frames N | wait SECONDS | print | quit"); break;
+				default: Console.WriteLine("commands: click PATH | type PATH = TEXT | drag PATH = DX DY | key NAME | frames N | wait SECONDS | print | quit"); break;
 			}
 		}
 		return 0;

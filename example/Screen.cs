@@ -56,6 +56,14 @@ public static class TextScreen
 
 	public static void Click(GameObject go) { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 
+	/// <summary>A quick swipe: press, one drag by delta, release.</summary>
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+	}
+
 	public static void Type(GameObject go, string value)
 	{
 		var input = go.GetComponent<UIInput>();

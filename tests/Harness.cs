@@ -85,6 +85,15 @@ public sealed class Harness : IDisposable
 		Run(thenSeconds);
 	}
 
+	/// <summary>A quick swipe on the object, then the game runs on.</summary>
+	public void Drag(string path, float dx, float dy, float thenSeconds = 1f)
+	{
+		var target = Find(path);
+		Assert.True(target != null, "no active " + path + " on the screen:\n" + Screen);
+		TextScreen.Drag(target, new Vector2(dx, dy));
+		Run(thenSeconds);
+	}
+
 	public void Type(string path, string text, float thenSeconds = 0.5f)
 	{
 		var target = Find(path);

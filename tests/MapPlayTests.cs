@@ -1,74 +1,228 @@
-// Job 35, stage map play: a stage entered from the start and played block to block; and the rules it rests on.
+// Job 35, stage map play: a stage entered and played block to block to its end; and the rules it rests on
+// (exits and moves, event replay on reload, treasure rarity, line positions).
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
+using MapPlayCommonDefine;
 using UnityEngine;
 using Xunit;
 
 public class MapPlayTests
 {
-	static void EnterStage(Harness game, int stageId)
+	const int Stage = 1001001;
+	const string Screen = "MapPlay/UI/ScreenCollider";
+
+	/// <summary>The finished player on Main enters the stage with the calls the stage detail's Go (BattlePrepareUI) makes.</summary>
+	static Harness EnterStage(int stageId = Stage)
 	{
-		EngineLoop.Exceptions.Clear();
-		EngineLoop.LogHandler = (type, msg) => System.IO.File.AppendAllText("/tmp/mapscratch/log.txt", type + " " + msg + "\n");
-		MapPlayCommonDefine.StaticDatas.LoadStage(stageId);
+		var game = Harness.Start();
+		PlayDataMgr.Instance.ClearDatas();
+		PlayDataMgr.Instance.LoadPlayerRoleDatas();
+		PlayDataMgr.Instance.LoadPlayerItems();
+		StaticDatas.LoadStage(stageId);
 		ServerProxy.enterStage(stageId, "0", (result, data) => {
-			PlayDataMgr.Instance.SetEnterStageData(data);
-			MapPlayController.enterMap(null);
+			if (result == Result.SUCCESS)
+			{
+				StaticDatas.mercenaryDatas.Clear();
+				PlayDataMgr.Instance.SetEnterStageData(data);
+				MapPlayController.enterMap(null);
+			}
 		});
-		game.RunUntil(() => Application.loadedLevelName == "MapPlay" && MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f);
-		System.Console.WriteLine("DBG level=" + Application.loadedLevelName + " inst=" + (MapPlayController.Instance != null) + " enter=" + (PlayDataMgr.Instance.getEnterStageData() != null) + " roots=" + string.Join(",", EngineLoop.Roots().Select(r => r.name + ":" + r.activeSelf)));
-		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay" && MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen + string.Join("\n", EngineLoop.Exceptions));
-		game.Run(2f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		game.Run(1f);
+		return game;
 	}
 
-	static void Swipe(Harness game, float dx, float dy)
+	/// <summary>The block (row, col) the party stands on, from where its leader is drawn (a block is 720 wide).</summary>
+	static (int, int) Block()
 	{
-		var screen = game.Find("MapPlay/UI/ScreenCollider");
-		Assert.True(screen != null, game.Screen);
-		screen.SendMessage("OnPress", true);
-		screen.SendMessage("OnDrag", new Vector2(dx, dy));
-		screen.SendMessage("OnPress", false);
-		game.Run(1f);
+		var p = MapPlayController.Instance.mainPlayer.transform.localPosition;
+		return ((int)(p.y / 720f), (int)(p.x / 720f));
+	}
+
+	static JsonObject ServerPlayer(Harness game)
+	{
+		return game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data;
 	}
 
 	[Fact]
-	public void Scratch()
+	public void AStageIsPlayedFromItsStartToItsEndAndTheServerKeepsWhatWasFound()
 	{
-		using var game = Harness.Start();
-		EnterStage(game, 1001001);
-		var log = new System.Text.StringBuilder(game.Screen);
-		log.Append("\nPOS " + MapPlayCommonDefine.StaticDatas.playerPosition);
-		Swipe(game, 100, 0); log.Append("\n--- right\n" + game.Screen);
-		log.Append("\nPOS " + MapPlayCommonDefine.StaticDatas.playerPosition);
-		System.Action<string> snap = label => log.Append("\n--- " + label + " POS " + MapPlayCommonDefine.StaticDatas.playerPosition + "\n" + string.Join("\n", game.Screen.Split('\n').Where(l => !l.Contains("m_RoleController") && !l.Contains("/Model") && !l.Contains("SmallMap/Block0") && !l.Contains("SmallMap/Block1") && !l.Contains("SmallMap/Block2"))));
-		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)"); snap("npc");
-		game.Click("MapPlay/UI/NpcEventView"); snap("tap");
-		Swipe(game, 100, 0); snap("right");
-		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)"); snap("chest");
-		game.Find("Marsh(Clone)").SendMessage("OnTriggerEnter", MapPlayController.Instance.mainPlayer.GetComponentInChildren<BoxCollider>()); game.Run(1f); snap("marsh");
-		Swipe(game, 0, 100); snap("up");
-		game.Click("SimpleMsgBox/OkBtn"); snap("ok");
-		Swipe(game, 100, 0); snap("right");
-		game.Click("SimpleMsgBox/OkBtn"); game.Run(3f); snap("quit");
-		System.IO.File.WriteAllText("/tmp/mapscratch/screen.txt", log + "\n\n" + string.Join("\n\n", EngineLoop.Exceptions));
+		using var game = EnterStage();
+		Assert.Contains("SmallMap/Block00/SmallMapHint(Clone)  sprite Start", game.Screen);
+		Assert.Contains("SmallMap/Block23/SmallMapHint(Clone)  sprite Exit", game.Screen);
+		game.Drag(Screen, 0, 100);
+		Assert.Equal((0, 0), Block());
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 1), Block());
+
+		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
+		Assert.Contains("NpcEventView/Message  \"I opened the gate to the north for you.\"", game.Screen);
+		game.Click("MapPlay/UI/NpcEventView");
+		Assert.DoesNotContain("NpcTrigger", game.Screen);
+		Assert.Contains("SmallMap/Block02  sprite 1011", game.Screen);
+
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 2), Block());
+		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)");
+		Assert.Contains("NpcEventView/Message  \"" + string.Format(GlobalString.GetItem, "Stamina Potion", 1) + "\"", game.Screen);
+		Assert.Contains("Chest(Clone)/ChestSprite  sprite Chest_Open", game.Screen);
+
+		// No physics here: the marsh is sent the message the engine sends when the leader walks into it.
+		var leader = MapPlayController.Instance.mainPlayer.GetComponent<MapPlayPlayer>().GetMyRoleData();
+		int hp = leader.HP;
+		game.Find("Marsh(Clone)").SendMessage("OnTriggerEnter", MapPlayController.Instance.mainPlayer.GetComponentInChildren<BoxCollider>());
+		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
+
+		game.Drag(Screen, 0, 100);
+		Assert.Equal((1, 2), Block());
+		Assert.Contains(GlobalString.DungeonWay, game.Screen);
+		game.Click("SimpleMsgBox/OkBtn");
+		Assert.Equal((2, 2), Block());
+		game.Drag(Screen, 100, 0);
+		Assert.Contains(GlobalString.Msg_SureToQuit, game.Screen);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		var player = ServerPlayer(game);
+		Assert.True(game.RunUntil(() => player["stage"] == null), game.Screen);
+		Assert.Equal(6, (int)player["items"]["1"]["Num"]);
+		Assert.Equal(2, (int)player["quests"][Stage.ToString()]["Times"]);
+		Assert.Equal(3, (int)player["quests"][Stage.ToString()]["rank"]);
 		game.AssertNoExceptions();
 	}
-}
-public class MapDebug
-{
+
 	[Fact]
-	public void Dbg()
+	public void MeetingAnEnemyStartsTheBattleWithItAtTheStagesLevel()
+	{
+		using var game = EnterStage();
+		foreach (var step in new[] { 1, 2, 3 })
+			game.Drag(Screen, 100, 0);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Battle"), game.Screen);
+		var enemies = PlayDataMgr.Instance.GetEnemyRoleDatas().Where(role => role != null).ToList();
+		Assert.Single(enemies);
+		Assert.Equal(1021001, enemies[0].m_CardInfo.ID);
+		Assert.Equal(2, enemies[0].m_CardInfo.Lv);
+		Assert.InRange((int)enemies[0].m_RolePos, 0, 2);
+		Assert.Empty(StaticDatas.oMapData.oMapBlocks[0, 3].enemys);
+	}
+
+	[Fact]
+	public void TheMenuGivesTheStageUpAndGoesBackToMain()
+	{
+		using var game = EnterStage();
+		game.Click("MapPlay/UI/MapPlayUI/Menu/MenuButton");
+		Assert.Contains("PlayMenuUI(Clone)/StageName  \"Stage 1-1\"", game.Screen);
+		game.Click("PlayMenuUI(Clone)/ExitBtn");
+		Assert.Contains(GlobalString.Text_ExitMapWarning, game.Screen);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main"), game.Screen);
+		Assert.Null(ServerPlayer(game)["stage"]);
+	}
+
+	[Fact]
+	public void OnlyAQuickSwipeTowardAnOpenSideMovesToTheNextBlock()
+	{
+		using var game = EnterStage();
+		var screen = game.Find(Screen);
+		// held past half a second: the party springs back
+		screen.SendMessage("OnPress", true);
+		screen.SendMessage("OnDrag", new Vector2(100, 0));
+		game.Run(1f);
+		screen.SendMessage("OnPress", false);
+		game.Run(1f);
+		Assert.Equal((0, 0), Block());
+		Assert.Equal(360f, MapPlayController.Instance.mainPlayer.transform.localPosition.x);
+		// dragged past half a block: the party goes on by itself
+		screen.SendMessage("OnPress", true);
+		screen.SendMessage("OnDrag", new Vector2(400, 0));
+		game.Run(1f);
+		Assert.Equal((0, 1), Block());
+		screen.SendMessage("OnPress", false);
+		// toward a closed side, and back the way it came
+		game.Drag(Screen, 0, -100);
+		Assert.Equal((0, 1), Block());
+		game.Drag(Screen, -100, 0);
+		Assert.Equal((0, 0), Block());
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AFinishedEventIsReplayedWhenTheMapComesBackSoItsGateStaysOpenAndItsNpcGone()
+	{
+		using var game = EnterStage();
+		game.Drag(Screen, 100, 0);
+		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
+		game.Click("MapPlay/UI/NpcEventView");
+		game.Drag(Screen, 100, 0);
+		// leaving for another scene and coming back, as after a battle in its own scene
+		App.changeScene("Main");
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && MapPlayController.Instance == null), game.Screen);
+		game.Run(3f);
+		MapPlayController.enterMap(null);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen + string.Join("\n", EngineLoop.Exceptions));
+		game.Run(1f);
+		Assert.Equal((0, 2), Block());
+		Assert.DoesNotContain("NpcTrigger", game.Screen);
+		Assert.Contains("SmallMap/Block02  sprite 1011", game.Screen);
+		Assert.Contains("Chest(Clone)/ChestSprite  sprite Chest_Normal", game.Screen);
+		game.Drag(Screen, 0, 100);
+		Assert.Equal((1, 2), Block());
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void RareChestsByWeightGetTheServersRareItemsAndTheRestBecomeRegular()
 	{
 		using var game = Harness.Start();
-		EngineLoop.LogHandler = (type, msg) => System.IO.File.AppendAllText("/tmp/mapscratch/log2.txt", type + " " + msg + "\n");
-		ArchiveProvider.instance.loadAssetbundle("maps/map1001001", LoadingPriority.Normal).onDone(info => Debug.Log("DBG archive ready=" + info.isArchiveReady + " canceled=" + info.isCanceled));
-		ArchiveProvider.instance.loadAssetbundle("bgm/stage01", LoadingPriority.Normal).onDone(info => Debug.Log("DBG archive2 ready=" + info.isArchiveReady + " canceled=" + info.isCanceled));
-		try { Debug.Log("DBG res " + Resources.Load("Maps/TileMap")); } catch (System.Exception e) { Debug.Log("DBG resex " + e); }
-		AssetLoader.loadPrefab("Maps/Map1001001", null, g => Debug.Log("DBG prefab " + g));
-		AssetLoader.loadEffect("Shadow", g => Debug.Log("DBG shadow " + g));
-		AssetLoader.loadPrefab("Maps/Map1001001", "Map1001001", g => Debug.Log("DBG prefab2 " + g));
-		AssetLoader.loadPrefab("Maps/Sprites/MapTiles", null, g => Debug.Log("DBG sprites " + g));
-		AssetLoader.loadMapEvent("Map1001001", g => Debug.Log("DBG event " + g));
-		game.Run(5f);
-		Debug.Log("exc " + string.Join("\n", EngineLoop.Exceptions));
+		StaticDatas.LoadStage(Stage);
+		StaticDatas.Clear();
+		var light = new TreasureSpawn(1, 1) { Kind = TreasureKind.Rare, Weight = 1 };
+		var heavy = new TreasureSpawn(2, 2) { Kind = TreasureKind.Rare, Weight = 9 };
+		var npc = new TreasureSpawn(3, 3) { Kind = TreasureKind.NpcGet };
+		StaticDatas.treasureSpawns.AddRange(new[] { light, heavy, npc });
+		PlayDataMgr.Instance.SetEnterStageData(new EnterStageData {
+			MapRareItems = new List<ItemGroup> { new ItemGroup { ID = 7, Num = 1 } },
+			MapNormalItems = new List<ItemGroup> { new ItemGroup { ID = 5, Num = 2 } },
+			MapNPCItems = new List<ItemGroup> { new ItemGroup { ID = 9, Num = 3 } },
+			launchFStageCards = new LaunchFStageCardData[0] });
+		new GameObject("provider").AddComponent<MapPlayDataProvider>().SetupMapData();
+		Assert.Equal((TreasureKind.Rare, 7), (heavy.Kind, heavy.ItemID));
+		Assert.Equal((TreasureKind.Regular, 5, 2), (light.Kind, light.ItemID, light.amount));
+		Assert.Equal((9, 3), (npc.ItemID, npc.amount));
+	}
+
+	[Fact]
+	public void FrontLineEnemiesTakeTheFrontSlotsBackLineTheBackAndAFrontBossTheMiddle()
+	{
+		using var game = Harness.Start();
+		StaticDatas.LoadStage(Stage);
+		PlayDataMgr.Instance.SetEnterStageData(new EnterStageData { StageLV = 3, launchFStageCards = new LaunchFStageCardData[0] });
+		System.Func<int, bool, EnemyData> enemy = (line, boss) => new EnemyData { lineMode = line, isBoss = boss, dataFromServer = new EnemyDataFromServer { enemyID = 1021001 } };
+		PlayDataMgr.Instance.CreateEnemyRoleDatas(new List<EnemyData> {
+			enemy((int)enemyLineMode.MAP_PLAY_ENEMY_LINE_MODE_BACK, false), enemy(0, true),
+			enemy((int)enemyLineMode.MAP_PLAY_ENEMY_LINE_MODE_FRONT, false), enemy((int)enemyLineMode.MAP_PLAY_ENEMY_LINE_MODE_FRONT, false) });
+		var slots = PlayDataMgr.Instance.GetEnemyRoleDatas();
+		Assert.True(slots[1].isBoss);
+		Assert.Equal(2, slots.Take(3).Count(role => role != null && !role.isBoss));
+		Assert.Single(slots.Skip(3), role => role != null);
+	}
+
+	[Fact]
+	public void TheTutorialsFirstBattleIsMetOnItsMapWhereTheGuideAsksForASwipe()
+	{
+		using var game = Harness.StartAtLogo("new-device-map", loggedInBefore: false);
+		var player = game.Server.State.Seed["newPlayer"];
+		player["info"]["newbie"] = 3;
+		player["info"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0);
+		player["cards"]["1"] = JsonNode.Parse("{\"Serial\": 1, \"ID\": 1014003, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
+		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
+		game.Run(0.5f);
+		game.Click("UI Root/Login/StartBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("GuideView/Description  \"Swipe right to sail at the enemy!\""), 120f), game.Screen);
+		Assert.Null(game.Find("MapPlay/UI/MapPlayUI/Menu/MenuButton"));
+		game.Drag("MapPlay/UI/GuideView", 0, 100);
+		Assert.Equal((0, 0), Block());
+		game.Drag("MapPlay/UI/GuideView", 100, 0);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Battle"), game.Screen);
+		Assert.Equal(1021001, PlayDataMgr.Instance.GetEnemyRoleDatas().Single(role => role != null).m_CardInfo.ID);
 	}
 }

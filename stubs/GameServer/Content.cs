@@ -83,6 +83,7 @@ public class Content
 		("characters/textures/", new[] { "Texture2D" }),
 		("characters/", new[] { "GameObject@Characters/Role" }),
 		("effects/soundwords/", new[] { "Sprite" }),
+		("effects/fx_overstar_map_", new[] { "GameObject@Effects/Particle" }),
 		("icons/atlas/", new[] { "GameObject" }),
 		("icons/jumpreward/", new[] { "Sprite" }),
 		("icons/", new[] { "Texture2D" }),
