@@ -59,6 +59,8 @@ public class MapPlayTests
 		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
 		Assert.Contains("NpcEventView/Message  \"I opened the gate to the north for you.\"", game.Screen);
 		game.Click("MapPlay/UI/NpcEventView");
+		Assert.Contains("NpcEventView/Message  \"" + string.Format(GlobalString.GetItem, "Stamina Potion", 1) + "\"", game.Screen);
+		game.Click("MapPlay/UI/NpcEventView");
 		Assert.DoesNotContain("NpcTrigger", game.Screen);
 		Assert.Contains("SmallMap/Block02  sprite 1011", game.Screen);
 
@@ -81,13 +83,13 @@ public class MapPlayTests
 		Assert.Equal((2, 2), Block());
 		game.Drag(Screen, 100, 0);
 		Assert.Contains(GlobalString.Msg_SureToQuit, game.Screen);
+		game.AssertNoExceptions();
 		game.Click("SimpleMsgBox/OkBtn", 0f);
 		var player = ServerPlayer(game);
 		Assert.True(game.RunUntil(() => player["stage"] == null), game.Screen);
-		Assert.Equal(6, (int)player["items"]["1"]["Num"]);
+		Assert.Equal(7, (int)player["items"]["1"]["Num"]);
 		Assert.Equal(2, (int)player["quests"][Stage.ToString()]["Times"]);
 		Assert.Equal(3, (int)player["quests"][Stage.ToString()]["rank"]);
-		game.AssertNoExceptions();
 	}
 
 	[Fact]
@@ -151,6 +153,7 @@ public class MapPlayTests
 		using var game = EnterStage();
 		game.Drag(Screen, 100, 0);
 		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
+		game.Click("MapPlay/UI/NpcEventView");
 		game.Click("MapPlay/UI/NpcEventView");
 		game.Drag(Screen, 100, 0);
 		// leaving for another scene and coming back, as after a battle in its own scene
