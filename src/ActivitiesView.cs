@@ -601,7 +601,8 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
     /// </summary>
     public void SetPosIdx(int idx, bool isCenter = true)
     {
-        if (upperIdx == idx) return;
+        // A page load still pending when the last offer's page was removed names a page that is gone.
+        if (upperIdx == idx || idx >= mBelowChildObj.Count) return;
 
         upperIdx = idx;
         mUpperChildObj.ForEach(t =>

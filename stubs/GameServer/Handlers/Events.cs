@@ -48,6 +48,7 @@ public class Events : Area
 	}
 
 	static int Int(JsonNode node) { return node == null ? 0 : (int)node; }
+	static long Long(JsonNode node) { return node == null ? 0 : (long)node; }
 
 	static JsonObject Failed(int reason)
 	{
@@ -283,9 +284,9 @@ public class Events : Area
 		var used = (request.Player.Data["giftCodes"] ??= new JsonArray()).AsArray();
 		if (gift == null || Int(gift["eventIdx"]) != Int(request.Body["eventIdx"])) return Failed(-2);
 		var sale = request.State.Seed["home"]["events"].AsArray().FirstOrDefault(e => Int(e["EventIdx"]) == Int(gift["eventIdx"]) && Int(e["Function"]) == 11);
-		if (sale == null || Int(sale["StartTime"]) > Now || Int(sale["EndTime"]) != 0 && Int(sale["EndTime"]) <= Now) return Failed(-4);
+		if (sale == null || Long(sale["StartTime"]) > Now || Long(sale["EndTime"]) != 0 && Long(sale["EndTime"]) <= Now) return Failed(-4);
 		if (used.Any(u => (string)u == code)) return Failed(-1);
-		if (Int(gift["expire"]) != 0 && Int(gift["expire"]) <= Now) return Failed(-3);
+		if (Long(gift["expire"]) != 0 && Long(gift["expire"]) <= Now) return Failed(-3);
 		if (gift["usedBy"] != null && (string)gift["usedBy"] != (string)request.Player.Info["accountID"]) return Failed(-5);
 		used.Add(code);
 		gift["usedBy"] = gift["single"]?.GetValue<bool>() == true ? request.Player.Info["accountID"]?.DeepClone() : gift["usedBy"]?.DeepClone();
@@ -330,7 +331,7 @@ public class Events : Area
 		var offer = Offer(request, 1) ?? Offer(request, 2);
 		if (offer == null) return GameServer.Reply(Result.ERR_NOT_FOUND);
 		var data = offer["Data"];
-		if (Int(data["EndTime"]) <= Now || Owned(request.Player, Int(Price(Int(data["Currency"]), 0)[0]["ID"])) < Int(data["Price"])) return Failed(1);
+		if (Long(data["EndTime"]) <= Now || Owned(request.Player, Int(Price(Int(data["Currency"]), 0)[0]["ID"])) < Int(data["Price"])) return Failed(1);
 		var blocks = Give(request.Player, Price(Int(data["Currency"]), Int(data["Price"])), -1);
 		if (Int(offer["Type"]) == 1)
 			foreach (var block in Give(request.Player, new JsonArray(new JsonObject { ["ID"] = Int(data["Item"]), ["Num"] = Math.Max(1, Int(data["Amount"])) }))) blocks.Add(block.DeepClone());
