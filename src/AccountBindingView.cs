@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using MiniJSON;
-using System.Security.Cryptography;
 
 /// <summary>
 /// Screen for linking the current guest login to a Facebook account; only a guest can start a

@@ -20,6 +20,76 @@ public class Shell : Area
 		routes.Add("/newBie/finish", FinishChapter);
 		routes.Add("/achievement/mission", Mission);
 		routes.Add("/achievement/progress", Achievement);
+		routes.Add("/transfer/setting", TransferSetting);
+		routes.Add("/transfer/getAccInfo", TransferAccInfo, session: false);
+		routes.Add("/transfer", Transfer, session: false);
+		routes.Add("/binding", Binding);
+	}
+
+	const long TransferDays = 7;
+
+	/// <summary>
+	/// No body: the player's transfer code (10 characters, made once) and its deadline (0 before a password was set).
+	/// {password} (6 to 12 characters): sets it; the code can be used for TransferDays days -> deadline.
+	/// </summary>
+	static JsonObject TransferSetting(Request request)
+	{
+		var info = request.Player.Info;
+		info["transferCode"] ??= Convert.ToHexString(Guid.NewGuid().ToByteArray()).Substring(0, 10);
+		var password = (string)request.Body["password"];
+		if (password == null)
+			return new JsonObject { ["transferCode"] = (string)info["transferCode"], ["deadline"] = (long?)info["transferDeadline"] ?? 0 };
+		if (password.Length < 6 || password.Length > 12)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		info["transferPWD"] = password;
+		info["transferDeadline"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TransferDays * 86400;
+		return new JsonObject { ["deadline"] = (long)info["transferDeadline"] };
+	}
+
+	/// <summary>The player a transfer code names while it is valid; wrong is set when the password doesn't match.</summary>
+	static Player TransferPlayer(Request request, out bool wrong)
+	{
+		var code = (string)request.Body["transferCode"];
+		var player = request.State.Players.Values.FirstOrDefault(p => code != null && (string)p.Info["transferCode"] == code
+			&& ((long?)p.Info["transferDeadline"] ?? 0) > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		wrong = player != null && (string)player.Info["transferPWD"] != (string)request.Body["transferPWD"];
+		return wrong ? null : player;
+	}
+
+	/// <summary>{transferCode, transferPWD} -> name, level; ERR_INCORRECT_DATA for a wrong password, ERR_NOT_FOUND for no valid code.</summary>
+	static JsonObject TransferAccInfo(Request request)
+	{
+		bool wrong;
+		var player = TransferPlayer(request, out wrong);
+		if (player == null)
+			return GameServer.Reply(wrong ? Result.ERR_INCORRECT_DATA : Result.ERR_NOT_FOUND);
+		return new JsonObject { ["name"] = (string)player.Info["Name"], ["level"] = (int)player.Info["Level"] };
+	}
+
+	/// <summary>{token, rawId, transferCode, transferPWD, device}: the account moves to this login token; the code is used up.</summary>
+	static JsonObject Transfer(Request request)
+	{
+		bool wrong;
+		var player = TransferPlayer(request, out wrong);
+		if (player == null)
+			return GameServer.Reply(wrong ? Result.ERR_INCORRECT_DATA : Result.ERR_NOT_FOUND);
+		request.State.Delete(player);
+		player.Token = (string)request.Body["token"];
+		player.Info["transferDeadline"] = 0;
+		request.State.Players[player.Token] = player;
+		return new JsonObject();
+	}
+
+	/// <summary>{loginType, token, rawId}: the account can also log in with that sign-in's token; a token already in use is ERR_TOKEN_DUPLICATED.</summary>
+	static JsonObject Binding(Request request)
+	{
+		var token = (string)request.Body["token"];
+		if (string.IsNullOrEmpty(token))
+			return GameServer.Reply(Result.ERR_INVALID_TOKEN);
+		if (request.State.Players.ContainsKey(token))
+			return GameServer.Reply(Result.ERR_TOKEN_DUPLICATED);
+		request.State.Players[token] = request.Player;
+		return new JsonObject();
 	}
 
 	/// <summary>No body: the player's MissionReward and ProgressReward. {missionId}: claims a daily mission.</summary>
