@@ -152,4 +152,65 @@ public class EventsTests
 		Assert.True(RemindManager.instance.CheckAllActivitiesRemind());
 		game.AssertNoExceptions();
 	}
+
+	[Fact]
+	public void TheChargePagesClaimRewardsEarnedAndTodaysChargeRewardsOnlyToday()
+	{
+		using var game = Harness.Start();
+		long now = DataStore.serverTime;
+		Info(game)["ChargeAmount"]["601"]["updateTime"] = now;
+		DataStore.player.ChargeAmount[601].updateTime = now;
+		game.Click("FuncBtns/Activity", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Below/Grid/0/0/TitleLbl")), game.Screen);
+		var page = Page(game, "Daily Charge");
+		Assert.Contains("\"2 left/2\"", Line(game, page + "Scroll/Grid/300/NumInfo"));
+		Assert.False(game.Find(page + "Scroll/Grid/1000/Btn").GetComponent<UIButton>().isEnabled);
+		game.Click(page + "Scroll/Grid/300/Btn");
+		Assert.Contains("\"1 left/2\"", Line(game, page + "Scroll/Grid/300/NumInfo"));
+		Assert.False(game.Find(page + "Scroll/Grid/300/Btn").GetComponent<UIButton>().isEnabled);
+
+		page = Page(game, "Charge Rewards");
+		Assert.Contains("\"Charged so far: 600\"", Line(game, page + "DaysLbl"));
+		game.Click(page + "Scroll/Grid/300/Btn");
+		Assert.Contains("\"Claimed\"", Line(game, page + "Scroll/Grid/300/Btn"));
+		Assert.False(game.Find(page + "Scroll/Grid/1000/Btn").GetComponent<UIButton>().isEnabled);
+		page = Page(game, "Login Bonus");
+		game.Click(page + "Scroll/Grid/1/Btn");
+		Assert.Contains("\"Claimed\"", Line(game, page + "Scroll/Grid/1/Btn"));
+		Assert.Equal(12345 + 500, (int)Info(game)["GameCoin"]);
+		game.AssertNoExceptions();
+
+		// Yesterday's charges earn nothing today.
+		DataStore.player.ChargeAmount[601].updateTime = now - 86400;
+		Assert.Equal(0, RemindManager.instance.GetChargeAmountRemainTimes(601, 300));
+		Assert.False(RemindManager.instance.CheckChargeAmountRemind(DataStore.saleEventTab.Find(e => e.EventIdx == 601)));
+	}
+
+	[Fact]
+	public void DailyCountsStartAgainOnANewServerDay()
+	{
+		using var game = Harness.Start();
+		var remind = RemindManager.instance;
+		long now = DataStore.serverTime, yesterday = now - 86400;
+		DataStore.player.ActivityDailyChargeNum = 2;
+		DataStore.player.ActivityDailyChargeLastUpdateTime = now;
+		Assert.Equal(2, remind.GetChargeDailyExchangeNum());
+		Assert.Equal(40, remind.GetExchangeCoinNum());
+		Assert.Equal(3, remind.GetMaxChargeDailyExchangeNum());
+		DataStore.player.ActivityDailyChargeLastUpdateTime = yesterday;
+		Assert.Equal(0, remind.GetChargeDailyExchangeNum());
+		Assert.Equal(10, remind.GetExchangeCoinNum());
+
+		DataStore.player.LimitedSaleExchangeNum[401] = new System.Collections.Generic.Dictionary<int, LimitedSaleInfo> { { 1, new LimitedSaleInfo { times = 2, updateTime = yesterday } } };
+		Assert.Equal(2, remind.GetLimitedSaleExchangeNum(401, 1));
+		Assert.True(remind.CheckLimitedSaleResetQuota(401, 1, true));
+		Assert.False(remind.CheckLimitedSaleResetQuota(401, 1, false));
+		DataStore.player.LimitedSaleExchangeNum[401][1].updateTime = now;
+		Assert.False(remind.CheckLimitedSaleResetQuota(401, 1, true));
+
+		DataStore.player.LastGotChickenTime = yesterday;
+		Assert.True(remind.CheckAddEnergyRemind());
+		DataStore.player.LastGotChickenTime = now;
+		Assert.False(remind.CheckAddEnergyRemind());
+	}
 }
