@@ -3,6 +3,8 @@
 // player's "friends" list and its info's "BeInvitedList" hold them as MercenaryData, "sentInvites" the
 // codes it invited.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -22,6 +24,247 @@ public class Cards : Area
 		routes.Add("/friend/inviteFriend", InviteFriend);
 		routes.Add("/friend/replyInvitation", ReplyInvitation);
 		routes.Add("/friend/removeFriend", RemoveFriend);
+		routes.Add("/card/sell", CardSell);
+		routes.Add("/combine/card", CombineCard);
+		routes.Add("/combine/item", CombineItem);
+		routes.Add("/combine/stage", CombineStage);
+		routes.Add("/item/commonUse", ItemUse);
+		routes.Add("/item/chestUse", ChestUse);
+		routes.Add("/item/sell", ItemSell);
+		routes.Add("/item/decompose", ItemDecompose);
+	}
+
+	// --- tables and the player's cards and items
+
+	/// <summary>A table of data/ by its path without ".json", keyed by id.</summary>
+	public static JsonObject Table(Request r, string name)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(r.Server.Content.Root, name + ".json"))).AsObject();
+	}
+
+	static JsonObject Row(Request r, string table, int id) { return Table(r, table)[id.ToString()]?.AsObject(); }
+
+	static int NextSerial(JsonObject table)
+	{
+		return table.Count == 0 ? 1 : table.Select(pair => int.Parse(pair.Key)).Max() + 1;
+	}
+
+	static JsonObject Item(Request r, int serial)
+	{
+		return r.Player.Table(DataType.ITEM_LIST)[serial.ToString()]?.AsObject();
+	}
+
+	/// <summary>num of item id: equipment (category 1) as one new item each, anything else onto its stack.</summary>
+	public static List<JsonObject> AddItem(Request r, int id, int num)
+	{
+		var blocks = new List<JsonObject>();
+		var items = r.Player.Table(DataType.ITEM_LIST);
+		if ((int?)Row(r, "localization/en/itemBase", id)?["Category"] == 1)
+		{
+			for (int i = 0; i < num; i++)
+				blocks.Add(r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = NextSerial(items), ["ID"] = id, ["Num"] = 1,
+					["SubData"] = new JsonObject { ["Level"] = 1, ["RankValue"] = 0, ["Holder"] = 0 } }));
+			return blocks;
+		}
+		var stack = items.Select(pair => pair.Value.AsObject()).FirstOrDefault(item => (int)item["ID"] == id);
+		if (stack == null)
+			blocks.Add(r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = NextSerial(items), ["ID"] = id, ["Num"] = num }));
+		else
+			blocks.Add(r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = (int)stack["Serial"], ["Num"] = (int)stack["Num"] + num }));
+		return blocks;
+	}
+
+	/// <summary>num of the item with serial, gone when none is left; null when there are fewer.</summary>
+	public static JsonObject TakeItem(Request r, int serial, int num)
+	{
+		var item = Item(r, serial);
+		if (item == null || num <= 0 || (int)item["Num"] < num)
+			return null;
+		int left = (int)item["Num"] - num;
+		return left == 0 ? r.Player.Remove(DataType.ITEM_LIST, serial)
+			: r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["Num"] = left });
+	}
+
+	/// <summary>A new level 1 card of id, marked owned (1) in the card book.</summary>
+	public static List<JsonObject> AddCard(Request r, int id)
+	{
+		var cards = r.Player.Table(DataType.CARD_LIST);
+		var book = (r.Player.Info["CardBook"] ?? new JsonObject()).DeepClone().AsObject();
+		book[id.ToString()] = 1;
+		return new List<JsonObject> {
+			r.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = NextSerial(cards), ["ID"] = id, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0,
+				["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) }),
+			r.Player.UpdateInfo(new JsonObject { ["CardBook"] = book }) };
+	}
+
+	static JsonObject Data(IEnumerable<JsonObject> blocks) { return new JsonObject { ["data"] = new JsonArray(blocks.Select(b => (JsonNode)b).ToArray()) }; }
+
+	static JsonArray Groups(Dictionary<int, int> got)
+	{
+		return new JsonArray(got.Select(pair => (JsonNode)new JsonObject { ["ID"] = pair.Key, ["Num"] = pair.Value }).ToArray());
+	}
+
+	static bool IsTeamMember(Request r, int serial) { return r.Player.Info["Team"].AsArray().Any(s => (int)s == serial); }
+
+	// --- bags
+
+	/// <summary>
+	/// {cards: serials} -> Items: the rewards of each card's SellIdx row of SellCharDataTab, one of each;
+	/// a team member or an unknown card refuses the sale.
+	/// </summary>
+	static JsonObject CardSell(Request r)
+	{
+		var cards = r.Player.Table(DataType.CARD_LIST);
+		var serials = r.Body["cards"].AsArray().Select(s => (int)s).ToList();
+		if (serials.Count == 0 || serials.Any(s => cards[s.ToString()] == null || IsTeamMember(r, s)))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var got = new Dictionary<int, int>();
+		var blocks = new List<JsonObject>();
+		foreach (int serial in serials)
+		{
+			var data = Row(r, "localization/en/CharacterDataTab", (int)cards[serial.ToString()]["ID"]);
+			var reward = Row(r, "SellCharDataTab", (int?)data?["SellIdx"] ?? 0);
+			foreach (var id in reward?["RewardID"]?.AsArray() ?? new JsonArray())
+				got[(int)id] = got.GetValueOrDefault((int)id) + 1;
+			blocks.Add(r.Player.Remove(DataType.CARD_LIST, serial));
+		}
+		foreach (var pair in got)
+			blocks.AddRange(AddItem(r, pair.Key, pair.Value));
+		var reply = Data(blocks);
+		reply["Items"] = Groups(got);
+		return reply;
+	}
+
+	/// <summary>The fragment stack of id with its fragmentData row, when it holds enough pieces to combine.</summary>
+	static (JsonObject stack, JsonObject fragment) Fragment(Request r, int id, int kind)
+	{
+		var fragment = Row(r, "fragmentData", id);
+		var stack = r.Player.Table(DataType.ITEM_LIST).Select(pair => pair.Value.AsObject()).FirstOrDefault(item => (int)item["ID"] == id);
+		if (fragment == null || stack == null || (int)fragment["FragmentKind"] != kind || (int)stack["Num"] < (int)fragment["CombinationNum"])
+			return (null, null);
+		return (stack, fragment);
+	}
+
+	/// <summary>{item: a card fragment's id} -> CombinationNum pieces become a new card.</summary>
+	static JsonObject CombineCard(Request r)
+	{
+		var (stack, fragment) = Fragment(r, (int)r.Body["item"], 0);
+		if (stack == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = new List<JsonObject> { TakeItem(r, (int)stack["Serial"], (int)fragment["CombinationNum"]) };
+		blocks.AddRange(AddCard(r, (int)fragment["CombinationID"]));
+		return Data(blocks);
+	}
+
+	/// <summary>{item: an equipment or item fragment's id} -> CombinationNum pieces become one item.</summary>
+	static JsonObject CombineItem(Request r)
+	{
+		int id = (int)r.Body["item"];
+		var (stack, fragment) = Fragment(r, id, 1);
+		if (stack == null)
+			(stack, fragment) = Fragment(r, id, 2);
+		if (stack == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = new List<JsonObject> { TakeItem(r, (int)stack["Serial"], (int)fragment["CombinationNum"]) };
+		blocks.AddRange(AddItem(r, (int)fragment["CombinationID"], 1));
+		return Data(blocks);
+	}
+
+	/// <summary>{item: a stage fragment's id} -> CombinationNum pieces open the special chapter CombinationID.</summary>
+	static JsonObject CombineStage(Request r)
+	{
+		var (stack, fragment) = Fragment(r, (int)r.Body["item"], 3);
+		var stages = (r.Player.Info["SpecialStage"] ?? new JsonArray()).DeepClone().AsArray();
+		if (stack == null || stages.Any(s => (int)s["stage"] == (int)fragment["CombinationID"]))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		stages.Add(new JsonObject { ["stage"] = (int)fragment["CombinationID"], ["card"] = 0, ["curr"] = 0 });
+		return Data(new[] { TakeItem(r, (int)stack["Serial"], (int)fragment["CombinationNum"]), r.Player.UpdateInfo(new JsonObject { ["SpecialStage"] = stages }) });
+	}
+
+	/// <summary>{item: serial} -> a stamina item (ItemInfoTab Function 12) adds its Values[0] to BonusAP.</summary>
+	static JsonObject ItemUse(Request r)
+	{
+		int serial = (int)r.Body["item"];
+		var item = Item(r, serial);
+		var info = item == null ? null : Row(r, "ItemInfoTab", (int)item["ID"]);
+		if (info == null || (int)info["Function"] != 12 || (int)info["BFAmount"] != 0)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var bonus = (int)(r.Player.Info["BonusAP"] ?? 0) + (int)info["Values"][0];
+		return Data(new[] { TakeItem(r, serial, 1), r.Player.UpdateInfo(new JsonObject { ["BonusAP"] = bonus }) });
+	}
+
+	/// <summary>
+	/// {chest[, key]} -> newItems, every entry of the chest's chestData row; a closed chest (Open 0)
+	/// needs the key item its LockLevel names, which is used up with it.
+	/// </summary>
+	static JsonObject ChestUse(Request r)
+	{
+		int serial = (int)r.Body["chest"];
+		var item = Item(r, serial);
+		var chest = item == null ? null : Row(r, "chestData", (int)item["ID"]);
+		if (chest == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = new List<JsonObject>();
+		if ((int)chest["Open"] == 0 && (int)chest["LockLevel"] > 0)
+		{
+			var key = r.Body["key"] == null ? null : Item(r, (int)r.Body["key"]);
+			if (key == null || (int)key["ID"] != (int)chest["LockLevel"])
+				return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+			blocks.Add(TakeItem(r, (int)key["Serial"], 1));
+		}
+		blocks.Add(TakeItem(r, serial, 1));
+		var got = new Dictionary<int, int>();
+		foreach (var entry in chest["SubData"].AsArray())
+			if ((int)entry["ID"] != 0)
+				got[(int)entry["ID"]] = got.GetValueOrDefault((int)entry["ID"]) + (int)entry["Num"];
+		foreach (var pair in got)
+			blocks.AddRange(AddItem(r, pair.Key, pair.Value));
+		var reply = Data(blocks);
+		reply["newItems"] = Groups(got);
+		return reply;
+	}
+
+	/// <summary>{sellList: [{serial, amount}]} -> income, the items' Price times the amounts, added to GameCoin.</summary>
+	static JsonObject ItemSell(Request r)
+	{
+		var sells = new List<(int serial, int amount, int price)>();
+		foreach (var entry in r.Body["sellList"].AsArray())
+		{
+			int serial = (int)entry["serial"], amount = (int)entry["amount"];
+			var item = Item(r, serial);
+			int price = item == null ? 0 : (int?)Row(r, "localization/en/itemBase", (int)item["ID"])?["Price"] ?? 0;
+			if (price <= 0 || amount <= 0 || (int)item["Num"] < amount)
+				return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+			sells.Add((serial, amount, price));
+		}
+		var blocks = sells.Select(sell => TakeItem(r, sell.serial, sell.amount)).ToList();
+		int income = sells.Sum(sell => sell.price * sell.amount);
+		blocks.Add(r.Player.UpdateInfo(new JsonObject { ["GameCoin"] = (int)r.Player.Info["GameCoin"] + income }));
+		var reply = Data(blocks);
+		reply["income"] = income;
+		return reply;
+	}
+
+	/// <summary>{list: serials} -> newItems, each equipment's SellIdx row of SellEqDataTab; worn equipment refuses.</summary>
+	static JsonObject ItemDecompose(Request r)
+	{
+		var serials = r.Body["list"].AsArray().Select(node => (int)node).ToList();
+		var got = new Dictionary<int, int>();
+		foreach (int serial in serials)
+		{
+			var item = Item(r, serial);
+			var equipment = item == null ? null : Row(r, "localization/en/equipments", (int)item["ID"]);
+			if (equipment == null || (int)(item["SubData"]?["Holder"] ?? 0) > 0)
+				return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+			foreach (var id in Row(r, "SellEqDataTab", (int)equipment["SellIdx"])?["RewardID"]?.AsArray() ?? new JsonArray())
+				got[(int)id] = got.GetValueOrDefault((int)id) + 1;
+		}
+		var blocks = serials.Select(serial => r.Player.Remove(DataType.ITEM_LIST, serial)).ToList();
+		foreach (var pair in got)
+			blocks.AddRange(AddItem(r, pair.Key, pair.Value));
+		var reply = Data(blocks);
+		reply["newItems"] = Groups(got);
+		return reply;
 	}
 
 	static JsonArray Friends(Player player) { return (JsonArray)(player.Data["friends"] ??= new JsonArray()); }
