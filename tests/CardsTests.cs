@@ -14,7 +14,7 @@ public class CardsTests
 
 	static void OpenTeamMenu(Harness game)
 	{
-		game.Click("UI Root/MainUI/Team", 2f);
+		game.Click("MainUI/FuncBtns/Team", 2f);
 	}
 
 	// Job 21: the team menu's friends button, the friend list, an invitation by code and one received.

@@ -16,11 +16,12 @@ public class HomeTests
 		Assert.Contains(Rows + "0/NameLbl  \"Recruit 1 sailor(s)\"", game.Screen);
 		Assert.Contains(Rows + "0/RewardLbl  \"EXP 10  Stamina Potion x1\"", game.Screen);
 		Assert.DoesNotContain("Clear 10 stage(s)", game.Screen);
-		game.Click(Rows + "0/GetBtn", 2f);
 		var player = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
+		int items = player.Data["items"].AsObject().Count;
+		game.Click(Rows + "0/GetBtn", 2f);
 		Assert.True((bool)player.Info["MissionReward"]["1"]["Got"]);
 		Assert.Equal(130, (int)player.Info["Exp"]);
-		Assert.Equal(2, player.Data["items"].AsObject().Count);
+		Assert.Equal(items + 1, player.Data["items"].AsObject().Count);
 		Assert.Contains(Rows + "2/DoneLbl  \"" + GlobalString.Text_Done + "\"", game.Screen);
 		Assert.Contains("ExpLbl  \"130/300\"", game.Screen);
 		game.AssertNoExceptions();
