@@ -12,9 +12,11 @@ public class CardsTests
 		return game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
 	}
 
-	static void OpenTeamMenu(Harness game)
+	/// <summary>The team menu's button of that name, as a player opens it from the Main scene.</summary>
+	static void OpenFromTeamMenu(Harness game, string button)
 	{
 		game.Click("MainUI/FuncBtns/Team", 2f);
+		game.Click("TeamMenu(Clone)/" + button, 2f);
 	}
 
 	// Job 21: the team menu's friends button, the friend list, an invitation by code and one received.
@@ -22,7 +24,7 @@ public class CardsTests
 	public void FriendsListsFriendsInvitesByCodeAndAcceptsAnInvitation()
 	{
 		using var game = Harness.Start();
-		OpenTeamMenu(game);
+		game.Click("MainUI/FuncBtns/Team", 2f);
 		Assert.Contains("RemindMercenaryFriendObj  sprite icon_remind", game.Screen);
 		game.Click("TeamMenu(Clone)/MercenaryFriendObj", 2f);
 		Assert.Contains("\"Friends 2/20\"", game.Screen);
@@ -48,8 +50,7 @@ public class CardsTests
 	public void FriendsSortByTheChosenStatOfTheirLeader()
 	{
 		using var game = Harness.Start();
-		OpenTeamMenu(game);
-		game.Click("TeamMenu(Clone)/MercenaryFriendObj", 2f);
+		OpenFromTeamMenu(game, "MercenaryFriendObj");
 		// Last online first: Calico Jack was online after Anne Bonny.
 		Assert.True(game.Screen.IndexOf("Calico Jack") < game.Screen.IndexOf("Anne Bonny"), game.Screen);
 		game.Click("FriendPage(Clone)/sortRuleBtn");
@@ -64,8 +65,7 @@ public class CardsTests
 	public void AnInviteCodeOfAFriendOrOfNoCaptainIsRefusedWithItsReason()
 	{
 		using var game = Harness.Start();
-		OpenTeamMenu(game);
-		game.Click("TeamMenu(Clone)/MercenaryFriendObj", 2f);
+		OpenFromTeamMenu(game, "MercenaryFriendObj");
 		game.Click("FriendPage(Clone)/inviteFriendBtn");
 		game.Type("inviteFriendUI/inviteCodeInput", "captain-2");
 		game.Click("inviteFriendUI/sendInviteBtn");
