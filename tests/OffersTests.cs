@@ -50,4 +50,20 @@ public class OffersTests
 		Assert.Equal(280, (int)EventsTests.Info(game)["StoreCoin"]);
 		game.AssertNoExceptions();
 	}
+
+	[Fact]
+	public void TheFriendshipSupportShareAsksAGuestToBindTheAccountFirst()
+	{
+		using var game = Harness.Start();
+		game.Server.State.Seed["home"]["recommendOffers"] = new System.Text.Json.Nodes.JsonArray(System.Text.Json.Nodes.JsonNode.Parse(
+			"{ \"Type\": 4, \"Data\": { \"EndTime\": 3600, \"Items\": [ { \"ID\": 10011101, \"Num\": 30 } ] } }"));
+		PlayDataMgr.Instance.rquireRecommendSale(() => MainUI.instance.ShowActivitiesRecommendSale());
+		Assert.True(game.RunUntil(() => game.Find("ActivitiesFriendshipSupport(Clone)/BtnBuy") != null), game.Screen);
+		game.Click("ActivitiesFriendshipSupport(Clone)/BtnBuy");
+		Assert.Null(game.Find("ActivitiesFriendshipSupport(Clone)"));
+		Assert.NotNull(game.Find("AccountBindingView(Clone)"));
+		Assert.Equal(3, Offers(game));
+		Assert.Equal(300, (int)EventsTests.Info(game)["StoreCoin"]);
+		game.AssertNoExceptions();
+	}
 }
