@@ -104,6 +104,7 @@ public class QuestView : MonoBehaviour, IQuestView
         UIEventListener.Get(NewStageTagBtn).onClick = g => OnEnterNewStageTag.trigger();
 
         RowPrefab.gameObject.SetActive(false);
+        NewStageTagBtn.SetActive(!createExplore);
         ShowActivityStage(false);
         ShowGetRewardBtn(false);
 
@@ -245,7 +246,7 @@ public class QuestView : MonoBehaviour, IQuestView
         ActivityBanner.gameObject.SetActive(true);
         ActivityBanner.mainTexture = AssetLoader.getCachedUiBackground(stageBanner);
         foreach (var stage in stageDatas)
-            AddStageRow(ActivityGrid, stage);
+            AddStageRow(ActivityGrid, QuestPageType.Activity, stage);
         ActivityGrid.repositionNow = true;
     }
 
@@ -255,14 +256,16 @@ public class QuestView : MonoBehaviour, IQuestView
     }
 
     /// <summary>
-    /// A stage row shows the stage's cost and runs left where a tag row shows its level, the clear
-    /// flag for a cleared stage and the perfect flag for a cleared stage of rank 3.
+    /// A stage row shows the stage's cost, and its runs left today but for a stage found by
+    /// exploring, where a tag row shows its level; the clear flag for a cleared stage and the
+    /// perfect flag for a cleared stage of rank 3.
     /// </summary>
-    void AddStageRow(UIGrid grid, QuestStageData stage)
+    void AddStageRow(UIGrid grid, QuestPageType kind, QuestStageData stage)
     {
         StageTagObject row = AddRow(grid, stage.ID, stage.Name, id => OnPickQuest.trigger(id));
-        row.LevelLabel.text = string.Format(GlobalString.QuestStageAP, stage.Cost) + "  " +
-            string.Format(GlobalString.QuestStageChallengeCount, DataStore.player.GetStageChallengeCount(stage.ID));
+        row.LevelLabel.text = string.Format(GlobalString.QuestStageAP, stage.Cost);
+        if (kind != QuestPageType.Explore)
+            row.LevelLabel.text += "  " + string.Format(GlobalString.QuestStageChallengeCount, DataStore.player.GetStageChallengeCount(stage.ID));
         row.LevelLabel.color = row.LevelColor;
         row.SetNewStageSprite(false);
         QuestInfo info = DataStore.player.GetQuestInfo(stage.ID);
@@ -276,7 +279,7 @@ public class QuestView : MonoBehaviour, IQuestView
         foreach (var stage in quests)
         {
             if (stage != null)
-                AddStageRow(QuestGrid, stage);
+                AddStageRow(QuestGrid, kind, stage);
         }
         QuestGrid.repositionNow = true;
     }
