@@ -27,7 +27,8 @@ public class CardsTests
 		game.Click("MainUI/FuncBtns/Team", 2f);
 		Assert.Contains("RemindMercenaryFriendObj  sprite icon_remind", game.Screen);
 		game.Click("TeamMenu(Clone)/MercenaryFriendObj", 2f);
-		Assert.Contains("\"Friends 2/20\"", game.Screen);
+		// 20 friends, and 5 more at the seed player's VIP level 1 (VIPTab).
+		Assert.Contains("\"Friends 2/25\"", game.Screen);
 		Assert.Contains("\"Anne Bonny\"", game.Screen);
 		Assert.Contains("\"Calico Jack\"", game.Screen);
 
