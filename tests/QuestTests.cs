@@ -275,4 +275,18 @@ public class QuestTests
 		Assert.Contains("ExploreApLabel  \"Explore 0/12\"", game.Screen);
 		Assert.DoesNotContain("ExploreQuestPanel", game.Screen);
 	}
+
+	[Fact]
+	public void AClaimedGiftsItemsShowInTheRewardHintUntilItIsClosed()
+	{
+		using var game = Harness.Start();
+		game.Click("buttonPresent", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Grid/0/Title  \"Today's gift\"")), game.Screen);
+		game.Click("Grid/0/Btn", 2f);
+		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/Name  \"[FFFFFF]Coins[-]\"", game.Screen);
+		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/RankValue  \"1500\"", game.Screen);
+		Assert.Contains("RewardHintUI(Clone)/List/Grid/1/Name  \"[FFFFFF]Stamina Potion[-]\"", game.Screen);
+		game.Click("RewardHintUI(Clone)/CloseBtn");
+		Assert.DoesNotContain("RewardHintUI", game.Screen);
+	}
 }
