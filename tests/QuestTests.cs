@@ -289,4 +289,24 @@ public class QuestTests
 		game.Click("RewardHintUI(Clone)/CloseBtn");
 		Assert.DoesNotContain("RewardHintUI", game.Screen);
 	}
+
+	[Fact]
+	public void LeavingAStageReopensTheNewestChapterAndTheQuestListEndsTheSceneChange()
+	{
+		using var game = Harness.Start();
+		OpenChapter(game, "1001");
+		game.Click("1001001", 2f);
+		game.Click("MercenaryBtn", 3f);
+		game.Click("goToBattleBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		game.Click("MapPlay/UI/MapPlayUI/Menu/MenuButton");
+		game.Click("PlayMenuUI(Clone)/ExitBtn");
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("QuestPanel(Clone)") != null), game.Screen);
+		Assert.True(App.ChangingUI);
+		game.Run(3f);
+		Assert.False(App.ChangingUI);
+		// The newest chapter opens again, not the one last picked: 1002 is past the last cleared tag.
+		Assert.Contains("QuestGrid/1002001/NameLabel  \"Stage 2-1\"", game.Screen);
+	}
 }
