@@ -309,4 +309,17 @@ public class QuestTests
 		// The newest chapter opens again, not the one last picked: 1002 is past the last cleared tag.
 		Assert.Contains("QuestGrid/1002001/NameLabel  \"Stage 2-1\"", game.Screen);
 	}
+
+	[Fact]
+	public void WithoutTheVipLevelThereIsNoSweepAndNoAutoExplore()
+	{
+		using var game = StartWith(info => info["TotalCharge"] = 0);
+		OpenChapter(game, "1001");
+		game.Click("1001001", 2f);
+		Assert.False(game.Find("SweepBtn").GetComponent<UIButton>().isEnabled);
+		game.Click("UI Root/MainUI/FuncBtns/Town", 3f);
+		game.Click("Explore", 2f);
+		Assert.Contains("ExploreSeaPanel(Clone)/ExploreBtnObj", game.Screen);
+		Assert.DoesNotContain("AllExploreToggleObj", game.Screen);
+	}
 }
