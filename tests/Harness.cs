@@ -59,7 +59,7 @@ public sealed class Harness : IDisposable
 		return game;
 	}
 
-	void RunUntilMain()
+	public void RunUntilMain()
 	{
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Main" && MainUI.instance != null && !(ViewManager.instance.GetTopView()?.IsLoading ?? false), 120f), Screen);
 		Run(1f);

@@ -12,22 +12,23 @@ public class MapPlayTests
 	const int Stage = 1001001;
 	const string Screen = "MapPlay/UI/ScreenCollider";
 
-	/// <summary>The finished player on Main enters the stage with the calls the stage detail's Go (BattlePrepareUI) makes.</summary>
-	static Harness EnterStage(int stageId = Stage)
+	/// <summary>
+	/// The finished player enters stage 1-1 from its stage detail: the quest list's chapter, the stage, battle
+	/// preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// </summary>
+	static Harness EnterStage(bool cleared = true)
 	{
-		var game = Harness.Start();
-		PlayDataMgr.Instance.ClearDatas();
-		PlayDataMgr.Instance.LoadPlayerRoleDatas();
-		PlayDataMgr.Instance.LoadPlayerItems();
-		StaticDatas.LoadStage(stageId);
-		ServerProxy.enterStage(stageId, "0", (result, data) => {
-			if (result == Result.SUCCESS)
-			{
-				StaticDatas.mercenaryDatas.Clear();
-				PlayDataMgr.Instance.SetEnterStageData(data);
-				MapPlayController.enterMap(null);
-			}
-		});
+		var game = Harness.StartAtLogo();
+		if (!cleared)
+			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(Stage.ToString());
+		game.RunUntilMain();
+		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
+		game.Click("buttonGoActivity", 3f);
+		game.Click("UI Root/QuestPanel(Clone)/PagesRoot/StoryBtn", 2f);
+		game.Click("1001", 2f);
+		game.Click("1001001", 2f);
+		game.Click("MercenaryBtn", 3f);
+		game.Click("goToBattleBtn", 0f);
 		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
 		game.Run(1f);
 		return game;
@@ -55,6 +56,7 @@ public class MapPlayTests
 		Assert.Equal((0, 0), Block());
 		game.Drag(Screen, 100, 0);
 		Assert.Equal((0, 1), Block());
+		Assert.Null(game.Find("StoryPanel(Clone)"));
 
 		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
 		Assert.Contains("NpcEventView/Message  \"I opened the gate to the north for you.\"", game.Screen);
@@ -90,6 +92,23 @@ public class MapPlayTests
 		Assert.Equal(7, (int)player["items"]["1"]["Num"]);
 		Assert.Equal(2, (int)player["quests"][Stage.ToString()]["Times"]);
 		Assert.Equal(3, (int)player["quests"][Stage.ToString()]["rank"]);
+	}
+
+	[Fact]
+	public void ABlocksStoryPlaysWhileTheStageIsUnclearedAndTheMapWaitsForIt()
+	{
+		using var game = EnterStage(cleared: false);
+		game.Drag(Screen, 100, 0);
+		Assert.Contains("StoryPanel(Clone)/StoryLabel  \"Land ho! An old fort ahead.\"", game.Screen);
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 1), Block());
+		game.Click("StoryPanel(Clone)");
+		Assert.Null(game.Find("StoryPanel(Clone)"));
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 2), Block());
+		game.Drag(Screen, -100, 0);
+		Assert.Null(game.Find("StoryPanel(Clone)"));
+		game.AssertNoExceptions();
 	}
 
 	[Fact]
