@@ -158,6 +158,7 @@ public class QuestTests
 		game.Click("okBtn");
 		game.Click("SweepBtn", 1f);
 		Assert.Equal(1, (int)Quest(game, 1001005)["Times"]);
+		game.Click("RecoverDialogQuestCnt(Clone)/CloseBtn");
 		game.Click("CloseBtn", 1f);
 		Assert.Contains("ChallengeCountLabel  \"Runs left today: 0\"", game.Screen);
 	}
@@ -169,6 +170,7 @@ public class QuestTests
 		OpenChapter(game, "1001");
 		game.Click("1001004", 2f);
 		Assert.True(game.Find("QuestStageDetailPanel(Clone)") == null, game.Screen);
+		game.Click("RecoverDialogSp(Clone)/CloseBtn");
 		game.Click("1001003", 2f);
 		Assert.True(game.Find("SweepBtn").GetComponent<UIButton>().isEnabled);
 		game.Click("CloseBtn", 1f);
