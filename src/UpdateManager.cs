@@ -55,14 +55,14 @@ public class UpdateManager : Singleton<UpdateManager>
     }
 
     /// <summary>
-    /// The player's PvP reports come as "reports", oldest first.
+    /// The player's PvP reports come as "reportList", oldest first.
     /// </summary>
     public void UpdatePvpReportList(Action callback)
     {
         ServerProxy.getPVPReportList((result, data) => {
             object reports;
-            if (result == Result.OK && (data as Dictionary<string, object>).TryGetValue("reports", out reports)) {
-                DataStore.player.PvpReportInfoList = Util.toObjectArray<List<PvpReportInfoData>>((List<object>)reports);
+            if (result == Result.OK && (data as Dictionary<string, object>).TryGetValue("reportList", out reports)) {
+                DataStore.player.PvpReportInfoList = Util.toList<PvpReportInfoData>((List<object>)reports);
             }
             callback.trigger();
         });
