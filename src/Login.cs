@@ -107,7 +107,11 @@ public class Login : MonoBehaviour
             ProgressLbl.text = Mathf.FloorToInt(progress * 100f) + "%";
         }, (ok) => {
             if (ok) {
-                App.changeScene("Main");
+                App.changeScene("Main", () => {
+                    if (DataStore.player.BeInvitedList.Count > 0 || DataStore.player.BeMercenaryCount > 0) {
+                        LoginNotificationUI.Create();
+                    }
+                });
             } else {
                 retry(loadDatas);
             }

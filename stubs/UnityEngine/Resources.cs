@@ -5,7 +5,8 @@
 // A field value may be a number, string, bool or enum name; [x,y,z] for a vector or colour; the name of a blank
 // placeholder asset for a texture, sound or other asset; a path from the prefab's
 // root ("Panel/Label") or an inline child description for an object reference; a count for a list or array of
-// objects (that many blank children "0", "1", ... under a child named after the field); or an array of those.
+// objects (that many blank children "0", "1", ... under a child named after the field); or an array of those; null
+// for an object field the prefab leaves empty.
 // Every serialized field (public, or [SerializeField]) still empty after that is filled as the engine's
 // deserialization of a blank prefab would: a blank child carrying the field's component (a script of the game
 // already on an ancestor is reused), a blank placeholder asset, an empty string, list or array.
@@ -198,8 +199,12 @@ namespace UnityEngine
 				var member = Members.Find(c.GetType(), property.Name);
 				if (member == null) throw new ArgumentException("Resources: " + c.GetType().Name + " has no member " + property.Name);
 				Members.Set(member, c, Convert(property.Value, Members.TypeOf(member), root, c.gameObject, property.Name));
+				if (property.Value.ValueKind == JsonValueKind.Null) keptNull.Add((c, property.Name));
 			}
 		}
+
+		/// <summary>Object fields a description sets to null: left empty, as the prefab has them, not filled.</summary>
+		static readonly HashSet<(Component, string)> keptNull = new HashSet<(Component, string)>();
 
 		static object Convert(JsonElement value, Type type, GameObject root, GameObject owner, string memberName = null)
 		{
@@ -296,7 +301,7 @@ namespace UnityEngine
 				var current = field.GetValue(target);
 				if (typeof(Object).IsAssignableFrom(type))
 				{
-					if (current is Object o && o || owner == null || type == typeof(Object)) continue;
+					if (current is Object o && o || owner == null || type == typeof(Object) || keptNull.Contains((owner, field.Name))) continue;
 					object blank = null;
 					if (typeof(Component).IsAssignableFrom(type) && IsGameScript(type))
 						for (var t = owner.transform.parent; t != null && blank == null; t = t.parent) blank = t.gameObject.GetComponent(type);

@@ -24,6 +24,7 @@ public class Shell : Area
 		routes.Add("/transfer/getAccInfo", TransferAccInfo, session: false);
 		routes.Add("/transfer", Transfer, session: false);
 		routes.Add("/binding", Binding);
+		routes.Add("/getMarquee", request => request.State.Seed["marquee"].DeepClone().AsObject());
 	}
 
 	const long TransferDays = 7;
