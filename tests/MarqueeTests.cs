@@ -31,7 +31,8 @@ public class MarqueeTests
 		Assert.True(game.RunUntil(() => game.Find("LoginNotificationUI(Clone)/okBtn") != null, 120f), game.Screen);
 		game.Run(0.5f);
 		Assert.Contains(string.Format(GlobalString.LoginNotifyMercenaryGotMoney, 2, 40, GlobalString.PirateCoin), game.Screen);
-		Assert.Null(game.Find("LoginNotificationUI(Clone)/confirmFriendInvitedBtn"));
+		Assert.Contains(string.Format(GlobalString.LoginNotifyFriendInvited, DataStore.player.BeInvitedList.Count), game.Screen);
+		Assert.NotNull(game.Find("LoginNotificationUI(Clone)/confirmFriendInvitedBtn"));
 		game.Click("LoginNotificationUI(Clone)/okBtn", 0.5f);
 		Assert.Null(game.Find("LoginNotificationUI(Clone)/okBtn"));
 	}
