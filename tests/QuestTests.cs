@@ -161,19 +161,24 @@ public class QuestTests
 		game.Click("RecoverDialogQuestCnt(Clone)/CloseBtn");
 		game.Click("CloseBtn", 1f);
 		Assert.Contains("ChallengeCountLabel  \"Runs left today: 0\"", game.Screen);
+		game.Click("UI Root/QuestStageDetailPanel(Clone)/CloseBtn", 2f);
+		game.Click("1001005", 2f);
+		Assert.Contains("RecoverDialogQuestCnt(Clone)/RecoverCountLbl", game.Screen);
+		Assert.Null(game.Find("QuestStageDetailPanel(Clone)"));
 	}
 
 	[Fact]
-	public void SweepNeedsAStageClearedWithRankThree()
+	public void AStageNeedsTheStaminaItCostsAndSweepNeedsRankThree()
 	{
 		using var game = Harness.Start();
 		OpenChapter(game, "1001");
 		game.Click("1001004", 2f);
-		Assert.True(game.Find("QuestStageDetailPanel(Clone)") == null, game.Screen);
-		game.Click("RecoverDialogSp(Clone)/CloseBtn");
+		Assert.Contains("RecoverDialogSp(Clone)/ChargeCountLbl", game.Screen);
+		Assert.Null(game.Find("QuestStageDetailPanel(Clone)"));
+		game.Click("UI Root/RecoverDialogSp(Clone)/CloseBtn");
 		game.Click("1001003", 2f);
 		Assert.True(game.Find("SweepBtn").GetComponent<UIButton>().isEnabled);
-		game.Click("CloseBtn", 1f);
+		game.Click("UI Root/QuestStageDetailPanel(Clone)/CloseBtn", 1f);
 		game.Click("backBtn", 2f);
 		game.Click("1002", 2f);
 		game.Click("1002001", 2f);
@@ -232,7 +237,7 @@ public class QuestTests
 		game.Click("OkBtn");
 		game.Click("ExploreBtnObj", 1.5f);
 		Assert.Contains("ExploreResultPanel(Clone)/TitleLabel  \"Found a little\"", game.Screen);
-		Assert.Contains("ExploreSeaPanel(Clone)/ExploreApLabel  \"Explore 9/12\"", game.Screen);
+		Assert.Equal(3, (int)SeedPlayer(game).Data["exploreCount"]);
 		game.Run(2f);
 
 		game.Click("backBtn", 2f);
@@ -248,7 +253,7 @@ public class QuestTests
 	[Fact]
 	public void AnIslandStaysListedForTwelveHoursAfterItIsFound()
 	{
-		using var game = StartWith(info => info["Explore"] = new JsonObject { ["Stage"] = new JsonObject { ["4001001"] = Now - 43200 - 60, ["4001002"] = Now - 43200 + 60 } });
+		using var game = StartWith(info => info["Explore"] = new JsonObject { ["Stage"] = new JsonObject { ["4001001"] = Now - 43200 - 600, ["4001002"] = Now - 43200 + 600 } });
 		game.Click("UI Root/MainUI/FuncBtns/Town", 3f);
 		game.Click("Myst", 3f);
 		Assert.Contains("QuestGrid/4001002/NameLabel  \"Whispering Isle\"", game.Screen);
@@ -267,7 +272,7 @@ public class QuestTests
 	[Fact]
 	public void AutoExploreGoesOnUntilTheExplorePointsRunOut()
 	{
-		using var game = StartWith(info => info["EPRefillTime"] = Now + 9 * 600);
+		using var game = StartWith(info => info["EPRefillTime"] = Now + 9 * 600 - 300);
 		game.Click("UI Root/MainUI/FuncBtns/Town", 3f);
 		game.Click("Explore", 2f);
 		Assert.Contains("ExploreApLabel  \"Explore 3/12\"", game.Screen);
@@ -276,6 +281,9 @@ public class QuestTests
 		Assert.Equal(3, (int)SeedPlayer(game).Data["exploreCount"]);
 		Assert.Contains("ExploreApLabel  \"Explore 0/12\"", game.Screen);
 		Assert.DoesNotContain("ExploreQuestPanel", game.Screen);
+		game.Click("ExploreBtnObj", 2f);
+		Assert.Contains("RecoverDialogExplore(Clone)/RecoverCountLbl", game.Screen);
+		Assert.Equal(3, (int)SeedPlayer(game).Data["exploreCount"]);
 	}
 
 	[Fact]
