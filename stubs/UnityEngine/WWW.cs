@@ -83,7 +83,9 @@ namespace UnityEngine
 			try { task.Wait(limit); } catch (AggregateException) { }
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
+		// As in Unity, a request is never done in the frame that starts it (code attaches its handlers after starting).
+		readonly int startFrame = Time.frameCount;
+		public bool isDone { get { return task.IsCompleted && Time.frameCount > startFrame; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? failure : null; } }
