@@ -39,7 +39,7 @@ public class TavernTests
 
 		game.Click(Tavern + "/Slot1/Price");
 		game.Click(Tavern + "/Slot2/Price");
-		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Not enough Pirate Coins.\"");
+		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Not enough prestige.\"");
 		Assert.Equal(cards + 1, player.Table(GameServerStandIn.DataType.CARD_LIST).Count);
 		Assert.Equal(50, Shops.Int(player, "PirateCoin"));
 		game.AssertNoExceptions();
