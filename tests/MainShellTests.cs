@@ -35,4 +35,35 @@ public class MainShellTests
 		game.Click("SimpleMsgBox/OkBtn", 0.5f);
 		Assert.True(EngineLoop.QuitRequested);
 	}
+
+	[Fact]
+	public void EachFunctionButtonOpensItsPageAndOutlinesItself()
+	{
+		using var game = Harness.Start();
+		Assert.Contains("FuncBtns/Home/Outline  sprite Outline", game.Screen);
+		foreach (var (button, page) in new[] { ("Team", "TeamMenu(Clone)"), ("Town", "ExplorePanel(Clone)"), ("Contest", "ContestPanel(Clone)"),
+			("Activity", "ActivitiesView(Clone)"), ("Store", "StoreView(Clone)"), ("Home", "HomeUI(Clone)") })
+		{
+			game.Click("MainUI/FuncBtns/" + button, 3f);
+			Assert.Contains("UI Root/" + page + "/", game.Screen);
+			Assert.Contains("FuncBtns/" + button + "/Outline  sprite Outline", game.Screen);
+			Assert.Single(game.Screen.Split('\n'), line => line.EndsWith("/Outline  sprite Outline"));
+		}
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TownStaysLockedUntilTheFifthStageOfTheFirstChapter()
+	{
+		using var game = Harness.Start();
+		DataStore.player.LastClearTagIdx = 1001;
+		DataStore.player.LastClearTagNum = 4;
+		game.Click("MainUI/FuncBtns/Town", 1f);
+		Assert.Contains(GlobalString.Msg_OpenShipSystem, game.Screen);
+		Assert.Contains("FuncBtns/Home/Outline  sprite Outline", game.Screen);
+		Assert.Null(game.Find("ExplorePanel(Clone)"));
+		DataStore.player.LastClearTagNum = 5;
+		game.Click("MainUI/FuncBtns/Town", 2f);
+		Assert.NotNull(game.Find("ExplorePanel(Clone)"));
+	}
 }
