@@ -134,12 +134,16 @@ public class Contest : Area
 		var opponent = Opponent(request, (string)request.Body["targetAccount"]);
 		if (opponent == null)
 			return GameServer.Reply(Result.ERR_NOT_FOUND);
-		int tries = Daily(player, "PVPRemainTimes", "PVPRemainTimeUpdateTime", Constant(request, 30));
+		// PlayerInfo.PVPRemainTimes: a new day refills the stored count (pvpRemainTimes) up to the daily tries.
+		int tries = Info(player, "pvpRemainTimes"), daily = Constant(request, 30);
+		var time = player.Info["PVPRemainTimeUpdateTime"];
+		if (tries <= daily && (time == null || !Today((long)time)))
+			tries = daily;
 		if (tries <= 0)
 			return Failed(-4);
 		int key = random.Next(1, int.MaxValue);
 		player.Data["battle"] = new JsonObject { ["target"] = opponent["accountID"].DeepClone(), ["randomKey"] = key };
-		var reply = Blocks(player.UpdateInfo(new JsonObject { ["PVPRemainTimes"] = tries - 1, ["PVPRemainTimeUpdateTime"] = Now }));
+		var reply = Blocks(player.UpdateInfo(new JsonObject { ["pvpRemainTimes"] = tries - 1, ["PVPRemainTimeUpdateTime"] = Now }));
 		reply["enemyPVPData"] = new JsonObject {
 			["team"] = opponent["team"].DeepClone(), ["battlePos"] = opponent["battlePos"].DeepClone(), ["currentShip"] = opponent["currentShip"].DeepClone(),
 			["teamCards"] = opponent["teamCards"].DeepClone(), ["cardSharedDatas"] = opponent["cardSharedDatas"].DeepClone(), ["equipments"] = new JsonArray() };
