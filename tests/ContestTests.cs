@@ -8,14 +8,17 @@ using Xunit;
 
 public class ContestTests
 {
-	/// <summary>The player at a level where both contests are open (ConstantTab 40 and 41).</summary>
+	/// <summary>The player at a level where both contests are open (ConstantTab 40 and 41), at noon.</summary>
 	static Harness StartContest(Action<Player> setUp = null)
 	{
-		return Harness.Start(player =>
+		var game = Harness.Start(player =>
 		{
 			player.Info["Level"] = 20;
 			if (setUp != null) setUp(player);
 		});
+		// Noon today, so the arena's weekly closing (Sunday from 20:00) is not met whenever the tests run.
+		DataStore.serverTime = new DateTimeOffset(DateTime.UtcNow.Date.AddHours(12)).ToUnixTimeSeconds();
+		return game;
 	}
 
 	/// <summary>The row of a list (an active child of the object at listPath) that shows the text.</summary>
