@@ -1,6 +1,6 @@
 /// <summary>
 /// One effect of a skill (SkillDataTab effectDatas): its id and up to four values, each growing
-/// by its LvUpValues entry per skill level above 1.
+/// by its LvUpValues entry per skill level (an enemy's skills are at level 0).
 /// </summary>
 public class EffectData
 {
@@ -20,7 +20,7 @@ public class EffectData
 		}
 		if (LvUpValues != null && idx < LvUpValues.Length)
 		{
-			value += LvUpValues[idx] * (skillLv - 1);
+			value += LvUpValues[idx] * skillLv;
 		}
 		return value;
 	}

@@ -10,23 +10,23 @@ using Xunit;
 public class MapPlayTests
 {
 	const int Stage = 1001001;
-	const string Screen = "MapPlay/UI/ScreenCollider";
+	internal const string Screen = "MapPlay/UI/ScreenCollider";
 
 	/// <summary>
-	/// The finished player enters stage 1-1 from its stage detail: the quest list's chapter, the stage, battle
-	/// preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// The finished player enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest list's chapter,
+	/// the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
 	/// </summary>
-	static Harness EnterStage(bool cleared = true)
+	internal static Harness EnterStage(bool cleared = true, int stageId = Stage)
 	{
 		var game = Harness.StartAtLogo();
 		if (!cleared)
-			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(Stage.ToString());
+			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(stageId.ToString());
 		game.RunUntilMain();
 		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
 		game.Click("buttonGoActivity", 3f);
 		game.Click("UI Root/QuestPanel(Clone)/PagesRoot/StoryBtn", 2f);
 		game.Click("1001", 2f);
-		game.Click("1001001", 2f);
+		game.Click(stageId.ToString(), 2f);
 		game.Click("MercenaryBtn", 3f);
 		game.Click("goToBattleBtn", 0f);
 		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
