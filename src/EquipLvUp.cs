@@ -90,7 +90,6 @@ public class EquipLvUp : MonoBehaviour, IEquipLvUp
         AssetLoader.loadUiBackground("UI_bg_player", (texture) => loaded = true);
         while (!loaded)
             yield return null;
-        SetTitle(GlobalString.Title_EquipmentLvUp);
         ChangeBackground("UI_bg_player");
     }
 

@@ -348,6 +348,9 @@ public class ShipUI : MonoBehaviour {
 
     void ResetCurrentShipLVAndExp()
     {
+        // The day's repair items can come before the ship list has centred a ship: nothing to refresh yet.
+        if (myShipRoot.myCenterOnChild.centeredObject == null)
+            return;
         ShipData currentData = myShipRoot.GetCurrentShipData();
         ShipInfo shipInfo = DataStore.player.GetShip(currentData.ID);
         if (shipInfo != null)

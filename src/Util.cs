@@ -87,6 +87,7 @@ public static class Util
 	}
 
 	// JSON のキーを同名 (大文字小文字は問わない) のフィールド・プロパティへ書き込む. 知らないキーは無視する.
+	// 既にあるオブジェクト (辞書でないクラス) へは, 置き換えずに中身を書き込む (更新ブロックの SubData など).
 	public static T toObject<T>(T obj, Dictionary<string, object> json, Dictionary<Type, Dictionary<string, IMemberOperator>> cache = null)
 	{
 		if (obj == null || json == null) {
@@ -97,7 +98,13 @@ public static class Util
 		foreach (var pair in json) {
 			IMemberOperator member;
 			if (members.TryGetValue(pair.Key, out member)) {
-				member.setValue(boxed, convertObject(pair.Value, member.type, cache));
+				var nested = pair.Value as Dictionary<string, object>;
+				var current = nested == null || member.type.IsValueType || typeof(IDictionary).IsAssignableFrom(member.type) ? null : member.getValue(boxed);
+				if (current != null) {
+					toObject(current, nested, cache);
+				} else {
+					member.setValue(boxed, convertObject(pair.Value, member.type, cache));
+				}
 			}
 		}
 		return (T)boxed;

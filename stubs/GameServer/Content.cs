@@ -80,6 +80,7 @@ public class Content
 		("backgrounds/battle/", new[] { "Sprite", "Texture2D" }),
 		("backgrounds/", new[] { "Texture2D" }),
 		("cards/", new[] { "Texture2D", "Sprite:_0", "Sprite:_1", "Sprite:_2" }),
+		("effects/updatesuccess", new[] { "GameObject@Effects/UpdateSuccess" }),
 		("characters/textures/", new[] { "Texture2D" }),
 		("characters/", new[] { "GameObject@Characters/Role" }),
 		("effects/soundwords/", new[] { "Sprite" }),

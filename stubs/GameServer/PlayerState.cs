@@ -79,6 +79,16 @@ public class Player
 	{
 		Token = token;
 		Data = data;
+		foreach (var row in Table(DataType.ITEM_LIST))
+			WithSubData(DataType.ITEM_LIST, row.Value.AsObject());
+	}
+
+	/// <summary>An item row carries SubData, as the game server's do: a stack's (not equipment) is all zero.</summary>
+	private static JsonObject WithSubData(DataType type, JsonObject row)
+	{
+		if (type == DataType.ITEM_LIST && row["SubData"] == null)
+			row["SubData"] = new JsonObject { ["Level"] = 0, ["RankValue"] = 0, ["Holder"] = 0 };
+		return row;
 	}
 
 	public JsonObject Info { get { return (JsonObject)(Data["info"] ??= new JsonObject()); } }
@@ -105,7 +115,7 @@ public class Player
 
 	public JsonObject Append(DataType type, JsonObject row)
 	{
-		Table(type)[Key(type, row)] = row.DeepClone();
+		Table(type)[Key(type, row)] = WithSubData(type, row).DeepClone();
 		return GameServer.Block(type, DataMode.APPEND, new JsonArray(row.DeepClone()));
 	}
 

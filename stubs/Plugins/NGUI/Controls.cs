@@ -134,6 +134,22 @@ public class UIButton : MonoBehaviour
 	}
 }
 
+/// Sends functionName to target (its own object when none) on a click, with the clicked object as its parameter, as
+/// NGUI's does; a disabled collider or button stops it.
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		var c = collider;
+		var button = GetComponent<UIButton>();
+		if (enabled && (c == null || c.enabled) && (button == null || button.isEnabled) && !string.IsNullOrEmpty(functionName))
+			(target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
 /// Scales its target (its own transform by default) up while pressed, over duration.
 public class UIButtonScale : MonoBehaviour
 {

@@ -459,17 +459,20 @@ public class UICenterOnChild : MonoBehaviour
 		return (corners[0] + corners[2]) * 0.5f;
 	}
 
-	/// Centres on the active child closest to the centre of the visible region.
+	/// Centres on the active child closest to the centre of the visible region; on any child, when a grid here keeps
+	/// inactive children in their cells (hideInactive off).
 	public void Recenter()
 	{
 		if (!FindScrollView() || mScrollView.panel == null || transform.childCount == 0) return;
 		var center = PanelCenter();
+		var grid = GetComponent<UIGrid>();
+		bool everyCell = grid != null && !grid.hideInactive;
 		Transform closest = null;
 		float best = float.MaxValue;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			var t = transform.GetChild(i);
-			if (!t.gameObject.activeInHierarchy) continue;
+			if (!everyCell && !t.gameObject.activeInHierarchy) continue;
 			float distance = (t.position - center).sqrMagnitude;
 			if (distance < best) { best = distance; closest = t; }
 		}
