@@ -80,8 +80,8 @@ public class EquipLvUp : MonoBehaviour, IEquipLvUp
         UIEventListener.Get(SkipBtnObj).onClick = (go) => presenter.DoSkipLvUp();
         SetEffectInvisible();
 
-        view = new View(gameObject, GlobalString.Title_EquipmentLvUp, null, Preload());
-        view.OnShow += DoShow;
+        // DoShow goes in with the view: a preload with its background cached ends, and shows the screen, at once.
+        view = new View(gameObject, GlobalString.Title_EquipmentLvUp, DoShow, Preload());
     }
 
     IEnumerator Preload()
