@@ -78,4 +78,134 @@ public class CardsTests
 		Assert.Contains("No captain has that code.", game.Screen);
 		Assert.Equal("[]", Me(game).Data["sentInvites"].ToJsonString());
 	}
+
+	const string Rows = "BagView(Clone)/NormalRoot/ScrollView/Wrap/";
+	const string FragmentRows = "BagView(Clone)/FragmentRoot/ScrollView/Wrap/";
+	const string SellRows = "BagView(Clone)/SellRoot/ScrollView/Wrap/";
+
+	static JsonObject Items(Harness game) { return Me(game).Data["items"].AsObject(); }
+
+	static int Count(Harness game, int id)
+	{
+		return Items(game).Where(pair => (int)pair.Value["ID"] == id).Sum(pair => (int)pair.Value["Num"]);
+	}
+
+	// Job 22: the three bags from their team menu buttons: selling the cards of 2 stars and less, opening a chest,
+	// combining equipment fragments.
+	[Fact]
+	public void BagsSellWeakCardsOpenAChestAndCombineEquipmentFragments()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		Assert.Contains(Rows + "0/ChildObj/Name  \"[FFFFFF]Captain Test[-]\"", game.Screen);
+		game.Click("BagView(Clone)/Tab2");
+		game.Click("BagView(Clone)/SellSubRoot/SellRankBtn");
+		Assert.Contains("SelectNumLbl  \"Selected 3\"", game.Screen);
+		game.Click("BagView(Clone)/SellSubRoot/SellBtn", 2f);
+		var cards = Me(game).Data["cards"].AsObject();
+		Assert.False(cards.ContainsKey("103") || cards.ContainsKey("106") || cards.ContainsKey("107"));
+		Assert.Equal(7, Count(game, 10101001));
+		Assert.Contains("RewardHintUI(Clone)", game.Screen);
+		// Nothing of 2 stars or less is left to pick.
+		game.Click("BagView(Clone)/SellSubRoot/SellRankBtn");
+		Assert.Contains("Nothing to select.", game.Screen);
+
+		game.Click("MainUI/FuncBtns/Team", 2f);
+		game.Click("TeamMenu(Clone)/BagObj", 2f);
+		Assert.Contains(Rows + "0/ChildObj/NameLbl  \"[FFFFFF]Supply Crate[-]\"", game.Screen);
+		game.Click(Rows + "0/ChildObj/BtnObj", 2f);
+		Assert.Equal(0, Count(game, 10211001));
+		Assert.Equal(7, Count(game, 10403001));
+
+		game.Click("MainUI/FuncBtns/Team", 2f);
+		game.Click("TeamMenu(Clone)/EquipmentObj", 2f);
+		game.Click("BagView(Clone)/Tab1");
+		Assert.Contains(FragmentRows + "0/ChildObj/Num  \"[00ff00]5/5[-]\"", game.Screen);
+		game.Click(FragmentRows + "0/ChildObj/BtnObj", 4f);
+		Assert.Equal(3, Count(game, 10110001));
+		Assert.Equal(0, Count(game, 10402001));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AKeyOpensTheChestItsLockNamesAndBothAreSpentWhileABattleItemHasNoUseButton()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "BagObj");
+		Assert.Contains(Rows + "2/ChildObj/NameLbl  \"[FFFFFF]Brass Key[-]\"", game.Screen);
+		Assert.Contains(Rows + "4/ChildObj/NameLbl  \"[FFFFFF]Healing Herb[-]\"", game.Screen);
+		Assert.DoesNotContain(Rows + "4/ChildObj/BtnObj", game.Screen);
+		game.Click(Rows + "2/ChildObj/BtnObj", 2f);
+		Assert.Equal(0, Count(game, 10701001));
+		Assert.Equal(0, Count(game, 10212001));
+		Assert.Equal(10, Count(game, 10401002));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ItemsSellByTheAmountChosenForTheirPrice()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "BagObj");
+		game.Click("BagView(Clone)/Tab2");
+		var potion = game.Screen.Split('\n').First(line => line.Contains("Stamina Potion")).Split("/childObj")[0].Split("/ChildObj")[0];
+		game.Click(potion.Replace("UI Root/", "") + "/ChildObj/CheckObj");
+		game.Type("SelectAmountBox(Clone)/amountInput", "2");
+		game.Click("SelectAmountBox(Clone)/OkBtn");
+		Assert.Contains("SelectPriceLbl  \"Worth 200 coins\"", game.Screen);
+		game.Click("BagView(Clone)/SellSubRoot/SellBtn", 2f);
+		Assert.Equal(3, Count(game, 10101001));
+		Assert.Equal(12345 + 200, (int)Me(game).Info["GameCoin"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void FragmentsCombineOnlyWhenTheirCountIsReached()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click("BagView(Clone)/Tab1");
+		Assert.Contains(FragmentRows + "1/ChildObj/Num  \"[ff0000]3/10[-]\"", game.Screen);
+		game.Click(FragmentRows + "1/ChildObj/BtnObj", 2f);
+		Assert.Equal(3, Count(game, 10401002));
+		game.Click(FragmentRows + "0/ChildObj/BtnObj", 4f);
+		Assert.Equal(2, Count(game, 10401001));
+		Assert.Equal(3, Me(game).Data["cards"].AsObject().Count(pair => (int)pair.Value["ID"] == 1031001));
+		Assert.Equal(1, (int)Me(game).Info["CardBook"]["1031001"]);
+	}
+
+	[Fact]
+	public void TheFilterShowsTheChosenStarsOrJobOnly()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click("BagView(Clone)/SortingBtn");
+		game.Click("BagSortingView(Clone)/Btns/1");
+		// The stars menu lists 5 stars first: its third button is 3 stars.
+		game.Click("BagSortingView(Clone)/Btns/2");
+		Assert.Contains("FilterLbl  \"3 stars\"", game.Screen);
+		Assert.Contains(Rows + "1/ChildObj/Name  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.DoesNotContain(Rows + "2/ChildObj/Name", game.Screen);
+		game.Click("BagView(Clone)/SortingBtn");
+		game.Click("BagSortingView(Clone)/Btns/2");
+		game.Click("BagSortingView(Clone)/Btns/3");
+		Assert.Contains("FilterLbl  \"Thief\"", game.Screen);
+		Assert.Contains(Rows + "0/ChildObj/Name  \"[00FF00]Cook[-]\"", game.Screen);
+		Assert.DoesNotContain(Rows + "1/ChildObj/Name", game.Screen);
+	}
+
+	[Fact]
+	public void WornEquipmentIsNotOfferedForDecomposingAndDecomposingGivesItsRewards()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "EquipmentObj");
+		game.Click("BagView(Clone)/Tab2");
+		Assert.DoesNotContain("Leather Coat", game.Screen);
+		var compass = game.Screen.Split('\n').First(line => line.Contains("Compass")).Split("/childObj")[0];
+		game.Click(compass.Replace("UI Root/", "") + "/childObj/CheckObj");
+		game.Click("BagView(Clone)/SellSubRoot/SellBtn", 2f);
+		Assert.Equal(0, Count(game, 10130001));
+		Assert.Equal(2, Count(game, 10150001));
+		game.AssertNoExceptions();
+	}
 }
