@@ -243,9 +243,12 @@ public class BagView : MonoBehaviour, IBagView
         TabLbl[2].text = sellStr;
     }
 
+    /// <summary>
+    /// Closes the screen on top of the stack: a picker opened over this one, or this one itself.
+    /// </summary>
     public void PopView()
     {
-        view.Close();
+        ViewManager.instance.PopView();
     }
 
     public void HideUIRoot(Action onHotweenComplete = null)

@@ -178,9 +178,12 @@ public class CardDetail : MonoBehaviour, ICardDetail
         gameObject.SetActive(isShow);
     }
 
+    /// <summary>
+    /// Closes the screen on top of the stack: a picker opened over this one, or this one itself.
+    /// </summary>
     public void Close()
     {
-        view.Close();
+        ViewManager.instance.PopView();
     }
 
     public void SetNewbie()

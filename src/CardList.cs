@@ -209,6 +209,12 @@ public class CardList : MonoBehaviour, ICardList
 	{
 		CardMaterialChild listchild = obj.GetComponent<CardMaterialChild>();
 		listchild.dataIndex = realIndex;
+		// The wrap hands every row an index, also the rows past a short list; those are hidden, as
+		// CreateChild hides them.
+		if (realIndex >= list.Count) {
+			obj.SetActive(false);
+			return;
+		}
 		if (func(this.list[realIndex].Serial)){
 			SetData(listchild, list[realIndex], disabletext, false, mBtnAct, mExitAct);
 		}else{

@@ -112,9 +112,12 @@ public class CardRefineView : MonoBehaviour, ICardRefineView
         view.ShowBackTitle(title);
     }
 
+    /// <summary>
+    /// Closes the screen on top of the stack: a picker opened over this one, or this one itself.
+    /// </summary>
     public void PopView()
     {
-        view.Close();
+        ViewManager.instance.PopView();
     }
 
     public void SetUIActive(bool isShow)

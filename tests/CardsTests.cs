@@ -208,4 +208,107 @@ public class CardsTests
 		Assert.Equal(2, Count(game, 10150001));
 		game.AssertNoExceptions();
 	}
+
+	const string CardRows = "CardList(Clone)/ScrollView/Wrap/";
+
+	/// <summary>Drags the object by (x, y) and lets it go, as a finger does.</summary>
+	static void Drag(Harness game, string path, float x, float y)
+	{
+		var target = game.Find(path);
+		target.SendMessage("OnPress", true);
+		target.SendMessage("OnDrag", new UnityEngine.Vector2(x, y));
+		target.SendMessage("OnPress", false);
+		game.Run(1f);
+	}
+
+	static string Row(Harness game, string prefix, string text)
+	{
+		var line = game.Screen.Split('\n').First(l => l.Contains(prefix) && l.Contains(text));
+		return line.Substring(line.IndexOf(prefix), line.IndexOf('/', line.IndexOf(prefix) + prefix.Length) - line.IndexOf(prefix));
+	}
+
+	// Job 23: the formation screen from the team menu: a member joins an empty slot, wears a weapon, and the crew
+	// change ship posts.
+	[Fact]
+	public void FormationTakesAMemberPutsAWeaponOnItAndMovesTheCrewOnTheShip()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "TeamObj");
+		Assert.Contains("CardDetail(Clone)/NameLbl  \"[FFFFFF]Captain Test[-]\"", game.Screen);
+		game.Click("CardDetail(Clone)/Upper/Grid/2");
+		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
+		Assert.Contains(CardRows + "0/BtnObj/BtnLbl  \"In team\"", game.Screen);
+		game.Click(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj", 2f);
+		Assert.Equal(101, (int)Me(game).Info["Team"][2]);
+		Assert.Contains("CardDetail(Clone)/NameLbl  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.Contains("CardDetail(Clone)/StrLbl  \"64\"", game.Screen);
+
+		game.Click("CardDetail(Clone)/Equips/0", 2f);
+		game.Click("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/Btn3", 2f);
+		Assert.Contains("CardDetail(Clone)/StrLbl  \"74\"", game.Screen);
+		var weapon = (int)Me(game).Data["cards"]["101"]["Equipment"][0];
+		Assert.Equal(101, (int)Items(game)[weapon.ToString()]["SubData"]["Holder"]);
+
+		game.Click("CardDetail(Clone)/FinishBtn", 2f);
+		Drag(game, "ShipJobUI(Clone)/Posts/1", 150, 0);
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Equal("[1,101,2,0,0,0]", Me(game).Info["Team"].ToJsonString());
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheCaptainsPostCannotBeLeftEmpty()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "TeamObj");
+		game.Click("CardDetail(Clone)/FinishBtn", 2f);
+		Drag(game, "ShipJobUI(Clone)/Posts/0", 300, 0);
+		Assert.Contains("\"The captain's post cannot be empty.\"", game.Screen);
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Equal("[1,2,0,0,0,0]", Me(game).Info["Team"].ToJsonString());
+	}
+
+	[Fact]
+	public void TheCrewListMarksMembersAndOffersNoSecondCopyOfOne()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "TeamObj");
+		game.Click("CardDetail(Clone)/Upper/Grid/2");
+		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
+		Assert.Equal(2, game.Screen.Split('\n').Count(l => l.StartsWith("UI Root/" + CardRows) && l.Contains("Gunner")));
+		game.Click(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj", 2f);
+		game.Click("CardDetail(Clone)/Upper/Grid/3");
+		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
+		// The level 8 Gunner is in the team now, and its level 1 copy may not join beside it.
+		Assert.Equal(1, game.Screen.Split('\n').Count(l => l.StartsWith("UI Root/" + CardRows) && l.Contains("Gunner")));
+		Assert.Contains(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj/BtnLbl  \"In team\"", game.Screen);
+	}
+
+	[Fact]
+	public void ASlotListsItsKindOnlyAndAWornItemLeavesItsWearer()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "TeamObj");
+		game.Click("CardDetail(Clone)/Equips/1", 2f);
+		Assert.DoesNotContain("Cutlass", game.Screen);
+		Assert.Contains("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/State  \"Worn by Gunner\"", game.Screen);
+		game.Click("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/Btn3", 2f);
+		Assert.Equal(116, (int)Me(game).Data["cards"]["1"]["Equipment"][1]);
+		Assert.Equal(0, (int)Me(game).Data["cards"]["101"]["Equipment"][1]);
+		Assert.Equal(1, (int)Items(game)["116"]["SubData"]["Holder"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheSourceAndFriendshipPopupsShowTheMembersOwn()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "TeamObj");
+		game.Click("CardDetail(Clone)/SourceBtn");
+		Assert.Contains("SourceSubUI(Clone)/ScrollView/Grid/0/NameLbl  \"No source known.\"", game.Screen);
+		game.Click("SourceSubUI(Clone)/CloseBtnObj");
+		game.Click("CardDetail(Clone)/FriendshipPointBtn");
+		Assert.Contains("FriendshipPointDetailUI(Clone)/PointLbl  \"0/1000\"", game.Screen);
+		game.AssertNoExceptions();
+	}
 }

@@ -32,6 +32,9 @@ public class Cards : Area
 		routes.Add("/item/chestUse", ChestUse);
 		routes.Add("/item/sell", ItemSell);
 		routes.Add("/item/decompose", ItemDecompose);
+		routes.Add("/card/editTeam", EditTeam);
+		routes.Add("/card/equipment", EquipItem);
+		routes.Add("/card/editTeamJob", EditTeamJob);
 	}
 
 	// --- tables and the player's cards and items
@@ -342,5 +345,74 @@ public class Cards : Area
 			}
 		}
 		return GameServer.Reply(Result.ERR_NOT_FOUND);
+	}
+
+	// --- team formation
+
+	static JsonObject Card(Request r, int serial) { return r.Player.Table(DataType.CARD_LIST)[serial.ToString()]?.AsObject(); }
+
+	/// <summary>{index, card} -> the card takes team slot index; a card already in another slot refuses.</summary>
+	static JsonObject EditTeam(Request r)
+	{
+		int index = (int)r.Body["index"], serial = (int)r.Body["card"];
+		var team = r.Player.Info["Team"].DeepClone().AsArray();
+		if (index < 0 || index >= team.Count || Card(r, serial) == null
+			|| team.Select((s, i) => (serial: (int)s, i)).Any(slot => slot.serial == serial && slot.i != index))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		team[index] = serial;
+		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team }) });
+	}
+
+	/// <summary>
+	/// {card, pos, equipment} -> the equipment goes on slot pos (slots 0 to 2 take the kind of the same
+	/// number, 3 to 5 kind 3); it leaves the card that wore it and the slot's old item is taken off.
+	/// </summary>
+	static JsonObject EquipItem(Request r)
+	{
+		int serial = (int)r.Body["card"], pos = (int)r.Body["pos"], equipment = (int)r.Body["equipment"];
+		var card = Card(r, serial);
+		var item = Item(r, equipment);
+		var data = item == null ? null : Row(r, "localization/en/equipments", (int)item["ID"]);
+		if (card == null || data == null || pos < 0 || pos > 5 || (int)data["Kind"] != Math.Min(pos, 3))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = new List<JsonObject>();
+		int holder = (int)item["SubData"]["Holder"];
+		var wearer = holder > 0 ? Card(r, holder) : null;
+		if (wearer != null && holder != serial)
+		{
+			var worn = wearer["Equipment"].DeepClone().AsArray();
+			for (int i = 0; i < worn.Count; i++)
+				if ((int)worn[i] == equipment) worn[i] = 0;
+			blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = holder, ["Equipment"] = worn }));
+		}
+		var slots = Card(r, serial)["Equipment"].DeepClone().AsArray();
+		for (int i = 0; i < slots.Count; i++)
+			if ((int)slots[i] == equipment) slots[i] = 0;
+		int old = (int)slots[pos];
+		if (old > 0 && Item(r, old) != null)
+			blocks.Add(SetHolder(r, old, 0));
+		slots[pos] = equipment;
+		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = serial, ["Equipment"] = slots }));
+		blocks.Add(SetHolder(r, equipment, serial));
+		return Data(blocks);
+	}
+
+	static JsonObject SetHolder(Request r, int serial, int holder)
+	{
+		var sub = Item(r, serial)["SubData"].DeepClone().AsObject();
+		sub["Holder"] = holder;
+		return r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["SubData"] = sub });
+	}
+
+	/// <summary>{team, battlePos} -> the same members on other posts; any other card refuses.</summary>
+	static JsonObject EditTeamJob(Request r)
+	{
+		var team = r.Body["team"].AsArray();
+		var pos = r.Body["battlePos"].AsArray();
+		var before = r.Player.Info["Team"].AsArray().Select(s => (int)s).Where(s => s > 0).OrderBy(s => s);
+		var after = team.Select(s => (int)s).Where(s => s > 0).OrderBy(s => s);
+		if (!before.SequenceEqual(after) || pos.Select(p => (int)p).OrderBy(p => p).SequenceEqual(Enumerable.Range(0, pos.Count)) == false)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team.DeepClone(), ["BattlePos"] = pos.DeepClone() }) });
 	}
 }
