@@ -73,4 +73,25 @@ public class TutorialTests
 		Assert.Equal(4, (int)NewPlayerInfo(game)["newbie"]);
 		Assert.NotNull(game.Find("TakeNameRoot/NameInput"));
 	}
+
+	[Fact]
+	public void AGuidedStepMovesOnWhenItsDialogueOrItsTargetIsTapped()
+	{
+		using var game = StartNewPlayerAt(5);
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_5_1 + "\"", game.Screen);
+		Assert.Equal(0, NewbieView.Instance.CurrentStep());
+		game.Click("NewbieView(Clone)/DialogueRoot", 1f);
+		Assert.Equal(1, NewbieView.Instance.CurrentStep());
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_5_2 + "\"", game.Screen);
+		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot", 1f);
+		Assert.Equal(1, NewbieView.Instance.CurrentStep());
+		game.Click("MainUI/FuncBtns/Store", 3f);
+		Assert.NotNull(game.Find("StoreView(Clone)"));
+		Assert.Equal(2, NewbieView.Instance.CurrentStep());
+		game.Click("MainUI/FuncBtns/Home", 2f);
+		Assert.NotNull(game.Find("StoreView(Clone)"));
+		Assert.Null(game.Find("HomeUI(Clone)"));
+		game.AssertNoExceptions();
+	}
 }
