@@ -1,5 +1,6 @@
 // Job 4, the Home page: the everyday missions and their badge (EverydayMissionView, UpdateManager, RemindManager).
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class HomeTests
@@ -40,5 +41,21 @@ public class HomeTests
 		Assert.False(RemindManager.instance.CheckEverydayMissionRemind());
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
 		Assert.Null(game.Find("HomeUI(Clone)/missionBtn/missionRemind"));
+	}
+
+	[Fact]
+	public void HomeShowsAPartnersLineAndItsQuestButtonOpensTheQuestsBackToHome()
+	{
+		using var game = Harness.Start();
+		var line = game.Find("HomeUI(Clone)/talkBG/partnerTalkContent").GetComponent<UILabel>().text;
+		var card = DataStore.GetCardData(DataStore.player.GetCardInfo(DataStore.player.Team[0]).ID);
+		var lines = DataStore.GetHomeNPCTalkData(card.HomeNPCTalkIdx).NPCTalkIds.Select(id => DataStore.GetNPCTalkData(id).TalkData);
+		Assert.Contains(line, lines);
+		game.Click("HomeUI(Clone)/questBtn", 3f);
+		Assert.NotNull(game.Find("QuestPanel(Clone)"));
+		Assert.Null(game.Find("HomeUI(Clone)/questBtn"));
+		game.Click("MainUI/backTitleRoot/backBtn", 3f);
+		Assert.NotNull(game.Find("HomeUI(Clone)/questBtn"));
+		game.AssertNoExceptions();
 	}
 }
