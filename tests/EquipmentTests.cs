@@ -347,4 +347,72 @@ public class EquipmentTests
 		Assert.Equal((50, 50), (Info(game, "PirateCoin"), (int)DataStore.player.PirateCoin));
 		game.AssertNoExceptions();
 	}
+
+	// ---- job 30: the upgrade hints after a stage ----
+
+	/// <summary>The hint titles in their order, or none when no hint view is open.</summary>
+	static string[] Hints(Harness game)
+	{
+		var grid = game.Find("UpgradeHintView(Clone)/HintGrid");
+		return grid == null ? new string[0] : grid.GetComponentsInChildren<UpgradeHintChild>().Select(hint => hint.Title.text).ToArray();
+	}
+
+	static void ClickHint(Harness game, string title)
+	{
+		TextScreen.Click(game.Find("UpgradeHintView(Clone)/HintGrid").GetComponentsInChildren<UpgradeHintChild>().Single(hint => hint.Title.text == title).gameObject);
+		game.Run(3f);
+	}
+
+	[Fact]
+	public void AStageLostAndGivenUpEndsWithTheUpgradeHintsWhoseButtonsOpenTheirScreens()
+	{
+		using var game = MapPlayTests.EnterStage(stageId: 1001002);
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		Assert.True(game.RunUntil(() => game.Find("BattleUI/arrowToRole") != null && game.Find("BattleUI/Commands/AttackBtn").GetComponent<UIButton>().isEnabled, 60f), game.Screen);
+		game.Click("BattleUI/Commands/AutoBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Board/Top  sprite UI_BASE_lose") && game.Screen.Contains("RebornMsg/Price"), 120f), game.Screen);
+		game.Click("RankingBoard(Clone)/Board/GiveUpBtn", 0f);
+		Assert.True(game.RunUntil(() => Hints(game).Length > 0, 60f), game.Screen);
+		game.Run(1f);
+		// The first three that hold by AdvanceTab's priority: a free team slot, a free equipment slot, explore points.
+		Assert.Equal(new[] { GlobalString.Text_HintFormation, GlobalString.Text_HintEquip, GlobalString.Text_HintExplore }, Hints(game));
+		ClickHint(game, GlobalString.Text_HintExplore);
+		Assert.Null(game.Find("UpgradeHintView(Clone)"));
+		Assert.NotNull(game.Find("ExploreSeaPanel(Clone)"));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheHintsForEquipmentAndShipsComeFirstAndOpenTheirScreens()
+	{
+		// Worn equipment below the player's level, with a material, and timber for the ship.
+		using var game = Harness.Start(me => { Equip(me, 1, 0, 111); me.Data["items"]["90"] = new JsonObject { ["Serial"] = 90, ["ID"] = 10503003, ["Num"] = 1, ["SubData"] = new JsonObject { ["Level"] = 0, ["RankValue"] = 0, ["Holder"] = 0 } }; });
+		var opened = new[] { (GlobalString.Text_HintShipUpgrade, "ShipUI(Clone)/shipName"), (GlobalString.Text_HintItemStrengthen, "EquipLvUp(Clone)/LvLbl"), (GlobalString.Text_HintItemBreakthrough, "EquipRefine(Clone)/IconLv") };
+		UpgradeHintView.ShowUpgradeHint = true; // as a lost battle leaves it
+		foreach (var (title, shown) in opened)
+		{
+			UpgradeHintView.CheckCreate();
+			game.Run(2f);
+			Assert.Equal(opened.Select(o => o.Item1), Hints(game));
+			ClickHint(game, title);
+			Assert.NotNull(game.Find(shown));
+			game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		}
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void NoHintsShowDuringTheTutorialOrAfterAWonStage()
+	{
+		using var game = Harness.Start();
+		UpgradeHintView.ShowUpgradeHint = false;
+		UpgradeHintView.CheckCreate();
+		game.Run(2f);
+		Assert.Null(game.Find("UpgradeHintView(Clone)"));
+		UpgradeHintView.ShowUpgradeHint = true;
+		DataStore.player.newbie = 22;
+		UpgradeHintView.CheckCreate();
+		game.Run(2f);
+		Assert.Null(game.Find("UpgradeHintView(Clone)"));
+	}
 }
