@@ -83,7 +83,7 @@ public class EquipmentTests
 		Assert.Equal(12345 - 1000 - 500, Info(game, "GameCoin"));
 
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
-		game.Click(Row(game, 118) + "Btn2", 2f);
+		game.Click(Row(game, 119) + "Btn2", 2f);
 		Shows(game, "RefineSpObj/RefineSpInfoLbl  \"" + GlobalString.EquipmentRefineGodMsg + "\"");
 		game.Click("EquipRefine(Clone)/RefineSpObj/RefineSpBtnObj", 2f);
 		Shows(game, "ResEquip/ResName  \"[00FF00]Brass Spyglass[-]\"");
@@ -92,8 +92,8 @@ public class EquipmentTests
 		game.Click("RefineSp(Clone)/RefineSpObj", 0.5f);
 		Shows(game, "EffectInfo  \"Ranked up!\"");
 		game.Run(2.5f);
-		Assert.Equal(10130003, (int)Item(game, 118)["ID"]);
-		Assert.Equal((0, 3), ((int)Item(game, 118)["SubData"]["RankValue"], (int)Item(game, 118)["SubData"]["Level"]));
+		Assert.Equal(10130003, (int)Item(game, 119)["ID"]);
+		Assert.Equal((0, 3), ((int)Item(game, 119)["SubData"]["RankValue"], (int)Item(game, 119)["SubData"]["Level"]));
 		Assert.Null(Item(game, 117));
 		Assert.Equal(12345 - 1500 - 5000, Info(game, "GameCoin"));
 		game.Click("EquipmentCommonAni(Clone)/BtnObj");
@@ -198,14 +198,14 @@ public class EquipmentTests
 		{
 			using var game = Harness.Start(me => { me.Data["items"]["117"]["Num"] = 1; me.Info["GameCoin"] = coins; });
 			OpenBag(game);
-			game.Click(Row(game, 118) + "Btn2", 2f);
+			game.Click(Row(game, 119) + "Btn2", 2f);
 			game.Click("EquipRefine(Clone)/RefineSpObj/RefineSpBtnObj", 2f);
 			Shows(game, "MaterialObj/0/RankValue  \"[ff0000]1/2[-]\"");
 			Shows(game, "ArrowSp/0  sprite arrows_off");
 			Assert.Equal(coins < 5000 ? "[ff0000]5000[-]" : "5000", Label(game, "RefineSp(Clone)/CostLbl"));
 			game.Click("RefineSp(Clone)/RefineSpObj");
 			Shows(game, "\"" + shown + "\"");
-			Assert.Equal(10130002, (int)Item(game, 118)["ID"]);
+			Assert.Equal(10130002, (int)Item(game, 119)["ID"]);
 			game.AssertNoExceptions();
 		}
 	}
