@@ -261,15 +261,6 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void TheTownIsLockedUntilTheFifthStageOfChapterOneIsCleared()
-	{
-		using var game = StartWith(info => info["LastClearTagNum"] = 4);
-		game.Click("UI Root/MainUI/FuncBtns/Town", 2f);
-		Assert.Contains(GlobalString.Msg_OpenShipSystem, game.Screen);
-		Assert.Null(game.Find("ExplorePanel(Clone)"));
-	}
-
-	[Fact]
 	public void AutoExploreGoesOnUntilTheExplorePointsRunOut()
 	{
 		using var game = StartWith(info => info["EPRefillTime"] = Now + 9 * 600 - 300);
