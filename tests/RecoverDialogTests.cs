@@ -11,13 +11,20 @@ public class RecoverDialogTests
 
 	static JsonObject Used(int day, int left) { return new JsonObject { ["LastUse"] = day, ["Times"] = left }; }
 
+	static void OpenChapterOne(Harness game)
+	{
+		game.Click("buttonGoActivity", 3f);
+		game.Click("UI Root/QuestPanel(Clone)/PagesRoot/StoryBtn", 2f);
+		game.Click("1001", 2f);
+	}
+
 	[Fact]
-	public void AStaminaRefillTakesGemsGivesStaminaAndCostsMoreTheNextTime()
+	public void AStageNeedingMoreStaminaOffersARefillThatCostsMoreTheNextTime()
 	{
 		using var game = Shops.StartWith(info => info["TotalCharge"] = 0);
 		const string Dialog = "UI Root/RecoverDialogSp(Clone)";
-		RecoverDialogView.CreateRecoerSp();
-		game.Run(1f);
+		OpenChapterOne(game);
+		game.Click("1001004");
 		Shops.Shows(game, Dialog + "/CostLbl  \"10\"");
 		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"Stamina refills left today: 3\"");
 		Shops.Shows(game, Dialog + "/RecoverCountLbl  \"Restores: 30\"");
@@ -27,12 +34,43 @@ public class RecoverDialogTests
 		var player = Shops.Player(game);
 		Assert.Equal(290, Shops.Int(player, "StoreCoin"));
 		Assert.Equal(2, (int)player.Info["RecoverTimes"]["AP"]["Times"]);
+		game.Click("1001004", 2f);
+		Shops.Shows(game, "QuestStageDetailPanel(Clone)");
 
 		RecoverDialogView.CreateRecoerSp();
 		game.Run(1f);
 		Shops.Shows(game, Dialog + "/CostLbl  \"20\"");
 		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"Stamina refills left today: 2\"");
 		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AStageWithNoRunsLeftTodaySellsMoreRunsUpToItsDailyLimit()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using var game = Harness.Start(player => player.Table(GameServerStandIn.DataType.QUEST_LIST)["1001005"] = new JsonObject {
+			["ID"] = 1001005, ["rank"] = 3, ["state"] = 2, ["Times"] = 1, ["RefreshTime"] = now, ["buyTimes"] = 1, ["lastBuyTime"] = now });
+		const string Dialog = "UI Root/RecoverDialogQuestCnt(Clone)";
+		OpenChapterOne(game);
+		game.Click("1001005");
+		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"Tries you can buy today: 1\"");
+		Shops.Shows(game, Dialog + "/CostLbl  \"20\"");
+		Shops.Shows(game, Dialog + "/RecoverCountLbl  \"Tries: 3\"");
+		game.Click(Dialog + "/OKBtn");
+		var quest = Shops.Player(game).Table(GameServerStandIn.DataType.QUEST_LIST)["1001005"];
+		Assert.Equal(0, (int)quest["Times"]);
+		Assert.Equal(2, (int)quest["buyTimes"]);
+		Assert.Equal(280, Shops.Int(Shops.Player(game), "StoreCoin"));
+		game.Click("1001005", 2f);
+		Shops.Shows(game, "ChallengeCountLabel  \"Runs left today: 1\"");
+		game.Click("CloseBtn", 1f);
+
+		Shops.Player(game).Table(GameServerStandIn.DataType.QUEST_LIST)["1001005"]["Times"] = 1;
+		DataStore.player.GetQuestInfo(1001005).Times = 1;
+		game.Click("1001005");
+		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"No more tries can be bought for this stage today.\"");
+		game.Click(Dialog + "/OKBtn");
+		Assert.Equal(280, Shops.Int(Shops.Player(game), "StoreCoin"));
 	}
 
 	[Fact]
@@ -53,10 +91,16 @@ public class RecoverDialogTests
 	[Fact]
 	public void TooFewGemsAsksForTheChargePageAndBuysNothing()
 	{
-		using var game = Shops.StartWith(info => { info["StoreCoin"] = 5; info["TotalCharge"] = 0; });
+		using var game = Shops.StartWith(info =>
+		{
+			info["StoreCoin"] = 5;
+			info["TotalCharge"] = 0;
+			info["EPRefillTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 12 * 600;
+		});
 		const string Dialog = "UI Root/RecoverDialogExplore(Clone)";
-		RecoverDialogView.CreateRecoerExplore();
-		game.Run(1f);
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		game.Click("ExploreBtnObj");
 		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"Explore tries needs 5 more gems. Go to the charge page?\"");
 		game.Click("SimpleMsgBox/CancelBtn");
 		game.Click(Dialog + "/OKBtn");
