@@ -121,8 +121,9 @@ public class CardsTests
 		game.Click("TeamMenu(Clone)/EquipmentObj", 2f);
 		game.Click("BagView(Clone)/Tab1");
 		Assert.Contains(FragmentRows + "0/ChildObj/Num  \"[00ff00]5/5[-]\"", game.Screen);
+		int cutlasses = Count(game, 10110001);
 		game.Click(FragmentRows + "0/ChildObj/BtnObj", 4f);
-		Assert.Equal(3, Count(game, 10110001));
+		Assert.Equal(cutlasses + 1, Count(game, 10110001));
 		Assert.Equal(0, Count(game, 10402001));
 		game.AssertNoExceptions();
 	}
@@ -244,7 +245,8 @@ public class CardsTests
 		Assert.Contains("CardDetail(Clone)/StrLbl  \"64\"", game.Screen);
 
 		game.Click("CardDetail(Clone)/Equips/0", 2f);
-		game.Click("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/Btn3", 2f);
+		// A level 1 Cutlass gives 10 STR.
+		game.Click(Row(game, "EquipList(Clone)/ScrollView/Wrap/", "Level  \"1\"") + "/ChildObj/Btn3", 2f);
 		Assert.Contains("CardDetail(Clone)/StrLbl  \"74\"", game.Screen);
 		var weapon = (int)Me(game).Data["cards"]["101"]["Equipment"][0];
 		Assert.Equal(101, (int)Items(game)[weapon.ToString()]["SubData"]["Holder"]);
