@@ -40,10 +40,24 @@ public class ContestTests
 
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
-	[Fact]
-	public void TheContestMenuOpensTheArenaWithItsRanksReportsRewardsAndTeams()
+	/// <summary>Raises the team's cards to a level at which they win their battles here.</summary>
+	static void StrongTeam(Player player)
 	{
-		using var game = StartContest();
+		foreach (var card in player.Table(GameServerStandIn.DataType.CARD_LIST))
+			card.Value["Lv"] = 60;
+	}
+
+	/// <summary>Runs the battle until its result screen shows the text.</summary>
+	static void FightUntil(Harness game, string text)
+	{
+		Assert.True(game.RunUntil(() => game.Screen.Contains(text), 900f), game.Screen);
+		game.Run(2f);
+	}
+
+	[Fact]
+	public void TheContestMenuOpensTheArenaWhereAChallengeIsFoughtToItsResult()
+	{
+		using var game = StartContest(StrongTeam);
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		var screen = game.Screen;
@@ -66,16 +80,27 @@ public class ContestTests
 		game.Click("PvpPanel(Clone)/RankTab");
 
 		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Red Beard"), "ViewTeamBtn");
+		Assert.Contains("Members/memberObjects/1/MemberName  \"Deckhand\"", game.Screen);
+		Assert.Contains("PvpMemberPanel(Clone)/BattlePowerLabel  \"Power 1460\"", game.Screen);
+		game.Click("PvpMemberPanel(Clone)/CloseBtn");
+
+		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Sea Witch"), "ChallengeBtn");
+		FightUntil(game, "PvpResult/PirateCoinLabel  \"");
+		Assert.Equal("PvpBattle", Application.loadedLevelName);
+		Assert.Contains("PvpResult/PrestigeLabel  \"10\"", game.Screen);
+		Assert.Contains("PvpResult/RankLabel  \"7\"", game.Screen);
+		game.Click("PvpResult/OkBtn", 5f);
 		screen = game.Screen;
-		Assert.Contains("Members/memberObjects/1/MemberName  \"Deckhand\"", screen);
-		Assert.Contains("PvpMemberPanel(Clone)/BattlePowerLabel  \"Power 1460\"", screen);
+		Assert.Contains("\"Tries left today: 4\"", screen);
+		Assert.Contains("RankTabTemplate(Clone)/RankLabel  \"Rank 7\"", screen);
+		Assert.Equal("12", Row(game, "RankTabTemplate(Clone)/grid", "Sea Witch").transform.Find("RankLabel").GetComponent<UILabel>().text);
 		game.AssertNoExceptions();
 	}
 
 	[Fact]
-	public void TheTrialTowerClearsKnownFloorsAtOnceOpensItsBonusChestSellsBuffsAndRanks()
+	public void TheTrialTowerClearsKnownFloorsAtOnceAndFightsTheNextToItsResult()
 	{
-		using var game = StartContest();
+		using var game = StartContest(StrongTeam);
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		Assert.Contains("\"Today's tier: B\"", game.Screen);
@@ -94,21 +119,15 @@ public class ContestTests
 		game.Click("TrialRewardPanel(Clone)/OkBtn");
 		Assert.Null(game.Find("TrialRewardPanel(Clone)"));
 
-		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
-		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Strength"), "Background");
-		Assert.Contains("TrialBuffPanel(Clone)/StrLabel  \"+5%\"", game.Screen);
-		Assert.Contains("TrialBuffPanel(Clone)/CrystalLabel  \"Crystals: 15\"", game.Screen);
-		game.Click("TrialBuffPanel(Clone)/CloseBtn");
-		Assert.Contains("STRLabel  \"STR +5%\"", game.Screen);
-
-		game.Click("MainUI/backTitleRoot/backBtn");
-		game.Click("TrialMainPanel(Clone)/RankBtn", 2f);
-		game.Click("TrialRankPanel(Clone)/TabB");
-		var self = Row(game, "TrialRankPanel(Clone)/grid", "Captain Test");
-		Assert.Equal("No.2", self.transform.Find("RankLabel").GetComponent<UILabel>().text);
-		Assert.Equal("Floor 2", self.transform.Find("FloorLabel").GetComponent<UILabel>().text);
-		Click(game, Row(game, "TrialRankPanel(Clone)/grid", "Red Beard"), "ViewPartyBtn");
-		Assert.Contains("Members/PlayerLabel  \"Red Beard\"", game.Screen);
+		Assert.Contains("LevelLable  \"Floor 3\nBattle needed\"", game.Screen);
+		game.Click("TrialSelectPanel(Clone)/Hard/StartBtn");
+		FightUntil(game, "TrialVictory/OkBtn");
+		Assert.Equal("TrialBattle", Application.loadedLevelName);
+		Assert.Contains("TrialVictory/CrystalAmountLabel  \"30\"", game.Screen);
+		game.Click("TrialVictory/OkBtn", 5f);
+		Assert.Contains("LevelLable  \"Floor 4\nBattle needed\"", game.Screen);
+		Assert.Contains("CrystalCountLabel  \"Crystals: 60\"", game.Screen);
+		Assert.Equal(3, (int)game.Server.State.Players.Values.First().Info["InfiniteBattleTopRecordsForever"]["2"]);
 		game.AssertNoExceptions();
 	}
 
@@ -195,5 +214,60 @@ public class ContestTests
 		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Vitality"), "Background");
 		Assert.Contains("TrialBuffPanel(Clone)/CrystalLabel  \"Crystals: 2\"", game.Screen);
 		Assert.Contains("TrialBuffPanel(Clone)/HpLabel  \"+5%\"", game.Screen);
+	}
+
+	[Fact]
+	public void TheTrialRankingShowsEachTierTodayOrYesterdayWithThePlayersOwnFloor()
+	{
+		using var game = StartContest(player => { player.Info["InfiniteBattleTopFloor"] = 4; player.Info["InfiniteBattleTopFloorUpdateTime"] = Now; });
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		Assert.Contains("NowRank  \"Rank today: 2\"", game.Screen);
+		game.Click("TrialMainPanel(Clone)/RankBtn", 2f);
+		Assert.Equal("No.1", Row(game, "TrialRankPanel(Clone)/grid", "Old Salt").transform.Find("RankLabel").GetComponent<UILabel>().text);
+		game.Click("TrialRankPanel(Clone)/TabB");
+		var self = Row(game, "TrialRankPanel(Clone)/grid", "Captain Test");
+		Assert.Equal("No.2", self.transform.Find("RankLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Floor 4", self.transform.Find("FloorLabel").GetComponent<UILabel>().text);
+		game.Click("TrialRankPanel(Clone)/LastDayRankBtn");
+		Assert.Equal("Floor 2", Row(game, "TrialRankPanel(Clone)/grid", "Captain Test").transform.Find("FloorLabel").GetComponent<UILabel>().text);
+		Assert.Contains("LastDayRankBtn  \"Today\"", game.Screen);
+		Click(game, Row(game, "TrialRankPanel(Clone)/grid", "Red Beard"), "ViewPartyBtn");
+		Assert.Contains("Members/PlayerLabel  \"Red Beard\"", game.Screen);
+	}
+
+	[Fact]
+	public void ALostTrialBattleCostsATryAndShowsTheFloorReachedAndTheTriesLeft()
+	{
+		using var game = StartContest(player => { player.Info["InfiniteBattleTopRecordsForever"] = new JsonObject(); });
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		Assert.Contains("LevelLable  \"Floor 1\nBattle needed\"", game.Screen);
+		game.Click("TrialSelectPanel(Clone)/Easy/StartBtn");
+		FightUntil(game, "TrialEnd/OkBtn");
+		Assert.Contains("TrialEnd/TitleLabel1  \"Floor today: 0\"", game.Screen);
+		Assert.Contains("TrialEnd/TitleLabel3  \"Tries left today: 2\"", game.Screen);
+		game.Click("TrialEnd/OkBtn", 5f);
+		Assert.Contains("LevelLable  \"Floor 1\nBattle needed\"", game.Screen);
+		game.Click("MainUI/backTitleRoot/backBtn");
+		Assert.Contains("ChallengeCount  \"Tries left today: 2\"", game.Screen);
+	}
+
+	[Fact]
+	public void AWinOverALowerRankedOpponentKeepsTheRankButEarnsItsPoints()
+	{
+		using var game = StartContest(StrongTeam);
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Old Salt"), "ChallengeBtn");
+		FightUntil(game, "PvpResult/PirateCoinLabel  \"");
+		Assert.Contains("PvpResult/RankLabel  \"12\"", game.Screen);
+		Assert.Contains("PvpResult/ScoreLabel  \"20\"", game.Screen);
+		game.Click("PvpResult/OkBtn", 5f);
+		Assert.Contains("RankTabTemplate(Clone)/RankLabel  \"Rank 12\"", game.Screen);
+		Assert.Contains("RankTabTemplate(Clone)/ScoreLabel  \"Score today 20\"", game.Screen);
+		game.Click("PvpPanel(Clone)/RewardBtn");
+		Assert.True(Row(game, "ScoreList", "20 points today").transform.Find("GetRewardBtn").GetComponent<Collider>().enabled);
 	}
 }

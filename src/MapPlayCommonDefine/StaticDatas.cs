@@ -13,7 +13,7 @@ namespace MapPlayCommonDefine
 		public const uint MapRowNum = 9;
 		public const uint MapColNum = 9;
 
-		public static QuestStageData questStageData;
+		public static QuestStageData questStageData = new QuestStageData();
 		public static MapData oMapData = NewMapData();
 		public static MapPlayState playState = MapPlayState.None;
 		public static Vector2 playerPosition;	// x: row, y: col

@@ -15,7 +15,8 @@ namespace GameServerStandIn;
 
 public class Contest : Area
 {
-	static readonly Random random = new Random();
+	/// <summary>Battle keys: the same sequence on every start, so a run repeats its battles.</summary>
+	readonly Random random = new Random(7);
 
 	public override void Register(Routes routes)
 	{
@@ -128,7 +129,7 @@ public class Contest : Area
 	}
 
 	/// <summary>{targetAccount, targetRank} -> enemyPVPData, randomKey; takes one of today's tries (reason -4 with none left).</summary>
-	static JsonObject EnterPvp(Request request)
+	JsonObject EnterPvp(Request request)
 	{
 		var player = request.Player;
 		var opponent = Opponent(request, (string)request.Body["targetAccount"]);
@@ -302,7 +303,7 @@ public class Contest : Area
 	/// {difficulity} -> currentFloor, resultEnemyIds (the seed's trialEnemies for the difficulty), playerPVPData (the
 	/// player's team), randomKey; refused while no continue is left today (ConstantTab 36 a day).
 	/// </summary>
-	static JsonObject EnterTrial(Request request)
+	JsonObject EnterTrial(Request request)
 	{
 		var player = request.Player;
 		if (Daily(player, "InfiniteBattleRemainContines", "InfiniteBattleRemainContinesUpdateTime", Constant(request, 36)) <= 0)
