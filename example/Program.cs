@@ -1,5 +1,6 @@
 // The start. Options: --server URL (the login server; default $LOGIN_SERVER or http://127.0.0.1:8080),
-// --seconds N (run N seconds of game time without input, print the screen and stop), --data DIR (the device's storage).
+// --seconds N (run N seconds of game time without input, print the screen and stop), --data DIR (the device's storage),
+// --device ID (the device id; the server stand-in's seed holds "test-device", a player past the tutorial).
 // Commands on standard input: click PATH | type PATH = TEXT | drag PATH = DX DY | key NAME | frames N | wait SECONDS | print | quit
 using System;
 using UnityEngine;
@@ -15,6 +16,7 @@ public static class Program
 				case "--server": Login.loginServer = args[i + 1]; break;
 				case "--seconds": seconds = float.Parse(args[i + 1]); break;
 				case "--data": Application.persistentDataPath = args[i + 1]; break;
+				case "--device": Login.deviceId = args[i + 1]; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		Scenes.Register();
