@@ -84,7 +84,7 @@ public class SkillUIController : MonoBehaviour, IBackUI {
     }
 
     /// <summary>
-    /// Map-play list. It holds only active skills that target an enemy; pos is still the
+    /// Map-play list. It holds only active skills that target a partner; pos is still the
     /// roleSkillDatas index.
     /// </summary>
     public void LoadAllSkillDatasForMapPlay(RoleData data)
@@ -102,7 +102,7 @@ public class SkillUIController : MonoBehaviour, IBackUI {
             }
             if (data.roleSkillDatas[i].SkillType 
                 == SkillTableType.active && 
-                data.roleSkillDatas[i].Target==SkillTargetType.STT_TO_ENEMY)
+                data.roleSkillDatas[i].Target==SkillTargetType.STT_TO_PARTNER)
             {
                 AddSkillItem(data.roleSkillDatas[i], data.MP, i);
             }

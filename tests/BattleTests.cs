@@ -350,6 +350,7 @@ public class BattleTests
 		game.Click("RankingBoard(Clone)/Board/GiveUpBtn", 0f);
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main"), game.Screen);
 		Assert.Null(ServerPlayer(game)["stage"]);
+		Assert.Equal(0, (int)info["CardBook"]["3011003"]); // the Kraken met, in the card book
 		game.AssertNoExceptions();
 	}
 

@@ -77,6 +77,14 @@ public class MapPlayTests
 		int hp = leader.HP;
 		game.Find("Marsh(Clone)").SendMessage("OnTriggerEnter", MapPlayController.Instance.mainPlayer.GetComponentInChildren<BoxCollider>());
 		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
+		// A herb from the item panel heals the captain.
+		game.Click("MapPlay/UI/MapPlayUI/ItemButton");
+		Assert.Contains("ItemUI/ItemRoot/Grid/10102001/numLabel  \"3\"", game.Screen);
+		game.Click("ItemUI/ItemRoot/Grid/10102001");
+		Assert.Contains("CharacterUI/Grid/CharacterItemObj(Clone)/Bar/Value  \"" + leader.HP + "/" + leader.MaxHP + "\"", game.Screen);
+		game.Click("CharacterUI/Grid/CharacterItemObj(Clone)", 3f);
+		Assert.Contains("MapPlayUI/Message  \"Captain Test used Healing Herb on Captain Test.\"", game.Screen);
+		Assert.Equal(leader.MaxHP, leader.HP);
 
 		game.Drag(Screen, 0, 100);
 		Assert.Equal((1, 2), Block());
@@ -85,13 +93,45 @@ public class MapPlayTests
 		Assert.Equal((2, 2), Block());
 		game.Drag(Screen, 100, 0);
 		Assert.Contains(GlobalString.Msg_SureToQuit, game.Screen);
-		game.AssertNoExceptions();
 		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Board/Top  sprite UI_BASE_VICTORY") && game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 30f), game.Screen);
+		Assert.Contains("Board/PlayerExp  \"50\"", game.Screen);
+		game.Click("RankingBoard(Clone)/Board/OKBtn", 0f);
+		// Back on Main, the offer that follows a stage opens over the quest list.
+		Assert.True(game.RunUntil(() => game.Find("ActivitiesRecommendSaleItem(Clone)/BtnYes") != null), game.Screen);
+		game.Click("ActivitiesRecommendSaleItem(Clone)/BtnYes");
+		Assert.NotNull(game.Find("QuestPanel(Clone)/PagesRoot/StoryBtn"));
+		// The stage's 5 SP spent on entering, its 50 exp added to the 120 the player had.
+		Assert.Contains("MainUI/SPLbl  \"33/38\"", game.Screen);
+		Assert.Contains("MainUI/ExpLbl  \"170/300\"", game.Screen);
+		game.AssertNoExceptions();
 		var player = ServerPlayer(game);
-		Assert.True(game.RunUntil(() => player["stage"] == null), game.Screen);
-		Assert.Equal(7, (int)player["items"]["1"]["Num"]);
-		Assert.Equal(2, (int)player["quests"][Stage.ToString()]["Times"]);
-		Assert.Equal(3, (int)player["quests"][Stage.ToString()]["rank"]);
+		Assert.Null(player["stage"]);
+		Assert.Equal((7, 2), ((int)player["items"]["1"]["Num"], (int)player["items"]["101"]["Num"]));
+		Assert.Equal((1, 3), ((int)player["quests"][Stage.ToString()]["Times"], (int)player["quests"][Stage.ToString()]["rank"]));
+	}
+
+	[Fact]
+	public void OnTheMapOnlyPartnerSkillsAreOfferedAndFirstAidHealsTheWoundedCaptain()
+	{
+		using var game = EnterStage();
+		var party = MapPlayController.Instance.playerRoleDatas;
+		party[0].HP -= 100;
+		int mp = party[1].MP;
+		game.Click("MapPlay/UI/MapPlayUI/SkillButton");
+		// The captain's two skills are for enemies: only the deckhand is offered, with First Aid (MP 15), not Lullaby (MP 12).
+		Assert.Contains("CharacterUI/Grid/CharacterItemObj(Clone)/nameLabel  \"Deckhand\"", game.Screen);
+		Assert.DoesNotContain("Captain Test", game.Screen);
+		game.Click("CharacterUI/Grid/CharacterItemObj(Clone)");
+		Assert.Contains("SkillUI/myGrid/SkillItemObj(Clone)/mpCostLabel  \"MP15\"", game.Screen);
+		Assert.DoesNotContain("MP12", game.Screen);
+		game.Click("SkillUI/myGrid/SkillItemObj(Clone)");
+		Assert.Contains("CharacterUI/Grid/CharacterItemObj(Clone)/nameLabel  \"Captain Test\"", game.Screen);
+		Assert.DoesNotContain("\"Deckhand\"", game.Screen);
+		game.Click("CharacterUI/Grid/CharacterItemObj(Clone)", 3f);
+		Assert.Contains("MapPlayUI/Message  \"Deckhand used First Aid: Captain Test recovered 77 HP.\"", game.Screen);
+		Assert.Equal((party[0].MaxHP - 23, mp - 15), (party[0].HP, party[1].MP));
+		game.AssertNoExceptions();
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
-// Map play: entering a stage (its enemies and chest items from the stage's table row), the items picked up
-// on the map, leaving a cleared stage with its rewards, and giving a stage up.
+// Map play: entering a stage (its enemies and chest items from the stage's table row, its SP charged), the
+// items picked up on the map, leaving a cleared stage with its rewards, and giving a stage up.
 using System;
 using System.IO;
 using System.Linq;
@@ -26,8 +26,8 @@ public class Map : Area
 
 	/// <summary>
 	/// {stageId, mercenaryAccount} -> EnterStageData: the table's enemy pools as the enemies the map
-	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items.
-	/// The stage is remembered until exitStage or giveUp.
+	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items; its
+	/// Cost in SP spent (refused when short). The stage is remembered until exitStage or giveUp.
 	/// </summary>
 	static JsonObject EnterStage(Request request)
 	{
@@ -35,6 +35,9 @@ public class Map : Area
 		var row = StageRow(request, stageId);
 		if (row == null)
 			return GameServer.Reply(Result.ERR_NOT_FOUND);
+		long refillTime = Quests.SpendStamina(request, (int)(row["Cost"] ?? 0));
+		if (refillTime < 0)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		int level = (int)(row["LevelNum"] ?? 1) + ((int)(row["LevelRule"] ?? 0) == 1 ? (int)request.Player.Info["Level"] : 0);
 		Func<JsonNode, JsonArray> enemies = pool => new JsonArray((pool as JsonArray ?? new JsonArray(pool?.DeepClone())).Where(e => e != null)
 			.Select(e => (JsonNode)new JsonObject { ["enemyID"] = e["ID"]?.DeepClone(), ["rewardID"] = e["RewardID"]?.DeepClone() ?? 0, ["giveMoney"] = 10 * level, ["giveExp"] = 5 * level }).ToArray());
@@ -59,7 +62,7 @@ public class Map : Area
 			data["EnemyListEvent" + i] = enemies((row["EventEnemys"] as JsonArray)?.ElementAtOrDefault(i - 1));
 		}
 		request.Player.Data["stage"] = stageId;
-		return new JsonObject { ["EnterStageData"] = data };
+		return new JsonObject { ["EnterStageData"] = data, ["data"] = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["APRefillTime"] = refillTime })) };
 	}
 
 	/// <summary>{addItems, delItems: [{item, amount}]}: the items picked up and used on the map; using more than is held is refused.</summary>
@@ -96,8 +99,9 @@ public class Map : Area
 	}
 
 	/// <summary>
-	/// {exp, coins, cards, clearStageRank, death} for the entered stage: the exp and coins are added, each
-	/// card joins the player's cards, the stage is cleared with its best rank -> exitStageAckData.
+	/// {exp, coins, cards, clearStageRank, death} for the entered stage, as its win board shows them: the stage's
+	/// RewardPlrExp and the coins to the player, exp to each card of the team, each card joins the player's
+	/// cards, the stage is cleared with its best rank and the run counted -> exitStageAckData.
 	/// </summary>
 	static JsonObject ExitStage(Request request)
 	{
@@ -107,32 +111,35 @@ public class Map : Area
 		request.Player.Data.Remove("stage");
 		var body = request.Body;
 		int exp = (int)body["exp"], coins = (int)body["coins"], rank = (int)body["clearStageRank"];
-		var info = request.Player.Info;
-		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["Exp"] = (int)info["Exp"] + exp, ["GameCoin"] = (int)info["GameCoin"] + coins }));
-		var cardTable = request.Player.Table(DataType.CARD_LIST);
+		var fields = Quests.Earn(request, (int)(StageRow(request, (int)stage)["RewardPlrExp"] ?? 0), coins);
+		var blocks = new JsonArray(request.Player.UpdateInfo(fields));
 		foreach (var card in body["cards"]?.AsArray() ?? new JsonArray())
-		{
-			int serial = cardTable.Select(p => (int)p.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
-			blocks.Add(request.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = card.DeepClone(), ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) }));
-		}
+			foreach (var block in Cards.AddCard(request, (int)card))
+				blocks.Add(block);
+		var levelUpCards = Quests.GiveTeamExp(request.Player, exp, blocks);
 		var quests = request.Player.Table(DataType.QUEST_LIST);
 		var old = quests[stage.ToString()];
-		var quest = new JsonObject { ["ID"] = stage.DeepClone(), ["rank"] = Math.Max(rank, (int)(old?["rank"] ?? 0)), ["state"] = 2, ["Times"] = (int)(old?["Times"] ?? 0) + 1 };
+		var quest = new JsonObject { ["ID"] = stage.DeepClone(), ["rank"] = Math.Max(rank, (int)(old?["rank"] ?? 0)), ["state"] = 2,
+			["Times"] = Quests.RunsToday(old) + 1, ["RefreshTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
 		blocks.Add(old == null ? request.Player.Append(DataType.QUEST_LIST, quest) : request.Player.Update(DataType.QUEST_LIST, quest));
 		var ack = new JsonObject {
 			["items"] = new JsonArray(),
 			["realRewards"] = new JsonObject { ["exp"] = exp, ["coins"] = coins, ["cards"] = body["cards"]?.DeepClone() ?? new JsonArray(), ["clearStageRank"] = rank, ["deathCards"] = body["death"]?.DeepClone() ?? new JsonArray(), ["enemies"] = new JsonArray() },
-			["playerLv"] = info["Level"].DeepClone(),
-			["levelUpCards"] = new JsonArray(),
+			["playerLv"] = fields["Level"].DeepClone(),
+			["levelUpCards"] = levelUpCards,
 			["launchFStageCards"] = new JsonArray(),
 		};
 		return new JsonObject { ["exitStageAckData"] = ack, ["data"] = blocks };
 	}
 
-	/// <summary>{enemies}: the stage is left without rewards.</summary>
+	/// <summary>{enemies}: the stage is left without rewards; the enemies (card IDs) not yet in the card book
+	/// are met (0) there.</summary>
 	static JsonObject GiveUp(Request request)
 	{
 		request.Player.Data.Remove("stage");
-		return new JsonObject();
+		var book = (request.Player.Info["CardBook"] ?? new JsonObject()).DeepClone().AsObject();
+		foreach (var enemy in request.Body["enemies"]?.AsArray() ?? new JsonArray())
+			book.TryAdd(enemy.ToString(), 0);
+		return new JsonObject { ["data"] = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["CardBook"] = book })) };
 	}
 }

@@ -115,8 +115,19 @@ public class Quests : Area
 		return Math.Max(refillTime, Now) + (long)points * recover;
 	}
 
+	/// <summary>The APRefillTime once cost SP (stamina) is spent, or -1 when the player has less.</summary>
+	public static long SpendStamina(Request request, int cost)
+	{
+		var info = request.Player.Info;
+		int recover = Constant(request, 55);
+		int maxSP = Int(Table(request, "playerBase")[Int(info["Level"]).ToString()]["StaminaMax"]);
+		if (PointsLeft(maxSP, Int64(info["APRefillTime"]), recover) + Int(info["BonusAP"]) < cost)
+			return -1;
+		return Spend(Int64(info["APRefillTime"]), cost, recover);
+	}
+
 	/// <summary>Player exp and coins added, levels gained by playerBase's ExpRequired -> the info fields.</summary>
-	static JsonObject Earn(Request request, int exp, int coins)
+	public static JsonObject Earn(Request request, int exp, int coins)
 	{
 		var info = request.Player.Info;
 		var levels = Table(request, "playerBase");
@@ -135,43 +146,18 @@ public class Quests : Area
 		return DateTimeOffset.FromUnixTimeSeconds(a).Date == DateTimeOffset.FromUnixTimeSeconds(b).Date;
 	}
 
-	/// <summary>{stageId}: a stage cleared with rank 3, a run left today (DailyCount) and the SP its Cost
-	/// needs -> the stage's RaidExp and RaidMoney, one of each of its Rewards, 100 card exp a level to the
-	/// team's cards; the run counted (Times, RefreshTime). Replies exitStageAckData.</summary>
-	static JsonObject ClearQuestInstantly(Request request)
+	/// <summary>The stage's runs today, as GetStageChallengeCount counts them (Times of a RefreshTime today).</summary>
+	public static int RunsToday(JsonNode quest)
 	{
-		int stageID = Int(request.Body["stageId"]);
-		var stage = Table(request, "localization/en/StageDataTab")[stageID.ToString()];
-		var player = request.Player;
-		var quest = player.Table(DataType.QUEST_LIST)[stageID.ToString()];
-		if (stage == null || quest == null || Int(quest["state"]) != 2 || Int(quest["rank"]) != 3)
-			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
-		int times = SameDay(Int64(quest["RefreshTime"]), Now) ? Int(quest["Times"]) : 0;
-		int dailyCount = Int(stage["DailyCount"]);
-		if (dailyCount > 0 && times >= dailyCount)
-			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
-		var info = player.Info;
-		int level = Int(info["Level"]);
-		int recover = Constant(request, 55);
-		int cost = Int(stage["Cost"]);
-		int maxSP = Int(Table(request, "playerBase")[level.ToString()]["StaminaMax"]);
-		if (PointsLeft(maxSP, Int64(info["APRefillTime"]), recover) + Int(info["BonusAP"]) < cost)
-			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		return quest != null && SameDay(Int64(quest["RefreshTime"]), Now) ? Int(quest["Times"]) : 0;
+	}
 
-		int exp = Int(stage["RaidExp"]), coins = Int(stage["RaidMoney"]);
-		var fields = Earn(request, exp, coins);
-		fields["APRefillTime"] = Spend(Int64(info["APRefillTime"]), cost, recover);
-		var blocks = new JsonArray(player.UpdateInfo(fields));
-		blocks.Add(player.Update(DataType.QUEST_LIST, new JsonObject { ["ID"] = stageID, ["Times"] = times + 1, ["RefreshTime"] = Now }));
-		var items = new JsonArray();
-		foreach (var id in (stage["Rewards"] ?? new JsonArray()).AsArray())
-		{
-			blocks.Add(GiveItem(player, Int(id), 1));
-			items.Add(new JsonObject { ["ID"] = Int(id), ["Num"] = 1 });
-		}
+	/// <summary>exp to each card of the team, a level per 100: their blocks added to blocks -> levelUpCards.</summary>
+	public static JsonArray GiveTeamExp(Player player, int exp, JsonArray blocks)
+	{
 		var levelUpCards = new JsonArray();
 		var cards = player.Table(DataType.CARD_LIST);
-		foreach (var serial in info["Team"].AsArray().Select(Int).Where(serial => serial > 0))
+		foreach (var serial in player.Info["Team"].AsArray().Select(Int).Where(serial => serial > 0))
 		{
 			var card = cards[serial.ToString()];
 			if (card == null)
@@ -183,6 +169,40 @@ public class Quests : Area
 			if (newLv > oldLv)
 				levelUpCards.Add(new JsonObject { ["CardSerial"] = serial, ["oldLV"] = oldLv, ["newLV"] = newLv });
 		}
+		return levelUpCards;
+	}
+
+	/// <summary>{stageId}: a stage cleared with rank 3, a run left today (DailyCount) and the SP its Cost
+	/// needs -> the stage's RaidExp and RaidMoney, one of each of its Rewards, 100 card exp a level to the
+	/// team's cards; the run counted (Times, RefreshTime). Replies exitStageAckData.</summary>
+	static JsonObject ClearQuestInstantly(Request request)
+	{
+		int stageID = Int(request.Body["stageId"]);
+		var stage = Table(request, "localization/en/StageDataTab")[stageID.ToString()];
+		var player = request.Player;
+		var quest = player.Table(DataType.QUEST_LIST)[stageID.ToString()];
+		if (stage == null || quest == null || Int(quest["state"]) != 2 || Int(quest["rank"]) != 3)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		int times = RunsToday(quest);
+		int dailyCount = Int(stage["DailyCount"]);
+		if (dailyCount > 0 && times >= dailyCount)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		long refillTime = SpendStamina(request, Int(stage["Cost"]));
+		if (refillTime < 0)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+
+		int exp = Int(stage["RaidExp"]), coins = Int(stage["RaidMoney"]);
+		var fields = Earn(request, exp, coins);
+		fields["APRefillTime"] = refillTime;
+		var blocks = new JsonArray(player.UpdateInfo(fields));
+		blocks.Add(player.Update(DataType.QUEST_LIST, new JsonObject { ["ID"] = stageID, ["Times"] = times + 1, ["RefreshTime"] = Now }));
+		var items = new JsonArray();
+		foreach (var id in (stage["Rewards"] ?? new JsonArray()).AsArray())
+		{
+			blocks.Add(GiveItem(player, Int(id), 1));
+			items.Add(new JsonObject { ["ID"] = Int(id), ["Num"] = 1 });
+		}
+		var levelUpCards = GiveTeamExp(player, exp, blocks);
 		var ack = new JsonObject
 		{
 			["items"] = items,
