@@ -402,6 +402,23 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void TheTeamHintsOpenTheFormationAtTheMemberToChange()
+	{
+		using var game = Harness.Start();
+		UpgradeHintView.ShowUpgradeHint = true; // as a lost battle leaves it
+		// The first empty slot (2) for a member to join; the captain (0) for a free weapon.
+		foreach (var (title, slot) in new[] { (GlobalString.Text_HintFormation, 2), (GlobalString.Text_HintEquip, 0) })
+		{
+			UpgradeHintView.CheckCreate();
+			game.Run(2f);
+			ClickHint(game, title);
+			Shows(game, "CardDetail(Clone)/Upper/Grid/" + slot + "/FlashObj  sprite icon_select");
+			game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		}
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void NoHintsShowDuringTheTutorialOrAfterAWonStage()
 	{
 		using var game = Harness.Start();
