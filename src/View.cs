@@ -12,7 +12,7 @@ public class View : IView
 {
     private readonly GameObject gameObject;
     private readonly MonoBehaviour parent;
-    private readonly string title;
+    private string title;
 
     public bool IsLoading { get; set; }
 
@@ -90,6 +90,10 @@ public class View : IView
 
     public void ShowBackTitle(string title = "")
     {
+        // The title shown is the one the bar shows again when the screen comes back on top.
+        if (!string.IsNullOrEmpty(title)) {
+            this.title = title;
+        }
         if (MainUI.instance != null) {
             MainUI.ShowBackTitle(title);
         }

@@ -69,6 +69,7 @@ public class EquipmentTests
 		Shows(game, "\"" + GlobalString.Text_EquipmentLevelLimit12 + "\"");
 
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Equal(GlobalString.EquipmentBag, Label(game, "MainUI/backTitleRoot/labelTitle"));
 		game.Click(Row(game, 112) + "Btn2", 2f);
 		game.Click("EquipRefine(Clone)/RefineNObj/MaterialObj", 2f);
 		Shows(game, "Wrap/0/ChildObj/Name  \"[FFFFFF]Cutlass[-]\"");
