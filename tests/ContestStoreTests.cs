@@ -14,6 +14,8 @@ public class ContestStoreTests
 	public void ThePvpCoinShopSellsASlotOnceADayUntilARestock()
 	{
 		using var game = Shops.StartWith(info => info["Level"] = 20);
+		var player = Shops.Player(game);
+		int potions = Shops.ItemNum(player, 10101001);
 		game.Click("MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		game.Click("PvpPanel(Clone)/StoreBtn");
@@ -21,14 +23,13 @@ public class ContestStoreTests
 		Shops.Shows(game, Shop + "/Item0/BtnNum  \"100\"");
 		Shops.Shows(game, Shop + "/Item1/ItemNameLbl  \"[FFFFFF]Reset Ticket[-]\"");
 		game.Click(Shop + "/Item0/BtnObj");
-		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Bought.\"");
+		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"" + GlobalString.Text_BuySuccess + "\"");
 		Shops.Shows(game, Shop + "/Item0/BtnNum  \"Bought\"");
 		Shops.Shows(game, Shop + "/NowCoinNumLbl  \"50\"");
 		game.Click(Shop + "/Item0/BtnObj");
 		game.Click(Shop + "/Item1/BtnObj");
 		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Not enough arena coins.\"");
-		var player = Shops.Player(game);
-		Assert.Equal(5 + 2, Shops.ItemNum(player, 10101001));
+		Assert.Equal(potions + 2, Shops.ItemNum(player, 10101001));
 		Assert.Equal(50, Shops.Int(player, "PVPCoin"));
 
 		Shops.Shows(game, Shop + "/ResetBtn/CoinNum  \"20\"");

@@ -21,7 +21,7 @@ public class RecoverDialogTests
 	[Fact]
 	public void AStageNeedingMoreStaminaOffersARefillThatCostsMoreTheNextTime()
 	{
-		using var game = Shops.StartWith(info => info["TotalCharge"] = 0);
+		using var game = Shops.Start();
 		const string Dialog = "UI Root/RecoverDialogSp(Clone)";
 		OpenChapterOne(game);
 		game.Click("1001004");
@@ -48,7 +48,7 @@ public class RecoverDialogTests
 	public void AStageWithNoRunsLeftTodaySellsMoreRunsUpToItsDailyLimit()
 	{
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		using var game = Harness.Start(player => player.Table(GameServerStandIn.DataType.QUEST_LIST)["1001005"] = new JsonObject {
+		using var game = Shops.Start(player => player.Table(GameServerStandIn.DataType.QUEST_LIST)["1001005"] = new JsonObject {
 			["ID"] = 1001005, ["rank"] = 3, ["state"] = 2, ["Times"] = 1, ["RefreshTime"] = now, ["buyTimes"] = 1, ["lastBuyTime"] = now });
 		const string Dialog = "UI Root/RecoverDialogQuestCnt(Clone)";
 		OpenChapterOne(game);

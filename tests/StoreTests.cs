@@ -15,10 +15,22 @@ public static class Shops
 		return game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
 	}
 
-	/// <summary>The finished player on Home, with fields of its info changed before it logs in.</summary>
+	/// <summary>The finished player on Home with the purses the shop tests count on, never charged (VIP 0), other areas'
+	/// seed values aside; setUp may change its state further before it logs in.</summary>
+	public static Harness Start(Action<Player> setUp = null)
+	{
+		return Harness.Start(player =>
+		{
+			foreach (var (field, amount) in new[] { ("StoreCoin", 300), ("GameCoin", 12345), ("PirateCoin", 50), ("PVPCoin", 150), ("InfiBTCoin", 130), ("TotalCharge", 0) })
+				player.Info[field] = amount;
+			if (setUp != null) setUp(player);
+		});
+	}
+
+	/// <summary>As Start, with fields of its info changed before it logs in.</summary>
 	public static Harness StartWith(Action<JsonObject> edit)
 	{
-		return Harness.Start(player => edit(player.Info));
+		return Start(player => edit(player.Info));
 	}
 
 	public static void Shows(Harness game, string text)
@@ -43,7 +55,7 @@ public class StoreTests
 	/// <summary>The store of a player who never charged (VIP 0), with more changes to its info.</summary>
 	static Harness OpenStore(Action<JsonObject> edit = null)
 	{
-		var game = Shops.StartWith(info => { info["TotalCharge"] = 0; if (edit != null) edit(info); });
+		var game = Shops.StartWith(info => { if (edit != null) edit(info); });
 		game.Click("MainUI/FuncBtns/Store", 2f);
 		Assert.True(game.RunUntil(() => ViewManager.instance.GetTopView() != null && !ViewManager.instance.GetTopView().IsLoading), game.Screen + string.Join("\n", EngineLoop.Exceptions));
 		return game;
@@ -90,7 +102,7 @@ public class StoreTests
 		Assert.DoesNotContain(Store + "/GachaTabBtn/Num", game.Screen);
 		Shops.Shows(game, Store + "/EggPage/OwnNum  \"[ff0000]20[-]\"");
 		game.Click(Store + "/EggPage/EggSelect1Btn");
-		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"Not enough gems. Go to the store?\"");
+		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"" + GlobalString.Text_JumpToSavePoint + "\"");
 		game.Click("SimpleMsgBox/OkBtn");
 		Shops.Shows(game, Store + "/ChargePage/Grid/coins_60/CostLbl  \"NT$ 30\"");
 		Assert.Equal(20, Shops.Int(Shops.Player(game), "StoreCoin"));
@@ -101,28 +113,29 @@ public class StoreTests
 	public void TheShopSellsAtTheDiscountPriceWithinTheVipLevelAndThePurchaseLimit()
 	{
 		using var game = OpenStore();
+		var player = Shops.Player(game);
+		int potions = Shops.ItemNum(player, 10101001), cutlasses = Shops.ItemNum(player, 20101001), tickets = Shops.ItemNum(player, 10503001);
 		game.Click(Store + "/StoreTabBtn");
 		const string Grid = Store + "/ShopPage/ScrollView/Grid/";
 		Shops.Shows(game, Grid + "201/PriceLbl  \"40\"");
 		Shops.Shows(game, Grid + "201/CountObj/CountLbl  \"50\"");
 		Assert.DoesNotContain(Grid + "202/CountObj", game.Screen);
 		game.Click(Grid + "201/BtnComp");
-		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Bought.\"");
-		var player = Shops.Player(game);
+		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"" + GlobalString.Text_BuySuccess + "\"");
 		Assert.Equal(260, Shops.Int(player, "StoreCoin"));
-		Assert.Equal(6, Shops.ItemNum(player, 10101001));
+		Assert.Equal(potions + 1, Shops.ItemNum(player, 10101001));
 
 		Shops.Shows(game, Grid + "203/CanBuyNumLbl  \"VIP 1 only\"");
 		game.Click(Grid + "203/BtnComp");
 		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Your VIP level is too low for this.\"");
-		Assert.Equal(0, Shops.ItemNum(player, 20101001));
+		Assert.Equal(cutlasses, Shops.ItemNum(player, 20101001));
 
 		Shops.Shows(game, Grid + "202/CanBuyNumLbl  \"Left: 1\"");
 		game.Click(Grid + "202/BtnComp");
 		Shops.Shows(game, Grid + "202/CanBuyNumLbl  \"Left: 0\"");
 		game.Click(Grid + "202/BtnComp");
 		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"You have bought all of these you can.\"");
-		Assert.Equal(1, Shops.ItemNum(player, 10503001));
+		Assert.Equal(tickets + 1, Shops.ItemNum(player, 10503001));
 		Assert.Equal(12345 - 2000, Shops.Int(player, "GameCoin"));
 	}
 
@@ -158,7 +171,7 @@ public class StoreTests
 		{
 			Iap.testPaymentsAllowed = false;
 		}
-		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"Bought.\"");
+		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"" + GlobalString.Text_BuySuccess + "\"");
 		var player = Shops.Player(game);
 		Assert.Equal(300 + 120, Shops.Int(player, "StoreCoin"));
 		Assert.Equal(30, Shops.Int(player, "TotalCharge"));

@@ -14,7 +14,7 @@ public class TavernTests
 
 	static Harness OpenTown(Action<Player> setUp, string function)
 	{
-		var game = Harness.Start(setUp);
+		var game = Shops.Start(setUp);
 		game.Click("MainUI/FuncBtns/Town", 3f);
 		game.Click("ExplorePanel(Clone)/" + function, 2f);
 		return game;
@@ -32,14 +32,14 @@ public class TavernTests
 		game.Click(Tavern + "/Slot1/Price", 2f);
 		game.Click("GetCardAniView(Clone)/TouchTrigger", 2f);
 		Shops.Shows(game, Tavern + "/Slot1/Price/PriceLabel  \"Joined\"");
-		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Bought.\"");
+		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"" + GlobalString.Text_BuySuccess + "\"");
 		Assert.Equal(100, Shops.Int(player, "StoreCoin"));
 		Assert.Equal(cards + 1, player.Table(GameServerStandIn.DataType.CARD_LIST).Count);
 		Assert.Equal(1, (int)player.Info["CardBook"]["1022001"]);
 
 		game.Click(Tavern + "/Slot1/Price");
 		game.Click(Tavern + "/Slot2/Price");
-		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Not enough prestige.\"");
+		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"" + string.Format(GlobalString.NoMoney, GlobalString.PirateCoin) + "\"");
 		Assert.Equal(cards + 1, player.Table(GameServerStandIn.DataType.CARD_LIST).Count);
 		Assert.Equal(50, Shops.Int(player, "PirateCoin"));
 		game.AssertNoExceptions();
@@ -67,7 +67,7 @@ public class TavernTests
 		Assert.Equal(2, Shops.Int(player, "StoreCoin"));
 
 		game.Click(Tavern + "/GetNewCharacter");
-		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"Not enough gems. Go to the store?\"");
+		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"" + GlobalString.Text_JumpToSavePoint + "\"");
 		game.Click("SimpleMsgBox/OkBtn", 3f);
 		Shops.Shows(game, "UI Root/StoreView(Clone)/ChargePage/Grid/coins_60/CostLbl  \"NT$ 30\"");
 		Assert.Equal(2, Shops.Int(player, "StoreCoin"));
@@ -78,19 +78,20 @@ public class TavernTests
 	{
 		using var game = OpenTown(player => { }, "EquipmentVendor");
 		var player = Shops.Player(game);
+		int cutlasses = Shops.ItemNum(player, 20101001), hats = Shops.ItemNum(player, 20201001);
 		Shops.Shows(game, Vendor + "/Slot0/NameLbl  \"[FFFFFF]Cutlass[-]\"");
 		Shops.Shows(game, Vendor + "/Slot1/NameLbl  \"[FFFFFF]Tricorn Hat[-]\"");
 		game.Click(Vendor + "/Slot0/Price");
 		Shops.Shows(game, Vendor + "/Slot0/Price/PriceLabel  \"Bought\"");
 		Assert.Equal(12345 - 3000, Shops.Int(player, "GameCoin"));
-		Assert.Equal(1, Shops.ItemNum(player, 20101001));
+		Assert.Equal(cutlasses + 1, Shops.ItemNum(player, 20101001));
 		game.Click(Vendor + "/Slot0/Price");
 		Assert.Equal(12345 - 3000, Shops.Int(player, "GameCoin"));
 
 		game.Click(Vendor + "/Slot1/Price");
 		Shops.Shows(game, "SimpleMsgBox/MsgLbl  \"Not enough gold. Exchange gems for gold?\"");
 		game.Click("SimpleMsgBox/CancelBtn");
-		Assert.Equal(0, Shops.ItemNum(player, 20201001));
+		Assert.Equal(hats, Shops.ItemNum(player, 20201001));
 
 		game.Click(Vendor + "/ResetBtn");
 		Shops.Shows(game, Vendor + "/Slot1/NameLbl  \"[FFFFFF]Cutlass[-]\"");
@@ -102,7 +103,7 @@ public class TavernTests
 	[Fact]
 	public void TheVendorsWaresAreRenewedWhenTheirTimeRunsOutOnScreen()
 	{
-		using var game = Harness.Start();
+		using var game = Shops.Start();
 		long expiry = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;
 		Shops.Player(game).Data["Smith"] = new JsonObject {
 			["StartTime"] = expiry - 7200,
