@@ -260,6 +260,7 @@ public class BattleTests
 	{
 		using var game = MapPlayTests.EnterStage();
 		Util.seed = 0; // the battle's random sequence, a static the tests share, fresh in a started program
+		ServerPlayer(game)["cards"]["2"]["ExpValue"] = 95; // the deckhand (level 5), 5 exp short of level 6
 		game.Drag(MapPlayTests.Screen, 100, 0);
 		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
 		game.Click("MapPlay/UI/NpcEventView");
@@ -313,7 +314,13 @@ public class BattleTests
 		Assert.Contains("Board/Money  \"20\"", screen);
 		Assert.Contains("Board/PartnerExp  \"10\"", screen);
 		Assert.Contains("RankingBoard(Clone)/Star2  sprite star", screen);
-		game.Click("RankingBoard(Clone)/Board/OKBtn", 0f);
+		game.Click("RankingBoard(Clone)/Board/OKBtn");
+		// The stage's exp levelled the deckhand up: the crew's level-up list and the power it gained, then on to Main.
+		screen = game.Screen;
+		Assert.Contains("LevelUpCardListUI(Clone)/myGrid/LevelUpCardItem(Clone)/oldLV  \"5\"", screen);
+		Assert.Contains("LevelUpCardListUI(Clone)/myGrid/LevelUpCardItem(Clone)/newLV  \"6\"", screen);
+		Assert.Contains("BattlePowerValueUI(Clone)/InfoLbl  \"[ffdd55]Power +", screen);
+		game.Click("LevelUpCardListUI(Clone)/myOKBtn", 0f);
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main"), game.Screen);
 		game.AssertNoExceptions();
 	}
