@@ -89,6 +89,7 @@ public class EquipmentTests
 		game.Click("EquipRefine(Clone)/RefineSpObj/RefineSpBtnObj", 2f);
 		Shows(game, "ResEquip/ResName  \"[00FF00]Brass Spyglass[-]\"");
 		Shows(game, "MaterialObj/0/RankValue  \"2/2\"");
+		Shows(game, "MaterialObj/1/RankValue  \"5/3\"");
 		Assert.Equal("5000", Label(game, "RefineSp(Clone)/CostLbl"));
 		game.Click("RefineSp(Clone)/RefineSpObj", 0.5f);
 		Shows(game, "EffectInfo  \"Ranked up!\"");
@@ -96,6 +97,7 @@ public class EquipmentTests
 		Assert.Equal(10130003, (int)Item(game, 119)["ID"]);
 		Assert.Equal((0, 3), ((int)Item(game, 119)["SubData"]["RankValue"], (int)Item(game, 119)["SubData"]["Level"]));
 		Assert.Null(Item(game, 117));
+		Assert.Equal(2, (int)Item(game, 107)["Num"]);
 		Assert.Equal(12345 - 1500 - 5000, Info(game, "GameCoin"));
 		game.Click("EquipmentCommonAni(Clone)/BtnObj");
 		Assert.Null(game.Find("EquipmentCommonAni(Clone)"));
