@@ -74,11 +74,14 @@ public class CharacterUIController : MonoBehaviour, IBackUI {
     }
 
     /// <summary>
-    /// A row of the first battle's tutorial: it flashes to show where to tap.
+    /// A row of the first battle's tutorial: it flashes to show where to tap, and a tap on it
+    /// moves the tutorial's step on (the next step runs when the commands come back).
     /// </summary>
     public void AddNewbieCharacter(RoleData data, CharacterItemObjController.eHPBarStyle showStyle)
     {
-        AddCharacter(data, showStyle).SetFlashActive(true);
+        CharacterItemObjController item = AddCharacter(data, showStyle);
+        item.SetFlashActive(true);
+        item.OnRoleSelected += (role, go) => NewbieView.JumpNextStep(NewbieUIKind.BattleScene);
     }
 
     public void Show(bool show)
