@@ -176,12 +176,25 @@ public class ActivitiesRepository : IActivitiesRepository
     #endregion
 
     /// <summary>
-    /// A month card is bought on the store's charge page, so this sends the player there; act is
-    /// not called, as the events page is built anew when the player comes back.
+    /// A month card is a product of the platform's store (GlobalConst's ids), paid and checked by the
+    /// server as the store's charge packs are; act runs once it is paid.
     /// </summary>
     public void Send_BuyMonthCard(eMonthCardKind kind, Action act)
     {
-        MainUI.ChangePage(MainFuncKind.Store, true);
+        Iap.verifier = (datas, finish, callback) => ServerProxy.verifyPurchase(datas, finish, callback);
+        Iap.purchaseProduct(kind == eMonthCardKind.MC_SMALL ? GlobalConst.smallMonthCard : GlobalConst.largeMonthCard, (result) =>
+        {
+            if (result != PurchaseResult.Success)
+            {
+                SimpleMsgBox.ShowMsg(GlobalString.PurchaseFailed);
+                return;
+            }
+            DataStore.player.notifyChanged();
+            if (act != null)
+            {
+                act();
+            }
+        });
     }
 
     public void Send_GetMonthCardGift(eMonthCardKind kind, Action act)

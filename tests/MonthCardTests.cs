@@ -1,5 +1,7 @@
 // Job 20, the month-card reminder popup (nothing in the game calls MonthCardRemindBuyUI.Create: it works when called),
-// the month-card page's buy button, and the month card's state.
+// the month-card page's buy button (through the billing stand-in), the card's daily gems by mail, and its state.
+using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 public class MonthCardTests
@@ -25,24 +27,59 @@ public class MonthCardTests
 		Assert.NotNull(game.Find("FuncBtns/Store/Outline"));
 	}
 
-	[Fact]
-	public void TheMonthCardPagesBuyButtonGoesToTheStoreAndAHeldCardShowsItsDays()
+	static void OpenMonthCardPage(Harness game)
 	{
-		using var game = Harness.Start();
-		DataStore.player.HugeMonthCardInfo = new MonthCardData { expireTime = DataStore.serverTime + 10 * 86400, lastGotTime = DataStore.serverTime };
 		game.Click("FuncBtns/Activity", 0f);
 		Assert.True(game.RunUntil(() => game.Find("Below/Grid/0/0/BuyBtn1") != null), game.Screen);
 		game.Run(0.5f);
-		Assert.Contains("Grid/0/0/BuyCostLbl2  \"Bought\"", game.Screen);
-		Assert.Contains("Grid/0/0/ReminderDays2  \"10 days left\"", game.Screen);
-		Assert.DoesNotContain("ReminderDays1", game.Screen);
+	}
+
+	[Fact]
+	public void TheMonthCardPagesBuyButtonBuysACardOnlyWhenPaidAndTodaysGemsComeByMail()
+	{
+		using var game = Harness.Start();
+		OpenMonthCardPage(game);
 		game.Click("Below/Grid/0/0/DetailBtn2");
 		Assert.Contains("DetailIntro/Lbl  \"90-day card: more gems every day for 90 days.\"", game.Screen);
-		game.AssertNoExceptions();
-
 		game.Click("Below/Grid/0/0/BuyBtn1");
-		Assert.Null(game.Find("ActivitiesView(Clone)"));
-		Assert.NotNull(game.Find("FuncBtns/Store/Outline"));
+		Assert.Contains("SimpleMsgBox/MsgLbl  \"" + GlobalString.PurchaseFailed + "\"", game.Screen);
+		game.Click("SimpleMsgBox/OkBtn");
+		Assert.Equal(0, (long)EventsTests.Info(game)["SmallMonthCardInfo"]["expireTime"]);
+
+		Iap.testPaymentsAllowed = true;
+		try
+		{
+			game.Click("Below/Grid/0/0/BuyBtn1", 2f);
+		}
+		finally
+		{
+			Iap.testPaymentsAllowed = false;
+		}
+		Assert.Contains("Grid/0/0/BuyCostLbl1  \"Bought\"", game.Screen);
+		Assert.Contains("Grid/0/0/ReminderDays1  \"30 days left\"", game.Screen);
+		Assert.DoesNotContain("ReminderDays2", game.Screen);
+		Assert.Equal(250, (int)EventsTests.Info(game)["TotalCharge"]);
+		var mail = EventsTests.Info(game).Parent["mail"].AsArray().Last();
+		Assert.Equal(((int)eMailType.MT_SMALL_MONTH_CARD, 10011101, 30), ((int)mail["Kind"], (int)mail["Content"], (int)mail["Num"]));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AHeldCardsGemsComeByMailOnceAServerDay()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using var game = Harness.Start(player => player.Info["HugeMonthCardInfo"] = new JsonObject { ["expireTime"] = now + 10 * 86400, ["lastGotTime"] = now - 86400 });
+		game.Click("buttonMail", 2f);
+		Assert.Contains("Wrap/3/TitleLbl  \"Month card\"", game.Screen);
+		game.Click("Wrap/3/ClaimBtn");
+		Assert.Equal(300 + 100, (int)EventsTests.Info(game)["StoreCoin"]);
+		Assert.Equal((byte)eMonthCardState.GotReward, RemindManager.instance.GetMonthCardState(DataStore.player.HugeMonthCardInfo));
+
+		var again = new System.Collections.Generic.List<MailInfo>();
+		ServerProxy.mailbox((result, mails) => again.AddRange(mails));
+		Assert.True(game.RunUntil(() => again.Count > 0), game.Screen);
+		Assert.DoesNotContain(again, mail => mail.Kind == eMailType.MT_BIG_MONTH_CARD);
+		game.AssertNoExceptions();
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 // The events area: the events screen's pages (/activities/*), the special offers (/recommendation/*), the mail
-// box (/mailbox/get, /mailbox/delete) and the gift box (/achievement/daily, /achievement/level). The event tables
+// box (/mailbox/get, /mailbox/delete, a month card's daily mail) and the gift box (/achievement/daily, /achievement/level). The event tables
 // are the seed's home.ActivityDataTabs, the gift codes home.giftCodes, the offers /recommendation/require hands
 // out home.recommendOffers; the player's progress is in its info (PlayerInfo fields) and its "mail" and "offers".
 using System;
@@ -130,6 +130,39 @@ public class Events : Area
 		if (mail == null || Int(mail["Num"]) > 0) return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		mails.Remove(mail);
 		return new JsonObject();
+	}
+
+	// ---- month cards: bought as a charge (Store.VerifyPurchase), their daily store coins come by mail
+
+	static readonly (string card, int kind, string constant)[] monthCards = { ("SmallMonthCardInfo", 3, "240"), ("HugeMonthCardInfo", 4, "241") };
+
+	/// <summary>A month card bought (the seed's store.monthCards {Card, Days}): held Days more from now or from its end; today's coins come at once.</summary>
+	public static void BuyMonthCard(Request request, JsonObject product, JsonArray blocks)
+	{
+		string card = (string)product["Card"];
+		var held = request.Player.Info[card];
+		long end = Math.Max(Now, Long(held?["expireTime"])) + Int(product["Days"]) * 86400L;
+		blocks.Add(request.Player.UpdateInfo(new JsonObject { [card] = new JsonObject { ["expireTime"] = end, ["lastGotTime"] = Long(held?["lastGotTime"]) } }));
+		foreach (var block in MonthCardMails(request)) blocks.Add(block.DeepClone());
+	}
+
+	/// <summary>
+	/// Each month card held and not yet paid today: a mail of its kind (eMailType 3 small, 4 big) with the day's store
+	/// coins (constant 240 or 241), the card marked paid today (lastGotTime). The client asks /mailbox as Main starts.
+	/// </summary>
+	public static JsonArray MonthCardMails(Request request)
+	{
+		var blocks = new JsonArray();
+		foreach (var (card, kind, constant) in monthCards)
+		{
+			var held = request.Player.Info[card];
+			if (held == null || Long(held["expireTime"]) <= Now || Today(held["lastGotTime"])) continue;
+			Mails(request.Player).Add(new JsonObject { ["_id"] = "card" + kind + "-" + Now, ["Title"] = "Month card", ["SendTime"] = Now,
+				["Content"] = StoreCoinItem, ["Num"] = Int(DataTable(request, "ConstantTab")[constant]?["Value"]), ["Kind"] = kind, ["Expire"] = 0,
+				["Desc"] = "Today's gems of your month card." });
+			blocks.Add(request.Player.UpdateInfo(new JsonObject { [card] = new JsonObject { ["expireTime"] = Long(held["expireTime"]), ["lastGotTime"] = Now } }));
+		}
+		return blocks;
 	}
 
 	// ---- gift box

@@ -224,10 +224,11 @@ public class Shell : Area
 		return reply;
 	}
 
-	/// <summary>-> mail, the player's "mail" list (MailInfo fields).</summary>
+	/// <summary>-> mail, the player's "mail" list (MailInfo fields), with today's month-card mails.</summary>
 	static JsonObject Mailbox(Request request)
 	{
-		return new JsonObject { ["mail"] = (request.Player.Data["mail"] ?? new JsonArray()).DeepClone() };
+		var cards = Events.MonthCardMails(request);
+		return new JsonObject { ["mail"] = (request.Player.Data["mail"] ?? new JsonArray()).DeepClone(), ["data"] = cards };
 	}
 
 	/// <summary>{fightingPoints: [6 ints]} recorded as the player's "fightingPoints".</summary>

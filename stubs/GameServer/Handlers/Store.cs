@@ -187,11 +187,13 @@ public class Store : Area
 	}
 
 	/// <summary>{productId, orderId, purchaseToken}: a receipt of a known product, never seen before, credits the pack's
-	/// coins (the NTCoin twice on the first charge) and its price to TotalCharge; a second use of an order is
+	/// coins (the NTCoin twice on the first charge) and its price to TotalCharge, a month card (store.monthCards) to
+	/// the player's cards (Events.BuyMonthCard); a second use of an order is
 	/// ERR_RECEIPT_PAID, an unknown product ERR_INVALID_RECEIPT.</summary>
 	static JsonObject VerifyPurchase(Request r)
 	{
-		var product = r.Body["productId"] == null ? null : Seed(r, "products")[r.Body["productId"].ToString()]?.AsObject();
+		var id = r.Body["productId"]?.ToString();
+		var product = id == null ? null : (Seed(r, "products")[id] ?? Seed(r, "monthCards")?[id])?.AsObject();
 		if (product == null || r.Body["orderId"] == null) return GameServer.Reply(Result.ERR_INVALID_RECEIPT);
 		var orders = (JsonArray)(r.Player.Data["orders"] ??= new JsonArray());
 		string order = r.Body["orderId"].ToString();
@@ -200,8 +202,10 @@ public class Store : Area
 		var info = r.Player.Info;
 		int charged = Int(info, "TotalCharge");
 		int coins = Int(product, "NTCoin") * (charged == 0 ? 2 : 1) + Int(product, "FreeNTCoin");
-		return Data(r.Player.UpdateInfo(new JsonObject {
+		var reply = Data(r.Player.UpdateInfo(new JsonObject {
 			["StoreCoin"] = Int(info, "StoreCoin") + coins, ["TotalCharge"] = charged + Int(product, "Price") }));
+		if (product["Card"] != null) Events.BuyMonthCard(r, product, reply["data"].AsArray());
+		return reply;
 	}
 
 	// ---- refills ----
