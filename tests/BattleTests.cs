@@ -326,6 +326,35 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheTutorialsFirstBattleLeadsThroughASkillItsTargetAndAnEnemyOnTheField()
+	{
+		using var game = Harness.StartAtLogo("new-device-battle", loggedInBefore: false);
+		var player = game.Server.State.Seed["newPlayer"];
+		player["info"]["newbie"] = 3;
+		player["info"]["Team"] = new System.Text.Json.Nodes.JsonArray(1, 0, 0, 0, 0, 0);
+		player["cards"]["1"] = System.Text.Json.Nodes.JsonNode.Parse("{\"Serial\": 1, \"ID\": 1014003, \"Lv\": 1, \"Equipment\": [0,0,0,0,0,0]}");
+		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
+		game.Run(0.5f);
+		game.Click("UI Root/Login/StartBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("GuideView/Description  \"Swipe"), 120f), game.Screen);
+		game.Drag("MapPlay/UI/GuideView", 100, 0);
+		Assert.True(game.RunUntil(() => game.Find("NewbieView(Clone)/DialogueRoot") != null, 60f), game.Screen);
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_3_2 + "\"", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		game.Click("BattleUI/Skill0/Btn");
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_3_4 + "\"", game.Screen);
+		game.Click("BattleUI/CharacterUI/Grid/CharacterItemObj(Clone)", 0f);
+		RunUntilCommands(game);
+		game.Run(0.5f);
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_3_5 + "\"", game.Screen);
+		game.Click(EnemyOnField(game), 0f);
+		RunUntilCommands(game);
+		game.Run(0.5f);
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_3_6 + "\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void ALostBattleIsBoughtBackWithGemsUntilTheyRunShortThenTheStageIsGivenUp()
 	{
 		using var game = MapPlayTests.EnterStage(stageId: 1001002);
