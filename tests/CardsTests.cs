@@ -313,4 +313,34 @@ public class CardsTests
 		Assert.Contains("FriendshipPointDetailUI(Clone)/PointLbl  \"0/1000\"", game.Screen);
 		game.AssertNoExceptions();
 	}
+
+	// Job 29: the card book from the team menu: a rank's cards, owned, met or unknown, the points the owned ones
+	// give, and a point reward claimed.
+	[Fact]
+	public void TheCardBookShowsARanksCardsAndClaimsAReachedPointReward()
+	{
+		using var game = Harness.Start();
+		game.Click("MainUI/FuncBtns/Team", 2f);
+		Assert.Contains("RemindIllustrationsObj", game.Screen);
+		game.Click("TeamMenu(Clone)/IllustrationsObj", 2f);
+		// 22 points: the owned Captain, Deckhand, Gunner, Navigator and Cook; the second Captain is unknown.
+		Assert.Contains("IllustrationsView(Clone)/CurPointLbl  \"Points: 22\"", game.Screen);
+		Assert.Contains("IllustrationsView(Clone)/Icons/Grid/000  [click]", game.Screen);
+		Assert.DoesNotContain("IllustrationsView(Clone)/Icons/Grid/001  [click]", game.Screen);
+		// The Master Gunner was met in a battle only: shown darkened.
+		game.Click("IllustrationsView(Clone)/Tabs/3");
+		Assert.Contains("IllustrationsView(Clone)/Icons/Grid/000/Black  sprite black", game.Screen);
+
+		game.Click("IllustrationsView(Clone)/RewardBtnObj");
+		const string Rewards = "IllustrationsView(Clone)/RewardRoot/List/Grid/";
+		Assert.Contains(Rewards + "000/Btn/Label  \"Claimed\"", game.Screen);
+		// 50 points are not reached: its button does nothing.
+		game.Click(Rewards + "002/Btn", 2f);
+		game.Click(Rewards + "001/Btn", 2f);
+		Assert.Equal("[10,20]", Me(game).Info["CardBookReward"].ToJsonString());
+		Assert.Equal(3, Count(game, 10301007));
+		Assert.Contains(Rewards + "001/Btn/Label  \"Claimed\"", game.Screen);
+		game.AssertNoExceptions();
+	}
 }
+

@@ -35,6 +35,8 @@ public class Cards : Area
 		routes.Add("/card/editTeam", EditTeam);
 		routes.Add("/card/equipment", EquipItem);
 		routes.Add("/card/editTeamJob", EditTeamJob);
+		routes.Add("/cardbook", CardBook);
+		routes.Add("/cardbook/reward", CardBookReward);
 	}
 
 	// --- tables and the player's cards and items
@@ -414,5 +416,34 @@ public class Cards : Area
 		if (!before.SequenceEqual(after) || pos.Select(p => (int)p).OrderBy(p => p).SequenceEqual(Enumerable.Range(0, pos.Count)) == false)
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team.DeepClone(), ["BattlePos"] = pos.DeepClone() }) });
+	}
+
+	// --- card book
+
+	/// <summary>-> the player's card book (card id: 1 owned, 0 met) and the point rewards claimed.</summary>
+	static JsonObject CardBook(Request r)
+	{
+		return Data(new[] { GameServer.Block(DataType.PLAYER_INFO, DataMode.UPDATE, new JsonObject {
+			["CardBook"] = (r.Player.Info["CardBook"] ?? new JsonObject()).DeepClone(), ["CardBookReward"] = (r.Player.Info["CardBookReward"] ?? new JsonArray()).DeepClone() }) });
+	}
+
+	/// <summary>
+	/// {point} -> the DictionaryTab reward of point, once the owned cards' DictionaryPoint sum reaches it; a
+	/// reward claimed before or not reached refuses.
+	/// </summary>
+	static JsonObject CardBookReward(Request r)
+	{
+		int point = (int)r.Body["point"];
+		var reward = Row(r, "DictionaryTab", point);
+		var book = (r.Player.Info["CardBook"] ?? new JsonObject()).AsObject();
+		var claimed = (r.Player.Info["CardBookReward"] ?? new JsonArray()).DeepClone().AsArray();
+		var cards = Table(r, "localization/en/CharacterDataTab");
+		int points = book.Where(pair => (int)pair.Value == 1).Sum(pair => (int?)cards[pair.Key]?["DictionaryPoint"] ?? 0);
+		if (reward == null || points < point || claimed.Any(p => (int)p == point))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		claimed.Add(point);
+		var blocks = AddItem(r, (int)reward["ItemIdx"], (int)reward["Amount"]);
+		blocks.Add(r.Player.UpdateInfo(new JsonObject { ["CardBookReward"] = claimed }));
+		return Data(blocks);
 	}
 }
