@@ -342,5 +342,62 @@ public class CardsTests
 		Assert.Contains(Rewards + "001/Btn/Label  \"Claimed\"", game.Screen);
 		game.AssertNoExceptions();
 	}
-}
 
+	// Job 27: a gift from the card bag raises the card's friendship.
+	[Fact]
+	public void AGiftRaisesTheCardsFriendship()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Row(game, Rows, "Gunner") + "/ChildObj/Btn3", 2f);
+		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/1/ChildObj/NameLbl  \"Bouquet\"", game.Screen);
+		game.Click("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/BtnObj", 2f);
+		Assert.Contains("\"Friendship +50, now 50.\"", game.Screen);
+		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/NumLbl  \"1\"", game.Screen);
+		Assert.Equal(50, (int)Me(game).Data["cardShared"]["1031001"]["FriendshipPoint"]);
+		Assert.Equal(1, Count(game, 10301007));
+		game.AssertNoExceptions();
+	}
+
+	static void Friendship(Player player, int points, bool keyGift = false)
+	{
+		player.Data["cardShared"] = JsonNode.Parse("{\"1031001\": {\"CardSeriesID\": 1031001, \"FriendshipPoint\": " + points + ", \"HasKeyGift\": " + (keyGift ? "true" : "false") + ", \"HasFSkill\": false, \"SkillLevels\": []}}");
+	}
+
+	[Fact]
+	public void AGiftThatFillsTheFriendshipOpensTheFriendStageButAFullOneWithItsKeyGiftTakesNone()
+	{
+		using var game = Harness.Start(player => Friendship(player, 950));
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Row(game, Rows, "Gunner") + "/ChildObj/Btn3", 2f);
+		game.Click("GiftList(Clone)/ScrollView/Wrap/1/ChildObj/BtnObj", 2f);
+		Assert.Contains("\"A friend stage is open: Gunner's Cove\"", game.Screen);
+		Assert.Contains("{\"stage\":2003,\"card\":1031001,\"curr\":0}", Me(game).Info["SpecialStage"].ToJsonString());
+		game.Click("SimpleMsgBox/OkBtn", 2f);
+		Assert.Contains("\"Cove 1\"", game.Screen);
+		game.AssertNoExceptions();
+
+		using var full = Harness.Start(player => Friendship(player, 1000, true));
+		OpenFromTeamMenu(full, "PartnerObj");
+		Assert.False(full.Find(Row(full, Rows, "Gunner") + "/ChildObj/Btn3").GetComponent<UIButton>().isEnabled);
+	}
+
+	[Fact]
+	public void AfterAStageTheFriendStageOfAMemberWithFullFriendshipIsAnnounced()
+	{
+		using var game = Harness.Start(player => { Friendship(player, 1000); player.Info["Team"] = JsonNode.Parse("[1, 2, 101, 0, 0, 0]"); });
+		game.Click("buttonGoActivity", 3f);
+		game.Click("UI Root/QuestPanel(Clone)/PagesRoot/StoryBtn", 2f);
+		game.Click("1001", 2f);
+		game.Click("1001001", 2f);
+		game.Click("MercenaryBtn", 3f);
+		game.Click("goToBattleBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		game.Click("MapPlay/UI/MapPlayUI/Menu/MenuButton");
+		game.Click("PlayMenuUI(Clone)/ExitBtn");
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => UnityEngine.Application.loadedLevelName == "Main" && game.Find("SimpleMsgBox") != null), game.Screen);
+		Assert.Contains("\"A friend stage is open: Gunner's Cove\"", game.Screen);
+		Assert.Contains("{\"stage\":2003,\"card\":1031001,\"curr\":0}", Me(game).Info["SpecialStage"].ToJsonString());
+	}
+}

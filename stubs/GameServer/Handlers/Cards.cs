@@ -35,6 +35,7 @@ public class Cards : Area
 		routes.Add("/card/editTeam", EditTeam);
 		routes.Add("/card/equipment", EquipItem);
 		routes.Add("/card/editTeamJob", EditTeamJob);
+		routes.Add("/card/sendGift", SendGift);
 		routes.Add("/cardbook", CardBook);
 		routes.Add("/cardbook/reward", CardBookReward);
 	}
@@ -416,6 +417,87 @@ public class Cards : Area
 		if (!before.SequenceEqual(after) || pos.Select(p => (int)p).OrderBy(p => p).SequenceEqual(Enumerable.Range(0, pos.Count)) == false)
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team.DeepClone(), ["BattlePos"] = pos.DeepClone() }) });
+	}
+
+	// --- gifts and friend stages
+
+	/// <summary>The friendship points a card series reaches at most.</summary>
+	const int MaxFriendship = 1000;
+
+	// GiftDataKind
+	const int StoryA = 0, FriendStage = 3;
+
+	/// <summary>
+	/// The friend stage (CharacterDataTab FriendStage, a special stage tag) of card id, opened when not open
+	/// yet: the block telling the client, or null.
+	/// </summary>
+	static JsonObject LaunchFriendStage(Request r, int id)
+	{
+		int tag = (int?)Row(r, "localization/en/CharacterDataTab", id)?["FriendStage"] ?? 0;
+		var stages = (r.Player.Info["SpecialStage"] ?? new JsonArray()).DeepClone().AsArray();
+		if (tag == 0 || stages.Any(s => (int)s["stage"] == tag))
+			return null;
+		stages.Add(new JsonObject { ["stage"] = tag, ["card"] = id, ["curr"] = 0 });
+		return r.Player.UpdateInfo(new JsonObject { ["SpecialStage"] = stages });
+	}
+
+	/// <summary>
+	/// On entering a stage (shown after it): the friend stages of the team's cards whose series friendship is at its most, opened ->
+	/// launchFStageCards ({card, stage}); their blocks go to blocks.
+	/// </summary>
+	public static JsonArray LaunchedFriendStages(Request r, JsonArray blocks)
+	{
+		var launched = new JsonArray();
+		foreach (int serial in r.Player.Info["Team"].AsArray().Select(s => (int)s).Where(s => s > 0))
+		{
+			int id = (int)Card(r, serial)["ID"];
+			var shared = r.Player.Table(DataType.CARD_SHARED_DATA)[Row(r, "localization/en/CharacterDataTab", id)["RankDownIdx"].ToString()];
+			var block = (int)(shared?["FriendshipPoint"] ?? 0) >= MaxFriendship ? LaunchFriendStage(r, id) : null;
+			if (block == null)
+				continue;
+			blocks.Add(block);
+			launched.Add(new JsonObject { ["card"] = id, ["stage"] = (int)Row(r, "localization/en/CharacterDataTab", id)["FriendStage"] });
+		}
+		return launched;
+	}
+
+	/// <summary>
+	/// {card, gift: an item serial with a giftData row} -> the gift's FriendshipValue is added to the card
+	/// series' friendship (CardSharedData, up to 1000) and one gift used; reaching 1000 opens the card's friend
+	/// stage: situation Stage (3) and launched its tag, else situation A (0). A series at its most with its key
+	/// gift refuses.
+	/// </summary>
+	static JsonObject SendGift(Request r)
+	{
+		var card = Card(r, (int)r.Body["card"]);
+		var item = Item(r, (int)r.Body["gift"]);
+		var gift = item == null ? null : Row(r, "giftData", (int)item["ID"]);
+		if (card == null || gift == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		int id = (int)card["ID"];
+		int series = (int)Row(r, "localization/en/CharacterDataTab", id)["RankDownIdx"];
+		var shared = r.Player.Table(DataType.CARD_SHARED_DATA)[series.ToString()]?.AsObject();
+		int points = (int)(shared?["FriendshipPoint"] ?? 0);
+		if (points >= MaxFriendship && (bool)(shared?["HasKeyGift"] ?? false))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var row = new JsonObject { ["CardSeriesID"] = series, ["FriendshipPoint"] = Math.Min(MaxFriendship, points + (int)gift["FriendshipValue"]) };
+		var blocks = new List<JsonObject> { TakeItem(r, (int)item["Serial"], 1) };
+		if (shared == null)
+		{
+			row["HasKeyGift"] = false;
+			row["HasFSkill"] = false;
+			row["SkillLevels"] = new JsonArray();
+			blocks.Add(r.Player.Append(DataType.CARD_SHARED_DATA, row));
+		}
+		else
+			blocks.Add(r.Player.Update(DataType.CARD_SHARED_DATA, row));
+		var stage = (int)row["FriendshipPoint"] >= MaxFriendship ? LaunchFriendStage(r, id) : null;
+		if (stage != null)
+			blocks.Add(stage);
+		var reply = Data(blocks);
+		reply["situation"] = stage == null ? StoryA : FriendStage;
+		reply["launched"] = stage == null ? 0 : (int)Row(r, "localization/en/CharacterDataTab", id)["FriendStage"];
+		return reply;
 	}
 
 	// --- card book

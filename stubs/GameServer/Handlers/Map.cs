@@ -27,7 +27,8 @@ public class Map : Area
 	/// <summary>
 	/// {stageId, mercenaryAccount} -> EnterStageData: the table's enemy pools as the enemies the map
 	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items; its
-	/// Cost in SP spent (refused when short). The stage is remembered until exitStage or giveUp.
+	/// Cost in SP spent (refused when short). The stage is remembered until exitStage or giveUp; the team's
+	/// friend stages launched are shown after it.
 	/// </summary>
 	static JsonObject EnterStage(Request request)
 	{
@@ -43,6 +44,7 @@ public class Map : Area
 			.Select(e => (JsonNode)new JsonObject { ["enemyID"] = e["ID"]?.DeepClone(), ["rewardID"] = e["RewardID"]?.DeepClone() ?? 0, ["giveMoney"] = 10 * level, ["giveExp"] = 5 * level }).ToArray());
 		Func<string, JsonArray> items = name => new JsonArray((row[name] as JsonArray ?? new JsonArray())
 			.Select(t => (JsonNode)new JsonObject { ["ID"] = t["ItemID"]?.DeepClone(), ["Num"] = 1 }).ToArray());
+		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["APRefillTime"] = refillTime }));
 		var data = new JsonObject {
 			["StageLV"] = level,
 			["EnemyList"] = enemies(row["Enemys"]),
@@ -53,7 +55,7 @@ public class Map : Area
 			["MapNormalItems"] = items("Treasures"),
 			["MapRareItems"] = items("RareTreasures"),
 			["MapNPCItems"] = items("NpcTreasures"),
-			["launchFStageCards"] = new JsonArray(),
+			["launchFStageCards"] = Cards.LaunchedFriendStages(request, blocks),
 			["hadInvitedAllay"] = false,
 		};
 		for (int i = 1; i <= 5; i++)
@@ -62,7 +64,7 @@ public class Map : Area
 			data["EnemyListEvent" + i] = enemies((row["EventEnemys"] as JsonArray)?.ElementAtOrDefault(i - 1));
 		}
 		request.Player.Data["stage"] = stageId;
-		return new JsonObject { ["EnterStageData"] = data, ["data"] = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["APRefillTime"] = refillTime })) };
+		return new JsonObject { ["EnterStageData"] = data, ["data"] = blocks };
 	}
 
 	/// <summary>{addItems, delItems: [{item, amount}]}: the items picked up and used on the map; using more than is held is refused.</summary>
