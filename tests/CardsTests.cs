@@ -400,4 +400,56 @@ public class CardsTests
 		Assert.Contains("\"A friend stage is open: Gunner's Cove\"", game.Screen);
 		Assert.Contains("{\"stage\":2003,\"card\":1031001,\"curr\":0}", Me(game).Info["SpecialStage"].ToJsonString());
 	}
+
+	// Job 24: a card's detail popup from the card bag: its stats, a skill learned and one not yet, its traits and
+	// its voices.
+	[Fact]
+	public void TheCardPopupShowsTheCardsSkillsTraitsAndVoices()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Row(game, Rows, "Gunner") + "/ChildObj/HintObj", 2f);
+		const string Hint = "CardDetailHint(Clone)/";
+		Assert.Contains(Hint + "NameTitle  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.Contains(Hint + "InfoPowerLbl  \"64\"", game.Screen);
+		game.Click(Hint + "TabBtns/Skill", 2f);
+		Assert.Contains(Hint + "DetailGroup/SkillTab/SkillName  \"Power Slash\"", game.Screen);
+		Assert.DoesNotContain(Hint + "DetailGroup/SkillTab/Skills/Grid/0/BlackMask", game.Screen);
+		Assert.Contains(Hint + "DetailGroup/SkillTab/Skills/Grid/1/Condition  \"Learned at level 20\"", game.Screen);
+		Assert.Contains(Hint + "DetailGroup/SkillTab/Skills/Grid/1/BlackMask", game.Screen);
+		game.Click(Hint + "DetailGroup/SkillTab/Skills/Grid/1");
+		Assert.Contains(Hint + "DetailGroup/SkillTab/SkillName  \"Lullaby\"", game.Screen);
+		game.Click(Hint + "TabBtns/Property", 2f);
+		Assert.Contains(Hint + "DetailGroup/PropertyTab/Properties/Table/11/Value  \"5\"", game.Screen);
+		Assert.DoesNotContain("SkillTab", game.Screen);
+		game.Click(Hint + "TabBtns/Sound", 2f);
+		Assert.Contains(Hint + "DetailGroup/SoundTab/Grid/4/Name  \"Joining\"", game.Screen);
+		game.Click(Hint + "DetailGroup/SoundTab/Grid/3");
+		game.Click(Hint + "ExitBtnObj", 2f);
+		Assert.DoesNotContain("CardDetailHint", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheItemPopupShowsTheEquipmentsEffectItsFriendshipCardsAndItsSources()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "EquipmentObj");
+		game.Click(Row(game, Rows, "Cutlass") + "/ChildObj/HintObj", 2f);
+		const string Hint = "ItemHintView(Clone)/";
+		Assert.Contains(Hint + "CategoryLbl  \"Weapon\"", game.Screen);
+		Assert.Contains(Hint + "EquipGroup/EffectLbl  \"STR+10\"", game.Screen);
+		Assert.Contains(Hint + "TextGroup/TextGroupLbl  \"A sailor's blade.\"", game.Screen);
+		// The Gunner is owned, the Master Gunner not.
+		game.Click(Hint + "Tabs/Friendship", 2f);
+		Assert.Contains(Hint + "FriendshipGroup/Wrap/0/0/State  \"Owned\"", game.Screen);
+		Assert.Contains(Hint + "FriendshipGroup/Wrap/0/1/Frame", game.Screen);
+		Assert.DoesNotContain(Hint + "FriendshipGroup/Wrap/0/1/State", game.Screen);
+		game.Click(Hint + "Tabs/Collect", 2f);
+		Assert.Contains(Hint + "SourceGroup/Grid/0/NameLbl  \"Chapter 1 Stage 1-2\"", game.Screen);
+		Assert.Contains(Hint + "SourceGroup/Grid/1/NameLbl  \"Chapter 1 Stage 1-5\"", game.Screen);
+		game.Click(Hint + "CloseBtnObj", 2f);
+		Assert.DoesNotContain("ItemHintView", game.Screen);
+		game.AssertNoExceptions();
+	}
 }
