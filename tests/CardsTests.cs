@@ -452,4 +452,32 @@ public class CardsTests
 		Assert.DoesNotContain("ItemHintView", game.Screen);
 		game.AssertNoExceptions();
 	}
+
+	// Job 25: a card levelled up from the card bag with the cards auto-added as materials.
+	[Fact]
+	public void ACardLevelsUpOnTheCardsAddedAsMaterials()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		// The Deckhand is at the player's level 5 already.
+		game.Click(Rows + "1/ChildObj/Btn1", 0.5f);
+		Assert.Contains("\"A card cannot pass your level.\"", game.Screen);
+		Assert.Null(game.Find("CardLvUp(Clone)"));
+
+		// The level 1 Gunner takes two Training Dummies (200 each), the Navigator and the Cook (40 each) and the
+		// level 1 Deckhand (0): 480, levels 1 to 4 (100, 150 and 200) and 30 over.
+		game.Click(Rows + "3/ChildObj/Btn1", 2f);
+		game.Click("CardLvUp(Clone)/NormalGroup/AutoAddBtn", 1f);
+		Assert.Contains("CardLvUp(Clone)/GetExpValueLbl  \"480\"", game.Screen);
+		Assert.Contains("CardLvUp(Clone)/LvAfLbl  \"4\"", game.Screen);
+		game.Click("CardLvUp(Clone)/NormalGroup/LevelUpBtn", 8f);
+		Assert.Contains("CardLvUpAniView(Clone)/Values/LvAf  \"4\"", game.Screen);
+		var gunner = Me(game).Data["cards"]["102"];
+		Assert.Equal(4, (int)gunner["Lv"]);
+		Assert.Equal(30, (int)gunner["ExpValue"]);
+		Assert.Equal(new[] { "1", "101", "102", "2" }, Me(game).Data["cards"].AsObject().Select(pair => pair.Key).OrderBy(k => k));
+		game.Click("CardLvUpAniView(Clone)/OkBtn", 2f);
+		Assert.Contains("CardLvUp(Clone)/LvBefLbl  \"4\"", game.Screen);
+		game.AssertNoExceptions();
+	}
 }

@@ -36,6 +36,7 @@ public class Cards : Area
 		routes.Add("/card/equipment", EquipItem);
 		routes.Add("/card/editTeamJob", EditTeamJob);
 		routes.Add("/card/sendGift", SendGift);
+		routes.Add("/card/consolidate", Consolidate);
 		routes.Add("/cardbook", CardBook);
 		routes.Add("/cardbook/reward", CardBookReward);
 	}
@@ -417,6 +418,36 @@ public class Cards : Area
 		if (!before.SequenceEqual(after) || pos.Select(p => (int)p).OrderBy(p => p).SequenceEqual(Enumerable.Range(0, pos.Count)) == false)
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team.DeepClone(), ["BattlePos"] = pos.DeepClone() }) });
+	}
+
+	// --- card upgrades
+
+	static JsonObject CardData(Request r, JsonObject card) { return Row(r, "localization/en/CharacterDataTab", (int)card["ID"]); }
+
+	/// <summary>
+	/// {acceptor, materials: card serials} -> the materials' CompoundExp go to the acceptor, which levels by its
+	/// ExpModel's cardExpData row up to its LevelLimit; the materials are gone. A team member, a main role
+	/// (ConstantTab 50 to 53) or the acceptor as material, or an acceptor at the player's level refuses.
+	/// </summary>
+	static JsonObject Consolidate(Request r)
+	{
+		var acceptor = Card(r, (int)r.Body["acceptor"]);
+		var materials = r.Body["materials"].AsArray().Select(s => (int)s).ToList();
+		var constants = Table(r, "ConstantTab");
+		var mainRoles = Enumerable.Range(50, 4).Select(i => (int?)constants[i.ToString()]?["Value"] ?? 0);
+		if (acceptor == null || materials.Count == 0 || (int)acceptor["Lv"] >= (int)r.Player.Info["Level"]
+			|| materials.Any(m => m == (int)acceptor["Serial"] || Card(r, m) == null || IsTeamMember(r, m) || mainRoles.Contains((int)CardData(r, Card(r, m))["RankDownIdx"])))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var data = CardData(r, acceptor);
+		var need = Table(r, "cardExpData")[data["ExpModel"].ToString()].AsArray().Select(n => (int)n).ToList();
+		int lv = (int)acceptor["Lv"], exp = (int)acceptor["ExpValue"] + materials.Sum(m => (int?)CardData(r, Card(r, m))["CompoundExp"] ?? 0);
+		while (lv < (int)data["LevelLimit"] && lv <= need.Count && exp >= need[lv - 1])
+			exp -= need[lv++ - 1];
+		if (lv >= (int)data["LevelLimit"])
+			exp = 0;
+		var blocks = materials.Select(m => r.Player.Remove(DataType.CARD_LIST, m)).ToList();
+		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)acceptor["Serial"], ["Lv"] = lv, ["ExpValue"] = exp }));
+		return Data(blocks);
 	}
 
 	// --- gifts and friend stages
