@@ -480,4 +480,64 @@ public class CardsTests
 		Assert.Contains("CardLvUp(Clone)/LvBefLbl  \"4\"", game.Screen);
 		game.AssertNoExceptions();
 	}
+
+	// A break takes a copy of the card outside the team and its rank's cost for the rank value; without another
+	// copy there is nothing to break on.
+	[Fact]
+	public void ACardBreaksOnACopyOfItselfForItsCost()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"2000\"", game.Screen);
+		Assert.Contains("CardRefineView(Clone)/Values/Str/Af  \"70\"", game.Screen);
+		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 3f);
+		Assert.Contains("CardRefineAniView(Clone)/Values/CardAfName  \"[4FDC44][238CEB]Gunner+1[-][-]\"", game.Screen);
+		Assert.Equal(1, (int)Me(game).Data["cards"]["101"]["RankValue"]);
+		Assert.Null(Me(game).Data["cards"]["102"]);
+		Assert.Equal(12345 - 2000, (int)Me(game).Info["GameCoin"]);
+		game.Click("CardRefineAniView(Clone)/OkBtn", 2f);
+		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"3000\"", game.Screen);
+		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 0.5f);
+		Assert.Contains("\"No material.\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ABreakShortOfCoinsOffersTheExchangeAndSpendsNothing()
+	{
+		using var game = Harness.Start(player => player.Info["GameCoin"] = 1500);
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"[ff0000]2000[-]\"", game.Screen);
+		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 1f);
+		Assert.Contains("\"Not enough gold. Exchange gems for gold?\"", game.Screen);
+		Assert.Equal(0, (int)Me(game).Data["cards"]["101"]["RankValue"]);
+		Assert.NotNull(Me(game).Data["cards"]["102"]);
+	}
+
+	// At its rank value limit (2 for 3 stars) a card ranks up to its next card for its contract and the cost.
+	[Fact]
+	public void ACardAtItsBreakLimitRanksUpForItsContract()
+	{
+		using var game = Harness.Start(player => { player.Data["cards"]["101"]["RankValue"] = 2; player.Data["items"]["120"] = JsonNode.Parse("{\"Serial\": 120, \"ID\": 10501001, \"Num\": 1}"); });
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		Assert.Contains("CardRefineView(Clone)/RefineSpObj/RefineSpInfoLbl  \"At its limit: rank it up.\"", game.Screen);
+		Assert.DoesNotContain("RefineNObj", game.Screen);
+		game.Click("CardRefineView(Clone)/RefineSpObj/RefineSpBtn", 2f);
+		Assert.Contains("RefineSp(Clone)/ResEquip/ResName  \"[C855FA]Master Gunner[-]\"", game.Screen);
+		Assert.Contains("RefineSp(Clone)/CostLbl  \"8000\"", game.Screen);
+		game.Click("RefineSp(Clone)/RefineSpObj", 3f);
+		Assert.Contains("CardRefineSpAniView(Clone)/CardName  \"[C855FA]Master Gunner[-]\"", game.Screen);
+		var card = Me(game).Data["cards"]["101"];
+		Assert.Equal(1041001, (int)card["ID"]);
+		Assert.Equal(0, (int)card["RankValue"]);
+		Assert.Equal(0, Count(game, 10501001));
+		Assert.Equal(12345 - 8000, (int)Me(game).Info["GameCoin"]);
+		Assert.Equal(1, (int)Me(game).Info["CardBook"]["1041001"]);
+		game.Click("CardRefineSpAniView(Clone)/OkBtn", 2f);
+		Assert.Contains("\"[C855FA]Master Gunner[-]\"", game.Screen);
+		game.AssertNoExceptions();
+	}
 }

@@ -37,6 +37,8 @@ public class Cards : Area
 		routes.Add("/card/editTeamJob", EditTeamJob);
 		routes.Add("/card/sendGift", SendGift);
 		routes.Add("/card/consolidate", Consolidate);
+		routes.Add("/card/refine", Refine);
+		routes.Add("/card/rankUp", RankUp);
 		routes.Add("/cardbook", CardBook);
 		routes.Add("/cardbook/reward", CardBookReward);
 	}
@@ -448,6 +450,86 @@ public class Cards : Area
 		var blocks = materials.Select(m => r.Player.Remove(DataType.CARD_LIST, m)).ToList();
 		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)acceptor["Serial"], ["Lv"] = lv, ["ExpValue"] = exp }));
 		return Data(blocks);
+	}
+
+	/// <summary>The card's rank value limit (ConstantTab CRV1Limit 10 + its Rank) and its cardRefineCost row's costs.</summary>
+	static (int limit, JsonArray costs) RefineRule(Request r, JsonObject data)
+	{
+		int limit = (int?)Table(r, "ConstantTab")[(10 + (int)data["Rank"]).ToString()]?["Value"] ?? 0;
+		return (limit, Table(r, "cardRefineCost")[data["Rank"].ToString()]?["Cost"]?.AsArray() ?? new JsonArray());
+	}
+
+	/// <summary>The coins spent, or null when the player has fewer.</summary>
+	static JsonObject Spend(Request r, int coins)
+	{
+		int held = (int)r.Player.Info["GameCoin"];
+		return coins < 0 || held < coins ? null : r.Player.UpdateInfo(new JsonObject { ["GameCoin"] = held - coins });
+	}
+
+	/// <summary>
+	/// {acceptor, material: a copy of the same card outside the team} -> the acceptor's RankValue rises by one for
+	/// the cost of its rank and rank value; the material is gone. At the limit, or short of coins, refuses.
+	/// </summary>
+	static JsonObject Refine(Request r)
+	{
+		var acceptor = Card(r, (int)r.Body["acceptor"]);
+		var material = Card(r, (int)r.Body["material"]);
+		if (acceptor == null || material == null || material == acceptor || (int)material["ID"] != (int)acceptor["ID"] || IsTeamMember(r, (int)material["Serial"]))
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var (limit, costs) = RefineRule(r, CardData(r, acceptor));
+		int value = (int)acceptor["RankValue"];
+		var paid = value < limit && value < costs.Count ? Spend(r, (int)costs[value]) : null;
+		if (paid == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = TakeOffEquipment(r, material);
+		blocks.Add(r.Player.Remove(DataType.CARD_LIST, (int)material["Serial"]));
+		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)acceptor["Serial"], ["RankValue"] = value + 1 }));
+		blocks.Add(paid);
+		return Data(blocks);
+	}
+
+	/// <summary>The card's equipment taken off (Holder 0), as blocks.</summary>
+	static List<JsonObject> TakeOffEquipment(Request r, JsonObject card)
+	{
+		return card["Equipment"].AsArray().Select(e => (int)e).Where(e => e > 0 && Item(r, e) != null).Select(e => SetHolder(r, e, 0)).ToList();
+	}
+
+	/// <summary>
+	/// {card} -> a card at its rank value limit becomes its RankUpIdx at rank value 0, for the cardRefinePropData
+	/// items of its RankUpItem and its rank's tenth cost (cost); the new card is owned in the card book. Below the
+	/// limit, without a next rank, short of the items or the coins, refuses.
+	/// </summary>
+	static JsonObject RankUp(Request r)
+	{
+		var card = Card(r, (int)r.Body["card"]);
+		var data = card == null ? null : CardData(r, card);
+		var props = data == null ? null : Row(r, "cardRefinePropData", (int?)data["RankUpItem"] ?? 0);
+		if (props == null || (int)card["RankValue"] < RefineRule(r, data).limit || ((int?)data["RankUpIdx"] ?? 0) == 0)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var items = r.Player.Table(DataType.ITEM_LIST).Select(pair => pair.Value.AsObject()).ToList();
+		var taken = new List<JsonObject>();
+		foreach (var prop in props["Prop"].AsArray())
+		{
+			var stack = items.FirstOrDefault(item => (int)item["ID"] == (int)prop["ID"] && (int)item["Num"] >= (int)prop["Num"]);
+			if (stack == null)
+				return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+			taken.Add(stack);
+		}
+		var costs = RefineRule(r, data).costs;
+		int cost = costs.Count > 9 ? (int)costs[9] : -1;
+		var paid = Spend(r, cost);
+		if (paid == null)
+			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
+		var blocks = props["Prop"].AsArray().Select((prop, i) => TakeItem(r, (int)taken[i]["Serial"], (int)prop["Num"])).ToList();
+		int id = (int)data["RankUpIdx"];
+		var book = (r.Player.Info["CardBook"] ?? new JsonObject()).DeepClone().AsObject();
+		book[id.ToString()] = 1;
+		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)card["Serial"], ["ID"] = id, ["RankValue"] = 0 }));
+		blocks.Add(paid);
+		blocks.Add(r.Player.UpdateInfo(new JsonObject { ["CardBook"] = book }));
+		var reply = Data(blocks);
+		reply["cost"] = cost;
+		return reply;
 	}
 
 	// --- gifts and friend stages
