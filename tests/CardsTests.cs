@@ -309,6 +309,12 @@ public class CardsTests
 		game.Click("CardDetail(Clone)/SourceBtn");
 		Assert.Contains("SourceSubUI(Clone)/ScrollView/Grid/0/NameLbl  \"No source known.\"", game.Screen);
 		game.Click("SourceSubUI(Clone)/CloseBtnObj");
+		// The Deckhand's fragments drop in two stages.
+		game.Click("CardDetail(Clone)/Upper/Grid/1");
+		game.Click("CardDetail(Clone)/SourceBtn");
+		Assert.Contains("SourceSubUI(Clone)/ScrollView/Grid/0/NameLbl  \"Chapter 1 Stage 1-1\"", game.Screen);
+		Assert.Contains("SourceSubUI(Clone)/ScrollView/Grid/1/NameLbl  \"Chapter 1 Stage 1-2\"", game.Screen);
+		game.Click("SourceSubUI(Clone)/CloseBtnObj");
 		game.Click("CardDetail(Clone)/FriendshipPointBtn");
 		Assert.Contains("FriendshipPointDetailUI(Clone)/PointLbl  \"0/1000\"", game.Screen);
 		game.AssertNoExceptions();
