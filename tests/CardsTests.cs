@@ -546,4 +546,28 @@ public class CardsTests
 		Assert.Contains("\"[C855FA]Master Gunner[-]\"", game.Screen);
 		game.AssertNoExceptions();
 	}
+
+	// The material list offers every card outside the team but the card itself, worst first, with the exp each
+	// gives; the chosen ones' exp adds up.
+	[Fact]
+	public void ChosenMaterialsAddTheirExp()
+	{
+		using var game = Harness.Start();
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Rows + "3/ChildObj/Btn1", 2f);
+		game.Click("CardLvUp(Clone)/NormalGroup/Materials", 2f);
+		const string List = "CardCombineList(Clone)/ScrollView/Wrap/";
+		Assert.Contains(List + "0/NameLbl  \"[FFFFFF]Deckhand[-]\"", game.Screen);
+		Assert.Contains(List + "5/NameLbl  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.Contains(List + "5/InfoLbl  \"Exp 60\"", game.Screen);
+		Assert.DoesNotContain(List + "6/", game.Screen);
+		game.Click(List + "1/CheckObj");
+		game.Click(List + "5/CheckObj");
+		Assert.Contains("CardCombineList(Clone)/SelectNum  \"2\"", game.Screen);
+		Assert.Contains("CardCombineList(Clone)/SelectExp  \"260\"", game.Screen);
+		game.Click("CardCombineList(Clone)/OkBtnObj", 2f);
+		Assert.Contains("CardLvUp(Clone)/GetExpValueLbl  \"260\"", game.Screen);
+		Assert.Contains("CardLvUp(Clone)/LvAfLbl  \"3\"", game.Screen);
+		game.AssertNoExceptions();
+	}
 }
