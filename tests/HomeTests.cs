@@ -1,5 +1,6 @@
 // Job 4, the Home page: the everyday missions and their badge (EverydayMissionView, UpdateManager, RemindManager).
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,24 @@ public class HomeTests
 		Assert.Null(game.Find("HomeUI(Clone)/questBtn"));
 		game.Click("MainUI/backTitleRoot/backBtn", 3f);
 		Assert.NotNull(game.Find("HomeUI(Clone)/questBtn"));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void APortraitOpensTheTeamOnItsSlotAndASwipedShipIsBoardedOnLeavingHome()
+	{
+		using var game = Harness.Start(me => me.Data["ships"]["2"] = JsonNode.Parse("{\"Index\": 2, \"Level\": 1, \"Exp\": 0}"));
+		var player = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
+		game.Click("HomeUI(Clone)/Roles/1", 3f);
+		Assert.Contains("CardDetail(Clone)/Upper/Grid/1/FlashObj  sprite icon_select", game.Screen);
+		game.Click("MainUI/backTitleRoot/backBtn", 3f);
+		Assert.Contains("HomeUI(Clone)/myShipRoot/rightArrow", game.Screen);
+		game.Drag("HomeUI(Clone)/myShipRoot/shipCollider", -600, 0, 0.5f);
+		Assert.Contains("BattlePowerValueUI(Clone)/InfoLbl  \"[ffdd55]Power +3[-]\"", game.Screen);
+		Assert.Contains("HomeUI(Clone)/myShipRoot/leftArrow", game.Screen);
+		Assert.Equal(1, (int)player.Info["ActiveShip"]);
+		game.Click("MainUI/FuncBtns/Store", 3f);
+		Assert.Equal(2, (int)player.Info["ActiveShip"]);
 		game.AssertNoExceptions();
 	}
 }
