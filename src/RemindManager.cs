@@ -89,11 +89,11 @@ public class RemindManager : Singleton<RemindManager>
     }
 
     /// <summary>
-    /// Any event page with something to claim; the pages and their checks are the events screen's.
+    /// Any event page the events screen lists (not over, and not a hidden one) with something to claim.
     /// </summary>
     public bool CheckAllActivitiesRemind()
     {
-        foreach (SaleEventTabData data in DataStore.saleEventTab) {
+        foreach (SaleEventTabData data in new ActivitiesRepository().GetActivitiesKindList()) {
             if (CheckActivityRemind(data)) {
                 return true;
             }

@@ -1,5 +1,7 @@
 // The badge rules of the Main shell (RemindManager), on the logged-in player's state.
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 public class RemindTests
@@ -48,5 +50,19 @@ public class RemindTests
 		player.saveExploreRemind();
 		UpdateManager.instance.UpdateExploreRemind();
 		Assert.Equal(new List<int> { 9002 }, player.RemindExplore);
+	}
+
+	[Fact]
+	public void AnEventsBadgeCountsOnlyTheEventsTheScreenLists()
+	{
+		using var game = Harness.StartAtLogo();
+		var meal = game.Server.State.Seed["home"]["events"].AsArray().Single(e => (int)e["Function"] == 10);
+		meal["EndTime"] = 1000;
+		game.Server.State.Seed["home"]["events"] = new JsonArray(meal.DeepClone());
+		game.RunUntilMain();
+		Assert.True(RemindManager.instance.CheckAddEnergyRemind());
+		Assert.False(RemindManager.instance.CheckAllActivitiesRemind());
+		DataStore.saleEventTab.Add(Util.convertObject<SaleEventTabData>(MiniJSON.Json.Deserialize(meal.ToJsonString().Replace("1000", "0"))));
+		Assert.True(RemindManager.instance.CheckAllActivitiesRemind());
 	}
 }
