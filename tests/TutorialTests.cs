@@ -28,8 +28,14 @@ public class TutorialTests
 		return game.Server.State.Players.Values.Single(p => p.Token != Login.hashAccountId(Harness.FinishedPlayerDevice)).Info;
 	}
 
+	/// <summary>Runs the game until the tutorial's dialogue shows text.</summary>
+	static void WaitFor(Harness game, string text)
+	{
+		Assert.True(game.RunUntil(() => NewbieView.Instance != null && NewbieView.Instance.DialogueRoot.activeInHierarchy && NewbieView.Instance.DialogueLbl.text == text, 60f), game.Screen);
+	}
+
 	[Fact]
-	public void ANewPlayerChoosesTheFemaleCaptainAndTheServerGivesHerCard()
+	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesToTheNameEntry()
 	{
 		using var game = Harness.StartNewPlayer();
 		Assert.Contains("CreateRoleView(Clone)/ScrollView/Grid/1/NameLbl  \"Captain\"", game.Screen);
@@ -40,7 +46,77 @@ public class TutorialTests
 		Assert.Equal(3, (int)info["newbie"]);
 		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
 		Assert.Equal(1014004, (int)player.Data["cards"][info["Team"][0].ToString()]["ID"]);
-		Assert.Null(game.Find("CreateRoleView(Clone)/OkBtn"));
+
+		// The first battle: a skill on a listed target, an attack on the enemy, a second crewman's fire pot, a defence;
+		// the enemy burns, its partner joins.
+		Assert.True(game.RunUntil(() => game.Find("MapPlay/UI/GuideView/Description") != null, 120f), game.Screen);
+		game.Drag("MapPlay/UI/GuideView", 100, 0);
+		const string Row = "BattleUI/CharacterUI/Grid/CharacterItemObj(Clone)";
+		WaitFor(game, GlobalString.Text_Step_3_2);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
+		game.Click("BattleUI/Skill0/Btn");
+		WaitFor(game, GlobalString.Text_Step_3_4);
+		game.Click(Row);
+		WaitFor(game, GlobalString.Text_Step_3_5);
+		game.Click(Enumerable.Range(0, 6).Select(i => "RoleRoot/EnemyRole" + i + "/Model").First(path => game.Find(path) != null));
+		WaitFor(game, GlobalString.Text_Step_3_6);
+		game.Click("BattleUI/Skill0/Btn");
+		WaitFor(game, GlobalString.Text_Step_3_7);
+		game.Click(Row);
+		WaitFor(game, GlobalString.Text_Step_3_8);
+		game.Click("BattleUI/Commands/DefenceBtn");
+		WaitFor(game, GlobalString.Text_Step_3_9);
+		Assert.Contains("\"Navigator joined your crew!\"", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+
+		// On the map a chest gives a healing potion; the boss's battle teaches items, an all-target skill and the ally's skill.
+		Assert.True(game.RunUntil(() => game.Find("MapPlay/MapGroup/Chests/Chest(Clone)") != null, 60f), game.Screen);
+		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)", 3f);
+		game.Drag("MapPlay/UI/ScreenCollider", 100, 0);
+		WaitFor(game, GlobalString.Text_Step_3_10);
+		game.Click("BattleUI/Commands/ItemBtn");
+		WaitFor(game, GlobalString.Text_Step_3_11);
+		game.Click("BattleUI/ItemUI/ScrollView/Grid/10103001");
+		WaitFor(game, GlobalString.Text_Step_3_12);
+		game.Click(Row);
+		WaitFor(game, GlobalString.Text_Step_3_13);
+		game.Click("BattleUI/Skill1/Btn");
+		game.Click("BattleUI/MessageDialog/OKBtn");
+		WaitFor(game, GlobalString.Text_Step_3_14);
+		game.Click("BattleUI/Skill1/Btn");
+		WaitFor(game, GlobalString.Text_Step_3_15);
+		game.Click("BattleUI/MessageDialog/OKBtn");
+		WaitFor(game, GlobalString.Text_Step_3_16);
+		game.Click("BattleUI/MercenaryItem");
+		WaitFor(game, GlobalString.Text_Step_3_17);
+		TextScreen.Click(game.Find("BattleUI/MercenarySkillUI/ScrollView/Grid").transform.GetChild(1).gameObject);
+		WaitFor(game, GlobalString.Text_Step_3_18);
+		game.Click("BattleUI/MessageDialog/OKBtn");
+		while (!MapPlayController.Instance.MapGroup.activeSelf)
+		{
+			Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf || game.Find("BattleUI/arrowToRole") != null && game.Find("BattleUI/Commands/AttackBtn").GetComponent<UIButton>().isEnabled, 60f), game.Screen);
+			if (!MapPlayController.Instance.MapGroup.activeSelf)
+			{
+				game.Click("BattleUI/Commands/AttackBtn", 0.5f);
+				game.Click(Row);
+			}
+		}
+
+		// The exit leaves the stage: the server moves the tutorial to the name entry, the win board and its popups lead to Main.
+		game.Drag("MapPlay/UI/ScreenCollider", 100, 0);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
+		Assert.Equal(4, (int)info["newbie"]);
+		Assert.Contains(player.Data["cards"].AsObject(), card => (int)card.Value["ID"] == 1022001);
+		string[] buttons = { "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
+		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
+		{
+			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
+			if (button != null) game.Click(button, 2f); else game.Run(2f);
+		}
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("TakeNameRoot/NameInput") != null, 60f), game.Screen);
+		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_4_2 + "\"", game.Screen);
 		game.AssertNoExceptions();
 	}
 

@@ -72,14 +72,17 @@ public class Map : Area
 	{
 		var items = request.Player.Table(DataType.ITEM_LIST);
 		Func<int, JsonObject> held = id => items.Select(p => p.Value.AsObject()).FirstOrDefault(i => (int)i["ID"] == id);
+		var adds = request.Body["addItems"]?.AsArray() ?? new JsonArray();
 		foreach (var del in request.Body["delItems"]?.AsArray() ?? new JsonArray())
 		{
+			// an item picked up on the map may be used there too
 			var item = held((int)del["item"]);
-			if (item == null || (int)item["Num"] < (int)del["amount"])
+			int added = adds.Where(a => (int)a["item"] == (int)del["item"]).Sum(a => (int)a["amount"]);
+			if ((int)(item?["Num"] ?? 0) + added < (int)del["amount"])
 				return GameServer.Reply(Result.ERR_INCORRECT_DATA);
 		}
 		var blocks = new JsonArray();
-		foreach (var add in request.Body["addItems"]?.AsArray() ?? new JsonArray())
+		foreach (var add in adds)
 		{
 			var item = held((int)add["item"]);
 			if (item == null)
@@ -104,6 +107,7 @@ public class Map : Area
 	/// {exp, coins, cards, clearStageRank, death} for the entered stage, as its win board shows them: the stage's
 	/// RewardPlrExp and the coins to the player, exp to each card of the team, each card joins the player's
 	/// cards, the stage is cleared with its best rank and the run counted -> exitStageAckData.
+	/// Leaving it in the tutorial's first-battle chapter moves the tutorial on.
 	/// </summary>
 	static JsonObject ExitStage(Request request)
 	{
@@ -114,6 +118,8 @@ public class Map : Area
 		var body = request.Body;
 		int exp = (int)body["exp"], coins = (int)body["coins"], rank = (int)body["clearStageRank"];
 		var fields = Quests.Earn(request, (int)(StageRow(request, (int)stage)["RewardPlrExp"] ?? 0), coins);
+		if ((int)request.Player.Info["newbie"] == 3)
+			fields["newbie"] = 4; // the tutorial's first battle (chapter 3) ends with its stage; the name entry is next
 		var blocks = new JsonArray(request.Player.UpdateInfo(fields));
 		foreach (var card in body["cards"]?.AsArray() ?? new JsonArray())
 			foreach (var block in Cards.AddCard(request, (int)card))
