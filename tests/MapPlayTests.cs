@@ -285,6 +285,6 @@ public class MapPlayTests
 		Assert.Equal((0, 0), Block());
 		game.Drag("MapPlay/UI/GuideView", 100, 0);
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Battle"), game.Screen);
-		Assert.Equal(1021001, PlayDataMgr.Instance.GetEnemyRoleDatas().Single(role => role != null).m_CardInfo.ID);
+		Assert.Equal(3011001, PlayDataMgr.Instance.GetEnemyRoleDatas().Single(role => role != null).m_CardInfo.ID);
 	}
 }
