@@ -189,6 +189,10 @@ public class StoreView : MonoBehaviour, IStoreView
         {
             OnShow.trigger();
         }
+        else
+        {
+            NewbieView.RunAndCheckNewbie(NewbieUIKind.StoreView, GetComponent<NewbieObject>());
+        }
         isShown = true;
     }
 

@@ -7,7 +7,7 @@ using Xunit;
 public class TutorialTests
 {
 	/// <summary>A new device whose player the server starts at the given chapter, the captain in the team; on the Main scene.</summary>
-	static Harness StartNewPlayerAt(int chapter)
+	internal static Harness StartNewPlayerAt(int chapter)
 	{
 		var game = Harness.StartAtLogo("new-device-" + chapter, loggedInBefore: false);
 		var player = game.Server.State.Seed["newPlayer"];
@@ -23,19 +23,19 @@ public class TutorialTests
 		return game;
 	}
 
-	static JsonNode NewPlayerInfo(Harness game)
+	internal static JsonNode NewPlayerInfo(Harness game)
 	{
 		return game.Server.State.Players.Values.Single(p => p.Token != Login.hashAccountId(Harness.FinishedPlayerDevice)).Info;
 	}
 
 	/// <summary>Runs the game until the tutorial's dialogue shows text.</summary>
-	static void WaitFor(Harness game, string text)
+	internal static void WaitFor(Harness game, string text)
 	{
 		Assert.True(game.RunUntil(() => NewbieView.Instance != null && NewbieView.Instance.DialogueRoot.activeInHierarchy && NewbieView.Instance.DialogueLbl.text == text, 60f), game.Screen);
 	}
 
 	[Fact]
-	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesToTheNameEntry()
+	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryAndTheFirstDraw()
 	{
 		using var game = Harness.StartNewPlayer();
 		Assert.Contains("CreateRoleView(Clone)/ScrollView/Grid/1/NameLbl  \"Captain\"", game.Screen);
@@ -117,6 +117,31 @@ public class TutorialTests
 		}
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("TakeNameRoot/NameInput") != null, 60f), game.Screen);
 		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_4_2 + "\"", game.Screen);
+		game.Type("TakeNameRoot/NameInput", "Anne");
+		game.Click("TakeNameRoot/TakeNameOkBtn", 2f);
+		Assert.Equal(5, (int)info["newbie"]);
+
+		// Chapter 5: the store's recruiting page, a draw with the new player's gems; the draw moves the server to chapter 6.
+		WaitFor(game, GlobalString.Text_Step_5_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		game.Click("MainUI/FuncBtns/Store", 3f);
+		WaitFor(game, GlobalString.Text_Step_5_3);
+		game.Click("StoreView(Clone)/GachaTabBtn");
+		WaitFor(game, GlobalString.Text_Step_5_4);
+		game.Click("StoreView(Clone)/EggPage/EggSelect1Btn", 3f);
+		var cup = game.Find("GachaResultPanel(Clone)/CupObj");
+		cup.SendMessage("OnPress", true);
+		cup.SendMessage("OnDrag", new Vector2(200f, 0f));
+		cup.SendMessage("OnPress", false);
+		game.Run(2f);
+		game.Click("GachaResultPanel(Clone)/touchTrigger");
+		WaitFor(game, GlobalString.Text_Step_5_7);
+		game.Click("GachaResultMsg(Clone)/CloseBtn");
+		WaitFor(game, GlobalString.Text_Step_5_8);
+		Assert.Equal(6, (int)info["newbie"]);
+		Assert.Equal(0, (int)info["StoreCoin"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_6_1);
 		game.AssertNoExceptions();
 	}
 

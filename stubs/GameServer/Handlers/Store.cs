@@ -158,6 +158,7 @@ public class Store : Area
 		}
 		fields["DrawTimes"] = drawn + amount;
 		fields["FirstDrawCard"] = false;
+		if (Int(r.Player.Info, "newbie") == 5) fields["newbie"] = 6; // the tutorial's draw (eNewbieChapter.NBS_FIRST_DWAW_CARD) is done
 		blocks.Insert(0, r.Player.UpdateInfo(fields));
 		return new JsonObject { ["Cards"] = cards, ["data"] = blocks };
 	}
