@@ -26,6 +26,8 @@ public sealed class Harness : IDisposable
 		foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
 			type.BaseType.GetMethod("createInstance").Invoke(null, null);
 		Singleton<ArchiveProvider>.createInstance();
+		// PlayDataMgr (not a Singleton<>) keeps the last stage's crew; a new process starts without one.
+		typeof(PlayDataMgr).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Login.loginServer = Server.Url;
 		Login.deviceId = deviceId;
 		if (loggedInBefore) Preferences.loginType = (int)LoginType.Fast;
