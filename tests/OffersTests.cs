@@ -31,6 +31,8 @@ public class OffersTests
 		game.Click("Grid/0/0/BtnBuy");
 		Assert.Contains("\"Your team gained experience:500\"", game.Screen);
 		game.Click("SimpleMsgBox/OkBtn");
+		Assert.Contains("LevelUpCardListUI(Clone)/myGrid/LevelUpCardItem(Clone)/newLV", game.Screen);
+		game.Click("LevelUpCardListUI(Clone)/myOKBtn");
 		Assert.Equal(0, Offers(game));
 		Assert.Contains("NoSpecialMeetLbl  \"No special offers right now.\"", game.Screen);
 		game.AssertNoExceptions();

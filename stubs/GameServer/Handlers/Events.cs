@@ -378,7 +378,7 @@ public class Events : Area
 		return new JsonObject { ["data"] = blocks };
 	}
 
-	/// <summary>{idx, double} a training offer (Type 3) once its time is up; doubling costs ItemAmountNeeded of item 10503002 -> levelUpCards.</summary>
+	/// <summary>{idx, double} a training offer (Type 3) once its time is up: its Exp (doubled for ItemAmountNeeded of item 10503002) to the team -> levelUpCards.</summary>
 	static JsonObject ExpOffer(Request request)
 	{
 		var offer = Offer(request, 3);
@@ -391,7 +391,8 @@ public class Events : Area
 			blocks = Give(request.Player, new JsonArray(new JsonObject { ["ID"] = 10503002, ["Num"] = need }), -1);
 		}
 		PlayerOffers(request.Player).Remove(offer);
-		return new JsonObject { ["levelUpCards"] = new JsonArray(), ["data"] = blocks };
+		int exp = Int(offer["Data"]["Exp"]) * (request.Body["double"]?.GetValue<bool>() == true ? 2 : 1);
+		return new JsonObject { ["levelUpCards"] = Quests.GiveTeamExp(request.Player, exp, blocks), ["data"] = blocks };
 	}
 
 	/// <summary>{idx} the friendship-support offer (Type 4) after a share -> gotItems, its Data.Items.</summary>
