@@ -22,6 +22,9 @@ public sealed class Harness : IDisposable
 		storage = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = storage;
 		EngineLoop.Reset();
+		// A launched game's statics: the battle random from its start, no stage data left by the last test.
+		Util.seed = 0;
+		PlayDataMgr.Instance.ClearDatas();
 		ServerProxy.logout();
 		foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
 			type.BaseType.GetMethod("createInstance").Invoke(null, null);
