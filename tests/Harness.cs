@@ -29,11 +29,6 @@ public sealed class Harness : IDisposable
 		foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
 			type.BaseType.GetMethod("createInstance").Invoke(null, null);
 		Singleton<ArchiveProvider>.createInstance();
-		// PlayDataMgr (not a Singleton<>) keeps the last stage's crew, an arena or trial battle leaves its flag and its seed
-		// in the battle random; a new process starts without them.
-		typeof(PlayDataMgr).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		PvpBattleDataProvider.IsInPvP = TrialBattleDataProvider.IsInTrial = false;
-		Util.seed = 0;
 		Login.loginServer = Server.Url;
 		Login.deviceId = deviceId;
 		if (loggedInBefore) Preferences.loginType = (int)LoginType.Fast;
