@@ -212,6 +212,8 @@ public class CardDetail : MonoBehaviour, ICardDetail
                 Util.trigger(OnUpperSetPosIdx, idx);
             };
             mUpperChild.Add(upperChild);
+            if (i == 3 && _newbieObject)
+                _newbieObject.SetObj(3, upper);
             SetUpperChildData(i, upperChild, cards[i], isPvpCardInfo);
 
             GameObject below = NGUITools.AddChild(BelowGrid.gameObject, BelowChildObj);

@@ -353,6 +353,7 @@ public class CardDetailPresenter {
 
                     int newBattleVal = DataStore.player.TotalFightingPoint;
                     BattlePowerValueUI.ShowMsg(newBattleVal - oldBattleVal);
+                    view.SetNewbie();
                 });
             }
             , () => {

@@ -634,7 +634,7 @@ public class NewbiePresenter
                 view.Run(GlobalString.Text_Step_6_3, obj.GetObj(0).transform, NewbieTeachingStyle.DialogueFinger, false, null, () => SetAllCloseAct(), NewbieTeachingDialogue.Center, NewbieTeachingHead.Head01);
                 break;
             case 3:            // points is for slot4 icon in team
-                view.Run(GlobalString.Text_Step_6_4, obj.GetObj(3).transform, NewbieTeachingStyle.DialogueFinger, false, null, () => SetAllCloseAct(), NewbieTeachingDialogue.Center, NewbieTeachingHead.Head01);
+                view.Run(GlobalString.Text_Step_6_4, obj.GetObj(3).transform, NewbieTeachingStyle.DialogueFinger, false, null, () => { SetAllCloseAct(); RunCurrentStep(obj); }, NewbieTeachingDialogue.Center, NewbieTeachingHead.Head01);
                 break;
             case 4:            // points is for card icon
                 // If team slot index 3, the fourth slot, is already filled, steps 4 and 5 are

@@ -35,7 +35,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryAndTheFirstDraw()
+	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryTheFirstDrawAndTheTeam()
 	{
 		using var game = Harness.StartNewPlayer();
 		Assert.Contains("CreateRoleView(Clone)/ScrollView/Grid/1/NameLbl  \"Captain\"", game.Screen);
@@ -121,20 +121,20 @@ public class TutorialTests
 		game.Click("TakeNameRoot/TakeNameOkBtn", 2f);
 		Assert.Equal(5, (int)info["newbie"]);
 
-		// Chapter 5: the store's recruiting page, a draw with the new player's gems; the draw moves the server to chapter 6.
+		// Chapter 5: the store's recruiting page, the ten-draw with the new player's gems; the draw moves the server to chapter 6.
 		WaitFor(game, GlobalString.Text_Step_5_1);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		game.Click("MainUI/FuncBtns/Store", 3f);
 		WaitFor(game, GlobalString.Text_Step_5_3);
 		game.Click("StoreView(Clone)/GachaTabBtn");
 		WaitFor(game, GlobalString.Text_Step_5_4);
-		game.Click("StoreView(Clone)/EggPage/EggSelect1Btn", 3f);
+		game.Click("StoreView(Clone)/EggPage/EggSelect2Btn", 3f);
 		var cup = game.Find("GachaResultPanel(Clone)/CupObj");
 		cup.SendMessage("OnPress", true);
 		cup.SendMessage("OnDrag", new Vector2(200f, 0f));
 		cup.SendMessage("OnPress", false);
-		game.Run(2f);
-		game.Click("GachaResultPanel(Clone)/touchTrigger");
+		for (int i = 0; i < 30 && game.Find("GachaResultMsg(Clone)") == null; i++)
+			game.Click("GachaResultPanel(Clone)/touchTrigger", 2f);
 		WaitFor(game, GlobalString.Text_Step_5_7);
 		game.Click("GachaResultMsg(Clone)/CloseBtn");
 		WaitFor(game, GlobalString.Text_Step_5_8);
@@ -142,6 +142,25 @@ public class TutorialTests
 		Assert.Equal(0, (int)info["StoreCoin"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		WaitFor(game, GlobalString.Text_Step_6_1);
+
+		// Chapter 6: the team screen, the fourth slot, the change button, a sailor from the list; the server moves to chapter 7.
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_6_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_6_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_6_4);
+		game.Click("CardDetail(Clone)/Upper/Grid/3", 1f);
+		WaitFor(game, GlobalString.Text_Step_6_5);
+		game.Click("CardDetail(Clone)/ChangeCardBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_6_6);
+		game.Click("CardList(Clone)/ScrollView/Wrap/3/BtnObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_6_7);
+		Assert.Contains("CardDetail(Clone)/Upper/Grid/3/IconLbl  \"1\"", game.Screen);
+		Assert.Equal(1031001, (int)player.Data["cards"][info["Team"][3].ToString()]["ID"]);
+		Assert.Equal(7, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_7_1);
 		game.AssertNoExceptions();
 	}
 

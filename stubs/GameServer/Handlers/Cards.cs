@@ -366,7 +366,9 @@ public class Cards : Area
 			|| team.Select((s, i) => (serial: (int)s, i)).Any(slot => slot.serial == serial && slot.i != index))
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		team[index] = serial;
-		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["Team"] = team }) });
+		var fields = new JsonObject { ["Team"] = team };
+		if ((int)r.Player.Info["newbie"] == 6) fields["newbie"] = 7; // the tutorial's team edit (eNewbieChapter.NBS_EDIT_TEAM) is done
+		return Data(new[] { r.Player.UpdateInfo(fields) });
 	}
 
 	/// <summary>
