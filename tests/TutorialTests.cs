@@ -35,7 +35,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryTheFirstDrawAndTheTeam()
+	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryTheFirstDrawTheTeamAndTheLevelUp()
 	{
 		using var game = Harness.StartNewPlayer();
 		Assert.Contains("CreateRoleView(Clone)/ScrollView/Grid/1/NameLbl  \"Captain\"", game.Screen);
@@ -109,7 +109,7 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
 		Assert.Equal(4, (int)info["newbie"]);
 		Assert.Contains(player.Data["cards"].AsObject(), card => (int)card.Value["ID"] == 1022001);
-		string[] buttons = { "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
+		string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
 		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
 		{
 			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
@@ -161,6 +161,23 @@ public class TutorialTests
 		Assert.Equal(7, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		WaitFor(game, GlobalString.Text_Step_7_1);
+
+		// Chapter 7: level-up from the team screen, a sailor from the material list; the level-up moves the server to chapter 9.
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_7_5);
+		game.Click("CardDetail(Clone)/LevelUpBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_7_6);
+		game.Click("CardLvUp(Clone)/NormalGroup/Materials", 3f);
+		WaitFor(game, GlobalString.Text_Step_7_7);
+		game.Click("CardCombineList(Clone)/ScrollView/Wrap/0/CheckObj", 1f);
+		WaitFor(game, GlobalString.Text_Step_7_8);
+		game.Click("CardCombineList(Clone)/OkBtnObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_7_9);
+		game.Click("CardLvUp(Clone)/NormalGroup/LevelUpBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_7_10);
+		Assert.NotEqual(0, (int)player.Data["cards"][info["Team"][3].ToString()]["ExpValue"]);
+		Assert.Equal(9, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
 		game.AssertNoExceptions();
 	}
 

@@ -431,7 +431,8 @@ public class Cards : Area
 	/// <summary>
 	/// {acceptor, materials: card serials} -> the materials' CompoundExp go to the acceptor, which levels by its
 	/// ExpModel's cardExpData row up to its LevelLimit; the materials are gone. A team member, a main role
-	/// (ConstantTab 50 to 53) or the acceptor as material, or an acceptor at the player's level refuses.
+	/// (ConstantTab 50 to 53) or the acceptor as material, or an acceptor at the player's level refuses. In the
+	/// tutorial's level-up chapter (7) it moves the tutorial on to chapter 9.
 	/// </summary>
 	static JsonObject Consolidate(Request r)
 	{
@@ -451,6 +452,7 @@ public class Cards : Area
 			exp = 0;
 		var blocks = materials.Select(m => r.Player.Remove(DataType.CARD_LIST, m)).ToList();
 		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)acceptor["Serial"], ["Lv"] = lv, ["ExpValue"] = exp }));
+		if ((int)r.Player.Info["newbie"] == 7) blocks.Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = 9 })); // the tutorial's level-up (eNewbieChapter.NBS_ENHANCE_CARD) is done
 		return Data(blocks);
 	}
 
