@@ -35,7 +35,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryTheFirstDrawTheTeamAndTheLevelUp()
+	public void ANewPlayerChoosesTheFemaleCaptainAndIsGuidedThroughTheFirstBattlesTheNameEntryTheFirstDrawTheTeamTheLevelUpAndTheSecondBattle()
 	{
 		using var game = Harness.StartNewPlayer();
 		Assert.Contains("CreateRoleView(Clone)/ScrollView/Grid/1/NameLbl  \"Captain\"", game.Screen);
@@ -178,6 +178,23 @@ public class TutorialTests
 		Assert.NotEqual(0, (int)player.Data["cards"][info["Team"][3].ToString()]["ExpValue"]);
 		Assert.Equal(9, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
+
+		// Chapter 9: home, the quest list, a chapter, its first stage, Set Sail, Go; setting sail moves the server to chapter 10.
+		game.Click("CardLvUpAniView(Clone)/OkBtn", 2f);
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		WaitFor(game, GlobalString.Text_Step_8_2);
+		game.Click("HomeUI(Clone)/questBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_8_3);
+		game.Click("QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1001", 3f);
+		WaitFor(game, GlobalString.Text_Step_8_4);
+		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1001001", 3f);
+		WaitFor(game, GlobalString.Text_Step_8_5);
+		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_8_8);
+		game.Click("BattlePrepareUI(Clone)/goToBattleBtn");
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
+		Assert.Equal(1001001, (int)player.Data["stage"]);
+		Assert.Equal(10, (int)info["newbie"]);
 		game.AssertNoExceptions();
 	}
 

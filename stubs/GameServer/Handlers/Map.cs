@@ -28,7 +28,7 @@ public class Map : Area
 	/// {stageId, mercenaryAccount} -> EnterStageData: the table's enemy pools as the enemies the map
 	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items; its
 	/// Cost in SP spent (refused when short). The stage is remembered until exitStage or giveUp; the team's
-	/// friend stages launched are shown after it.
+	/// friend stages launched are shown after it. In the tutorial's second-battle chapter (9) it moves the tutorial on to chapter 10.
 	/// </summary>
 	static JsonObject EnterStage(Request request)
 	{
@@ -44,7 +44,9 @@ public class Map : Area
 			.Select(e => (JsonNode)new JsonObject { ["enemyID"] = e["ID"]?.DeepClone(), ["rewardID"] = e["RewardID"]?.DeepClone() ?? 0, ["giveMoney"] = 10 * level, ["giveExp"] = 5 * level }).ToArray());
 		Func<string, JsonArray> items = name => new JsonArray((row[name] as JsonArray ?? new JsonArray())
 			.Select(t => (JsonNode)new JsonObject { ["ID"] = t["ItemID"]?.DeepClone(), ["Num"] = 1 }).ToArray());
-		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["APRefillTime"] = refillTime }));
+		var fields = new JsonObject { ["APRefillTime"] = refillTime };
+		if ((int)request.Player.Info["newbie"] == 9) fields["newbie"] = 10; // the tutorial's second battle (eNewbieChapter.NBS_SECOND_BATTLE) sets sail
+		var blocks = new JsonArray(request.Player.UpdateInfo(fields));
 		var data = new JsonObject {
 			["StageLV"] = level,
 			["EnemyList"] = enemies(row["Enemys"]),
