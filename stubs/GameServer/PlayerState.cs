@@ -128,6 +128,21 @@ public class Player
 		return GameServer.Block(type, DataMode.UPDATE, new JsonArray(row.DeepClone()));
 	}
 
+	/// <summary>The serial a new row of a list keyed by Serial (cards, items) takes.</summary>
+	public int NextSerial(DataType type)
+	{
+		return Table(type).Select(pair => int.Parse(pair.Key)).DefaultIfEmpty(0).Max() + 1;
+	}
+
+	/// <summary>num of item id onto its stack, or a new row when the player has none.</summary>
+	public JsonObject GiveItem(int id, int num)
+	{
+		var stack = Table(DataType.ITEM_LIST).Select(pair => pair.Value.AsObject()).FirstOrDefault(row => (int)row["ID"] == id);
+		if (stack != null)
+			return Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = (int)stack["Serial"], ["Num"] = (int)stack["Num"] + num });
+		return Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = NextSerial(DataType.ITEM_LIST), ["ID"] = id, ["Num"] = num });
+	}
+
 	public JsonObject Remove(DataType type, int id)
 	{
 		Table(type).Remove(id.ToString());

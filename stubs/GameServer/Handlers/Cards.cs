@@ -53,11 +53,6 @@ public class Cards : Area
 
 	static JsonObject Row(Request r, string table, int id) { return Table(r, table)[id.ToString()]?.AsObject(); }
 
-	static int NextSerial(JsonObject table)
-	{
-		return table.Count == 0 ? 1 : table.Select(pair => int.Parse(pair.Key)).Max() + 1;
-	}
-
 	static JsonObject Item(Request r, int serial)
 	{
 		return r.Player.Table(DataType.ITEM_LIST)[serial.ToString()]?.AsObject();
@@ -67,19 +62,14 @@ public class Cards : Area
 	public static List<JsonObject> AddItem(Request r, int id, int num)
 	{
 		var blocks = new List<JsonObject>();
-		var items = r.Player.Table(DataType.ITEM_LIST);
 		if ((int?)Row(r, "localization/en/itemBase", id)?["Category"] == 1)
 		{
 			for (int i = 0; i < num; i++)
-				blocks.Add(r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = NextSerial(items), ["ID"] = id, ["Num"] = 1,
+				blocks.Add(r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = r.Player.NextSerial(DataType.ITEM_LIST), ["ID"] = id, ["Num"] = 1,
 					["SubData"] = new JsonObject { ["Level"] = 1, ["RankValue"] = 0, ["Holder"] = 0 } }));
 			return blocks;
 		}
-		var stack = items.Select(pair => pair.Value.AsObject()).FirstOrDefault(item => (int)item["ID"] == id);
-		if (stack == null)
-			blocks.Add(r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = NextSerial(items), ["ID"] = id, ["Num"] = num }));
-		else
-			blocks.Add(r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = (int)stack["Serial"], ["Num"] = (int)stack["Num"] + num }));
+		blocks.Add(r.Player.GiveItem(id, num));
 		return blocks;
 	}
 
@@ -97,11 +87,10 @@ public class Cards : Area
 	/// <summary>A new level 1 card of id, marked owned (1) in the card book.</summary>
 	public static List<JsonObject> AddCard(Request r, int id)
 	{
-		var cards = r.Player.Table(DataType.CARD_LIST);
 		var book = (r.Player.Info["CardBook"] ?? new JsonObject()).DeepClone().AsObject();
 		book[id.ToString()] = 1;
 		return new List<JsonObject> {
-			r.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = NextSerial(cards), ["ID"] = id, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0,
+			r.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = r.Player.NextSerial(DataType.CARD_LIST), ["ID"] = id, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0,
 				["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) }),
 			r.Player.UpdateInfo(new JsonObject { ["CardBook"] = book }) };
 	}

@@ -90,15 +90,7 @@ public class Contest : Area
 	/// <summary>Adds the rewards ({item, amount}) to the player's items; the blocks that tell the client.</summary>
 	static JsonObject[] Grant(Player player, JsonArray rewards)
 	{
-		var items = player.Table(DataType.ITEM_LIST);
-		return rewards.Select(reward =>
-		{
-			var owned = items.Select(pair => pair.Value.AsObject()).FirstOrDefault(row => (int)row["ID"] == (int)reward["item"]);
-			if (owned != null)
-				return player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = (int)owned["Serial"], ["Num"] = (int)owned["Num"] + (int)reward["amount"] });
-			int serial = items.Select(pair => (int)pair.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
-			return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = (int)reward["item"], ["Num"] = (int)reward["amount"] });
-		}).ToArray();
+		return rewards.Select(reward => player.GiveItem((int)reward["item"], (int)reward["amount"])).ToArray();
 	}
 
 	// ---- PvP arena

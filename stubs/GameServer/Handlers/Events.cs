@@ -76,14 +76,7 @@ public class Events : Area
 				info[currencies[coin]] = Int(info[currencies[coin]] ?? player.Info[currencies[coin]]) + num;
 				continue;
 			}
-			var stack = player.Table(DataType.ITEM_LIST).Select(pair => pair.Value.AsObject()).FirstOrDefault(row => Int(row["ID"]) == id);
-			if (stack != null)
-				blocks.Add(player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = Int(stack["Serial"]), ["Num"] = Int(stack["Num"]) + num }));
-			else
-			{
-				int serial = player.Table(DataType.ITEM_LIST).Select(pair => int.Parse(pair.Key)).DefaultIfEmpty(0).Max() + 1;
-				blocks.Add(player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = id, ["Num"] = num }));
-			}
+			blocks.Add(player.GiveItem(id, num));
 		}
 		if (info.Count > 0) blocks.Add(player.UpdateInfo(info));
 		return blocks;
@@ -370,8 +363,7 @@ public class Events : Area
 			foreach (var block in Give(request.Player, new JsonArray(new JsonObject { ["ID"] = Int(data["Item"]), ["Num"] = Math.Max(1, Int(data["Amount"])) }))) blocks.Add(block.DeepClone());
 		else
 		{
-			int serial = request.Player.Table(DataType.CARD_LIST).Select(pair => int.Parse(pair.Key)).DefaultIfEmpty(0).Max() + 1;
-			blocks.Add(request.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = Int(data["Card"]), ["Lv"] = 1,
+			blocks.Add(request.Player.Append(DataType.CARD_LIST, new JsonObject { ["Serial"] = request.Player.NextSerial(DataType.CARD_LIST), ["ID"] = Int(data["Card"]), ["Lv"] = 1,
 				["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) }));
 		}
 		PlayerOffers(request.Player).Remove(offer);

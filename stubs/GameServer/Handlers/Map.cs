@@ -85,16 +85,7 @@ public class Map : Area
 		}
 		var blocks = new JsonArray();
 		foreach (var add in adds)
-		{
-			var item = held((int)add["item"]);
-			if (item == null)
-			{
-				int serial = items.Select(p => (int)p.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
-				blocks.Add(request.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = add["item"].DeepClone(), ["Num"] = add["amount"].DeepClone() }));
-			}
-			else
-				blocks.Add(request.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = item["Serial"].DeepClone(), ["Num"] = (int)item["Num"] + (int)add["amount"] }));
-		}
+			blocks.Add(request.Player.GiveItem((int)add["item"], (int)add["amount"]));
 		foreach (var del in request.Body["delItems"]?.AsArray() ?? new JsonArray())
 		{
 			var item = held((int)del["item"]);

@@ -66,22 +66,11 @@ public class Quests : Area
 		got.Add(tagID);
 		var blocks = new JsonArray(request.Player.UpdateInfo(new JsonObject { [listName] = got }));
 		foreach (var reward in tag[perfect ? "PerfectRewards" : "FirstRewards"].AsArray())
-			blocks.Add(GiveItem(request.Player, Int(reward["item"]), Int(reward["amount"])));
+			blocks.Add(request.Player.GiveItem(Int(reward["item"]), Int(reward["amount"])));
 		return new JsonObject { ["data"] = blocks };
 	}
 
 	/// <summary>The item added to the player's items (a new Serial, or more of one held) -> its block.</summary>
-	public static JsonObject GiveItem(Player player, int itemID, int amount)
-	{
-		var items = player.Table(DataType.ITEM_LIST);
-		foreach (var pair in items)
-		{
-			if (Int(pair.Value["ID"]) == itemID)
-				return player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = pair.Value["Serial"].DeepClone(), ["Num"] = Int(pair.Value["Num"]) + amount });
-		}
-		int serial = items.Select(pair => Int(pair.Value["Serial"])).DefaultIfEmpty(0).Max() + 1;
-		return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = itemID, ["Num"] = amount });
-	}
 
 	/// <summary>-> friends and allies, the seed's "allies" (MercenaryData) by kind (0 friend, 1 adventurer), each
 	/// last on line its "offlineSeconds" ago.</summary>
@@ -199,7 +188,7 @@ public class Quests : Area
 		var items = new JsonArray();
 		foreach (var id in (stage["Rewards"] ?? new JsonArray()).AsArray())
 		{
-			blocks.Add(GiveItem(player, Int(id), 1));
+			blocks.Add(player.GiveItem(Int(id), 1));
 			items.Add(new JsonObject { ["ID"] = Int(id), ["Num"] = 1 });
 		}
 		var levelUpCards = GiveTeamExp(player, exp, blocks);
@@ -255,7 +244,7 @@ public class Quests : Area
 			if (found.Count > 0)
 			{
 				var item = found[count / 3 % found.Count].AsObject();
-				blocks.Add(GiveItem(player, Int(item["item"]), Int(item["amount"])));
+				blocks.Add(player.GiveItem(Int(item["item"]), Int(item["amount"])));
 				reply["Item"] = new JsonArray(item.DeepClone());
 			}
 		}

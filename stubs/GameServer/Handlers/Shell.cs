@@ -129,9 +129,7 @@ public class Shell : Area
 
 	static JsonObject AddItem(Player player, int id, int num)
 	{
-		var items = player.Table(DataType.ITEM_LIST);
-		int serial = items.Select(pair => (int)pair.Value["Serial"]).DefaultIfEmpty(0).Max() + 1;
-		return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = id, ["Num"] = num });
+		return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = player.NextSerial(DataType.ITEM_LIST), ["ID"] = id, ["Num"] = num });
 	}
 
 	/// <summary>The tutorial's main chapters in order (eNewbieChapter; 8 is skipped), then 99, finished.</summary>

@@ -117,24 +117,19 @@ public class Store : Area
 	/// <summary>One more of an item: its stack grows, or a new row (equipment is one row each).</summary>
 	static JsonObject GiveItem(Request r, int id, int num, bool stack = true)
 	{
-		var items = r.Player.Table(DataType.ITEM_LIST);
-		var row = stack ? items.Select(p => p.Value.AsObject()).FirstOrDefault(i => (int)i["ID"] == id) : null;
-		if (row != null)
-			return r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = Int(row, "Serial"), ["Num"] = Int(row, "Num") + num });
-		int serial = items.Select(p => Int(p.Value.AsObject(), "Serial")).DefaultIfEmpty(0).Max() + 1;
-		return r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = serial, ["ID"] = id, ["Num"] = num });
+		if (stack)
+			return r.Player.GiveItem(id, num);
+		return r.Player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = r.Player.NextSerial(DataType.ITEM_LIST), ["ID"] = id, ["Num"] = num });
 	}
 
 	/// <summary>A new card of the id, marked owned in the card book (fields gets the book).</summary>
 	static JsonObject GiveCard(Request r, int id, JsonObject fields)
 	{
-		var cards = r.Player.Table(DataType.CARD_LIST);
-		int serial = cards.Select(p => Int(p.Value.AsObject(), "Serial")).DefaultIfEmpty(0).Max() + 1;
 		var book = (fields["CardBook"] ?? r.Player.Info["CardBook"]?.DeepClone() ?? new JsonObject()).AsObject();
 		book[id.ToString()] = 1;
 		fields["CardBook"] = book;
 		return r.Player.Append(DataType.CARD_LIST, new JsonObject {
-			["Serial"] = serial, ["ID"] = id, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) });
+			["Serial"] = r.Player.NextSerial(DataType.CARD_LIST), ["ID"] = id, ["Lv"] = 1, ["ExpValue"] = 0, ["RankValue"] = 0, ["Equipment"] = new JsonArray(0, 0, 0, 0, 0, 0) });
 	}
 
 	// ---- gacha, item shop, charge ----
