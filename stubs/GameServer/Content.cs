@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServerStandIn;
@@ -55,6 +56,13 @@ public class Content
 					names[line.Trim()] = line.Trim();
 			}
 		}
+	}
+
+	/// <summary>A table of data/ as the client reads it: name is its path under the content root, without ".json".</summary>
+	public JsonObject Table(string name)
+	{
+		var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip };
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(Root, name + ".json")), null, options).AsObject();
 	}
 
 	/// <summary>The bytes for a GET of path, or null (404).</summary>

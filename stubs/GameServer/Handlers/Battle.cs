@@ -1,5 +1,4 @@
 // The stage battle's call: buying the party back after a lost battle (giving the stage up is the map's, Map.cs).
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -20,7 +19,7 @@ public class Battle : Area
 	{
 		var info = request.Player.Info;
 		int times = (int?)info["BuyRebornTimes"] ?? 0;
-		var table = JsonNode.Parse(File.ReadAllText(Path.Combine(request.Server.Content.Root, "RecoverTab.json"))).AsObject();
+		var table = request.Server.Content.Table("RecoverTab");
 		var row = table[(times + 1).ToString()] ?? table.OrderBy(pair => int.Parse(pair.Key)).Last().Value;
 		int price = (int)row["Reborn"];
 		int coins = (int?)info["StoreCoin"] ?? 0;

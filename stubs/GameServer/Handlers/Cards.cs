@@ -4,7 +4,6 @@
 // codes it invited.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -48,7 +47,7 @@ public class Cards : Area
 	/// <summary>A table of data/ by its path without ".json", keyed by id.</summary>
 	public static JsonObject Table(Request r, string name)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(r.Server.Content.Root, name + ".json"))).AsObject();
+		return r.Server.Content.Table(name);
 	}
 
 	static JsonObject Row(Request r, string table, int id) { return Table(r, table)[id.ToString()]?.AsObject(); }

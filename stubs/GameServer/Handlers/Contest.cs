@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServerStandIn;
@@ -61,10 +60,8 @@ public class Contest : Area
 	/// <summary>A table of data/ (or data/localization/en/) as the client loads it, by key.</summary>
 	static JsonObject Table(Request request, string name)
 	{
-		var file = Path.Combine(request.Server.Content.Root, name + ".json");
-		if (!File.Exists(file))
-			file = Path.Combine(request.Server.Content.Root, "localization", "en", name + ".json");
-		return JsonNode.Parse(File.ReadAllText(file), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
+		bool found = File.Exists(Path.Combine(request.Server.Content.Root, name + ".json"));
+		return request.Server.Content.Table(found ? name : "localization/en/" + name);
 	}
 
 	static int Constant(Request request, int id) { return (int)Table(request, "ConstantTab")[id.ToString()]["Value"]; }

@@ -3,7 +3,6 @@
 // are the seed's home.ActivityDataTabs, the gift codes home.giftCodes, the offers /recommendation/require hands
 // out home.recommendOffers; the player's progress is in its info (PlayerInfo fields) and its "mail" and "offers".
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -162,7 +161,7 @@ public class Events : Area
 
 	static JsonObject DataTable(Request request, string name)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(request.Server.Content.Root, name + ".json"))).AsObject();
+		return request.Server.Content.Table(name);
 	}
 
 	/// <summary>Today's login gift, once a day (DailyReward.LastGain is the day of the year): the next day's row of DailyLoginRewardTab.</summary>

@@ -1,7 +1,6 @@
 // Map play: entering a stage (its enemies and chest items from the stage's table row, its SP charged), the
 // items picked up on the map, leaving a cleared stage with its rewards, and giving a stage up.
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -20,8 +19,7 @@ public class Map : Area
 	/// <summary>The stage's row of data/localization/en/StageDataTab.json, or null.</summary>
 	static JsonObject StageRow(Request request, int stageId)
 	{
-		var file = Path.Combine(request.Server.Content.Root, "localization", "en", "StageDataTab.json");
-		return JsonNode.Parse(File.ReadAllText(file))[stageId.ToString()] as JsonObject;
+		return request.Server.Content.Table("localization/en/StageDataTab")[stageId.ToString()] as JsonObject;
 	}
 
 	/// <summary>

@@ -2,7 +2,6 @@
 // sweep (instant clear) and sea exploration. Tables are read from data/ as the client reads them.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -25,7 +24,7 @@ public class Quests : Area
 	/// <summary>A table of data/ (e.g. "localization/en/StageDataTab") as the content server serves it.</summary>
 	public static JsonObject Table(Request request, string name)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(request.Server.Content.Root, name + ".json"))).AsObject();
+		return request.Server.Content.Table(name);
 	}
 
 	static int Constant(Request request, int id)

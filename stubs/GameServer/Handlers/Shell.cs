@@ -115,7 +115,7 @@ public class Shell : Area
 	/// </summary>
 	static JsonObject Claim(Request request, string list, int id)
 	{
-		var row = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(request.Server.Content.Root, "questdata.json")))[id.ToString()];
+		var row = request.Server.Content.Table("questdata")[id.ToString()];
 		var units = (request.Player.Info[list] ?? new JsonObject()).DeepClone().AsObject();
 		var unit = units[id.ToString()];
 		if (row == null || unit == null || (bool)unit["Got"] || (int)unit["Count"] < (int)row["Value"])

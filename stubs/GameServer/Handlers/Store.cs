@@ -2,7 +2,6 @@
 // tavern and equipment vendor. Prices, limits and refill tiers come from data/ as the client reads them; the gacha
 // pool, the charge products and the tavern and vendor stock from the seed's "store" key.
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -39,7 +38,7 @@ public class Store : Area
 
 	public static JsonObject Table(Request r, string name)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(r.Server.Content.Root, name + ".json"))).AsObject();
+		return r.Server.Content.Table(name);
 	}
 
 	static int Const(Request r, int id)
