@@ -65,6 +65,13 @@ public class Content
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(Root, name + ".json")), null, options).AsObject();
 	}
 
+	/// <summary>ConstantTab's Value of id, 0 when the table has no such row.</summary>
+	public int Constant(int id)
+	{
+		var row = Table("ConstantTab")[id.ToString()];
+		return row == null ? 0 : (int)row["Value"];
+	}
+
 	/// <summary>The bytes for a GET of path, or null (404).</summary>
 	public byte[] Get(string path)
 	{

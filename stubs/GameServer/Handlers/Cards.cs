@@ -447,7 +447,7 @@ public class Cards : Area
 	/// <summary>The card's rank value limit (ConstantTab CRV1Limit 10 + its Rank) and its cardRefineCost row's costs.</summary>
 	static (int limit, JsonArray costs) RefineRule(Request r, JsonObject data)
 	{
-		int limit = (int?)Table(r, "ConstantTab")[(10 + (int)data["Rank"]).ToString()]?["Value"] ?? 0;
+		int limit = r.Server.Content.Constant(10 + (int)data["Rank"]);
 		return (limit, Table(r, "cardRefineCost")[data["Rank"].ToString()]?["Cost"]?.AsArray() ?? new JsonArray());
 	}
 

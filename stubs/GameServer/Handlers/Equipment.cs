@@ -64,7 +64,7 @@ public class Equipment : Area
 
 	static int RefineLimit(Request r, JsonObject row)
 	{
-		return (int)(Cards.Table(r, "ConstantTab")[(16 + (int)row["BaseRank"]).ToString()]?["Value"] ?? 0);
+		return r.Server.Content.Constant(16 + (int)row["BaseRank"]);
 	}
 
 	static JsonObject Coins(Request r, int cost) { return r.Player.UpdateInfo(new JsonObject { ["GameCoin"] = Info(r, "GameCoin") - cost }); }

@@ -27,12 +27,6 @@ public class Quests : Area
 		return request.Server.Content.Table(name);
 	}
 
-	static int Constant(Request request, int id)
-	{
-		var row = Table(request, "ConstantTab")[id.ToString()];
-		return row == null ? 0 : (int)row["Value"];
-	}
-
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
 	static int Int(JsonNode node) { return node == null ? 0 : (int)node; }
@@ -107,7 +101,7 @@ public class Quests : Area
 	public static long SpendStamina(Request request, int cost)
 	{
 		var info = request.Player.Info;
-		int recover = Constant(request, 55);
+		int recover = request.Server.Content.Constant(55);
 		int maxSP = Int(Table(request, "playerBase")[Int(info["Level"]).ToString()]["StaminaMax"]);
 		if (PointsLeft(maxSP, Int64(info["APRefillTime"]), recover) + Int(info["BonusAP"]) < cost)
 			return -1;
@@ -212,7 +206,7 @@ public class Quests : Area
 		var player = request.Player;
 		var info = player.Info;
 		int level = Int(info["Level"]);
-		int recover = Constant(request, 54);
+		int recover = request.Server.Content.Constant(54);
 		int maxEP = Int(Table(request, "playerBase")[level.ToString()]["EpMax"]);
 		if (PointsLeft(maxEP, Int64(info["EPRefillTime"]), recover) + Int(info["BonusEP"]) <= 0)
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);

@@ -41,11 +41,7 @@ public class Store : Area
 		return r.Server.Content.Table(name);
 	}
 
-	static int Const(Request r, int id)
-	{
-		var row = Table(r, "ConstantTab")[id.ToString()];
-		return row == null ? 0 : (int)row["Value"];
-	}
+	static int Const(Request r, int id) { return r.Server.Content.Constant(id); }
 
 	static JsonNode Seed(Request r, string key) { return r.State.Seed["store"][key]; }
 
