@@ -28,7 +28,6 @@ public sealed class Harness : IDisposable
 		ServerProxy.logout();
 		foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
 			type.BaseType.GetMethod("createInstance").Invoke(null, null);
-		Singleton<ArchiveProvider>.createInstance();
 		Login.loginServer = Server.Url;
 		Login.deviceId = deviceId;
 		if (loggedInBefore) Preferences.loginType = (int)LoginType.Fast;
