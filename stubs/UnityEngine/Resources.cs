@@ -26,7 +26,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		internal static void Clear() { loaded.Clear(); }
+		internal static void Clear() { loaded.Clear(); keptNull.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
