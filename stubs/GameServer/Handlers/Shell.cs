@@ -132,10 +132,11 @@ public class Shell : Area
 		return player.Append(DataType.ITEM_LIST, new JsonObject { ["Serial"] = player.NextSerial(DataType.ITEM_LIST), ["ID"] = id, ["Num"] = num });
 	}
 
-	/// <summary>The tutorial's main chapters in order (eNewbieChapter; 8 is skipped), then 99, finished.</summary>
-	static readonly int[] chapters = { 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 99 };
+	/// <summary>The tutorial's main chapters in the order NewbiePresenter.Run takes them (8 is skipped; 19 ends by running
+	/// chapter 13's step -1, 21's town leads to 15's home), then 99, finished.</summary>
+	static readonly int[] chapters = { 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 18, 19, 13, 14, 20, 21, 15, 16, 17, 22, 23, 24, 99 };
 
-	static int NextChapter(int chapter)
+	internal static int NextChapter(int chapter)
 	{
 		int i = Array.IndexOf(chapters, chapter);
 		return i < 0 || i + 1 >= chapters.Length ? 99 : chapters[i + 1];
