@@ -70,6 +70,17 @@ public class EquipVendorView : MonoBehaviour, IEquipVendorView
         view = new View(gameObject, GlobalString.EquipmentVendor);
     }
 
+    /// <summary>
+    /// The tutorial's smith chapter runs here, as the tavern's runs in TavernView.
+    /// </summary>
+    void Start()
+    {
+        if (NewbieView.CheckNewbieTown(eNewbieChapter.NBS_TOWN_SYSTEM_SMITH))
+        {
+            NewbieView.RunAndCheckNewbie(NewbieUIKind.ExploreUI);
+        }
+    }
+
     void OnDestroy()
     {
         mInstance = null;

@@ -15,6 +15,12 @@ public class TutorialTests
 		player["info"]["Gender"] = 1;
 		player["info"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0);
 		player["cards"]["1"] = JsonNode.Parse("{\"Serial\": 1, \"ID\": 1014003, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
+		if (chapter >= 12)
+		{
+			// The ship system (chapter 12) and the town open once tag 1001's fifth stage is cleared (TeamMenu.DoBoat, MainUI's Town).
+			player["info"]["LastClearTagIdx"] = 1001;
+			player["info"]["LastClearTagNum"] = 5;
+		}
 		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
 		game.Run(0.5f);
 		game.Click("UI Root/Login/StartBtn", 0f);
@@ -246,6 +252,69 @@ public class TutorialTests
 		game.Click("MainUI/FuncBtns/Home", 2f);
 		Assert.NotNull(game.Find("StoreView(Clone)"));
 		Assert.Null(game.Find("HomeUI(Clone)"));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheTownGuideExploresTheSeaAndAfterTheNextLoginShowsTheTavernAndTheVendorThenTheThirdBattleBegins()
+	{
+		using var game = StartNewPlayerAt(14);
+		var info = NewPlayerInfo(game);
+		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
+
+		// Chapter 14: the town's Explore button, then the sea's; the first explore moves the server to chapter 20.
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		WaitFor(game, GlobalString.Text_Step_14_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_14_2);
+		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		WaitFor(game, GlobalString.Text_Step_14_3);
+		game.Click("ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
+		Assert.NotNull(game.Find("ExploreQuestPanel(Clone)"));
+		Assert.Equal(1, (int)player.Data["exploreCount"]);
+		Assert.Equal(20, (int)info["newbie"]);
+		game.Click("ExploreQuestPanel(Clone)/OkBtn");
+		game.Click("backBtn", 2f);
+		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		WaitFor(game, GlobalString.Text_Step_14_5);
+		game.Click("ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
+		Assert.Equal(2, (int)player.Data["exploreCount"]);
+		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
+
+		// The tavern's chapter waits for the next Main scene: the player logs in again from the system menu.
+		game.Click("ExploreItemPanel(Clone)/OkBtn");
+		game.Click("backBtn", 2f);
+		game.Click("ExplorePanel(Clone)/Tavern", 3f);
+		Assert.False(NewbieView.Instance.DialogueRoot.activeInHierarchy);
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		game.Click("SmallBtnGroupR/buttonMessage", 2f);
+		game.Click("MenuUI(Clone)/Grid/returnToLoginBtn", 0f);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Login"), game.Screen);
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("HomeUI(Clone)") != null, 120f), game.Screen);
+
+		// Chapter 20: the tavern's four texts; the last one finishes the chapter on the server, with its reward.
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		game.Click("ExplorePanel(Clone)/Tavern", 3f);
+		foreach (var text in new[] { GlobalString.Text_Step_14_8, GlobalString.Text_Step_14_9, GlobalString.Text_Step_14_10, GlobalString.Text_Step_14_11 })
+		{
+			WaitFor(game, text);
+			game.Click("NewbieView(Clone)/DialogueRoot");
+		}
+		Assert.True(game.RunUntil(() => (int)info["newbie"] == 21), game.Screen);
+		Assert.Contains(player.Data["items"].AsObject(), item => (int)item.Value["ID"] == 10101001);
+
+		// Chapter 21: the equipment vendor's two texts; the last one finishes the chapter, the third battle (15) is next.
+		game.Click("backBtn", 2f);
+		game.Click("ExplorePanel(Clone)/EquipmentVendor", 3f);
+		WaitFor(game, GlobalString.Text_Step_14_14);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_14_15);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		Assert.True(game.RunUntil(() => (int)info["newbie"] == 15), game.Screen);
+
+		// Chapter 15 starts on the home page: the quest button.
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		WaitFor(game, GlobalString.Text_Step_15_2);
 		game.AssertNoExceptions();
 	}
 }

@@ -216,6 +216,7 @@ public class Quests : Area
 		int successLv = count / 3 % successLvs.Length;
 		var fields = Earn(request, 10 * (successLv + 1), 100 * (successLv + 1));
 		fields["EPRefillTime"] = Spend(Int64(info["EPRefillTime"]), 1, recover);
+		if (Int(info["newbie"]) == 14) fields["newbie"] = Shell.NextChapter(14); // the tutorial's first explore (eNewbieChapter.NBS_TOWN_SYSTEM_EXPLORE) is done
 		var reply = new JsonObject { ["Exp"] = 10 * (successLv + 1), ["GameCoin"] = 100 * (successLv + 1), ["successLv"] = successLvs[successLv] };
 		var blocks = new JsonArray();
 		if (count % 3 == 0)
