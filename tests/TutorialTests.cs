@@ -317,4 +317,23 @@ public class TutorialTests
 		WaitFor(game, GlobalString.Text_Step_15_2);
 		game.AssertNoExceptions();
 	}
+
+	[Fact]
+	public void AfterTheFirstExploreAPlayerWhoLeavesTheTownIsShownItsExploreButtonOnReturningAndTheGuideEnds()
+	{
+		using var game = StartNewPlayerAt(14);
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		game.Click("ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
+		game.Click("ExploreQuestPanel(Clone)/OkBtn");
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		WaitFor(game, GlobalString.Text_Step_14_5);
+		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
+		Assert.False(NewbieView.Instance.DialogueRoot.activeInHierarchy);
+		Assert.Equal(20, (int)NewPlayerInfo(game)["newbie"]);
+		game.AssertNoExceptions();
+	}
 }
