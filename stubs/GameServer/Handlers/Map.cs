@@ -97,7 +97,8 @@ public class Map : Area
 	/// <summary>
 	/// {exp, coins, cards, clearStageRank, death} for the entered stage, as its win board shows them: the stage's
 	/// RewardPlrExp and the coins to the player, exp to each card of the team, each card joins the player's
-	/// cards, the stage is cleared with its best rank and the run counted -> exitStageAckData.
+	/// cards, the stage is cleared with its best rank and the run counted, a story stage past the player's progress becomes
+	/// the last cleared (LastClearTagIdx, LastClearTagNum) -> exitStageAckData.
 	/// Leaving it in the tutorial's first-battle chapter moves the tutorial on.
 	/// </summary>
 	static JsonObject ExitStage(Request request)
@@ -108,7 +109,15 @@ public class Map : Area
 		request.Player.Data.Remove("stage");
 		var body = request.Body;
 		int exp = (int)body["exp"], coins = (int)body["coins"], rank = (int)body["clearStageRank"];
-		var fields = Quests.Earn(request, (int)(StageRow(request, (int)stage)["RewardPlrExp"] ?? 0), coins);
+		var row = StageRow(request, (int)stage);
+		var fields = Quests.Earn(request, (int)(row["RewardPlrExp"] ?? 0), coins);
+		int tag = (int)row["TagID"], sort = (int)row["SortIndex"], lastTag = (int)request.Player.Info["LastClearTagIdx"];
+		if ((int)(request.Server.Content.Table("localization/en/StageTagTab")[tag.ToString()]?["Kind"] ?? -1) == 0
+			&& (tag > lastTag || tag == lastTag && sort > (int)request.Player.Info["LastClearTagNum"]))
+		{
+			fields["LastClearTagIdx"] = tag; // a story stage past the player's progress: the quest list opens the next one
+			fields["LastClearTagNum"] = sort;
+		}
 		if ((int)request.Player.Info["newbie"] == 3)
 			fields["newbie"] = 4; // the tutorial's first battle (chapter 3) ends with its stage; the name entry is next
 		var blocks = new JsonArray(request.Player.UpdateInfo(fields));
