@@ -166,6 +166,7 @@ public class CardDetail : MonoBehaviour, ICardDetail
     {
         gameObject.SetActive(true);
         Util.trigger(OnShow);
+        SetNewbie();
     }
 
     public void ChangeBackground(string filename)

@@ -261,11 +261,7 @@ public class BattleTests
 		using var game = MapPlayTests.EnterStage();
 		Util.seed = 0; // the battle's random sequence, a static the tests share, fresh in a started program
 		ServerPlayer(game)["cards"]["2"]["ExpValue"] = 95; // the deckhand (level 5), 5 exp short of level 6
-		game.Drag(MapPlayTests.Screen, 100, 0);
-		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
-		game.Click("MapPlay/UI/NpcEventView");
-		game.Click("MapPlay/UI/NpcEventView");
-		game.Drag(MapPlayTests.Screen, 100, 0);
+		MapPlayTests.ThroughTheGate(game);
 		game.Drag(MapPlayTests.Screen, 100, 0);
 		Assert.Empty(RunUntilCommands(game));
 		Assert.Equal("714", Label(game, "BattleUI/HPLabels/0"));

@@ -293,8 +293,8 @@ public class CardsTests
 		OpenFromTeamMenu(game, "TeamObj");
 		game.Click("CardDetail(Clone)/Equips/1", 2f);
 		Assert.DoesNotContain("Cutlass", game.Screen);
-		Assert.Contains("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/State  \"Worn by Gunner\"", game.Screen);
-		game.Click("EquipList(Clone)/ScrollView/Wrap/-1/ChildObj/Btn3", 2f);
+		Assert.Contains("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/State  \"Worn by Gunner\"", game.Screen);
+		game.Click("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/Btn3", 2f);
 		Assert.Equal(118, (int)Me(game).Data["cards"]["1"]["Equipment"][1]);
 		Assert.Equal(0, (int)Me(game).Data["cards"]["101"]["Equipment"][1]);
 		Assert.Equal(1, (int)Items(game)["118"]["SubData"]["Holder"]);

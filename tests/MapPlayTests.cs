@@ -34,6 +34,16 @@ public class MapPlayTests
 		return game;
 	}
 
+	/// <summary>Stage 1-1 from its start to block (0, 2): east, the sailor who opens the gate north, east again.</summary>
+	internal static void ThroughTheGate(Harness game)
+	{
+		game.Drag(Screen, 100, 0);
+		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
+		game.Click("MapPlay/UI/NpcEventView");
+		game.Click("MapPlay/UI/NpcEventView");
+		game.Drag(Screen, 100, 0);
+	}
+
 	/// <summary>The block (row, col) the party stands on, from where its leader is drawn (a block is 720 wide).</summary>
 	static (int, int) Block()
 	{
@@ -210,11 +220,7 @@ public class MapPlayTests
 	public void AFinishedEventIsReplayedWhenTheMapComesBackSoItsGateStaysOpenAndItsNpcGone()
 	{
 		using var game = EnterStage();
-		game.Drag(Screen, 100, 0);
-		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
-		game.Click("MapPlay/UI/NpcEventView");
-		game.Click("MapPlay/UI/NpcEventView");
-		game.Drag(Screen, 100, 0);
+		ThroughTheGate(game);
 		// leaving for another scene and coming back, as after a battle in its own scene
 		App.changeScene("Main");
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && MapPlayController.Instance == null), game.Screen);

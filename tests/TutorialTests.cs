@@ -21,6 +21,8 @@ public class TutorialTests
 			player["info"]["LastClearTagIdx"] = 1001;
 			player["info"]["LastClearTagNum"] = 5;
 		}
+		if (chapter > 3)
+			(player["info"]["Level"], player["info"]["Exp"]) = (2, 100); // the first battle's stage (chapter 3) gives 100 exp; equipment levels up to the player's level
 		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
 		game.Run(0.5f);
 		game.Click("UI Root/Login/StartBtn", 0f);
@@ -115,12 +117,16 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
 		Assert.Equal(4, (int)info["newbie"]);
 		Assert.Contains(player.Data["cards"].AsObject(), card => (int)card.Value["ID"] == 1022001);
-		string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
-		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
+		void LeaveTheWinBoard()
 		{
-			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
-			if (button != null) game.Click(button, 2f); else game.Run(2f);
+			string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
+			for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
+			{
+				var button = buttons.FirstOrDefault(b => game.Find(b) != null);
+				if (button != null) game.Click(button, 2f); else game.Run(2f);
+			}
 		}
+		LeaveTheWinBoard();
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("TakeNameRoot/NameInput") != null, 60f), game.Screen);
 		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_4_2 + "\"", game.Screen);
 		game.Type("TakeNameRoot/NameInput", "Anne");
@@ -201,6 +207,19 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
 		Assert.Equal(1001001, (int)player.Data["stage"]);
 		Assert.Equal(10, (int)info["newbie"]);
+
+		// The stage: through the gate the sailor opens, the way north, the exit; the win board leads to Main and chapter 10.
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		game.Run(1f);
+		MapPlayTests.ThroughTheGate(game);
+		game.Drag(MapPlayTests.Screen, 0, 100);
+		game.Click("SimpleMsgBox/OkBtn");
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
+		LeaveTheWinBoard();
+		WaitFor(game, GlobalString.Text_Step_10_1);
+		Assert.Null(player.Data["stage"]);
 		game.AssertNoExceptions();
 	}
 
@@ -334,6 +353,66 @@ public class TutorialTests
 		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
 		Assert.False(NewbieView.Instance.DialogueRoot.activeInHierarchy);
 		Assert.Equal(20, (int)NewPlayerInfo(game)["newbie"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheCaptainPutsOnTheCutlassFromTheTeamScreenAndLevelsItUp()
+	{
+		using var game = StartNewPlayerAt(10);
+		var info = NewPlayerInfo(game);
+		var player = game.Server.State.Players.Values.Single(p => p.Info == info).Data;
+		var items = player["items"];
+
+		// Chapter 10: team, the team formation, the captain's weapon slot, Equip on the list's cutlass; the server moves to chapter 11.
+		WaitFor(game, GlobalString.Text_Step_10_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_10_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_10_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_10_4);
+		game.Click("CardDetail(Clone)/Equips/0", 3f);
+		WaitFor(game, GlobalString.Text_Step_10_5);
+		Assert.Contains("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/Name  \"[FFFFFF]Cutlass[-]\"", game.Screen);
+		game.Click("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
+		WaitFor(game, GlobalString.Text_Step_10_6);
+		Assert.Equal((1, 1), ((int)player["cards"]["1"]["Equipment"][0], (int)items["1"]["SubData"]["Holder"]));
+		Assert.Equal(11, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+
+		// Chapter 11, on from the team screen: the weapon, Level Up, the level-up; the server moves to chapter 12.
+		WaitFor(game, GlobalString.Text_Step_11_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_11_4);
+		game.Click("CardDetail(Clone)/Equips/0", 3f);
+		WaitFor(game, GlobalString.Text_Step_11_5);
+		game.Click("EquipList(Clone)/SelfEquipment/ChildObj/Btn1", 3f);
+		WaitFor(game, GlobalString.Text_Step_11_6);
+		game.Click("EquipLvUp(Clone)/LvUpBtnObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_11_7);
+		Assert.Equal(2, (int)items["1"]["SubData"]["Level"]);
+		Assert.Equal(12, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_11_8);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_1);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheEquipmentLevelUpChapterStartedAwayFromTheTeamScreenLeadsThereFromHome()
+	{
+		using var game = StartNewPlayerAt(11);
+		WaitFor(game, GlobalString.Text_Step_11_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_11_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_11_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_11_4);
+		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
 		game.AssertNoExceptions();
 	}
 }

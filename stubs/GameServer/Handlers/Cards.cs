@@ -361,7 +361,8 @@ public class Cards : Area
 
 	/// <summary>
 	/// {card, pos, equipment} -> the equipment goes on slot pos (slots 0 to 2 take the kind of the same
-	/// number, 3 to 5 kind 3); it leaves the card that wore it and the slot's old item is taken off.
+	/// number, 3 to 5 kind 3); it leaves the card that wore it and the slot's old item is taken off. In the tutorial's
+	/// equipment chapter (10) it moves the tutorial on to chapter 11.
 	/// </summary>
 	static JsonObject EquipItem(Request r)
 	{
@@ -390,6 +391,7 @@ public class Cards : Area
 		slots[pos] = equipment;
 		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = serial, ["Equipment"] = slots }));
 		blocks.Add(SetHolder(r, equipment, serial));
+		if ((int)r.Player.Info["newbie"] == 10) blocks.Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = 11 })); // the tutorial's equipment (eNewbieChapter.NBS_EQUIPMENT) is put on
 		return Data(blocks);
 	}
 

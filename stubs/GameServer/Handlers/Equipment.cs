@@ -71,7 +71,8 @@ public class Equipment : Area
 
 	/// <summary>
 	/// {item, auto} -> step: the levels each paid step gave (one level a step), cost: the coins paid. One step,
-	/// or with auto as many as the coins allow, up to the item's LimitLv and the player's level.
+	/// or with auto as many as the coins allow, up to the item's LimitLv and the player's level. In the tutorial's
+	/// equipment level-up chapter (11) it moves the tutorial on to chapter 12.
 	/// </summary>
 	static JsonObject Consolidate(Request r)
 	{
@@ -93,6 +94,7 @@ public class Equipment : Area
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
 		var reply = Data(new[] { Coins(r, paid),
 			r.Player.Update(DataType.ITEM_LIST, new JsonObject { ["Serial"] = (int)item["Serial"], ["SubData"] = SubData(level, Sub(item, "RankValue"), Sub(item, "Holder")) }) });
+		if (Info(r, "newbie") == 11) reply["data"].AsArray().Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = 12 })); // the tutorial's equipment level-up (eNewbieChapter.NBS_ENHANCE_EQUIPMENT) is done
 		reply["cost"] = paid;
 		reply["step"] = steps;
 		return reply;

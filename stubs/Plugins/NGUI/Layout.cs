@@ -43,8 +43,9 @@ public class UIGrid : MonoBehaviour
 			var t = parent.GetChild(i);
 			if (!hideInactive || t.gameObject.activeInHierarchy) list.Add(t);
 		}
-		// A stable sort, so that equal keys keep the hierarchy's order.
-		if (sorting == Sorting.Alphabetic) return list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
+		// A stable sort, so that equal keys keep the hierarchy's order. NGUI's string.Compare gives a hyphen no weight, so
+		// rows named 0, -1, -2 keep that order.
+		if (sorting == Sorting.Alphabetic) return list.OrderBy(t => t.name.Replace("-", ""), StringComparer.Ordinal).ToList();
 		if (sorting == Sorting.Horizontal) return list.OrderBy(t => t.localPosition.x).ToList();
 		if (sorting == Sorting.Vertical) return list.OrderByDescending(t => t.localPosition.y).ToList();
 		return list;
