@@ -220,6 +220,7 @@ public class TutorialTests
 		LeaveTheWinBoard();
 		WaitFor(game, GlobalString.Text_Step_10_1);
 		Assert.Null(player.Data["stage"]);
+		Assert.Equal((1001, 1), ((int)info["LastClearTagIdx"], (int)info["LastClearTagNum"])); // stage 1-2 opens next, the prologue counts for none
 		game.AssertNoExceptions();
 	}
 
