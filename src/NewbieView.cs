@@ -321,10 +321,22 @@ public class NewbieView : MonoBehaviour, INewbieView
     public class FocusHook : MonoBehaviour
     {
         public NewbieView view;
+        private bool locked;
+
+        // Whether the target was locked before a tap: its own handlers run before this hook's and may lock it.
+        void Awake() { Update(); }
+        void Update() { locked = collider != null && !collider.enabled; }
 
         void OnClick()
         {
-            if (view != null) {
+            // The overlay passes its tap on to a target the tutorial locked (the main buttons stay locked from
+            // chapter 12's Team tap to chapter 13's end, while 18 and 19 point at Team again).
+            if (view != null && locked) {
+                locked = false;
+                Util.enableButton(gameObject, true);
+                gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                Util.enableButton(gameObject, false);
+            } else if (view != null) {
                 view.OnTargetClick(this);
             }
         }

@@ -339,6 +339,80 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TheShipChaptersBuyBoardAndRefitTheFirstShipThenTheCrewIsShownItsPostsAndTheTownOpens()
+	{
+		using var game = StartNewPlayerAt(12);
+		var info = NewPlayerInfo(game);
+		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
+
+		// Chapter 12: the team menu's ships, the free sloop bought; the purchase moves the server to chapter 18.
+		WaitFor(game, GlobalString.Text_Step_12_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_12_2);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_12_3);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_4);
+		game.Click("TeamMenu(Clone)/BoatObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_5);
+		Assert.Contains("ShipUI(Clone)/shipName  \"Sloop\"", game.Screen);
+		game.Click("ShipUI(Clone)/notMyShipInfo/buyBtn", 3f);
+		Assert.Equal(1, (int)player.Data["ships"]["1"]["Level"]);
+		Assert.Equal(18, (int)info["newbie"]);
+
+		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The Team
+		// button is tapped as soon as the finger shows it (the home page rebuilt behind it runs the step again with its own
+		// targets, which hold no Team button).
+		WaitFor(game, GlobalString.Text_Step_12_2);
+		game.Click("NewbieView(Clone)/DialogueRoot", 0f);
+		WaitFor(game, GlobalString.Text_Step_12_3);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_4);
+		game.Click("TeamMenu(Clone)/BoatObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_6);
+		game.Click("ShipUI(Clone)/myShipInfo/boardBtn", 3f);
+		Assert.Equal(1, (int)info["ActiveShip"]);
+		Assert.Equal(19, (int)info["newbie"]);
+
+		// Chapter 19: the day's timber refits the ship a level; the refit moves the server to chapter 13.
+		WaitFor(game, GlobalString.Text_Step_12_2);
+		game.Click("NewbieView(Clone)/DialogueRoot", 0f);
+		WaitFor(game, GlobalString.Text_Step_12_3);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_4);
+		game.Click("TeamMenu(Clone)/BoatObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_8);
+		game.Click("ShipUI(Clone)/myShipInfo/updateBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_12_9);
+		Assert.Contains("ShipUI(Clone)/myShipInfo/lvLabel  \"2\"", game.Screen);
+		Assert.Equal(2, (int)player.Data["ships"]["1"]["Level"]);
+		Assert.Equal(13, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+
+		// Chapter 13: its story, the team formation's ship posts; its finish moves the server to chapter 14 and offers the town.
+		Assert.Contains("StoryPanel(Clone)/StoryLabel  \"A fine ship, captain! Now she needs her crew at their posts.\"", game.Screen);
+		game.Click("StoryPanel(Clone)");
+		game.Click("StoryPanel(Clone)");
+		WaitFor(game, GlobalString.Text_Step_13_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_13_2);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_13_3);
+		game.Click("CardDetail(Clone)/FinishBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_13_4);
+		Assert.Contains("ShipJobUI(Clone)/Titles/0  \"Captain\"", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_13_5);
+		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+		Assert.Equal(14, (int)info["newbie"]);
+		Assert.Contains(player.Data["items"].AsObject(), item => (int)item.Value["ID"] == 10101001 && (int)item.Value["Num"] == 2);
+		Assert.Contains("\"" + GlobalString.Msg_GoToTown + "\"", game.Screen);
+		game.Click("SimpleMsgBox/OkBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_14_1);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void AfterTheFirstExploreAPlayerWhoLeavesTheTownIsShownItsExploreButtonOnReturningAndTheGuideEnds()
 	{
 		using var game = StartNewPlayerAt(14);
@@ -414,6 +488,24 @@ public class TutorialTests
 		game.Click("TeamMenu(Clone)/TeamObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_11_4);
 		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void APlayerBackInChapter13IsLedFromHomeThroughTheTeamButtonToTheFormation()
+	{
+		using var game = StartNewPlayerAt(13);
+		Assert.True(game.RunUntil(() => game.Find("StoryPanel(Clone)") != null), game.Screen);
+		game.Click("StoryPanel(Clone)");
+		game.Click("StoryPanel(Clone)");
+		WaitFor(game, GlobalString.Text_Step_13_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_12_3);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_13_2);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_13_3);
+		Assert.Equal(4, NewbieView.Instance.CurrentStep());
 		game.AssertNoExceptions();
 	}
 }

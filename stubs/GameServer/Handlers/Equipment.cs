@@ -203,7 +203,9 @@ public class Equipment : Area
 				blocks.Add(Cards.TakeItem(r, (int)stack["Serial"], 1));
 		}
 		var ship = new JsonObject { ["Index"] = (int)r.Body["ship"], ["Level"] = 1, ["Exp"] = 0 };
-		blocks.Add(r.Player.UpdateInfo(new JsonObject { ["GameCoin"] = coins, ["PirateCoin"] = pirateCoins }));
+		var fields = new JsonObject { ["GameCoin"] = coins, ["PirateCoin"] = pirateCoins };
+		if (Info(r, "newbie") == 12) fields["newbie"] = Shell.NextChapter(12); // the tutorial's ship purchase (eNewbieChapter.NBS_SHIP_SYSTEM_BUY) is done
+		blocks.Add(r.Player.UpdateInfo(fields));
 		blocks.Add(r.Player.Append(DataType.SHIP_LIST, ship));
 		var reply = Data(blocks);
 		reply["Ship"] = ship.DeepClone();
@@ -215,7 +217,9 @@ public class Equipment : Area
 	{
 		if (Ship(r, r.Body["ship"]) == null)
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
-		return Data(new[] { r.Player.UpdateInfo(new JsonObject { ["ActiveShip"] = (int)r.Body["ship"] }) });
+		var fields = new JsonObject { ["ActiveShip"] = (int)r.Body["ship"] };
+		if (Info(r, "newbie") == 18) fields["newbie"] = Shell.NextChapter(18); // the tutorial's boarding (eNewbieChapter.NBS_SHIP_SYSTEM_TAKE) is done
+		return Data(new[] { r.Player.UpdateInfo(fields) });
 	}
 
 	/// <summary>
@@ -234,8 +238,10 @@ public class Equipment : Area
 			exp -= (int)exps[level++ - 1];
 		if (level == MaxShipLevel)
 			exp = 0;
-		var reply = Data(new[] { Cards.TakeItem(r, (int)stack["Serial"], 1),
-			r.Player.Update(DataType.SHIP_LIST, new JsonObject { ["Index"] = (int)ship["Index"], ["Level"] = level, ["Exp"] = exp }) });
+		var blocks = new List<JsonObject> { Cards.TakeItem(r, (int)stack["Serial"], 1),
+			r.Player.Update(DataType.SHIP_LIST, new JsonObject { ["Index"] = (int)ship["Index"], ["Level"] = level, ["Exp"] = exp }) };
+		if (Info(r, "newbie") == 19) blocks.Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = Shell.NextChapter(19) })); // the tutorial's refit (eNewbieChapter.NBS_SHIP_SYSTEM_ENHANCE) is done
+		var reply = Data(blocks);
 		reply["UpdateResult"] = 1;
 		return reply;
 	}
