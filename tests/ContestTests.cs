@@ -9,7 +9,7 @@ using Xunit;
 public class ContestTests
 {
 	/// <summary>The player at a level where both contests are open (ConstantTab 40 and 41), at noon.</summary>
-	static Harness StartContest(Action<Player> setUp = null)
+	internal static Harness StartContest(Action<Player> setUp = null)
 	{
 		var game = Harness.Start(player =>
 		{
@@ -48,7 +48,7 @@ public class ContestTests
 	}
 
 	/// <summary>Runs the battle until its result screen shows the text.</summary>
-	static void FightUntil(Harness game, string text)
+	internal static void FightUntil(Harness game, string text)
 	{
 		Assert.True(game.RunUntil(() => game.Screen.Contains(text), 900f), game.Screen);
 		game.Run(2f);

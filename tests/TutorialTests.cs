@@ -508,4 +508,97 @@ public class TutorialTests
 		Assert.Equal(4, NewbieView.Instance.CurrentStep());
 		game.AssertNoExceptions();
 	}
+
+	[Fact]
+	public void TheArenaTeachesAChallengeThenItsReportsAndRewardTabsAndTheTrialTowerItsStartBuffsAndRanking()
+	{
+		// A new player's ignoreNewbieSteps (the seed's newPlayer: 25, 26, 27) stay listed through the main chapters;
+		// the finished player here still has them, at the level where the trial opens.
+		using var game = ContestTests.StartContest(player => player.Info["ignoreNewbieSteps"] = new JsonArray(25, 26, 27));
+		var player = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
+		System.Func<int[]> steps = () => player.Info["ignoreNewbieSteps"].AsArray().Select(n => (int)n).ToArray();
+
+		// Chapter 25: the arena's story, three texts, the first opponent's challenge button; the battle's end drops 25.
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
+		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
+		Assert.True(game.RunUntil(() => game.Find("StoryPanel(Clone)") != null), game.Screen);
+		Assert.Contains("StoryPanel(Clone)/StoryLabel  \"Captain, they say", game.Screen);
+		game.Click("StoryPanel(Clone)");
+		WaitFor(game, GlobalString.Text_Step_25_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_25_2);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_25_3);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_25_4);
+		game.Click("RankTabTemplate(Clone)/grid/RowTemplate(Clone)/ChallengeBtn");
+		ContestTests.FightUntil(game, "PvpResult/PirateCoinLabel  \"");
+		Assert.Equal("Red Beard", (string)player.Data["pvpReports"].AsArray().Last()["targetName"]);
+		Assert.Equal(new[] { 26, 27 }, steps());
+
+		// Chapter 26: a text on the result screen; back in the arena its reports, its rewards and their three tabs, a story.
+		WaitFor(game, GlobalString.Text_Step_26_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		game.Click("PvpResult/OkBtn", 5f);
+		WaitFor(game, GlobalString.Text_Step_26_2);
+		game.Click("PvpPanel(Clone)/ReportTab");
+		WaitFor(game, GlobalString.Text_Step_26_3);
+		Assert.NotNull(game.Find("PvpPanel(Clone)/ReportTabTemplate(Clone)"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_26_4);
+		game.Click("PvpPanel(Clone)/RewardBtn");
+		WaitFor(game, GlobalString.Text_Step_26_5);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_26_6);
+		Assert.NotNull(game.Find("PvpRewardPanel(Clone)/ScoreTab/ScoreList"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_26_7);
+		Assert.Null(game.Find("PvpRewardPanel(Clone)/ScoreTab/ScoreList"));
+		Assert.NotNull(game.Find("PvpRewardPanel(Clone)/PrestigeTab/PrestigeList"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_26_8);
+		Assert.NotNull(game.Find("PvpRewardPanel(Clone)/RankTab/RankList"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		Assert.True(game.RunUntil(() => game.Find("StoryPanel(Clone)") != null), game.Screen);
+		game.Click("StoryPanel(Clone)", 3f);
+		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/RankValue  \"3\"", game.Screen);
+		Assert.Equal(new[] { 27 }, steps());
+		Assert.Equal(8, DataStore.player.GetItemNum(10101001));
+		game.Click("RewardHintUI(Clone)/CloseBtn");
+		game.Click("PvpRewardPanel(Clone)/CloseBtn");
+		Assert.Null(game.Find("NewbieView(Clone)/DialogueRoot"));
+
+		// Chapter 27: the trial tower's start, its floors, the buff list, back, the ranking; its last text ends the chapter.
+		game.Click("MainUI/backTitleRoot/backBtn");
+		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
+		WaitFor(game, GlobalString.Text_Step_27_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_2);
+		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		WaitFor(game, GlobalString.Text_Step_27_3);
+		Assert.NotNull(game.Find("TrialSelectPanel(Clone)"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_4);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_5);
+		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
+		WaitFor(game, GlobalString.Text_Step_27_6);
+		Assert.NotNull(game.Find("TrialBuffPanel(Clone)"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_7);
+		Assert.Null(game.Find("TrialSelectPanel(Clone)"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_8);
+		game.Click("TrialMainPanel(Clone)/RankBtn");
+		WaitFor(game, GlobalString.Text_Step_27_9);
+		Assert.NotNull(game.Find("TrialRankPanel(Clone)"));
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_27_10);
+		game.Click("NewbieView(Clone)/DialogueRoot", 3f);
+		Assert.Null(game.Find("TrialRankPanel(Clone)"));
+		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/RankValue  \"3\"", game.Screen);
+		Assert.Empty(steps());
+		Assert.Equal(11, DataStore.player.GetItemNum(10101001));
+		game.AssertNoExceptions();
+	}
 }

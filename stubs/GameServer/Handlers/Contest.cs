@@ -153,7 +153,8 @@ public class Contest : Area
 
 	/// <summary>
 	/// Settles the arena battle: a win over a better-ranked opponent swaps the ranks; prestige, today's score and pirate
-	/// coins rise (more for a win); ranks reached qualify for PVPRankReward; both sides get a report.
+	/// coins rise (more for a win); ranks reached qualify for PVPRankReward; both sides get a report; the tutorial's
+	/// arena chapter (25) leaves ignoreNewbieSteps, so its reward chapter (26) runs next.
 	/// -> win, earnPrestige, oldRank, newRank, earnScore, earnPirateCoin, playInPVPResetTime.
 	/// </summary>
 	static JsonObject ExitPvp(Request request)
@@ -178,9 +179,13 @@ public class Contest : Area
 		((JsonArray)Data(player, "pvpReports", new JsonArray())).Add(new JsonObject {
 			["master"] = player.Info["accountID"].DeepClone(), ["masterName"] = player.Info["Name"].DeepClone(),
 			["targetName"] = opponent["Name"].DeepClone(), ["win"] = win, ["createTime"] = Now });
-		var reply = Blocks(player.UpdateInfo(new JsonObject {
+		var fields = new JsonObject {
 			["Prestige"] = Info(player, "Prestige") + prestige, ["Score"] = Daily(player, "Score", "scoreUpdateTime", 0) + score, ["scoreUpdateTime"] = Now,
-			["PirateCoin"] = Info(player, "PirateCoin") + coin, ["GotRankQualifications"] = new JsonArray(qualified.Select(r => JsonValue.Create(r)).ToArray()) }));
+			["PirateCoin"] = Info(player, "PirateCoin") + coin, ["GotRankQualifications"] = new JsonArray(qualified.Select(r => JsonValue.Create(r)).ToArray()) };
+		var steps = player.Info["ignoreNewbieSteps"]?.AsArray();
+		if (steps != null && steps.Any(n => (int)n == 25)) // the tutorial's first arena battle (eNewbieChapter.NBS_PLAY_PVP) is fought
+			fields["ignoreNewbieSteps"] = new JsonArray(steps.Where(n => (int)n != 25).Select(n => (JsonNode)(int)n).ToArray());
+		var reply = Blocks(player.UpdateInfo(fields));
 		reply["win"] = win;
 		reply["earnPrestige"] = prestige;
 		reply["oldRank"] = oldRank;
