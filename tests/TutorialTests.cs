@@ -23,6 +23,10 @@ public class TutorialTests
 		}
 		if (chapter > 3)
 			(player["info"]["Level"], player["info"]["Exp"]) = (2, 100); // the first battle's stage (chapter 3) gives 100 exp; equipment levels up to the player's level
+		// From the friendship chapters on, the partner the tutorial's gifts go to (GlobalConst.GIFT_CARD_ID), a card the
+		// earlier chapters leave; the stand-in's earlier chapters give none.
+		if (chapter >= 22)
+			player["cards"]["2"] = JsonNode.Parse("{\"Serial\": 2, \"ID\": 1013001, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
 		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
 		game.Run(0.5f);
 		game.Click("UI Root/Login/StartBtn", 0f);
@@ -599,6 +603,83 @@ public class TutorialTests
 		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/RankValue  \"3\"", game.Screen);
 		Assert.Empty(steps());
 		Assert.Equal(11, DataStore.player.GetItemNum(10101001));
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheFriendshipChaptersGiveTwoGiftsToAPartnerAndSailToItsFriendStageWhereTheTutorialEnds()
+	{
+		using var game = StartNewPlayerAt(22);
+		var info = NewPlayerInfo(game);
+		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
+
+		// Chapter 22: the team menu, the partners, the gift button of the partner, the first gift; the gift moves the server to 23.
+		WaitFor(game, GlobalString.Text_Step_22_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_22_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_22_3);
+		game.Click("TeamMenu(Clone)/PartnerObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_22_4);
+		Assert.Contains("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Name  \"[FFFFFF]Cabin Boy[-]\"", game.Screen);
+		game.Click("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
+		WaitFor(game, GlobalString.Text_Step_22_5);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_22_6);
+		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/NameLbl  \"Rum\"", game.Screen);
+		game.Click("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/BtnObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_22_7);
+		Assert.Contains("\"Friendship +50, now 50.\"", game.Screen);
+		Assert.Equal(50, (int)player.Data["cardShared"]["1013001"]["FriendshipPoint"]);
+		Assert.Equal(23, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+		WaitFor(game, GlobalString.Text_Step_22_8);
+		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+
+		// Chapter 23 begins when home shows again: the same way to the gift list, the second gift fills the friendship, opens
+		// the partner's friend stage and moves the server to 24.
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		WaitFor(game, GlobalString.Text_Step_23_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_23_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_23_3);
+		game.Click("TeamMenu(Clone)/PartnerObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_23_4);
+		game.Click("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
+		WaitFor(game, GlobalString.Text_Step_23_5);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_23_6);
+		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/NameLbl  \"Bouquet\"", game.Screen);
+		game.Click("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/BtnObj", 3f);
+		Assert.True(game.RunUntil(() => game.Find("SimpleMsgBox/OkBtn") != null), game.Screen);
+		Assert.Contains("\"A friend stage is open: Cabin Boy's Errand\"", game.Screen);
+		Assert.Equal(1000, (int)player.Data["cardShared"]["1013001"]["FriendshipPoint"]);
+		Assert.Contains("{\"stage\":2004,\"card\":1013001,\"curr\":0}", info["SpecialStage"].ToJsonString());
+		Assert.Equal(24, (int)info["newbie"]);
+
+		// Chapter 24: the message's Go Now opens the friend stage's detail over the gift list, so the tutorial goes straight
+		// to Set Sail, then Go; setting sail moves the server to 99, the tutorial's end.
+		game.Click("SimpleMsgBox/OkBtn", 2f);
+		WaitFor(game, GlobalString.Text_Step_24_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_24_6);
+		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_24_7);
+		game.Click("BattlePrepareUI(Clone)/goToBattleBtn");
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
+		Assert.Equal(2004001, (int)player.Data["stage"]);
+		Assert.Equal(99, (int)info["newbie"]);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		game.Click("MapPlay/UI/MapPlayUI/Menu/MenuButton");
+		game.Click("PlayMenuUI(Clone)/ExitBtn");
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		// Back from the stage on its quest list, which ran the tutorial's steps in chapter 24: the tutorial is over.
+		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/2004001") != null, 60f), game.Screen);
+		game.Run(1f);
+		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
+		Assert.DoesNotContain("NewbieView(Clone)/DialogueRoot", game.Screen);
 		game.AssertNoExceptions();
 	}
 }

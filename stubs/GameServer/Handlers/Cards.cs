@@ -601,6 +601,9 @@ public class Cards : Area
 		var stage = (int)row["FriendshipPoint"] >= MaxFriendship ? LaunchFriendStage(r, id) : null;
 		if (stage != null)
 			blocks.Add(stage);
+		int newbie = (int)r.Player.Info["newbie"];
+		if (newbie == 22 || newbie == 23 && stage != null) // the tutorial's first gift (chapter 22), the gift opening a friend stage (23)
+			blocks.Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = Shell.NextChapter(newbie) }));
 		var reply = Data(blocks);
 		reply["situation"] = stage == null ? StoryA : FriendStage;
 		reply["launched"] = stage == null ? 0 : (int)Row(r, "localization/en/CharacterDataTab", id)["FriendStage"];
