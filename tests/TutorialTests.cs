@@ -27,6 +27,13 @@ public class TutorialTests
 		// earlier chapters leave; the stand-in's earlier chapters give none.
 		if (chapter >= 22)
 			player["cards"]["2"] = JsonNode.Parse("{\"Serial\": 2, \"ID\": 1013001, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
+		if (chapter == 15)
+		{
+			// What chapter 21, the last before 15, leaves: its newbieRewards (seed.json), the Figurehead the captain's break
+			// takes and the sea chart its rank-up takes.
+			player["cards"]["2"] = JsonNode.Parse("{\"Serial\": 2, \"ID\": 1091002, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
+			player["items"]["4"] = JsonNode.Parse("{\"Serial\": 4, \"ID\": 10901002, \"Num\": 1}");
+		}
 		Assert.True(game.RunUntil(() => game.Find("UI Root/Login/StartBtn") != null), game.Screen);
 		game.Run(0.5f);
 		game.Click("UI Root/Login/StartBtn", 0f);
@@ -680,6 +687,115 @@ public class TutorialTests
 		game.Run(1f);
 		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
 		Assert.DoesNotContain("NewbieView(Clone)/DialogueRoot", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheThirdBattleSailsWithAnAllyThenTheCaptainBreaksItsLimitAndRanksUp()
+	{
+		using var game = StartNewPlayerAt(15);
+		var info = NewPlayerInfo(game);
+		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
+
+		// Chapter 15: home, the quest list, the new chapter 2, its first stage, Set Sail, Go with the ally; setting sail moves
+		// the server to chapter 16. The stage is played to its exit and its board leads back to Main.
+		WaitFor(game, GlobalString.Text_Step_15_2);
+		game.Click("HomeUI(Clone)/questBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_15_3);
+		game.Click("QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1002", 3f);
+		WaitFor(game, GlobalString.Text_Step_15_4);
+		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1002001", 3f);
+		WaitFor(game, GlobalString.Text_Step_15_5);
+		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_15_8);
+		Assert.Contains("MercenaryPosObj/CharacterItemObj(Clone)/nameLabel  \"Mara Reed\"", game.Screen);
+		game.Click("BattlePrepareUI(Clone)/goToBattleBtn", 3f);
+		while (game.Find("StoryPanel(Clone)") != null)
+			game.Click("StoryPanel(Clone)");
+		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
+		Assert.Equal(16, (int)info["newbie"]);
+		game.Run(1f);
+		game.Drag("MapPlay/UI/GuideView", 100, 0);
+		game.Drag(MapPlayTests.Screen, 100, 0, 3f);
+		while (game.Find("StoryPanel(Clone)") != null)
+			game.Click("StoryPanel(Clone)");
+		game.Click("MapPlay/MapGroup/NpcTriggers/NpcTrigger(Clone)");
+		game.Click("MapPlay/UI/NpcEventView");
+		game.Click("MapPlay/UI/NpcEventView");
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		game.Drag(MapPlayTests.Screen, 0, 100);
+		game.Click("SimpleMsgBox/OkBtn");
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
+		string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "RankingBoard(Clone)/Board/OKBtn" };
+		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
+		{
+			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
+			if (button != null) game.Click(button, 3f); else game.Run(2f);
+		}
+		Assert.Equal(2, (int)player.Data["quests"]["1002001"]["state"]);
+
+		// Chapter 16: the team screen's captain breaks its limit on the Figurehead chapter 21 gave, for 500 coins;
+		// the server moves to chapter 17.
+		WaitFor(game, GlobalString.Text_Step_16_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_16_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_16_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_16_4);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_16_5);
+		game.Click("CardDetail(Clone)/BreakBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_16_6);
+		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"500\"", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_16_7);
+		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_16_8);
+		Assert.Contains("CardRefineAniView(Clone)/Values/HP/Af  \"[4FDC44]550[-]\"", game.Screen);
+		Assert.Equal(1, (int)player.Data["cards"]["1"]["RankValue"]);
+		Assert.Null(player.Data["cards"]["2"]);
+		Assert.Equal(17, (int)info["newbie"]);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_16_9);
+		game.Click("CardRefineAniView(Clone)/OkBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_16_10);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+
+		// Chapter 17 starts when Home opens again: the captain at its limit ranks up for the sea chart and 500 coins;
+		// the server moves to chapter 22, whose first text shows on Home.
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		game.Click("MainUI/FuncBtns/Home", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_4);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_5);
+		game.Click("CardDetail(Clone)/BreakBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_6);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_7);
+		game.Click("CardRefineView(Clone)/RefineSpObj/RefineSpBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_8);
+		Assert.Contains("RefineSp(Clone)/MaterialObj/0/Name  \"[FFFFFF]Old Sea Chart[-]\"", game.Screen);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_9);
+		game.Click("RefineSp(Clone)/RefineSpObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_10);
+		Assert.Equal(1015003, (int)player.Data["cards"]["1"]["ID"]);
+		Assert.Null(player.Data["items"]["4"]);
+		Assert.Equal(0, (int)info["GameCoin"]);
+		Assert.Equal(22, (int)info["newbie"]);
+		game.Click("CardRefineSpAniView(Clone)/OkBtn", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_11);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_22_1);
 		game.AssertNoExceptions();
 	}
 }

@@ -428,8 +428,7 @@ public class Cards : Area
 	{
 		var acceptor = Card(r, (int)r.Body["acceptor"]);
 		var materials = r.Body["materials"].AsArray().Select(s => (int)s).ToList();
-		var constants = Table(r, "ConstantTab");
-		var mainRoles = Enumerable.Range(50, 4).Select(i => (int?)constants[i.ToString()]?["Value"] ?? 0);
+		var mainRoles = MainRoles(r);
 		if (acceptor == null || materials.Count == 0 || (int)acceptor["Lv"] >= (int)r.Player.Info["Level"]
 			|| materials.Any(m => m == (int)acceptor["Serial"] || Card(r, m) == null || IsTeamMember(r, m) || mainRoles.Contains((int)CardData(r, Card(r, m))["RankDownIdx"])))
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
@@ -446,10 +445,17 @@ public class Cards : Area
 		return Data(blocks);
 	}
 
-	/// <summary>The card's rank value limit (ConstantTab CRV1Limit 10 + its Rank) and its cardRefineCost row's costs.</summary>
+	/// <summary>The main roles' cards (ConstantTab 50 to 53).</summary>
+	static List<int> MainRoles(Request r)
+	{
+		return Enumerable.Range(50, 4).Select(r.Server.Content.Constant).ToList();
+	}
+
+	/// <summary>The card's rank value limit (ConstantTab CRV1Limit 10 + its Rank; 1 for a main role's first card) and its
+	/// cardRefineCost row's costs.</summary>
 	static (int limit, JsonArray costs) RefineRule(Request r, JsonObject data)
 	{
-		int limit = r.Server.Content.Constant(10 + (int)data["Rank"]);
+		int limit = MainRoles(r).Contains((int)data["ID"]) ? 1 : r.Server.Content.Constant(10 + (int)data["Rank"]);
 		return (limit, Table(r, "cardRefineCost")[data["Rank"].ToString()]?["Cost"]?.AsArray() ?? new JsonArray());
 	}
 
@@ -461,16 +467,20 @@ public class Cards : Area
 	}
 
 	/// <summary>
-	/// {acceptor, material: a copy of the same card outside the team} -> the acceptor's RankValue rises by one for
-	/// the cost of its rank and rank value; the material is gone. At the limit, or short of coins, refuses.
+	/// {acceptor, material: a copy of the same card outside the team, or the growth material of its rank
+	/// (CharacterCommonMaterialTab)} -> the acceptor's RankValue rises by one for the cost of its rank and rank value;
+	/// the material is gone. At the limit, or short of coins, refuses. In the tutorial's break chapter (16) it moves
+	/// the tutorial on to chapter 17.
 	/// </summary>
 	static JsonObject Refine(Request r)
 	{
 		var acceptor = Card(r, (int)r.Body["acceptor"]);
 		var material = Card(r, (int)r.Body["material"]);
-		if (acceptor == null || material == null || material == acceptor || (int)material["ID"] != (int)acceptor["ID"] || IsTeamMember(r, (int)material["Serial"]))
+		var data = acceptor == null ? null : CardData(r, acceptor);
+		bool growth = material != null && data != null && (int?)Table(r, "CharacterCommonMaterialTab")[data["Rank"].ToString()]?["Idx"] == (int)material["ID"];
+		if (acceptor == null || material == null || material == acceptor || !growth && ((int)material["ID"] != (int)acceptor["ID"] || IsTeamMember(r, (int)material["Serial"])))
 			return GameServer.Reply(Result.ERR_INVALID_REQUEST);
-		var (limit, costs) = RefineRule(r, CardData(r, acceptor));
+		var (limit, costs) = RefineRule(r, data);
 		int value = (int)acceptor["RankValue"];
 		var paid = value < limit && value < costs.Count ? Spend(r, (int)costs[value]) : null;
 		if (paid == null)
@@ -479,6 +489,7 @@ public class Cards : Area
 		blocks.Add(r.Player.Remove(DataType.CARD_LIST, (int)material["Serial"]));
 		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)acceptor["Serial"], ["RankValue"] = value + 1 }));
 		blocks.Add(paid);
+		if ((int)r.Player.Info["newbie"] == 16) blocks.Add(r.Player.UpdateInfo(new JsonObject { ["newbie"] = 17 })); // the tutorial's break (eNewbieChapter.NBS_CARD_REFINE) is done
 		return Data(blocks);
 	}
 
@@ -491,7 +502,8 @@ public class Cards : Area
 	/// <summary>
 	/// {card} -> a card at its rank value limit becomes its RankUpIdx at rank value 0, for the cardRefinePropData
 	/// items of its RankUpItem and its rank's tenth cost (cost); the new card is owned in the card book. Below the
-	/// limit, without a next rank, short of the items or the coins, refuses.
+	/// limit, without a next rank, short of the items or the coins, refuses. In the tutorial's rank-up chapter (17) it
+	/// moves the tutorial on to chapter 22.
 	/// </summary>
 	static JsonObject RankUp(Request r)
 	{
@@ -520,7 +532,9 @@ public class Cards : Area
 		book[id.ToString()] = 1;
 		blocks.Add(r.Player.Update(DataType.CARD_LIST, new JsonObject { ["Serial"] = (int)card["Serial"], ["ID"] = id, ["RankValue"] = 0 }));
 		blocks.Add(paid);
-		blocks.Add(r.Player.UpdateInfo(new JsonObject { ["CardBook"] = book }));
+		var fields = new JsonObject { ["CardBook"] = book };
+		if ((int)r.Player.Info["newbie"] == 17) fields["newbie"] = 22; // the tutorial's rank-up (eNewbieChapter.NBS_CARD_RANK_UP) is done
+		blocks.Add(r.Player.UpdateInfo(fields));
 		var reply = Data(blocks);
 		reply["cost"] = cost;
 		return reply;

@@ -26,7 +26,7 @@ public class Map : Area
 	/// {stageId, mercenaryAccount} -> EnterStageData: the table's enemy pools as the enemies the map
 	/// places (each giving 10 coins and 5 exp a stage level), its treasure lists as the chests' items; its
 	/// Cost in SP spent (refused when short). The stage is remembered until exitStage or giveUp; the team's
-	/// friend stages launched are shown after it. In the tutorial's second-battle chapter (9) it moves the tutorial on to chapter 10, in its friend-stage chapter (24) to its end (99).
+	/// friend stages launched are shown after it. In the tutorial's second and third battles (chapters 9, 15) it moves the tutorial on (to 10, 16), in its friend-stage chapter (24) to its end (99).
 	/// </summary>
 	static JsonObject EnterStage(Request request)
 	{
@@ -44,6 +44,7 @@ public class Map : Area
 			.Select(t => (JsonNode)new JsonObject { ["ID"] = t["ItemID"]?.DeepClone(), ["Num"] = 1 }).ToArray());
 		var fields = new JsonObject { ["APRefillTime"] = refillTime };
 		if ((int)request.Player.Info["newbie"] == 9) fields["newbie"] = 10; // the tutorial's second battle (eNewbieChapter.NBS_SECOND_BATTLE) sets sail
+		if ((int)request.Player.Info["newbie"] == 15) fields["newbie"] = 16; // the tutorial's third battle (eNewbieChapter.NBS_THIRD_BATTLE) sets sail
 		if ((int)request.Player.Info["newbie"] == 24) fields["newbie"] = 99; // the tutorial's last chapter, the friend stage (eNewbieChapter.NBS_ENTER_FRIENDSHIP_STAGE), sets sail
 		var blocks = new JsonArray(request.Player.UpdateInfo(fields));
 		var data = new JsonObject {

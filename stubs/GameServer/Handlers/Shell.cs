@@ -172,7 +172,7 @@ public class Shell : Area
 
 	/// <summary>
 	/// {step}: an optional chapter (in ignoreNewbieSteps: PvP, trial) is done, or else the current main chapter;
-	/// -> gotItems, the seed's "newbieRewards" for that step, added to the player's items.
+	/// -> gotItems, the seed's "newbieRewards" for that step, added to the player's items (a card's id to its cards).
 	/// </summary>
 	static JsonObject FinishChapter(Request request)
 	{
@@ -192,7 +192,12 @@ public class Shell : Area
 		}
 		var got = (request.State.Seed["newbieRewards"]?[step.ToString()] ?? new JsonArray()).DeepClone().AsArray();
 		foreach (var item in got)
-			blocks.Add(AddItem(player, (int)item["ID"], (int)item["Num"]));
+			if (request.Server.Content.Table("localization/en/CharacterDataTab")[item["ID"].ToString()] == null)
+				blocks.Add(AddItem(player, (int)item["ID"], (int)item["Num"]));
+			else // a card: it joins the player's cards
+				for (int i = 0; i < (int)item["Num"]; i++)
+					foreach (var block in Cards.AddCard(request, (int)item["ID"]))
+						blocks.Add(block);
 		return new JsonObject { ["gotItems"] = got, ["data"] = blocks };
 	}
 
