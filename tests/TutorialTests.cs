@@ -764,16 +764,13 @@ public class TutorialTests
 		WaitFor(game, GlobalString.Text_Step_16_10);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 
-		// Chapter 17 starts when Home opens again: the captain at its limit ranks up for the sea chart and 500 coins;
-		// the server moves to chapter 22, whose first text shows on Home.
+		// Chapter 17 starts on the team screen opened again (its step 0 skips the Team and formation fingers there): the
+		// captain at its limit ranks up for the sea chart and 500 coins; the server moves to chapter 22, whose first text
+		// shows on Home.
 		game.Click("MainUI/FuncBtns/Team", 3f);
-		game.Click("MainUI/FuncBtns/Home", 3f);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_17_1);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_17_4);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		WaitFor(game, GlobalString.Text_Step_17_5);
@@ -796,6 +793,24 @@ public class TutorialTests
 		WaitFor(game, GlobalString.Text_Step_17_11);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		WaitFor(game, GlobalString.Text_Step_22_1);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheRankUpChapterBegunOnHomeLeadsThroughTheTeamButtonAndTheFormationToBreak()
+	{
+		using var game = StartNewPlayerAt(17);
+		WaitFor(game, GlobalString.Text_Step_17_1);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_2);
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_3);
+		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		WaitFor(game, GlobalString.Text_Step_17_4);
+		game.Click("NewbieView(Clone)/DialogueRoot");
+		WaitFor(game, GlobalString.Text_Step_17_5);
+		Assert.Equal(4, NewbieView.Instance.CurrentStep());
+		Assert.NotNull(game.Find("CardDetail(Clone)/BreakBtn").GetComponent<NewbieView.FocusHook>());
 		game.AssertNoExceptions();
 	}
 }
