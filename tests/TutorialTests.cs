@@ -15,16 +15,12 @@ public class TutorialTests
 		player["info"]["Gender"] = 1;
 		player["info"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0);
 		player["cards"]["1"] = JsonNode.Parse("{\"Serial\": 1, \"ID\": 1014003, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
-		if (chapter >= 12)
-		{
-			// The ship system (chapter 12) and the town open once tag 1001's fifth stage is cleared (TeamMenu.DoBoat, MainUI's Town).
-			player["info"]["LastClearTagIdx"] = 1001;
-			player["info"]["LastClearTagNum"] = 5;
-		}
+		if (chapter > 9)
+			player["info"]["LastClearTagNum"] = 5; // the second battle (chapter 9) clears stage 1-5: the ships (chapter 12) and the town open (TeamMenu.DoBoat, MainUI's Town)
 		if (chapter > 3)
-			(player["info"]["Level"], player["info"]["Exp"]) = (2, 100); // the first battle's stage (chapter 3) gives 100 exp; equipment levels up to the player's level
-		// From the friendship chapters on, the partner the tutorial's gifts go to (GlobalConst.GIFT_CARD_ID), a card the
-		// earlier chapters leave; the stand-in's earlier chapters give none.
+			(player["info"]["Level"], player["info"]["Exp"]) = (2, 0); // the first battle's stage (chapter 3) gives 100 exp, level 1's all; equipment levels up to the player's level
+		// From the friendship chapters on, the partner the tutorial's gifts go to (GlobalConst.GIFT_CARD_ID): the Cabin Boy
+		// the tavern's chapter (20) gives, its newbieRewards (seed.json).
 		if (chapter >= 22)
 			player["cards"]["2"] = JsonNode.Parse("{\"Serial\": 2, \"ID\": 1013001, \"Lv\": 1, \"ExpValue\": 0, \"RankValue\": 0, \"Equipment\": [0,0,0,0,0,0]}");
 		if (chapter == 15)
@@ -202,7 +198,7 @@ public class TutorialTests
 		Assert.Equal(9, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
 
-		// Chapter 9: home, the quest list, a chapter, its first stage, Set Sail, Go; setting sail moves the server to chapter 10.
+		// Chapter 9: home, the quest list, a chapter, its newest stage (1-5), Set Sail, Go; setting sail moves the server to chapter 10.
 		game.Click("CardLvUpAniView(Clone)/OkBtn", 2f);
 		game.Click("MainUI/FuncBtns/Home", 3f);
 		WaitFor(game, GlobalString.Text_Step_8_2);
@@ -210,13 +206,13 @@ public class TutorialTests
 		WaitFor(game, GlobalString.Text_Step_8_3);
 		game.Click("QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1001", 3f);
 		WaitFor(game, GlobalString.Text_Step_8_4);
-		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1001001", 3f);
+		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1001005", 3f);
 		WaitFor(game, GlobalString.Text_Step_8_5);
 		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_8_8);
 		game.Click("BattlePrepareUI(Clone)/goToBattleBtn");
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
-		Assert.Equal(1001001, (int)player.Data["stage"]);
+		Assert.Equal(1001005, (int)player.Data["stage"]);
 		Assert.Equal(10, (int)info["newbie"]);
 
 		// The stage: through the gate the sailor opens, the way north, the exit; the win board leads to Main and chapter 10.
@@ -231,7 +227,7 @@ public class TutorialTests
 		LeaveTheWinBoard();
 		WaitFor(game, GlobalString.Text_Step_10_1);
 		Assert.Null(player.Data["stage"]);
-		Assert.Equal((1001, 1), ((int)info["LastClearTagIdx"], (int)info["LastClearTagNum"])); // stage 1-2 opens next, the prologue counts for none
+		Assert.Equal((1001, 5), ((int)info["LastClearTagIdx"], (int)info["LastClearTagNum"])); // the ships and the town open
 		game.AssertNoExceptions();
 	}
 
