@@ -43,6 +43,15 @@ public class TutorialTests
 		return game.Server.State.Players.Values.Single(p => p.Token != Login.hashAccountId(Harness.FinishedPlayerDevice)).Info;
 	}
 
+	const string Dialogue = "NewbieView(Clone)/DialogueRoot";
+
+	/// <summary>Waits for the tutorial's text, then taps the path (its dialogue when none is given).</summary>
+	internal static void Tap(Harness game, string text, string path = Dialogue, float thenSeconds = 1f)
+	{
+		WaitFor(game, text);
+		game.Click(path, thenSeconds);
+	}
+
 	/// <summary>Runs the game until the tutorial's dialogue shows text.</summary>
 	internal static void WaitFor(Harness game, string text)
 	{
@@ -67,20 +76,15 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("MapPlay/UI/GuideView/Description") != null, 120f), game.Screen);
 		game.Drag("MapPlay/UI/GuideView", 100, 0);
 		const string Row = "BattleUI/CharacterUI/Grid/CharacterItemObj(Clone)";
-		WaitFor(game, GlobalString.Text_Step_3_2);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_3_2);
 		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
 		game.Click("BattleUI/Skill0/Btn");
-		WaitFor(game, GlobalString.Text_Step_3_4);
-		game.Click(Row);
+		Tap(game, GlobalString.Text_Step_3_4, Row);
 		WaitFor(game, GlobalString.Text_Step_3_5);
 		game.Click(Enumerable.Range(0, 6).Select(i => "RoleRoot/EnemyRole" + i + "/Model").First(path => game.Find(path) != null));
-		WaitFor(game, GlobalString.Text_Step_3_6);
-		game.Click("BattleUI/Skill0/Btn");
-		WaitFor(game, GlobalString.Text_Step_3_7);
-		game.Click(Row);
-		WaitFor(game, GlobalString.Text_Step_3_8);
-		game.Click("BattleUI/Commands/DefenceBtn");
+		Tap(game, GlobalString.Text_Step_3_6, "BattleUI/Skill0/Btn");
+		Tap(game, GlobalString.Text_Step_3_7, Row);
+		Tap(game, GlobalString.Text_Step_3_8, "BattleUI/Commands/DefenceBtn");
 		WaitFor(game, GlobalString.Text_Step_3_9);
 		Assert.Contains("\"Navigator joined your crew!\"", game.Screen);
 		game.Click("NewbieView(Clone)/DialogueRoot");
@@ -89,25 +93,17 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("MapPlay/MapGroup/Chests/Chest(Clone)") != null, 60f), game.Screen);
 		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)", 3f);
 		game.Drag("MapPlay/UI/ScreenCollider", 100, 0);
-		WaitFor(game, GlobalString.Text_Step_3_10);
-		game.Click("BattleUI/Commands/ItemBtn");
-		WaitFor(game, GlobalString.Text_Step_3_11);
-		game.Click("BattleUI/ItemUI/ScrollView/Grid/10103001");
-		WaitFor(game, GlobalString.Text_Step_3_12);
-		game.Click(Row);
-		WaitFor(game, GlobalString.Text_Step_3_13);
-		game.Click("BattleUI/Skill1/Btn");
+		Tap(game, GlobalString.Text_Step_3_10, "BattleUI/Commands/ItemBtn");
+		Tap(game, GlobalString.Text_Step_3_11, "BattleUI/ItemUI/ScrollView/Grid/10103001");
+		Tap(game, GlobalString.Text_Step_3_12, Row);
+		Tap(game, GlobalString.Text_Step_3_13, "BattleUI/Skill1/Btn");
 		game.Click("BattleUI/MessageDialog/OKBtn");
-		WaitFor(game, GlobalString.Text_Step_3_14);
-		game.Click("BattleUI/Skill1/Btn");
-		WaitFor(game, GlobalString.Text_Step_3_15);
-		game.Click("BattleUI/MessageDialog/OKBtn");
-		WaitFor(game, GlobalString.Text_Step_3_16);
-		game.Click("BattleUI/MercenaryItem");
+		Tap(game, GlobalString.Text_Step_3_14, "BattleUI/Skill1/Btn");
+		Tap(game, GlobalString.Text_Step_3_15, "BattleUI/MessageDialog/OKBtn");
+		Tap(game, GlobalString.Text_Step_3_16, "BattleUI/MercenaryItem");
 		WaitFor(game, GlobalString.Text_Step_3_17);
 		TextScreen.Click(game.Find("BattleUI/MercenarySkillUI/ScrollView/Grid").transform.GetChild(1).gameObject);
-		WaitFor(game, GlobalString.Text_Step_3_18);
-		game.Click("BattleUI/MessageDialog/OKBtn");
+		Tap(game, GlobalString.Text_Step_3_18, "BattleUI/MessageDialog/OKBtn");
 		while (!MapPlayController.Instance.MapGroup.activeSelf)
 		{
 			Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf || game.Find("BattleUI/arrowToRole") != null && game.Find("BattleUI/Commands/AttackBtn").GetComponent<UIButton>().isEnabled, 60f), game.Screen);
@@ -141,21 +137,17 @@ public class TutorialTests
 		Assert.Equal(5, (int)info["newbie"]);
 
 		// Chapter 5: the store's recruiting page, the ten-draw with the new player's gems; the draw moves the server to chapter 6.
-		WaitFor(game, GlobalString.Text_Step_5_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_5_1);
 		game.Click("MainUI/FuncBtns/Store", 3f);
-		WaitFor(game, GlobalString.Text_Step_5_3);
-		game.Click("StoreView(Clone)/GachaTabBtn");
-		WaitFor(game, GlobalString.Text_Step_5_4);
-		game.Click("StoreView(Clone)/EggPage/EggSelect2Btn", 3f);
+		Tap(game, GlobalString.Text_Step_5_3, "StoreView(Clone)/GachaTabBtn");
+		Tap(game, GlobalString.Text_Step_5_4, "StoreView(Clone)/EggPage/EggSelect2Btn", 3f);
 		var cup = game.Find("GachaResultPanel(Clone)/CupObj");
 		cup.SendMessage("OnPress", true);
 		cup.SendMessage("OnDrag", new Vector2(200f, 0f));
 		cup.SendMessage("OnPress", false);
 		for (int i = 0; i < 30 && game.Find("GachaResultMsg(Clone)") == null; i++)
 			game.Click("GachaResultPanel(Clone)/touchTrigger", 2f);
-		WaitFor(game, GlobalString.Text_Step_5_7);
-		game.Click("GachaResultMsg(Clone)/CloseBtn");
+		Tap(game, GlobalString.Text_Step_5_7, "GachaResultMsg(Clone)/CloseBtn");
 		WaitFor(game, GlobalString.Text_Step_5_8);
 		Assert.Equal(6, (int)info["newbie"]);
 		Assert.Equal(0, (int)info["StoreCoin"]);
@@ -164,16 +156,11 @@ public class TutorialTests
 
 		// Chapter 6: the team screen, the fourth slot, the change button, a sailor from the list; the server moves to chapter 7.
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_6_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_6_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_6_4);
-		game.Click("CardDetail(Clone)/Upper/Grid/3", 1f);
-		WaitFor(game, GlobalString.Text_Step_6_5);
-		game.Click("CardDetail(Clone)/ChangeCardBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_6_6);
-		game.Click("CardList(Clone)/ScrollView/Wrap/3/BtnObj", 3f);
+		Tap(game, GlobalString.Text_Step_6_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_6_3, "TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_6_4, "CardDetail(Clone)/Upper/Grid/3", 1f);
+		Tap(game, GlobalString.Text_Step_6_5, "CardDetail(Clone)/ChangeCardBtn", 3f);
+		Tap(game, GlobalString.Text_Step_6_6, "CardList(Clone)/ScrollView/Wrap/3/BtnObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_6_7);
 		Assert.Contains("CardDetail(Clone)/Upper/Grid/3/IconLbl  \"1\"", game.Screen);
 		Assert.Equal(1031001, (int)player.Data["cards"][info["Team"][3].ToString()]["ID"]);
@@ -183,16 +170,11 @@ public class TutorialTests
 
 		// Chapter 7: level-up from the team screen, a sailor from the material list; the level-up moves the server to chapter 9.
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_7_5);
-		game.Click("CardDetail(Clone)/LevelUpBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_7_6);
-		game.Click("CardLvUp(Clone)/NormalGroup/Materials", 3f);
-		WaitFor(game, GlobalString.Text_Step_7_7);
-		game.Click("CardCombineList(Clone)/ScrollView/Wrap/0/CheckObj", 1f);
-		WaitFor(game, GlobalString.Text_Step_7_8);
-		game.Click("CardCombineList(Clone)/OkBtnObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_7_9);
-		game.Click("CardLvUp(Clone)/NormalGroup/LevelUpBtn", 3f);
+		Tap(game, GlobalString.Text_Step_7_5, "CardDetail(Clone)/LevelUpBtn", 3f);
+		Tap(game, GlobalString.Text_Step_7_6, "CardLvUp(Clone)/NormalGroup/Materials", 3f);
+		Tap(game, GlobalString.Text_Step_7_7, "CardCombineList(Clone)/ScrollView/Wrap/0/CheckObj", 1f);
+		Tap(game, GlobalString.Text_Step_7_8, "CardCombineList(Clone)/OkBtnObj", 3f);
+		Tap(game, GlobalString.Text_Step_7_9, "CardLvUp(Clone)/NormalGroup/LevelUpBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_7_10);
 		Assert.NotEqual(0, (int)player.Data["cards"][info["Team"][3].ToString()]["ExpValue"]);
 		Assert.Equal(9, (int)info["newbie"]);
@@ -201,16 +183,11 @@ public class TutorialTests
 		// Chapter 9: home, the quest list, a chapter, its newest stage (1-5), Set Sail, Go; setting sail moves the server to chapter 10.
 		game.Click("CardLvUpAniView(Clone)/OkBtn", 2f);
 		game.Click("MainUI/FuncBtns/Home", 3f);
-		WaitFor(game, GlobalString.Text_Step_8_2);
-		game.Click("HomeUI(Clone)/questBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_8_3);
-		game.Click("QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1001", 3f);
-		WaitFor(game, GlobalString.Text_Step_8_4);
-		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1001005", 3f);
-		WaitFor(game, GlobalString.Text_Step_8_5);
-		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_8_8);
-		game.Click("BattlePrepareUI(Clone)/goToBattleBtn");
+		Tap(game, GlobalString.Text_Step_8_2, "HomeUI(Clone)/questBtn", 3f);
+		Tap(game, GlobalString.Text_Step_8_3, "QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1001", 3f);
+		Tap(game, GlobalString.Text_Step_8_4, "QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1001005", 3f);
+		Tap(game, GlobalString.Text_Step_8_5, "QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		Tap(game, GlobalString.Text_Step_8_8, "BattlePrepareUI(Clone)/goToBattleBtn");
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
 		Assert.Equal(1001005, (int)player.Data["stage"]);
 		Assert.Equal(10, (int)info["newbie"]);
@@ -291,20 +268,16 @@ public class TutorialTests
 
 		// Chapter 14: the town's Explore button, then the sea's; the first explore moves the server to chapter 20.
 		game.Click("MainUI/FuncBtns/Town", 3f);
-		WaitFor(game, GlobalString.Text_Step_14_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_14_2);
-		game.Click("ExplorePanel(Clone)/Explore", 2f);
-		WaitFor(game, GlobalString.Text_Step_14_3);
-		game.Click("ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
+		Tap(game, GlobalString.Text_Step_14_1);
+		Tap(game, GlobalString.Text_Step_14_2, "ExplorePanel(Clone)/Explore", 2f);
+		Tap(game, GlobalString.Text_Step_14_3, "ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
 		Assert.NotNull(game.Find("ExploreQuestPanel(Clone)"));
 		Assert.Equal(1, (int)player.Data["exploreCount"]);
 		Assert.Equal(20, (int)info["newbie"]);
 		game.Click("ExploreQuestPanel(Clone)/OkBtn");
 		game.Click("backBtn", 2f);
 		game.Click("ExplorePanel(Clone)/Explore", 2f);
-		WaitFor(game, GlobalString.Text_Step_14_5);
-		game.Click("ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
+		Tap(game, GlobalString.Text_Step_14_5, "ExploreSeaPanel(Clone)/ExploreBtnObj", 3f);
 		Assert.Equal(2, (int)player.Data["exploreCount"]);
 		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
 
@@ -324,8 +297,7 @@ public class TutorialTests
 		game.Click("ExplorePanel(Clone)/Tavern", 3f);
 		foreach (var text in new[] { GlobalString.Text_Step_14_8, GlobalString.Text_Step_14_9, GlobalString.Text_Step_14_10, GlobalString.Text_Step_14_11 })
 		{
-			WaitFor(game, text);
-			game.Click("NewbieView(Clone)/DialogueRoot");
+			Tap(game, text);
 		}
 		Assert.True(game.RunUntil(() => (int)info["newbie"] == 21), game.Screen);
 		Assert.Contains(player.Data["items"].AsObject(), item => (int)item.Value["ID"] == 10101001);
@@ -333,10 +305,8 @@ public class TutorialTests
 		// Chapter 21: the equipment vendor's two texts; the last one finishes the chapter, the third battle (15) is next.
 		game.Click("backBtn", 2f);
 		game.Click("ExplorePanel(Clone)/EquipmentVendor", 3f);
-		WaitFor(game, GlobalString.Text_Step_14_14);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_14_15);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_14_14);
+		Tap(game, GlobalString.Text_Step_14_15);
 		Assert.True(game.RunUntil(() => (int)info["newbie"] == 15), game.Screen);
 
 		// Chapter 15 starts on the home page: the quest button.
@@ -353,14 +323,10 @@ public class TutorialTests
 		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
 
 		// Chapter 12: the team menu's ships, the free sloop bought; the purchase moves the server to chapter 18.
-		WaitFor(game, GlobalString.Text_Step_12_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_12_2);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_12_3);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_12_4);
-		game.Click("TeamMenu(Clone)/BoatObj", 3f);
+		Tap(game, GlobalString.Text_Step_12_1);
+		Tap(game, GlobalString.Text_Step_12_2);
+		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_12_5);
 		Assert.Contains("ShipUI(Clone)/shipName  \"Sloop\"", game.Screen);
 		game.Click("ShipUI(Clone)/notMyShipInfo/buyBtn", 3f);
@@ -370,26 +336,18 @@ public class TutorialTests
 		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The Team
 		// button is tapped as soon as the finger shows it (the home page rebuilt behind it runs the step again with its own
 		// targets, which hold no Team button).
-		WaitFor(game, GlobalString.Text_Step_12_2);
-		game.Click("NewbieView(Clone)/DialogueRoot", 0f);
-		WaitFor(game, GlobalString.Text_Step_12_3);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_12_4);
-		game.Click("TeamMenu(Clone)/BoatObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_12_6);
-		game.Click("ShipUI(Clone)/myShipInfo/boardBtn", 3f);
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
+		Tap(game, GlobalString.Text_Step_12_6, "ShipUI(Clone)/myShipInfo/boardBtn", 3f);
 		Assert.Equal(1, (int)info["ActiveShip"]);
 		Assert.Equal(19, (int)info["newbie"]);
 
 		// Chapter 19: the day's timber refits the ship a level; the refit moves the server to chapter 13.
-		WaitFor(game, GlobalString.Text_Step_12_2);
-		game.Click("NewbieView(Clone)/DialogueRoot", 0f);
-		WaitFor(game, GlobalString.Text_Step_12_3);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_12_4);
-		game.Click("TeamMenu(Clone)/BoatObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_12_8);
-		game.Click("ShipUI(Clone)/myShipInfo/updateBtn", 3f);
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
+		Tap(game, GlobalString.Text_Step_12_8, "ShipUI(Clone)/myShipInfo/updateBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_12_9);
 		Assert.Contains("ShipUI(Clone)/myShipInfo/lvLabel  \"2\"", game.Screen);
 		Assert.Equal(2, (int)player.Data["ships"]["1"]["Level"]);
@@ -400,17 +358,13 @@ public class TutorialTests
 		Assert.Contains("StoryPanel(Clone)/StoryLabel  \"A fine ship, captain! Now she needs her crew at their posts.\"", game.Screen);
 		game.Click("StoryPanel(Clone)");
 		game.Click("StoryPanel(Clone)");
-		WaitFor(game, GlobalString.Text_Step_13_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_13_2);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_13_3);
-		game.Click("CardDetail(Clone)/FinishBtn", 3f);
+		Tap(game, GlobalString.Text_Step_13_1);
+		Tap(game, GlobalString.Text_Step_13_2, "TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_13_3, "CardDetail(Clone)/FinishBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_13_4);
 		Assert.Contains("ShipJobUI(Clone)/Titles/0  \"Captain\"", game.Screen);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_13_5);
-		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+		Tap(game, GlobalString.Text_Step_13_5, Dialogue, 2f);
 		Assert.Equal(14, (int)info["newbie"]);
 		Assert.Contains(player.Data["items"].AsObject(), item => (int)item.Value["ID"] == 10101001 && (int)item.Value["Num"] == 2);
 		Assert.Contains("\"" + GlobalString.Msg_GoToTown + "\"", game.Screen);
@@ -430,8 +384,7 @@ public class TutorialTests
 		game.Click("ExploreQuestPanel(Clone)/OkBtn");
 		game.Click("MainUI/FuncBtns/Home", 3f);
 		game.Click("MainUI/FuncBtns/Town", 3f);
-		WaitFor(game, GlobalString.Text_Step_14_5);
-		game.Click("ExplorePanel(Clone)/Explore", 2f);
+		Tap(game, GlobalString.Text_Step_14_5, "ExplorePanel(Clone)/Explore", 2f);
 		Assert.Equal(99, NewbieView.Instance.Presenter.Chapter);
 		Assert.False(NewbieView.Instance.DialogueRoot.activeInHierarchy);
 		Assert.Equal(20, (int)NewPlayerInfo(game)["newbie"]);
@@ -447,14 +400,10 @@ public class TutorialTests
 		var items = player["items"];
 
 		// Chapter 10: team, the team formation, the captain's weapon slot, Equip on the list's cutlass; the server moves to chapter 11.
-		WaitFor(game, GlobalString.Text_Step_10_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_10_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_10_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_10_4);
-		game.Click("CardDetail(Clone)/Equips/0", 3f);
+		Tap(game, GlobalString.Text_Step_10_1);
+		Tap(game, GlobalString.Text_Step_10_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_10_3, "TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_10_4, "CardDetail(Clone)/Equips/0", 3f);
 		WaitFor(game, GlobalString.Text_Step_10_5);
 		Assert.Contains("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/Name  \"[FFFFFF]Cutlass[-]\"", game.Screen);
 		game.Click("EquipList(Clone)/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
@@ -464,20 +413,15 @@ public class TutorialTests
 		game.Click("NewbieView(Clone)/DialogueRoot");
 
 		// Chapter 11, on from the team screen: the weapon, Level Up, the level-up; the server moves to chapter 12.
-		WaitFor(game, GlobalString.Text_Step_11_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_11_4);
-		game.Click("CardDetail(Clone)/Equips/0", 3f);
-		WaitFor(game, GlobalString.Text_Step_11_5);
-		game.Click("EquipList(Clone)/SelfEquipment/ChildObj/Btn1", 3f);
-		WaitFor(game, GlobalString.Text_Step_11_6);
-		game.Click("EquipLvUp(Clone)/LvUpBtnObj", 3f);
+		Tap(game, GlobalString.Text_Step_11_1);
+		Tap(game, GlobalString.Text_Step_11_4, "CardDetail(Clone)/Equips/0", 3f);
+		Tap(game, GlobalString.Text_Step_11_5, "EquipList(Clone)/SelfEquipment/ChildObj/Btn1", 3f);
+		Tap(game, GlobalString.Text_Step_11_6, "EquipLvUp(Clone)/LvUpBtnObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_11_7);
 		Assert.Equal(2, (int)items["1"]["SubData"]["Level"]);
 		Assert.Equal(12, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_11_8);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_11_8);
 		game.Click("MainUI/FuncBtns/Team", 3f);
 		WaitFor(game, GlobalString.Text_Step_12_1);
 		game.AssertNoExceptions();
@@ -487,12 +431,9 @@ public class TutorialTests
 	public void TheEquipmentLevelUpChapterStartedAwayFromTheTeamScreenLeadsThereFromHome()
 	{
 		using var game = StartNewPlayerAt(11);
-		WaitFor(game, GlobalString.Text_Step_11_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_11_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_11_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_11_1);
+		Tap(game, GlobalString.Text_Step_11_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_11_3, "TeamMenu(Clone)/TeamObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_11_4);
 		Assert.Contains("NewbieView(Clone)/Finger  sprite Finger", game.Screen);
 		game.AssertNoExceptions();
@@ -505,12 +446,9 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("StoryPanel(Clone)") != null), game.Screen);
 		game.Click("StoryPanel(Clone)");
 		game.Click("StoryPanel(Clone)");
-		WaitFor(game, GlobalString.Text_Step_13_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_12_3);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_13_2);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_13_1);
+		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_13_2, "TeamMenu(Clone)/TeamObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_13_3);
 		Assert.Equal(4, NewbieView.Instance.CurrentStep());
 		game.AssertNoExceptions();
@@ -531,31 +469,23 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("StoryPanel(Clone)") != null), game.Screen);
 		Assert.Contains("StoryPanel(Clone)/StoryLabel  \"Captain, they say", game.Screen);
 		game.Click("StoryPanel(Clone)");
-		WaitFor(game, GlobalString.Text_Step_25_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_25_2);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_25_3);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_25_4);
-		game.Click("RankTabTemplate(Clone)/grid/RowTemplate(Clone)/ChallengeBtn");
+		Tap(game, GlobalString.Text_Step_25_1);
+		Tap(game, GlobalString.Text_Step_25_2);
+		Tap(game, GlobalString.Text_Step_25_3);
+		Tap(game, GlobalString.Text_Step_25_4, "RankTabTemplate(Clone)/grid/RowTemplate(Clone)/ChallengeBtn");
 		ContestTests.FightUntil(game, "PvpResult/PirateCoinLabel  \"");
 		Assert.Equal("Red Beard", (string)player.Data["pvpReports"].AsArray().Last()["targetName"]);
 		Assert.Equal(new[] { 26, 27 }, steps());
 
 		// Chapter 26: a text on the result screen; back in the arena its reports, its rewards and their three tabs, a story.
-		WaitFor(game, GlobalString.Text_Step_26_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_26_1);
 		game.Click("PvpResult/OkBtn", 5f);
-		WaitFor(game, GlobalString.Text_Step_26_2);
-		game.Click("PvpPanel(Clone)/ReportTab");
+		Tap(game, GlobalString.Text_Step_26_2, "PvpPanel(Clone)/ReportTab");
 		WaitFor(game, GlobalString.Text_Step_26_3);
 		Assert.NotNull(game.Find("PvpPanel(Clone)/ReportTabTemplate(Clone)"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_26_4);
-		game.Click("PvpPanel(Clone)/RewardBtn");
-		WaitFor(game, GlobalString.Text_Step_26_5);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_26_4, "PvpPanel(Clone)/RewardBtn");
+		Tap(game, GlobalString.Text_Step_26_5);
 		WaitFor(game, GlobalString.Text_Step_26_6);
 		Assert.NotNull(game.Find("PvpRewardPanel(Clone)/ScoreTab/ScoreList"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
@@ -578,30 +508,24 @@ public class TutorialTests
 		// Chapter 27: the trial tower's start, its floors, the buff list, back, the ranking; its last text ends the chapter.
 		game.Click("MainUI/backTitleRoot/backBtn");
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
-		WaitFor(game, GlobalString.Text_Step_27_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_27_2);
-		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
+		Tap(game, GlobalString.Text_Step_27_1);
+		Tap(game, GlobalString.Text_Step_27_2, "TrialMainPanel(Clone)/StartTrialBtn");
 		WaitFor(game, GlobalString.Text_Step_27_3);
 		Assert.NotNull(game.Find("TrialSelectPanel(Clone)"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_27_4);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_27_5);
-		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
+		Tap(game, GlobalString.Text_Step_27_4);
+		Tap(game, GlobalString.Text_Step_27_5, "TrialSelectPanel(Clone)/AddBuffBtn");
 		WaitFor(game, GlobalString.Text_Step_27_6);
 		Assert.NotNull(game.Find("TrialBuffPanel(Clone)"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
 		WaitFor(game, GlobalString.Text_Step_27_7);
 		Assert.Null(game.Find("TrialSelectPanel(Clone)"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_27_8);
-		game.Click("TrialMainPanel(Clone)/RankBtn");
+		Tap(game, GlobalString.Text_Step_27_8, "TrialMainPanel(Clone)/RankBtn");
 		WaitFor(game, GlobalString.Text_Step_27_9);
 		Assert.NotNull(game.Find("TrialRankPanel(Clone)"));
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_27_10);
-		game.Click("NewbieView(Clone)/DialogueRoot", 3f);
+		Tap(game, GlobalString.Text_Step_27_10, Dialogue, 3f);
 		Assert.Null(game.Find("TrialRankPanel(Clone)"));
 		Assert.Contains("RewardHintUI(Clone)/List/Grid/0/RankValue  \"3\"", game.Screen);
 		Assert.Empty(steps());
@@ -617,17 +541,13 @@ public class TutorialTests
 		var player = game.Server.State.Players.Values.Single(p => p.Info == info);
 
 		// Chapter 22: the team menu, the partners, the gift button of the partner, the first gift; the gift moves the server to 23.
-		WaitFor(game, GlobalString.Text_Step_22_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_22_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_22_3);
-		game.Click("TeamMenu(Clone)/PartnerObj", 3f);
+		Tap(game, GlobalString.Text_Step_22_1);
+		Tap(game, GlobalString.Text_Step_22_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_22_3, "TeamMenu(Clone)/PartnerObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_22_4);
 		Assert.Contains("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Name  \"[FFFFFF]Cabin Boy[-]\"", game.Screen);
 		game.Click("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
-		WaitFor(game, GlobalString.Text_Step_22_5);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_22_5);
 		WaitFor(game, GlobalString.Text_Step_22_6);
 		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/NameLbl  \"Rum\"", game.Screen);
 		game.Click("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/BtnObj", 3f);
@@ -636,23 +556,17 @@ public class TutorialTests
 		Assert.Equal(50, (int)player.Data["cardShared"]["1013001"]["FriendshipPoint"]);
 		Assert.Equal(23, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
-		WaitFor(game, GlobalString.Text_Step_22_8);
-		game.Click("NewbieView(Clone)/DialogueRoot", 2f);
+		Tap(game, GlobalString.Text_Step_22_8, Dialogue, 2f);
 
 		// Chapter 23 begins when home shows again: the same way to the gift list, the second gift fills the friendship, opens
 		// the partner's friend stage and moves the server to 24.
 		game.Click("MainUI/FuncBtns/Team", 3f);
 		game.Click("MainUI/FuncBtns/Home", 3f);
-		WaitFor(game, GlobalString.Text_Step_23_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_23_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_23_3);
-		game.Click("TeamMenu(Clone)/PartnerObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_23_4);
-		game.Click("BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
-		WaitFor(game, GlobalString.Text_Step_23_5);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_23_1);
+		Tap(game, GlobalString.Text_Step_23_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_23_3, "TeamMenu(Clone)/PartnerObj", 3f);
+		Tap(game, GlobalString.Text_Step_23_4, "BagView(Clone)/NormalRoot/ScrollView/Wrap/0/ChildObj/Btn3", 3f);
+		Tap(game, GlobalString.Text_Step_23_5);
 		WaitFor(game, GlobalString.Text_Step_23_6);
 		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/NameLbl  \"Bouquet\"", game.Screen);
 		game.Click("GiftList(Clone)/ScrollView/Wrap/0/ChildObj/BtnObj", 3f);
@@ -665,12 +579,9 @@ public class TutorialTests
 		// Chapter 24: the message's Go Now opens the friend stage's detail over the gift list, so the tutorial goes straight
 		// to Set Sail, then Go; setting sail moves the server to 99, the tutorial's end.
 		game.Click("SimpleMsgBox/OkBtn", 2f);
-		WaitFor(game, GlobalString.Text_Step_24_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_24_6);
-		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_24_7);
-		game.Click("BattlePrepareUI(Clone)/goToBattleBtn");
+		Tap(game, GlobalString.Text_Step_24_1);
+		Tap(game, GlobalString.Text_Step_24_6, "QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		Tap(game, GlobalString.Text_Step_24_7, "BattlePrepareUI(Clone)/goToBattleBtn");
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "MapPlay", 60f), game.Screen);
 		Assert.Equal(2004001, (int)player.Data["stage"]);
 		Assert.Equal(99, (int)info["newbie"]);
@@ -695,14 +606,10 @@ public class TutorialTests
 
 		// Chapter 15: home, the quest list, the new chapter 2, its first stage, Set Sail, Go with the ally; setting sail moves
 		// the server to chapter 16. The stage is played to its exit and its board leads back to Main.
-		WaitFor(game, GlobalString.Text_Step_15_2);
-		game.Click("HomeUI(Clone)/questBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_15_3);
-		game.Click("QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1002", 3f);
-		WaitFor(game, GlobalString.Text_Step_15_4);
-		game.Click("QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1002001", 3f);
-		WaitFor(game, GlobalString.Text_Step_15_5);
-		game.Click("QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
+		Tap(game, GlobalString.Text_Step_15_2, "HomeUI(Clone)/questBtn", 3f);
+		Tap(game, GlobalString.Text_Step_15_3, "QuestPanel(Clone)/UIRoot/TagScrollView/TagGrid/1002", 3f);
+		Tap(game, GlobalString.Text_Step_15_4, "QuestPanel(Clone)/UIRoot/QuestScrollView/QuestGrid/1002001", 3f);
+		Tap(game, GlobalString.Text_Step_15_5, "QuestStageDetailPanel(Clone)/MercenaryBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_15_8);
 		Assert.Contains("MercenaryPosObj/CharacterItemObj(Clone)/nameLabel  \"Mara Reed\"", game.Screen);
 		game.Click("BattlePrepareUI(Clone)/goToBattleBtn", 3f);
@@ -734,60 +641,45 @@ public class TutorialTests
 
 		// Chapter 16: the team screen's captain breaks its limit on the Figurehead chapter 21 gave, for 500 coins;
 		// the server moves to chapter 17.
-		WaitFor(game, GlobalString.Text_Step_16_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_16_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_16_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_16_4);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_16_5);
-		game.Click("CardDetail(Clone)/BreakBtn", 3f);
+		Tap(game, GlobalString.Text_Step_16_1);
+		Tap(game, GlobalString.Text_Step_16_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_16_3, "TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_16_4);
+		Tap(game, GlobalString.Text_Step_16_5, "CardDetail(Clone)/BreakBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_16_6);
 		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"500\"", game.Screen);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_16_7);
-		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 3f);
+		Tap(game, GlobalString.Text_Step_16_7, "CardRefineView(Clone)/RefineNObj/RefineBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_16_8);
 		Assert.Contains("CardRefineAniView(Clone)/Values/HP/Af  \"[4FDC44]550[-]\"", game.Screen);
 		Assert.Equal(1, (int)player.Data["cards"]["1"]["RankValue"]);
 		Assert.Null(player.Data["cards"]["2"]);
 		Assert.Equal(17, (int)info["newbie"]);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_16_9);
-		game.Click("CardRefineAniView(Clone)/OkBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_16_10);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_16_9, "CardRefineAniView(Clone)/OkBtn", 3f);
+		Tap(game, GlobalString.Text_Step_16_10);
 
 		// Chapter 17 starts on the team screen opened again (its step 0 skips the Team and formation fingers there): the
 		// captain at its limit ranks up for the sea chart and 500 coins; the server moves to chapter 22, whose first text
 		// shows on Home.
 		game.Click("MainUI/FuncBtns/Team", 3f);
 		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_4);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_5);
-		game.Click("CardDetail(Clone)/BreakBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_6);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_7);
-		game.Click("CardRefineView(Clone)/RefineSpObj/RefineSpBtn", 3f);
+		Tap(game, GlobalString.Text_Step_17_1);
+		Tap(game, GlobalString.Text_Step_17_4);
+		Tap(game, GlobalString.Text_Step_17_5, "CardDetail(Clone)/BreakBtn", 3f);
+		Tap(game, GlobalString.Text_Step_17_6);
+		Tap(game, GlobalString.Text_Step_17_7, "CardRefineView(Clone)/RefineSpObj/RefineSpBtn", 3f);
 		WaitFor(game, GlobalString.Text_Step_17_8);
 		Assert.Contains("RefineSp(Clone)/MaterialObj/0/Name  \"[FFFFFF]Old Sea Chart[-]\"", game.Screen);
 		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_9);
-		game.Click("RefineSp(Clone)/RefineSpObj", 3f);
+		Tap(game, GlobalString.Text_Step_17_9, "RefineSp(Clone)/RefineSpObj", 3f);
 		WaitFor(game, GlobalString.Text_Step_17_10);
 		Assert.Equal(1015003, (int)player.Data["cards"]["1"]["ID"]);
 		Assert.Null(player.Data["items"]["4"]);
 		Assert.Equal(0, (int)info["GameCoin"]);
 		Assert.Equal(22, (int)info["newbie"]);
 		game.Click("CardRefineSpAniView(Clone)/OkBtn", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_11);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_17_11);
 		WaitFor(game, GlobalString.Text_Step_22_1);
 		game.AssertNoExceptions();
 	}
@@ -796,14 +688,10 @@ public class TutorialTests
 	public void TheRankUpChapterBegunOnHomeLeadsThroughTheTeamButtonAndTheFormationToBreak()
 	{
 		using var game = StartNewPlayerAt(17);
-		WaitFor(game, GlobalString.Text_Step_17_1);
-		game.Click("NewbieView(Clone)/DialogueRoot");
-		WaitFor(game, GlobalString.Text_Step_17_2);
-		game.Click("MainUI/FuncBtns/Team", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_3);
-		game.Click("TeamMenu(Clone)/TeamObj", 3f);
-		WaitFor(game, GlobalString.Text_Step_17_4);
-		game.Click("NewbieView(Clone)/DialogueRoot");
+		Tap(game, GlobalString.Text_Step_17_1);
+		Tap(game, GlobalString.Text_Step_17_2, "MainUI/FuncBtns/Team", 3f);
+		Tap(game, GlobalString.Text_Step_17_3, "TeamMenu(Clone)/TeamObj", 3f);
+		Tap(game, GlobalString.Text_Step_17_4);
 		WaitFor(game, GlobalString.Text_Step_17_5);
 		Assert.Equal(4, NewbieView.Instance.CurrentStep());
 		Assert.NotNull(game.Find("CardDetail(Clone)/BreakBtn").GetComponent<NewbieView.FocusHook>());
