@@ -52,6 +52,29 @@ public class TutorialTests
 		game.Click(path, thenSeconds);
 	}
 
+	/// <summary>Clicks the win board and the popups after it until the Main scene shows.</summary>
+	static void LeaveTheWinBoard(Harness game)
+	{
+		string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
+		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
+		{
+			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
+			if (button != null) game.Click(button, 2f); else game.Run(2f);
+		}
+	}
+
+	/// <summary>From block (0, 2) of stage 1-1's map (the tutorial's stages' map): north, east to the exit, out through
+	/// the win board to Main.</summary>
+	static void ExitTheStage(Harness game)
+	{
+		game.Drag(MapPlayTests.Screen, 0, 100);
+		game.Click("SimpleMsgBox/OkBtn");
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
+		LeaveTheWinBoard(game);
+	}
+
 	/// <summary>Runs the game until the tutorial's dialogue shows text.</summary>
 	internal static void WaitFor(Harness game, string text)
 	{
@@ -120,16 +143,7 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
 		Assert.Equal(4, (int)info["newbie"]);
 		Assert.Contains(player.Data["cards"].AsObject(), card => (int)card.Value["ID"] == 1022001);
-		void LeaveTheWinBoard()
-		{
-			string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "GetCardAniView(Clone)/TouchTrigger", "LevelUpCardListUI(Clone)/myOKBtn", "RankingBoard(Clone)/Board/OKBtn" };
-			for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
-			{
-				var button = buttons.FirstOrDefault(b => game.Find(b) != null);
-				if (button != null) game.Click(button, 2f); else game.Run(2f);
-			}
-		}
-		LeaveTheWinBoard();
+		LeaveTheWinBoard(game);
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main" && game.Find("TakeNameRoot/NameInput") != null, 60f), game.Screen);
 		Assert.Contains("DialogueLbl  \"" + GlobalString.Text_Step_4_2 + "\"", game.Screen);
 		game.Type("TakeNameRoot/NameInput", "Anne");
@@ -196,12 +210,7 @@ public class TutorialTests
 		Assert.True(game.RunUntil(() => MapPlayController.Instance != null && MapPlayController.Instance.gameObject.activeSelf, 60f), game.Screen);
 		game.Run(1f);
 		MapPlayTests.ThroughTheGate(game);
-		game.Drag(MapPlayTests.Screen, 0, 100);
-		game.Click("SimpleMsgBox/OkBtn");
-		game.Drag(MapPlayTests.Screen, 100, 0);
-		game.Click("SimpleMsgBox/OkBtn", 0f);
-		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
-		LeaveTheWinBoard();
+		ExitTheStage(game);
 		WaitFor(game, GlobalString.Text_Step_10_1);
 		Assert.Null(player.Data["stage"]);
 		Assert.Equal((1001, 5), ((int)info["LastClearTagIdx"], (int)info["LastClearTagNum"])); // the ships and the town open
@@ -626,17 +635,7 @@ public class TutorialTests
 		game.Click("MapPlay/UI/NpcEventView");
 		game.Click("MapPlay/UI/NpcEventView");
 		game.Drag(MapPlayTests.Screen, 100, 0);
-		game.Drag(MapPlayTests.Screen, 0, 100);
-		game.Click("SimpleMsgBox/OkBtn");
-		game.Drag(MapPlayTests.Screen, 100, 0);
-		game.Click("SimpleMsgBox/OkBtn", 0f);
-		Assert.True(game.RunUntil(() => game.Find("RankingBoard(Clone)/Board/OKBtn") != null, 60f), game.Screen);
-		string[] buttons = { "RankingBoard(Clone)/LevelUp(Clone)/okBtn", "RankingBoard(Clone)/Board/OKBtn" };
-		for (int i = 0; i < 10 && Application.loadedLevelName != "Main"; i++)
-		{
-			var button = buttons.FirstOrDefault(b => game.Find(b) != null);
-			if (button != null) game.Click(button, 3f); else game.Run(2f);
-		}
+		ExitTheStage(game);
 		Assert.Equal(2, (int)player.Data["quests"]["1002001"]["state"]);
 
 		// Chapter 16: the team screen's captain breaks its limit on the Figurehead chapter 21 gave, for 500 coins;
