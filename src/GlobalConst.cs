@@ -312,6 +312,10 @@ public static class GlobalConst
 
 	public const string smallMonthCard = "month_small";
 	public const string largeMonthCard = "month_large";
+	/// <summary>
+	/// Days before a held month card ends from which the login reminds the player to renew it.
+	/// </summary>
+	public const int MonthCardRemindDays = 3;
 
     #endregion const
 }

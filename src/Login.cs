@@ -111,6 +111,11 @@ public class Login : MonoBehaviour
                     if (DataStore.player.BeInvitedList.Count > 0 || DataStore.player.BeMercenaryCount > 0) {
                         LoginNotificationUI.Create();
                     }
+                    if (RemindManager.instance.CheckMonthCardEndingSoon(DataStore.player.SmallMonthCardInfo)) {
+                        MonthCardRemindBuyUI.Create(eMonthCardKind.MC_SMALL);
+                    } else if (RemindManager.instance.CheckMonthCardEndingSoon(DataStore.player.HugeMonthCardInfo)) {
+                        MonthCardRemindBuyUI.Create(eMonthCardKind.MC_BIG);
+                    }
                 });
             } else {
                 retry(loadDatas);

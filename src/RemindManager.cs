@@ -154,6 +154,13 @@ public class RemindManager : Singleton<RemindManager>
         return (byte)eMonthCardState.HasEffect;
     }
 
+    // A held card that ends within the reminder's window (the login then offers its renewal).
+    public bool CheckMonthCardEndingSoon(MonthCardData data)
+    {
+        int days = GetMonthCardReminderDays(data);
+        return days > 0 && days <= GlobalConst.MonthCardRemindDays;
+    }
+
     // The dot shows while a card can be bought.
     public bool CheckMonthCardRemind()
     {

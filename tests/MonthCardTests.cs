@@ -1,4 +1,4 @@
-// Job 20, the month-card reminder popup (nothing in the game calls MonthCardRemindBuyUI.Create: it works when called),
+// Job 20, the month-card reminder popup (a login with a held card ending within GlobalConst.MonthCardRemindDays opens it),
 // the month-card page's buy button (through the billing stand-in), the card's daily gems by mail, and its state.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -7,12 +7,11 @@ using Xunit;
 public class MonthCardTests
 {
 	[Fact]
-	public void TheReminderTellsTheDaysLeftShowsTheDetailAndSendsToTheStoresChargePage()
+	public void ALoginWithAHeldCardEndingSoonRemindsAndGoOpensTheChargePageWhereTheCardIsTriedUnpaid()
 	{
-		using var game = Harness.Start();
-		DataStore.player.SmallMonthCardInfo = new MonthCardData { expireTime = DataStore.serverTime + 2 * 86400 + 60 };
-		MonthCardRemindBuyUI.Create(eMonthCardKind.MC_SMALL);
-		game.Run(1f);
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using var game = Harness.Start(player => player.Info["SmallMonthCardInfo"] = new JsonObject { ["expireTime"] = now + 2 * 86400 + 60, ["lastGotTime"] = now });
+		Assert.True(game.RunUntil(() => game.Find("MonthCardRemindBuyUI(Clone)/SimpleRBtn") != null), game.Screen);
 		Assert.Contains("SimpleMsgLbl  \"Your month card ends in 3 days. Renew it in the store?\"", game.Screen);
 		Assert.Contains("SimpleRBtnLbl  \"Go\"", game.Screen);
 		game.Click("SimpleLBtn");
@@ -21,10 +20,12 @@ public class MonthCardTests
 		Assert.NotNull(game.Find("SimpleMsgObj"));
 		game.AssertNoExceptions();
 
-		Assert.Null(game.Find("FuncBtns/Store/Outline"));
-		// The store's page opens here (StoreView, the store area's; the popup closes once it has opened).
-		game.Click("SimpleRBtn");
-		Assert.NotNull(game.Find("FuncBtns/Store/Outline"));
+		// The store's charge page opens here and lists the month cards (the popup closes once it has opened).
+		game.Click("SimpleRBtn", 3f);
+		Assert.Null(game.Find("MonthCardRemindBuyUI(Clone)"));
+		game.Click("ChargePage/Grid/month_small/BtnObj");
+		Assert.Contains("SimpleMsgBox/MsgLbl  \"" + GlobalString.PurchaseFailed + "\"", game.Screen);
+		Assert.NotNull(game.Find("ChargePage/Grid/month_large/BtnObj"));
 	}
 
 	static void OpenMonthCardPage(Harness game)

@@ -171,10 +171,13 @@ public class Store : Area
 		return Data(r.Player.UpdateInfo(fields), GiveItem(r, Int(row, "ItemIdx"), 1));
 	}
 
-	/// <summary>-> products: the seed's charge packs by product id ({Price, NTCoin, FreeNTCoin}).</summary>
+	/// <summary>-> products: the seed's charge packs and month cards by product id ({Price, NTCoin, FreeNTCoin}).</summary>
 	static JsonObject Info(Request r)
 	{
-		return new JsonObject { ["products"] = Seed(r, "products").DeepClone() };
+		var products = Seed(r, "products").DeepClone().AsObject();
+		foreach (var card in Seed(r, "monthCards").AsObject())
+			products[card.Key] = card.Value.DeepClone();
+		return new JsonObject { ["products"] = products };
 	}
 
 	/// <summary>{productId, orderId, purchaseToken}: a receipt of a known product, never seen before, credits the pack's
