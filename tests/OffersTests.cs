@@ -16,25 +16,28 @@ public class OffersTests
 	{
 		using var game = Harness.Start();
 		game.Click("buttonMeet");
-		Assert.Equal("Item Offer,Training Offer", Strip(game));
+		Assert.Equal("Item Offer,Training Offer,Friendship Support", Strip(game));
 		Assert.Contains("Grid/0/0/IconLbl  \"Stamina Potion\"", game.Screen);
 		Assert.Contains("Grid/0/0/PriceLbl  \"20\"", game.Screen);
 		game.Click("Grid/0/0/BtnBuy");
 		Assert.Equal(280, (int)EventsTests.Info(game)["StoreCoin"]);
 		Assert.Equal(8, (int)game.Server.State.Sessions.Values.First().Data["items"]["1"]["Num"]);
-		Assert.Equal("Training Offer", Strip(game));
+		Assert.Equal("Training Offer,Friendship Support", Strip(game));
 
+		// Doubled with no crystals: the two missing are bought at shop row 101006's price.
 		game.Click("Upper/Grid/0");
 		Assert.Contains("Grid/0/0/ExpDoubleExplainLbl  \"Double it with 2 crystals\"", game.Screen);
 		game.Click("Grid/0/0/BtnDouble");
-		Assert.Equal(1, Offers(game));
-		game.Click("Grid/0/0/BtnBuy");
-		Assert.Contains("\"Your team gained experience:500\"", game.Screen);
+		Assert.Contains("SimpleMsgBox/Cost/PriceLabel  \"20\"", game.Screen);
+		Assert.Equal(2, Offers(game));
+		game.Click("SimpleMsgBox/OkBtn");
+		Assert.Contains("\"Your team gained experience:1000\"", game.Screen);
+		Assert.Equal(260, (int)EventsTests.Info(game)["StoreCoin"]);
 		game.Click("SimpleMsgBox/OkBtn");
 		Assert.Contains("LevelUpCardListUI(Clone)/myGrid/LevelUpCardItem(Clone)/newLV", game.Screen);
 		game.Click("LevelUpCardListUI(Clone)/myOKBtn");
-		Assert.Equal(0, Offers(game));
-		Assert.Contains("NoSpecialMeetLbl  \"No special offers right now.\"", game.Screen);
+		Assert.Equal(1, Offers(game));
+		Assert.Equal("Friendship Support", Strip(game));
 		game.AssertNoExceptions();
 	}
 
@@ -45,11 +48,19 @@ public class OffersTests
 		PlayDataMgr.Instance.rquireRecommendSale(() => MainUI.instance.ShowActivitiesRecommendSale());
 		Assert.True(game.RunUntil(() => game.Find("ActivitiesRecommendSaleItem(Clone)/BtnYes") != null), game.Screen);
 		Assert.Contains("ActivitiesRecommendSaleItem(Clone)/IconLbl  \"Stamina Potion\"", game.Screen);
-		Assert.Equal(3, Offers(game));
+		Assert.Equal(4, Offers(game));
 		game.Click("ActivitiesRecommendSaleItem(Clone)/BtnBuy");
 		Assert.Null(game.Find("ActivitiesRecommendSaleItem(Clone)"));
-		Assert.Equal(2, Offers(game));
+		Assert.Equal(3, Offers(game));
 		Assert.Equal(280, (int)EventsTests.Info(game)["StoreCoin"]);
+		// The hero offer, then the training offer, which runs an hour: its Yes button closes it.
+		foreach (var kind in new[] { "Hero", "Teach" })
+		{
+			PlayDataMgr.Instance.rquireRecommendSale(() => MainUI.instance.ShowActivitiesRecommendSale());
+			Assert.True(game.RunUntil(() => game.Find("ActivitiesRecommendSale" + kind + "(Clone)/BtnYes") != null), game.Screen);
+		}
+		game.Click("ActivitiesRecommendSaleTeach(Clone)/BtnYes");
+		Assert.Null(game.Find("ActivitiesRecommendSaleTeach(Clone)"));
 		game.AssertNoExceptions();
 	}
 
@@ -57,12 +68,9 @@ public class OffersTests
 	public void TheFriendshipSupportShareAsksAGuestToBindTheAccountFirst()
 	{
 		using var game = Harness.Start();
-		game.Server.State.Seed["home"]["recommendOffers"] = new System.Text.Json.Nodes.JsonArray(System.Text.Json.Nodes.JsonNode.Parse(
-			"{ \"Type\": 4, \"Data\": { \"EndTime\": 3600, \"Items\": [ { \"ID\": 10011101, \"Num\": 30 } ] } }"));
-		PlayDataMgr.Instance.rquireRecommendSale(() => MainUI.instance.ShowActivitiesRecommendSale());
-		Assert.True(game.RunUntil(() => game.Find("ActivitiesFriendshipSupport(Clone)/BtnBuy") != null), game.Screen);
-		game.Click("ActivitiesFriendshipSupport(Clone)/BtnBuy");
-		Assert.Null(game.Find("ActivitiesFriendshipSupport(Clone)"));
+		game.Click("buttonMeet");
+		game.Click("Upper/Grid/2", 2f);
+		game.Click("Grid/2/2/BtnBuy");
 		Assert.NotNull(game.Find("AccountBindingView(Clone)"));
 		Assert.Equal(3, Offers(game));
 		Assert.Equal(300, (int)EventsTests.Info(game)["StoreCoin"]);

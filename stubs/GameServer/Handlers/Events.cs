@@ -369,7 +369,10 @@ public class Events : Area
 		return new JsonObject { ["data"] = blocks };
 	}
 
-	/// <summary>{idx, double} a training offer (Type 3) once its time is up: its Exp (doubled for ItemAmountNeeded of item 10503002) to the team -> levelUpCards.</summary>
+	/// <summary>
+	/// {idx, double} a training offer (Type 3) once its time is up: its Exp (doubled for ItemAmountNeeded of item 10503002,
+	/// those the player lacks paid as shop row 101006 prices one) to the team -> levelUpCards.
+	/// </summary>
 	static JsonObject ExpOffer(Request request)
 	{
 		var offer = Offer(request, 3);
@@ -377,9 +380,12 @@ public class Events : Area
 		var blocks = new JsonArray();
 		if (request.Body["double"]?.GetValue<bool>() == true)
 		{
-			int need = Int(offer["Data"]["ItemAmountNeeded"]);
-			if (Owned(request.Player, 10503002) < need) return Failed(1);
-			blocks = Give(request.Player, new JsonArray(new JsonObject { ["ID"] = 10503002, ["Num"] = need }), -1);
+			int need = Int(offer["Data"]["ItemAmountNeeded"]), held = Math.Min(need, Owned(request.Player, 10503002));
+			var row = DataTable(request, "localization/en/ShopInfoTab")["101006"];
+			var pay = Price(Int(row["MoneyKind"]), (need - held) * Int(row["Price"]));
+			if (Owned(request.Player, Int(pay[0]["ID"])) < Int(pay[0]["Num"])) return Failed(1);
+			if (held > 0) pay.Add(new JsonObject { ["ID"] = 10503002, ["Num"] = held });
+			blocks = Give(request.Player, pay, -1);
 		}
 		PlayerOffers(request.Player).Remove(offer);
 		int exp = Int(offer["Data"]["Exp"]) * (request.Body["double"]?.GetValue<bool>() == true ? 2 : 1);
