@@ -51,6 +51,9 @@ public class EventsTests
 		Assert.Contains("\"20\"", Line(game, page + "CostLbl"));
 		Assert.Equal(290, (int)Info(game)["StoreCoin"]);
 		Assert.Equal(12345 + 1400, (int)Info(game)["GameCoin"]);
+		// The 10 gems count into the consume total; today's login into the login days.
+		Assert.Contains("\"Spent so far: 160\"", Line(game, Page(game, "Big Spender") + "DaysLbl"));
+		Assert.Contains("\"Days so far: 3\"", Line(game, Page(game, "Login Bonus") + "DaysLbl"));
 		game.AssertNoExceptions();
 	}
 

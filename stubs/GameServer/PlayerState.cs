@@ -20,7 +20,7 @@ public class PlayerState
 	{
 		Seed = seed;
 		foreach (var pair in seed["players"].AsObject())
-			Players[pair.Key] = new Player(pair.Key, pair.Value.DeepClone().AsObject());
+			Players[pair.Key] = new Player(pair.Key, pair.Value.DeepClone().AsObject(), seed);
 	}
 
 	/// <summary>The token's player; a token never seen before gets a new player from "newPlayer".</summary>
@@ -29,7 +29,7 @@ public class PlayerState
 		Player player;
 		if (!Players.TryGetValue(token, out player))
 		{
-			player = Players[token] = new Player(token, Seed["newPlayer"].DeepClone().AsObject());
+			player = Players[token] = new Player(token, Seed["newPlayer"].DeepClone().AsObject(), Seed);
 			player.Info["accountID"] = "new-" + Players.Count;
 		}
 		return player;
@@ -66,6 +66,8 @@ public class Player
 {
 	public string Token;
 	public JsonObject Data;
+	/// <summary>The server's seed, whose home.events the player's event totals count into.</summary>
+	public readonly JsonObject Seed;
 
 	private static readonly Dictionary<DataType, (string name, string key)> tables = new Dictionary<DataType, (string, string)> {
 		{ DataType.CARD_LIST, ("cards", "Serial") },
@@ -75,10 +77,11 @@ public class Player
 		{ DataType.SHIP_LIST, ("ships", "Index") },
 	};
 
-	public Player(string token, JsonObject data)
+	public Player(string token, JsonObject data, JsonObject seed)
 	{
 		Token = token;
 		Data = data;
+		Seed = seed;
 		foreach (var row in Table(DataType.ITEM_LIST))
 			WithSubData(DataType.ITEM_LIST, row.Value.AsObject());
 	}
@@ -106,8 +109,12 @@ public class Player
 
 	// Each helper below changes the state and returns the block that tells the client.
 
+	/// <summary>Store coins spent also count into the consume events' totals (AccumulationConsumeNum), in the same block.</summary>
 	public JsonObject UpdateInfo(JsonObject fields)
 	{
+		int spent = ((int?)Info["StoreCoin"] ?? 0) - ((int?)(fields["StoreCoin"] ?? Info["StoreCoin"]) ?? 0);
+		if (spent > 0)
+			fields["AccumulationConsumeNum"] = Events.Count(this, "AccumulationConsumeNum", Events.ConsumeEvent, "Consume", spent);
 		foreach (var field in fields)
 			Info[field.Key] = field.Value == null ? null : field.Value.DeepClone();
 		return GameServer.Block(DataType.PLAYER_INFO, DataMode.UPDATE, fields);

@@ -13,6 +13,8 @@ public class Events : Area
 	// Item ids that stand for a currency in rewards and prices (the client's icons for them).
 	const int GameCoinItem = 10011001, StoreCoinItem = 10011101, PirateCoinItem = 10011201;
 	static readonly string[] currencies = { "GameCoin", "StoreCoin", "PirateCoin" };
+	// The events' Function (SaleEventTabData) whose totals the server counts: gems spent, days logged in.
+	public const int ConsumeEvent = 7, LoginEvent = 9;
 
 	public override void Register(Routes routes)
 	{
@@ -48,6 +50,32 @@ public class Events : Area
 
 	static int Int(JsonNode node) { return node == null ? 0 : (int)node; }
 	static long Long(JsonNode node) { return node == null ? 0 : (long)node; }
+
+	/// <summary>A sale event running now (StartTime passed, EndTime 0 or ahead).</summary>
+	static bool Open(JsonNode sale)
+	{
+		return Long(sale["StartTime"]) <= Now && (Long(sale["EndTime"]) == 0 || Long(sale["EndTime"]) > Now);
+	}
+
+	/// <summary>The player's totals info[field] by EventIdx, n added to the progress (Consume, Days) of each running event of the function.</summary>
+	public static JsonObject Count(Player player, string field, int function, string progress, int n)
+	{
+		var all = (player.Info[field]?.DeepClone() ?? new JsonObject()).AsObject();
+		foreach (var sale in player.Seed["home"]["events"].AsArray().Where(e => Int(e["Function"]) == function && Open(e)))
+		{
+			var mine = (all[Int(sale["EventIdx"]).ToString()] ??= new JsonObject { [progress] = 0, ["GotRewards"] = new JsonArray() }).AsObject();
+			mine[progress] = Int(mine[progress]) + n;
+		}
+		return all;
+	}
+
+	/// <summary>A login on a new server day (Data.lastLogin the last counted) counts one more day into the login events.</summary>
+	public static void CountLogin(Player player)
+	{
+		if (Today(player.Data["lastLogin"])) return;
+		player.Data["lastLogin"] = Now;
+		player.Info["AccumulationLoginNum"] = Count(player, "AccumulationLoginNum", LoginEvent, "Days", 1);
+	}
 
 	static JsonObject Failed(int reason)
 	{
@@ -309,7 +337,7 @@ public class Events : Area
 		var used = (request.Player.Data["giftCodes"] ??= new JsonArray()).AsArray();
 		if (gift == null || Int(gift["eventIdx"]) != Int(request.Body["eventIdx"])) return Failed(-2);
 		var sale = request.State.Seed["home"]["events"].AsArray().FirstOrDefault(e => Int(e["EventIdx"]) == Int(gift["eventIdx"]) && Int(e["Function"]) == 11);
-		if (sale == null || Long(sale["StartTime"]) > Now || Long(sale["EndTime"]) != 0 && Long(sale["EndTime"]) <= Now) return Failed(-4);
+		if (sale == null || !Open(sale)) return Failed(-4);
 		if (used.Any(u => (string)u == code)) return Failed(-1);
 		if (Long(gift["expire"]) != 0 && Long(gift["expire"]) <= Now) return Failed(-3);
 		if (gift["usedBy"] != null && (string)gift["usedBy"] != (string)request.Player.Info["accountID"]) return Failed(-5);

@@ -201,13 +201,15 @@ public class Shell : Area
 		return new JsonObject { ["gotItems"] = got, ["data"] = blocks };
 	}
 
-	/// <summary>{loginType, token, rawId, device} -> sessionID, serverList; a new token makes a new player.</summary>
+	/// <summary>{loginType, token, rawId, device} -> sessionID, serverList; a new token makes a new player; the login counts into the login events.</summary>
 	static JsonObject Login(Request request)
 	{
 		var token = request.Body["token"];
 		if (token == null || token.ToString().Length == 0)
 			return GameServer.Reply(Result.ERR_INVALID_TOKEN);
-		var sid = request.State.NewSession(request.State.Login(token.ToString()));
+		var player = request.State.Login(token.ToString());
+		Events.CountLogin(player);
+		var sid = request.State.NewSession(player);
 		return new JsonObject { ["sessionID"] = sid, ["serverList"] = request.State.Seed["serverList"].DeepClone() };
 	}
 
