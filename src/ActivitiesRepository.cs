@@ -346,6 +346,10 @@ public class ActivitiesRepository : IActivitiesRepository
                     act();
                 }
             }
+            else if (result == Result.ERR_REQUEST_FAILED)
+            {
+                CentralMsg.ShowMsg(GlobalString.Msg_InviteFailed);
+            }
         });
     }
 

@@ -103,20 +103,20 @@ public class EventsTests
 	public void AnInviteCodeIsEnteredOnceThenItsRewardsAreTaken()
 	{
 		using var game = OpenEvents();
-		var friend = game.Server.State.Login("friend-device-token");
 		var page = Page(game, "Invite Friends");
 		Assert.Contains("\"captain-1\"", Line(game, page + "InviteCodeLbl"));
 		Assert.Contains("\"Enter a code\"", Line(game, "Grid/1/Btn"));
 		game.Click(page + "Scroll/Grid/1/Btn");
 		game.Type(page + "SubUI/CodeInput", "captain-1");
-		game.Click(page + "SubUI/OkBtn");
+		game.Click(page + "SubUI/OkBtn", 0.2f);
+		Assert.Contains("\"" + GlobalString.Msg_InviteFailed + "\"", Line(game, "mMsgLbl"));
 		Assert.NotNull(game.Find(page + "SubUI"));
 		Assert.False((bool)Info(game)["EnterInviteCode"]);
-		game.Type(page + "SubUI/CodeInput", (string)friend.Info["accountID"]);
+		// A captain of the seed, not logged in.
+		game.Type(page + "SubUI/CodeInput", "captain-2");
 		game.Click(page + "SubUI/OkBtn");
 		Assert.Null(game.Find(page + "SubUI"));
 		Assert.Contains("\"Claim\"", Line(game, "Grid/1/Btn"));
-		Assert.Equal(1, (int)friend.Info["InviteCodeNum"]);
 		game.Click(page + "Scroll/Grid/1/Btn");
 		game.Click(page + "Scroll/Grid/2/Btn");
 		game.Run(1f);

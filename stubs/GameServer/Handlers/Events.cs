@@ -290,13 +290,14 @@ public class Events : Area
 		return new JsonObject { ["data"] = blocks };
 	}
 
-	/// <summary>{inviteCode} another player's account id, entered once; that player's InviteCodeNum counts it.</summary>
+	/// <summary>{inviteCode} another player's account id or a seed captain's, entered once; that player's InviteCodeNum counts it.</summary>
 	static JsonObject AcceptInviteCode(Request request)
 	{
 		var code = (string)request.Body["inviteCode"];
 		var host = request.State.Players.Values.FirstOrDefault(p => (string)p.Info["accountID"] == code);
-		if (request.Player.Info["EnterInviteCode"]?.GetValue<bool>() == true || host == null || host == request.Player) return Failed(1);
-		host.Info["InviteCodeNum"] = Int(host.Info["InviteCodeNum"]) + 1;
+		bool captain = request.State.Seed["captains"].AsArray().Any(c => (string)c["accountID"] == code);
+		if (request.Player.Info["EnterInviteCode"]?.GetValue<bool>() == true || host == null && !captain || host == request.Player) return Failed(1);
+		if (host != null) host.Info["InviteCodeNum"] = Int(host.Info["InviteCodeNum"]) + 1;
 		return new JsonObject { ["data"] = new JsonArray(request.Player.UpdateInfo(new JsonObject { ["EnterInviteCode"] = true })) };
 	}
 
