@@ -22,15 +22,14 @@ public class MarqueeTests
 	}
 
 	[Fact]
-	public void APlayerHiredWhileAwayIsToldAtLoginAndOkClosesTheNotice()
+	public void APlayerHiredWhileAwayIsToldAtLoginOnceAndOkClosesTheNotice()
 	{
 		using var game = Harness.StartAtLogo();
-		var info = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Info;
-		info["BeMercenaryCount"] = 2;
-		info["GotMercenaryPirateCoin"] = 40;
 		Assert.True(game.RunUntil(() => game.Find("LoginNotificationUI(Clone)/okBtn") != null, 120f), game.Screen);
 		game.Run(0.5f);
+		// The seed player was hired twice while away; the server tells it once.
 		Assert.Contains(string.Format(GlobalString.LoginNotifyMercenaryGotMoney, 2, 40, GlobalString.PirateCoin), game.Screen);
+		Assert.Equal(0, (int)EventsTests.Info(game)["BeMercenaryCount"]);
 		Assert.Contains(string.Format(GlobalString.LoginNotifyFriendInvited, DataStore.player.BeInvitedList.Count), game.Screen);
 		Assert.NotNull(game.Find("LoginNotificationUI(Clone)/confirmFriendInvitedBtn"));
 		game.Click("LoginNotificationUI(Clone)/okBtn", 0.5f);

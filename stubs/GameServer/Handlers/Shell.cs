@@ -219,7 +219,7 @@ public class Shell : Area
 		return new JsonObject { ["url"] = "127.0.0.1:" + request.Server.Port };
 	}
 
-	/// <summary>The seed's "home" keys (server_config, events, ActivityDataTabs, GameDataTabs, announcements, oldAnnouncements) and the player as data blocks.</summary>
+	/// <summary>The seed's "home" keys (server_config, events, ActivityDataTabs, GameDataTabs, announcements, oldAnnouncements) and the player as data blocks; its hires while away are then cleared.</summary>
 	static JsonObject Home(Request request)
 	{
 		var reply = request.State.Seed["home"].DeepClone().AsObject();
@@ -227,6 +227,9 @@ public class Shell : Area
 		reply["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		reply["time_offset"] = 0;
 		reply["data"] = request.Player.AllBlocks();
+		// The hires while away are told once (LoginNotificationUI).
+		request.Player.Info["BeMercenaryCount"] = 0;
+		request.Player.Info["GotMercenaryPirateCoin"] = 0;
 		return reply;
 	}
 
