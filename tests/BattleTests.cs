@@ -264,7 +264,7 @@ public class BattleTests
 		MapPlayTests.ThroughTheGate(game);
 		game.Drag(MapPlayTests.Screen, 100, 0);
 		Assert.Empty(RunUntilCommands(game));
-		Assert.Equal("714", Label(game, "BattleUI/HPLabels/0"));
+		Assert.Equal("693", Label(game, "BattleUI/HPLabels/0")); // 714 less the marsh's 3%
 
 		// The captain's skill on the enemy picked from the list; the deckhand defends while the enemy acts by its AI.
 		game.Click("BattleUI/Skill0/Btn", 0.5f);

@@ -76,17 +76,16 @@ public class MapPlayTests
 		Assert.DoesNotContain("NpcTrigger", game.Screen);
 		Assert.Contains("SmallMap/Block02  sprite 1011", game.Screen);
 
+		// On the way to block (0, 2) the party walks over the marsh, which costs it 3% of its HP.
+		var leader = MapPlayController.Instance.mainPlayer.GetComponent<MapPlayPlayer>().GetMyRoleData();
+		int hp = leader.HP;
 		game.Drag(Screen, 100, 0);
 		Assert.Equal((0, 2), Block());
+		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
 		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)");
 		Assert.Contains("NpcEventView/Message  \"" + string.Format(GlobalString.GetItem, "Stamina Potion", 1) + "\"", game.Screen);
 		Assert.Contains("Chest(Clone)/ChestSprite  sprite Chest_Open", game.Screen);
 
-		// No physics here: the marsh is sent the message the engine sends when the leader walks into it.
-		var leader = MapPlayController.Instance.mainPlayer.GetComponent<MapPlayPlayer>().GetMyRoleData();
-		int hp = leader.HP;
-		game.Find("Marsh(Clone)").SendMessage("OnTriggerEnter", MapPlayController.Instance.mainPlayer.GetComponentInChildren<BoxCollider>());
-		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
 		// A herb from the item panel heals the captain.
 		game.Click("MapPlay/UI/MapPlayUI/ItemButton");
 		Assert.Contains("ItemUI/ItemRoot/Grid/10102001/numLabel  \"3\"", game.Screen);

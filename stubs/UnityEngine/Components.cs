@@ -148,6 +148,9 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		/// <summary>The rigidbody on the collider's object or the nearest above it, as in Unity.</summary>
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 	}
 
 	public sealed class BoxCollider : Collider

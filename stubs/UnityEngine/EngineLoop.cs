@@ -144,7 +144,7 @@ namespace UnityEngine
 			pendingOperation = null;
 		}
 
-		/// <summary>One frame: Start, Invoke timers, FixedUpdate (as many fixed steps as the frame holds), Update, coroutines, LateUpdate, a pending scene load, end-of-frame coroutines, destruction.</summary>
+		/// <summary>One frame: Start, Invoke timers, FixedUpdate and trigger messages (as many fixed steps as the frame holds), Update, coroutines, LateUpdate, a pending scene load, end-of-frame coroutines, destruction.</summary>
 		public static void Step()
 		{
 			WaitForRequests();
@@ -162,8 +162,11 @@ namespace UnityEngine
 
 			Invoker.Step();
 			while (Time.NextFixedStep())
+			{
 				foreach (var c in components.ToArray())
 					if (c.fixedUpdateCall != null && Ticks(c)) Guard(c.fixedUpdateCall);
+				Triggers.Step(components);
+			}
 			foreach (var c in components.ToArray())
 			{
 				if (!Ticks(c)) continue;
