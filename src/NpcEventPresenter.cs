@@ -55,7 +55,8 @@ public class NpcEventPresenter
 	{
 		canPlaySound = false;
 		isBattle = false;
-		InitNpcEvent();
+		// The map was only hidden for the battle, so its triggers are still there.
+		InitNpcEvent(false);
 	}
 
 	private static IEnumerator loadEffect()
@@ -80,7 +81,7 @@ public class NpcEventPresenter
 		return npcEventData.EventIndex >= npcEventTypes.Count;
 	}
 	
-	private void InitNpcEvent()
+	private void InitNpcEvent(bool createTriggers = true)
 	{
 		var npcEventDatas = repository.GetNpcEventDatas();
 		if (npcEventDatas != null)
@@ -89,7 +90,7 @@ public class NpcEventPresenter
 			{
 				// A non-repeating event already run to the end is replayed instantly with no
 				// trigger, to restore its lasting effects on reload; any other event gets a
-				// trigger object.
+				// trigger object on a map made anew.
 				if(pair.Value.repeat == false && pair.Value.EventIndex >= pair.Value.EventDatas.Count)
 				{
 					for(int i = 0; i < pair.Value.EventDatas.Count; ++i)
@@ -99,7 +100,7 @@ public class NpcEventPresenter
 							type.Execute(mView, guideView, repository, this);
 					}
 				}
-				else
+				else if(createTriggers)
 					mView.CreateNpcEventTrigger(pair.Key, pair.Value);
 			}
 			mView.SetMessage(string.Empty, true);

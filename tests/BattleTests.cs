@@ -9,7 +9,7 @@ public class BattleTests
 {
 	const int Bandit = 3011001, Kraken = 3011003;
 
-	static bool CommandsOn(Harness game)
+	internal static bool CommandsOn(Harness game)
 	{
 		var attack = game.Find("BattleUI/Commands/AttackBtn");
 		return game.Find("BattleUI/arrowToRole") != null && attack.GetComponent<UIButton>().isEnabled;

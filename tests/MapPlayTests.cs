@@ -161,7 +161,7 @@ public class MapPlayTests
 	}
 
 	[Fact]
-	public void MeetingAnEnemyStartsTheBattleWithItAtTheStagesLevel()
+	public void MeetingAnEnemyStartsTheBattleWithItAtTheStagesLevelAndTheMapComesBackWithItsNpcOnce()
 	{
 		using var game = EnterStage();
 		foreach (var step in new[] { 1, 2, 3 })
@@ -173,6 +173,13 @@ public class MapPlayTests
 		Assert.Equal(2, enemies[0].m_CardInfo.Lv);
 		Assert.InRange((int)enemies[0].m_RolePos, 0, 2);
 		Assert.Empty(StaticDatas.oMapData.oMapBlocks[0, 3].enemys);
+		// The battle won by auto, the map is back with the NPC not yet spoken to standing once.
+		Assert.True(game.RunUntil(() => BattleTests.CommandsOn(game), 60f), game.Screen);
+		game.Click("BattleUI/Commands/AutoBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf, 120f), game.Screen);
+		game.Run(1f);
+		Assert.Single(game.Find("MapPlay/MapGroup/NpcTriggers").transform.Cast<Transform>());
+		game.AssertNoExceptions();
 	}
 
 	[Fact]
