@@ -386,6 +386,20 @@ public class BattleTests
 		game.AssertNoExceptions();
 	}
 
+	[Fact]
+	public void TheSpeedButtonPlaysTheBattleTwiceAsFastAndBack()
+	{
+		using var game = MapPlayTests.EnterStage(stageId: 1001002);
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		RunUntilCommands(game);
+		Assert.Equal("X1", Label(game, "BattleUI/Commands/SpeedBtn/Label"));
+		game.Click("BattleUI/Commands/SpeedBtn", 0f);
+		Assert.Equal(("X2", 2f), (Label(game, "BattleUI/Commands/SpeedBtn/Label"), Time.timeScale));
+		game.Click("BattleUI/Commands/SpeedBtn", 0f);
+		Assert.Equal(("X1", 1f), (Label(game, "BattleUI/Commands/SpeedBtn/Label"), Time.timeScale));
+		game.AssertNoExceptions();
+	}
+
 	/// <summary>The messages of an auto battle against the Kraken, from its start to the lost board.</summary>
 	static List<string> AutoBattle(int seed)
 	{

@@ -87,14 +87,22 @@ public class BetterList<T>
 }
 
 /// A callback. One whose target is a script is kept as target and method name, so that it survives Instantiate (bound to
-/// the copy's script), as NGUI's does; prefab descriptions give mTarget and mMethodName.
+/// the copy's script), as NGUI's does; prefab descriptions give mTarget and mMethodName, and mParameters for a method
+/// that takes arguments: each its object (obj), or that object's component of the argument's type.
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	[Serializable]
+	public class Parameter
+	{
+		public GameObject obj;
+	}
+
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 	[NonSerialized] Callback mCachedCallback;
 
 	public EventDelegate() { }
@@ -109,11 +117,16 @@ public class EventDelegate
 	Callback Resolve()
 	{
 		if (mCachedCallback != null || !mTarget || string.IsNullOrEmpty(mMethodName)) return mCachedCallback;
+		var parameters = mParameters ?? new Parameter[0];
 		foreach (var script in new[] { mTarget }.Concat(mTarget.GetComponents<MonoBehaviour>()))
 			for (var type = script.GetType(); type != null && mCachedCallback == null; type = type.BaseType)
 			{
-				var method = type.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (method != null && method.ReturnType == typeof(void)) mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), script, method);
+				var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == mMethodName && m.ReturnType == typeof(void) && m.GetParameters().Length == parameters.Length);
+				if (method == null) continue;
+				var args = method.GetParameters().Select((p, i) => p.ParameterType == typeof(GameObject) ? parameters[i].obj : (object)parameters[i].obj.GetComponent(p.ParameterType)).ToArray();
+				var target = script;
+				mCachedCallback = args.Length == 0 ? (Callback)Delegate.CreateDelegate(typeof(Callback), script, method) : () => method.Invoke(target, args);
 			}
 		return mCachedCallback;
 	}
