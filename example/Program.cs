@@ -1,6 +1,6 @@
 // The start. Options: --server URL (the login server; default $LOGIN_SERVER or http://127.0.0.1:8080),
 // --seconds N (run N seconds of game time without input, print the screen and stop), --data DIR (the device's storage),
-// --device ID (the device id; the server stand-in's seed holds "test-device", a player past the tutorial).
+// --device ID (the device id; the server stand-in's seed holds "test-device", a player past the tutorial, and "contest-device").
 // Commands on standard input: click PATH | type PATH = TEXT | drag PATH = DX DY | key NAME | frames N | wait SECONDS | print | quit
 using System;
 using UnityEngine;

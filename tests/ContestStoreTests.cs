@@ -13,8 +13,8 @@ public class ContestStoreTests
 	[Fact]
 	public void ThePvpCoinShopSellsASlotOnceADayUntilARestock()
 	{
-		using var game = Shops.StartWith(info => info["Level"] = 20);
-		var player = Shops.Player(game);
+		using var game = ContestTests.StartContest();
+		var player = ContestTests.Me(game);
 		int potions = Shops.ItemNum(player, 10101001);
 		game.Click("MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
@@ -46,9 +46,9 @@ public class ContestStoreTests
 	[Fact]
 	public void YesterdaysBuysAndRestocksCountNoMoreAndTheTrialShopPaysInTowerCoins()
 	{
-		using var game = Shops.StartWith(info =>
+		using var game = ContestTests.StartContest(player =>
 		{
-			info["Level"] = 20;
+			var info = player.Info;
 			info["CoinShopTimes"] = new JsonObject {
 				["3"] = new JsonObject { ["BuyTimes"] = 1, ["LastBuyDay"] = Today(-1) },
 				["4"] = new JsonObject { ["BuyTimes"] = 1, ["LastBuyDay"] = Today() } };
@@ -63,7 +63,7 @@ public class ContestStoreTests
 		Shops.Shows(game, Shop + "/Item1/BtnNum  \"Bought\"");
 		Shops.Shows(game, Shop + "/ResetBtn/CoinNum  \"80\"");
 		game.Click(Shop + "/Item0/BtnObj");
-		Assert.Equal(10, Shops.Int(Shops.Player(game), "InfiBTCoin"));
+		Assert.Equal(10, Shops.Int(ContestTests.Me(game), "InfiBTCoin"));
 		game.Click(Shop + "/ResetBtn");
 		Shops.Shows(game, "CentralMsg(Clone)/mMsgObj/mMsgLbl  \"Not enough tower coins.\"");
 		Assert.DoesNotContain("SimpleMsgBox", game.Screen);

@@ -8,14 +8,17 @@ using Xunit;
 
 public class ContestTests
 {
-	/// <summary>The player at a level where both contests are open (ConstantTab 40 and 41), at noon.</summary>
+	/// <summary>The seed's player at the contests' levels (ConstantTab 40 and 41).</summary>
+	internal const string Device = "contest-device";
+
+	internal static Player Me(Harness game) { return game.Server.State.Players[Login.hashAccountId(Device)]; }
+
+	/// <summary>The contest player logged in on Home, at noon; setUp may change its server state first.</summary>
 	internal static Harness StartContest(Action<Player> setUp = null)
 	{
-		var game = Harness.Start(player =>
-		{
-			player.Info["Level"] = 20;
-			if (setUp != null) setUp(player);
-		});
+		var game = Harness.StartAtLogo(Device);
+		if (setUp != null) setUp(Me(game));
+		game.RunUntilMain();
 		// Noon today, so the arena's weekly closing (Sunday from 20:00) is not met whenever the tests run.
 		DataStore.serverTime = new DateTimeOffset(DateTime.UtcNow.Date.AddHours(12)).ToUnixTimeSeconds();
 		return game;
@@ -40,13 +43,6 @@ public class ContestTests
 
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
-	/// <summary>Raises the team's cards to a level at which they win their battles here.</summary>
-	static void StrongTeam(Player player)
-	{
-		foreach (var card in player.Table(GameServerStandIn.DataType.CARD_LIST))
-			card.Value["Lv"] = 60;
-	}
-
 	/// <summary>Runs the battle until its result screen shows the text.</summary>
 	internal static void FightUntil(Harness game, string text)
 	{
@@ -57,7 +53,8 @@ public class ContestTests
 	[Fact]
 	public void TheContestMenuOpensTheArenaWhereAChallengeIsFoughtToItsResult()
 	{
-		using var game = StartContest(StrongTeam);
+		using var game = StartContest();
+		Assert.Contains("MainUI/SPLbl  \"68/68\"", game.Screen); // level 20's stamina (playerBase)
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		var screen = game.Screen;
@@ -67,14 +64,14 @@ public class ContestTests
 
 		game.Click("PvpPanel(Clone)/ReportTab");
 		screen = game.Screen;
-		Assert.True(screen.IndexOf("Captain Test lost to Red Beard") < screen.IndexOf("Sea Witch lost to Captain Test"), screen);
+		Assert.True(screen.IndexOf("Ching Shih lost to Red Beard") < screen.IndexOf("Sea Witch lost to Ching Shih"), screen);
 
 		game.Click("PvpPanel(Clone)/RewardBtn");
 		game.Click("PvpRewardPanel(Clone)/RankTab");
 		var reward = Row(game, "PvpRewardPanel(Clone)/RankTab/RankList", "Reach rank 100");
 		Click(game, reward, "GetRewardBtn");
 		Assert.Equal("Received", reward.transform.Find("GetRewardLabel").GetComponent<UILabel>().text);
-		Assert.Contains(100, game.Server.State.Players.Values.First().Info["GotRankPresents"].AsArray().Select(rank => (int)rank));
+		Assert.Contains(100, Me(game).Info["GotRankPresents"].AsArray().Select(rank => (int)rank));
 		Assert.Equal(2, DataStore.player.GetItemNum(10201001));
 		game.Click("PvpRewardPanel(Clone)/CloseBtn");
 		game.Click("PvpPanel(Clone)/RankTab");
@@ -100,7 +97,7 @@ public class ContestTests
 	[Fact]
 	public void TheTrialTowerClearsKnownFloorsAtOnceAndFightsTheNextToItsResult()
 	{
-		using var game = StartContest(StrongTeam);
+		using var game = StartContest();
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		Assert.Contains("\"Today's tier: B\"", game.Screen);
@@ -127,7 +124,7 @@ public class ContestTests
 		game.Click("TrialVictory/OkBtn", 5f);
 		Assert.Contains("LevelLable  \"Floor 4\nBattle needed\"", game.Screen);
 		Assert.Contains("CrystalCountLabel  \"Crystals: 60\"", game.Screen);
-		Assert.Equal(3, (int)game.Server.State.Players.Values.First().Info["InfiniteBattleTopRecordsForever"]["2"]);
+		Assert.Equal(3, (int)Me(game).Info["InfiniteBattleTopRecordsForever"]["2"]);
 		game.AssertNoExceptions();
 	}
 
@@ -210,7 +207,7 @@ public class ContestTests
 		game.Click("TrialSelectPanel(Clone)/AddBuffBtn");
 		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Strength"), "Background");
 		Assert.Contains("mMsgLbl  \"Not enough crystals.\"", game.Screen);
-		Assert.Null(game.Server.State.Players.Values.First().Info["InfiniteBattleBuffEffect"]);
+		Assert.Null(Me(game).Info["InfiniteBattleBuffEffect"]);
 		Click(game, Row(game, "TrialBuffPanel(Clone)/grid", "Vitality"), "Background");
 		Assert.Contains("TrialBuffPanel(Clone)/CrystalLabel  \"Crystals: 2\"", game.Screen);
 		Assert.Contains("TrialBuffPanel(Clone)/HpLabel  \"+5%\"", game.Screen);
@@ -226,11 +223,11 @@ public class ContestTests
 		game.Click("TrialMainPanel(Clone)/RankBtn", 2f);
 		Assert.Equal("No.1", Row(game, "TrialRankPanel(Clone)/grid", "Old Salt").transform.Find("RankLabel").GetComponent<UILabel>().text);
 		game.Click("TrialRankPanel(Clone)/TabB");
-		var self = Row(game, "TrialRankPanel(Clone)/grid", "Captain Test");
+		var self = Row(game, "TrialRankPanel(Clone)/grid", "Ching Shih");
 		Assert.Equal("No.2", self.transform.Find("RankLabel").GetComponent<UILabel>().text);
 		Assert.Equal("Floor 4", self.transform.Find("FloorLabel").GetComponent<UILabel>().text);
 		game.Click("TrialRankPanel(Clone)/LastDayRankBtn");
-		Assert.Equal("Floor 2", Row(game, "TrialRankPanel(Clone)/grid", "Captain Test").transform.Find("FloorLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Floor 2", Row(game, "TrialRankPanel(Clone)/grid", "Ching Shih").transform.Find("FloorLabel").GetComponent<UILabel>().text);
 		Assert.Contains("LastDayRankBtn  \"Today\"", game.Screen);
 		Click(game, Row(game, "TrialRankPanel(Clone)/grid", "Red Beard"), "ViewPartyBtn");
 		Assert.Contains("Members/PlayerLabel  \"Red Beard\"", game.Screen);
@@ -239,7 +236,12 @@ public class ContestTests
 	[Fact]
 	public void ALostTrialBattleCostsATryAndShowsTheFloorReachedAndTheTriesLeft()
 	{
-		using var game = StartContest(player => { player.Info["InfiniteBattleTopRecordsForever"] = new JsonObject(); });
+		using var game = StartContest(player =>
+		{
+			player.Info["InfiniteBattleTopRecordsForever"] = new JsonObject();
+			player.Info["Team"] = new JsonArray(4, 0, 0, 0, 0, 0); // the cook alone, at level 1
+			player.Data["cards"]["4"]["Lv"] = 1;
+		});
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/TrialBtn", 2f);
 		game.Click("TrialMainPanel(Clone)/StartTrialBtn");
@@ -257,7 +259,7 @@ public class ContestTests
 	[Fact]
 	public void AWinOverALowerRankedOpponentKeepsTheRankButEarnsItsPoints()
 	{
-		using var game = StartContest(StrongTeam);
+		using var game = StartContest();
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Old Salt"), "ChallengeBtn");

@@ -40,7 +40,7 @@ public class TutorialTests
 
 	internal static JsonNode NewPlayerInfo(Harness game)
 	{
-		return game.Server.State.Players.Values.Single(p => p.Token != Login.hashAccountId(Harness.FinishedPlayerDevice)).Info;
+		return game.Server.State.Players[Login.deviceToken].Info;
 	}
 
 	const string Dialogue = "NewbieView(Clone)/DialogueRoot";
@@ -467,9 +467,9 @@ public class TutorialTests
 	public void TheArenaTeachesAChallengeThenItsReportsAndRewardTabsAndTheTrialTowerItsStartBuffsAndRanking()
 	{
 		// A new player's ignoreNewbieSteps (the seed's newPlayer: 25, 26, 27) stay listed through the main chapters;
-		// the finished player here still has them, at the level where the trial opens.
+		// the contest player here still has them, at the level where the trial opens.
 		using var game = ContestTests.StartContest(player => player.Info["ignoreNewbieSteps"] = new JsonArray(25, 26, 27));
-		var player = game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)];
+		var player = ContestTests.Me(game);
 		System.Func<int[]> steps = () => player.Info["ignoreNewbieSteps"].AsArray().Select(n => (int)n).ToArray();
 
 		// Chapter 25: the arena's story, three texts, the first opponent's challenge button; the battle's end drops 25.
