@@ -263,6 +263,10 @@ public class ContestTests
 		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
 		game.Click("ContestPanel(Clone)/PvpBtn", 2f);
 		Click(game, Row(game, "RankTabTemplate(Clone)/grid", "Old Salt"), "ChallengeBtn");
+		// At VIP 2 the fight, once worked out, may be skipped to its result: its Skip, off at the start, comes on.
+		Func<bool?> skip = () => game.Find("BattleUI/Commands/SkipBtn")?.GetComponent<UIButton>().isEnabled;
+		Assert.True(game.RunUntil(() => skip() == false, 60f) && game.RunUntil(() => skip() == true, 60f), game.Screen);
+		game.Click("BattleUI/Commands/SkipBtn", 0f);
 		FightUntil(game, "PvpResult/PirateCoinLabel  \"");
 		Assert.Contains("PvpResult/RankLabel  \"12\"", game.Screen);
 		Assert.Contains("PvpResult/ScoreLabel  \"20\"", game.Screen);
