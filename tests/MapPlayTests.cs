@@ -13,14 +13,14 @@ public class MapPlayTests
 	internal const string Screen = "MapPlay/UI/ScreenCollider";
 
 	/// <summary>
-	/// The finished player enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest list's chapter,
-	/// the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// The finished player (or the device's) enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest
+	/// list's chapter, the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
 	/// </summary>
-	internal static Harness EnterStage(bool cleared = true, int stageId = Stage)
+	internal static Harness EnterStage(bool cleared = true, int stageId = Stage, string device = Harness.FinishedPlayerDevice)
 	{
-		var game = Harness.StartAtLogo();
+		var game = Harness.StartAtLogo(device);
 		if (!cleared)
-			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(stageId.ToString());
+			game.Server.State.Players[Login.hashAccountId(device)].Data["quests"].AsObject().Remove(stageId.ToString());
 		game.RunUntilMain();
 		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
 		game.Click("buttonGoActivity", 3f);
@@ -179,6 +179,22 @@ public class MapPlayTests
 		Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf, 120f), game.Screen);
 		game.Run(1f);
 		Assert.Single(game.Find("MapPlay/MapGroup/NpcTriggers").transform.Cast<Transform>());
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AStageWithNoMapOfItsOwnIsPlayedOnThePlaceholderMapByACrewOfEveryJobToItsEnd()
+	{
+		using var game = EnterStage(stageId: 1001003, device: ContestTests.Device);
+		game.Drag(Screen, 100, 0);
+		Assert.True(game.RunUntil(() => BattleTests.CommandsOn(game), 60f), game.Screen);
+		game.Click("BattleUI/Commands/AutoBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf, 120f), game.Screen);
+		game.Run(1f);
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 2), Block());
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Board/Top  sprite UI_BASE_VICTORY"), 30f), game.Screen);
 		game.AssertNoExceptions();
 	}
 
