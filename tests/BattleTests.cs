@@ -9,7 +9,7 @@ public class BattleTests
 {
 	const int Bandit = 3011001, Kraken = 3011003;
 
-	static bool CommandsOn(Harness game)
+	internal static bool CommandsOn(Harness game)
 	{
 		var attack = game.Find("BattleUI/Commands/AttackBtn");
 		return game.Find("BattleUI/arrowToRole") != null && attack.GetComponent<UIButton>().isEnabled;
@@ -264,7 +264,7 @@ public class BattleTests
 		MapPlayTests.ThroughTheGate(game);
 		game.Drag(MapPlayTests.Screen, 100, 0);
 		Assert.Empty(RunUntilCommands(game));
-		Assert.Equal("714", Label(game, "BattleUI/HPLabels/0"));
+		Assert.Equal("693", Label(game, "BattleUI/HPLabels/0")); // 714 less the marsh's 3%
 
 		// The captain's skill on the enemy picked from the list; the deckhand defends while the enemy acts by its AI.
 		game.Click("BattleUI/Skill0/Btn", 0.5f);
@@ -383,6 +383,20 @@ public class BattleTests
 		Assert.True(game.RunUntil(() => Application.loadedLevelName == "Main"), game.Screen);
 		Assert.Null(ServerPlayer(game)["stage"]);
 		Assert.Equal(0, (int)info["CardBook"]["3011003"]); // the Kraken met, in the card book
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheSpeedButtonPlaysTheBattleTwiceAsFastAndBack()
+	{
+		using var game = MapPlayTests.EnterStage(stageId: 1001002);
+		game.Drag(MapPlayTests.Screen, 100, 0);
+		RunUntilCommands(game);
+		Assert.Equal("X1", Label(game, "BattleUI/Commands/SpeedBtn/Label"));
+		game.Click("BattleUI/Commands/SpeedBtn", 0f);
+		Assert.Equal(("X2", 2f), (Label(game, "BattleUI/Commands/SpeedBtn/Label"), Time.timeScale));
+		game.Click("BattleUI/Commands/SpeedBtn", 0f);
+		Assert.Equal(("X1", 1f), (Label(game, "BattleUI/Commands/SpeedBtn/Label"), Time.timeScale));
 		game.AssertNoExceptions();
 	}
 

@@ -13,14 +13,14 @@ public class MapPlayTests
 	internal const string Screen = "MapPlay/UI/ScreenCollider";
 
 	/// <summary>
-	/// The finished player enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest list's chapter,
-	/// the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// The finished player (or the device's) enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest
+	/// list's chapter, the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
 	/// </summary>
-	internal static Harness EnterStage(bool cleared = true, int stageId = Stage)
+	internal static Harness EnterStage(bool cleared = true, int stageId = Stage, string device = Harness.FinishedPlayerDevice)
 	{
-		var game = Harness.StartAtLogo();
+		var game = Harness.StartAtLogo(device);
 		if (!cleared)
-			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(stageId.ToString());
+			game.Server.State.Players[Login.hashAccountId(device)].Data["quests"].AsObject().Remove(stageId.ToString());
 		game.RunUntilMain();
 		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
 		game.Click("buttonGoActivity", 3f);
@@ -76,17 +76,16 @@ public class MapPlayTests
 		Assert.DoesNotContain("NpcTrigger", game.Screen);
 		Assert.Contains("SmallMap/Block02  sprite 1011", game.Screen);
 
+		// On the way to block (0, 2) the party walks over the marsh, which costs it 3% of its HP.
+		var leader = MapPlayController.Instance.mainPlayer.GetComponent<MapPlayPlayer>().GetMyRoleData();
+		int hp = leader.HP;
 		game.Drag(Screen, 100, 0);
 		Assert.Equal((0, 2), Block());
+		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
 		game.Click("MapPlay/MapGroup/Chests/Chest(Clone)");
 		Assert.Contains("NpcEventView/Message  \"" + string.Format(GlobalString.GetItem, "Stamina Potion", 1) + "\"", game.Screen);
 		Assert.Contains("Chest(Clone)/ChestSprite  sprite Chest_Open", game.Screen);
 
-		// No physics here: the marsh is sent the message the engine sends when the leader walks into it.
-		var leader = MapPlayController.Instance.mainPlayer.GetComponent<MapPlayPlayer>().GetMyRoleData();
-		int hp = leader.HP;
-		game.Find("Marsh(Clone)").SendMessage("OnTriggerEnter", MapPlayController.Instance.mainPlayer.GetComponentInChildren<BoxCollider>());
-		Assert.Equal(hp - (int)(leader.MaxHP * 0.03f), leader.HP);
 		// A herb from the item panel heals the captain.
 		game.Click("MapPlay/UI/MapPlayUI/ItemButton");
 		Assert.Contains("ItemUI/ItemRoot/Grid/10102001/numLabel  \"3\"", game.Screen);
@@ -162,7 +161,7 @@ public class MapPlayTests
 	}
 
 	[Fact]
-	public void MeetingAnEnemyStartsTheBattleWithItAtTheStagesLevel()
+	public void MeetingAnEnemyStartsTheBattleWithItAtTheStagesLevelAndTheMapComesBackWithItsNpcOnce()
 	{
 		using var game = EnterStage();
 		foreach (var step in new[] { 1, 2, 3 })
@@ -174,6 +173,29 @@ public class MapPlayTests
 		Assert.Equal(2, enemies[0].m_CardInfo.Lv);
 		Assert.InRange((int)enemies[0].m_RolePos, 0, 2);
 		Assert.Empty(StaticDatas.oMapData.oMapBlocks[0, 3].enemys);
+		// The battle won by auto, the map is back with the NPC not yet spoken to standing once.
+		Assert.True(game.RunUntil(() => BattleTests.CommandsOn(game), 60f), game.Screen);
+		game.Click("BattleUI/Commands/AutoBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf, 120f), game.Screen);
+		game.Run(1f);
+		Assert.Single(game.Find("MapPlay/MapGroup/NpcTriggers").transform.Cast<Transform>());
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AStageWithNoMapOfItsOwnIsPlayedOnThePlaceholderMapByACrewOfEveryJobToItsEnd()
+	{
+		using var game = EnterStage(stageId: 1001003, device: ContestTests.Device);
+		game.Drag(Screen, 100, 0);
+		Assert.True(game.RunUntil(() => BattleTests.CommandsOn(game), 60f), game.Screen);
+		game.Click("BattleUI/Commands/AutoBtn", 0f);
+		Assert.True(game.RunUntil(() => MapPlayController.Instance.MapGroup.activeSelf, 120f), game.Screen);
+		game.Run(1f);
+		game.Drag(Screen, 100, 0);
+		Assert.Equal((0, 2), Block());
+		game.Click("SimpleMsgBox/OkBtn", 0f);
+		Assert.True(game.RunUntil(() => game.Screen.Contains("Board/Top  sprite UI_BASE_VICTORY"), 30f), game.Screen);
+		game.AssertNoExceptions();
 	}
 
 	[Fact]
