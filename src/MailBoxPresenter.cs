@@ -34,6 +34,7 @@ public class MailBoxPresenter
         {
             yield return wait.Current;
         }
+        yield return null;
 
         view.SetTitle(GlobalString.Title_MailBox);
         view.ChangeBackground(BG_NAME);

@@ -10,9 +10,11 @@ public class MailBoxTests
 	}
 
 	[Fact]
-	public void TheMailButtonListsMailsThatAreClaimedOrDeleted()
+	public void TheMailButtonAfterAnotherPageListsMailsThatAreClaimedOrDeletedAndBackCloses()
 	{
 		using var game = Harness.Start();
+		game.Click("MainUI/FuncBtns/Team", 3f);
+		game.Click("MainUI/FuncBtns/Home", 3f);
 		game.Click("buttonMail", 0f);
 		Assert.True(game.RunUntil(() => Titles(game) != ""), game.Screen);
 		Assert.Equal("Welcome aboard,Crew notice,Harbour bonus", Titles(game));
@@ -30,6 +32,8 @@ public class MailBoxTests
 		Assert.Equal("", Titles(game));
 		Assert.Empty(game.Server.State.Sessions.Values.First().Data["mail"].AsArray());
 		Assert.False(game.Find("ClaimAllBtn").GetComponent<UnityEngine.Collider>().enabled);
+		game.Click("MainUI/backTitleRoot/backBtn", 2f);
+		Assert.Null(game.Find("MailBoxView(Clone)"));
 		game.AssertNoExceptions();
 	}
 }
