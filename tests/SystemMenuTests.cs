@@ -37,7 +37,7 @@ public class SystemMenuTests
 	}
 
 	[Fact]
-	public void ASettingsToggleIsKeptInThePreferences()
+	public void ASettingsToggleAndTheMusicSliderAreKeptInThePreferences()
 	{
 		using var game = OpenMenu();
 		bool before = Preferences.isNotificationApOn;
@@ -45,6 +45,8 @@ public class SystemMenuTests
 		Assert.Contains("labelTitle  \"" + GlobalString.Text_Setting + "\"", game.Screen);
 		game.Click("SettingView(Clone)/APToggle", 0.5f);
 		Assert.Equal(!before, Preferences.isNotificationApOn);
+		game.Drag("SettingView(Clone)/MusicScrollBar", -40f, 0f, 0.5f);
+		Assert.Equal(0.6f, Preferences.bgmVolume, 3);
 	}
 
 	[Fact]

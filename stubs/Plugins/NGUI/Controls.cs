@@ -270,7 +270,12 @@ public class UIProgressBar : MonoBehaviour
 	protected void Start() { Notify(); }
 }
 
-public class UISlider : UIProgressBar { }
+/// A progress bar that a drag moves: NGUI's takes the value from the touched point along its background widget, so
+/// a drag along it moves the value by the drag's share of that widget's width.
+public class UISlider : UIProgressBar
+{
+	void OnDrag(Vector2 delta) { value += delta.x / GetComponent<UIWidget>().width; }
+}
 
 /// A text field. The host types by setting value (which runs onChange) and submits by sending "OnSubmit" (which runs
 /// onSubmit); the label shows the value, masked for passwords, or defaultText while the value is empty.
