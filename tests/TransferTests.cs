@@ -28,6 +28,7 @@ public class TransferTests
 		string code = (string)Captain(game).Info["transferCode"];
 		Assert.Equal(10, code.Length);
 		Assert.Contains(Setting + "InheritCodeLbl  \"" + code + "\"", game.Screen);
+		Assert.Contains(Setting + "ConfirmPasswordInput/Lbl  \"" + GlobalString.Text_ConfirmPasswordRule + "\"", game.Screen);
 		game.Type(Setting + "PasswordInput", "secret7");
 		game.Type(Setting + "ConfirmPasswordInput", "secret7");
 		game.Click(Setting + "BtnOk", 1f);

@@ -301,10 +301,10 @@ public class UIInput : MonoBehaviour
 		mDefaultText = label.text;
 	}
 
+	/// As NGUI's, Start leaves the label as it is (a placeholder may have written it); a change of value updates it.
 	void Start()
 	{
 		Init();
-		UpdateLabel();
 	}
 
 	public string defaultText
