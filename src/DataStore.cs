@@ -2044,32 +2044,32 @@ public class DataStore {
         }
         
         private static string GetMaleRandomSuchFirstName() {
-            var length = UnityEngine.Random.Range(0, maleSuchFirstName.Count - 1);
+            var length = UnityEngine.Random.Range(0, maleSuchFirstName.Count);
             return maleSuchFirstName[length];
         }
 
         private static string GetMaleRandomCommonLastName() {
-            var length = UnityEngine.Random.Range(0, maleCommonLastName.Count - 1);
+            var length = UnityEngine.Random.Range(0, maleCommonLastName.Count);
             return maleCommonLastName[length];
         }
 
         private static string GetMaleRandomCommonFirstName() {
-            var length = UnityEngine.Random.Range(0, maleCommonFirstName.Count - 1);
+            var length = UnityEngine.Random.Range(0, maleCommonFirstName.Count);
             return maleCommonFirstName[length];
         }
 
         private static string GetFemaleRandomSuchFirstName() {
-            var length = UnityEngine.Random.Range(0, femaleSuchFirstName.Count - 1);
+            var length = UnityEngine.Random.Range(0, femaleSuchFirstName.Count);
             return femaleSuchFirstName[length];
         }
         
         private static string GetFemaleRandomCommonLastName() {
-            var length = UnityEngine.Random.Range(0, femaleCommonLastName.Count - 1);
+            var length = UnityEngine.Random.Range(0, femaleCommonLastName.Count);
             return femaleCommonLastName[length];
         }
         
         private static string GetFemaleRandomCommonFirstName() {
-            var length = UnityEngine.Random.Range(0, femaleCommonFirstName.Count - 1);
+            var length = UnityEngine.Random.Range(0, femaleCommonFirstName.Count);
             return femaleCommonFirstName[length];
         }
 
