@@ -26,7 +26,17 @@ public static class TextScreen
 		if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) parts.Add("sprite " + sprite.spriteName);
 		if (t.GetComponent<UIButton>() != null || t.GetComponent<UIEventListener>() != null) parts.Add("[click]");
 		if (parts.Count > 0) text.Append(path).Append("  ").Append(string.Join("  ", parts)).Append('\n');
-		foreach (Transform child in t) Print(child, path + "/" + child.name, text);
+		var seen = new Dictionary<string, int>();
+		foreach (Transform child in t) Print(child, path + "/" + Name(child, seen), text);
+	}
+
+	/// <summary>A child's name in a path: the second and later siblings of one name are told apart by their place
+	/// among them, NAME[1], NAME[2] and so on (the first is NAME).</summary>
+	static string Name(Transform child, Dictionary<string, int> seen)
+	{
+		seen.TryGetValue(child.name, out int n);
+		seen[child.name] = n + 1;
+		return n == 0 ? child.name : child.name + "[" + n + "]";
 	}
 
 	/// <summary>An active object by its printed path, the end of that path, or its name alone.</summary>
@@ -46,9 +56,10 @@ public static class TextScreen
 	{
 		if (!t.gameObject.activeInHierarchy) return null;
 		if (printed == path || printed.EndsWith("/" + path)) return t;
+		var seen = new Dictionary<string, int>();
 		foreach (Transform child in t)
 		{
-			var found = Find(child, printed + "/" + child.name, path);
+			var found = Find(child, printed + "/" + Name(child, seen), path);
 			if (found != null) return found;
 		}
 		return null;
