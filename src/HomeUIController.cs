@@ -75,6 +75,8 @@ public class HomeUIController : MonoBehaviour
 		view.OnShow += OnShow;
 
 		_newbieObject = gameObject.GetComponent<NewbieObject>();
+		// Index 1, the Team button the "Tap Team" steps point at, is the Main scene's, which the prefab cannot hold.
+		_newbieObject.SetObj(1, MainUI.instance.FuncBtns[(int)MainFuncKind.Team]);
 
 		// mission remind
 		checkMissionRemind();

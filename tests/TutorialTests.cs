@@ -342,10 +342,9 @@ public class TutorialTests
 		Assert.Equal(1, (int)player.Data["ships"]["1"]["Level"]);
 		Assert.Equal(18, (int)info["newbie"]);
 
-		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The Team
-		// button is tapped as soon as the finger shows it (the home page rebuilt behind it runs the step again with its own
-		// targets, which hold no Team button).
-		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The home
+		// page rebuilt behind the finger runs the step again with its own targets, its Team button among them.
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 3f);
 		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
 		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
 		Tap(game, GlobalString.Text_Step_12_6, "ShipUI(Clone)/myShipInfo/boardBtn", 3f);
@@ -353,7 +352,7 @@ public class TutorialTests
 		Assert.Equal(19, (int)info["newbie"]);
 
 		// Chapter 19: the day's timber refits the ship a level; the refit moves the server to chapter 13.
-		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 3f);
 		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
 		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
 		Tap(game, GlobalString.Text_Step_12_8, "ShipUI(Clone)/myShipInfo/updateBtn", 3f);
