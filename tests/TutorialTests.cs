@@ -124,8 +124,7 @@ public class TutorialTests
 		Tap(game, GlobalString.Text_Step_3_14, "BattleUI/Skill1/Btn");
 		Tap(game, GlobalString.Text_Step_3_15, "BattleUI/MessageDialog/OKBtn");
 		Tap(game, GlobalString.Text_Step_3_16, "BattleUI/MercenaryItem");
-		WaitFor(game, GlobalString.Text_Step_3_17);
-		TextScreen.Click(game.Find("BattleUI/MercenarySkillUI/ScrollView/Grid").transform.GetChild(1).gameObject);
+		Tap(game, GlobalString.Text_Step_3_17, "BattleUI/MercenarySkillUI/ScrollView/Grid/SkillItemObj(Clone)[1]");
 		Tap(game, GlobalString.Text_Step_3_18, "BattleUI/MessageDialog/OKBtn");
 		while (!MapPlayController.Instance.MapGroup.activeSelf)
 		{
