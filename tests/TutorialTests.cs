@@ -124,8 +124,7 @@ public class TutorialTests
 		Tap(game, GlobalString.Text_Step_3_14, "BattleUI/Skill1/Btn");
 		Tap(game, GlobalString.Text_Step_3_15, "BattleUI/MessageDialog/OKBtn");
 		Tap(game, GlobalString.Text_Step_3_16, "BattleUI/MercenaryItem");
-		WaitFor(game, GlobalString.Text_Step_3_17);
-		TextScreen.Click(game.Find("BattleUI/MercenarySkillUI/ScrollView/Grid").transform.GetChild(1).gameObject);
+		Tap(game, GlobalString.Text_Step_3_17, "BattleUI/MercenarySkillUI/ScrollView/Grid/SkillItemObj(Clone)[1]");
 		Tap(game, GlobalString.Text_Step_3_18, "BattleUI/MessageDialog/OKBtn");
 		while (!MapPlayController.Instance.MapGroup.activeSelf)
 		{
@@ -342,10 +341,9 @@ public class TutorialTests
 		Assert.Equal(1, (int)player.Data["ships"]["1"]["Level"]);
 		Assert.Equal(18, (int)info["newbie"]);
 
-		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The Team
-		// button is tapped as soon as the finger shows it (the home page rebuilt behind it runs the step again with its own
-		// targets, which hold no Team button).
-		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		// Chapter 18: back through the team menu to the ship, on board; boarding moves the server to chapter 19. The home
+		// page rebuilt behind the finger runs the step again with its own targets, its Team button among them.
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 3f);
 		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
 		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
 		Tap(game, GlobalString.Text_Step_12_6, "ShipUI(Clone)/myShipInfo/boardBtn", 3f);
@@ -353,7 +351,7 @@ public class TutorialTests
 		Assert.Equal(19, (int)info["newbie"]);
 
 		// Chapter 19: the day's timber refits the ship a level; the refit moves the server to chapter 13.
-		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 0f);
+		Tap(game, GlobalString.Text_Step_12_2, Dialogue, 3f);
 		Tap(game, GlobalString.Text_Step_12_3, "MainUI/FuncBtns/Team", 3f);
 		Tap(game, GlobalString.Text_Step_12_4, "TeamMenu(Clone)/BoatObj", 3f);
 		Tap(game, GlobalString.Text_Step_12_8, "ShipUI(Clone)/myShipInfo/updateBtn", 3f);
