@@ -309,13 +309,16 @@ public class TavernView : MonoBehaviour, ITavernView
     #endregion
 
     /// <summary>
-    /// The label is rewritten only when the seconds value changes, not every frame.
+    /// The label is rewritten only when the seconds value changes, not every frame. When it runs
+    /// out while the screen is open, asks for the new offers (held back until they come).
     /// </summary>
     void LateUpdate()
     {
         var updateSeconds = DataStore.player.TavernUpdateSeconds;
         if (lastUpdateSeconds != updateSeconds)
         {
+            if (updateSeconds == 0 && lastUpdateSeconds > 0 && CanUpdateCharacter && OnTimeResetCharacter != null)
+                OnTimeResetCharacter();
             lastUpdateSeconds = updateSeconds;
             // A negative countdown is shown as 0:0:0.
             if (updateSeconds < 0)

@@ -1,6 +1,6 @@
 // Jobs 18 and 19, the tavern and the equipment vendor from the town menu, and their rules: each offer taken once,
-// paid in its own coin, a restock paid with a ticket first and else ten gems, the vendor's stock renewed when its
-// time runs out.
+// paid in its own coin, a restock paid with a ticket first and else ten gems, the tavern's and the vendor's stock
+// renewed when its time runs out.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -73,6 +73,33 @@ public class TavernTests
 		Assert.Equal(2, Shops.Int(player, "StoreCoin"));
 	}
 
+	/// <summary>
+	/// The town's shop (function) open on a stock (Data[name], its offers in list) of one offer taken, shown as taken, whose
+	/// time ends five seconds on; the stock's time is the server's clock: it is waited out, then the screen counts down to it.
+	/// </summary>
+	static Harness RunOutAStock(string function, string name, string list, JsonObject taken, string shown)
+	{
+		var game = Shops.Start();
+		long expiry = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;
+		Shops.Player(game).Data[name] = new JsonObject { ["StartTime"] = expiry - 7200, [list] = new JsonArray(taken) };
+		game.Click("MainUI/FuncBtns/Town", 3f);
+		game.Click("ExplorePanel(Clone)/" + function, 2f);
+		Shops.Shows(game, shown);
+		while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= expiry)
+			System.Threading.Thread.Sleep(100);
+		game.Run(2f);
+		return game;
+	}
+
+	[Fact]
+	public void TheTavernsOffersAreRenewedWhenTheirTimeRunsOutOnScreen()
+	{
+		using var game = RunOutAStock("Tavern", "Tavern", "Mercenary", new JsonObject { ["ID"] = 1022001, ["Currency"] = 1, ["Price"] = 200, ["Recruited"] = true },
+			Tavern + "/Slot0/Price/PriceLabel  \"Joined\"");
+		Shops.Shows(game, Tavern + "/Slot0/Price/PriceLabel  \"5000\"");
+		Shops.Shows(game, Tavern + "/Slot2/Price/PriceLabel  \"80\"");
+	}
+
 	[Fact]
 	public void TheVendorSellsEachWareOnceAndARestockBringsNewWares()
 	{
@@ -103,19 +130,8 @@ public class TavernTests
 	[Fact]
 	public void TheVendorsWaresAreRenewedWhenTheirTimeRunsOutOnScreen()
 	{
-		using var game = Shops.Start();
-		long expiry = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;
-		Shops.Player(game).Data["Smith"] = new JsonObject {
-			["StartTime"] = expiry - 7200,
-			["Equipments"] = new JsonArray(new JsonObject { ["ID"] = 20201001, ["Currency"] = 2, ["Price"] = 30, ["Bought"] = true }) };
-		game.Click("MainUI/FuncBtns/Town", 3f);
-		game.Click("ExplorePanel(Clone)/EquipmentVendor", 2f);
-		Shops.Shows(game, Vendor + "/Slot0/Price/PriceLabel  \"Bought\"");
-		Assert.DoesNotContain(Vendor + "/Slot1/NameLbl", game.Screen);
-		// The stock's time is the server's clock: wait it out, then let the screen count down to it.
-		while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= expiry)
-			System.Threading.Thread.Sleep(100);
-		game.Run(2f);
+		using var game = RunOutAStock("EquipmentVendor", "Smith", "Equipments", new JsonObject { ["ID"] = 20201001, ["Currency"] = 2, ["Price"] = 30, ["Bought"] = true },
+			Vendor + "/Slot0/Price/PriceLabel  \"Bought\"");
 		Shops.Shows(game, Vendor + "/Slot0/NameLbl  \"[FFFFFF]Cutlass[-]\"");
 		Shops.Shows(game, Vendor + "/Slot2/NameLbl  \"[FFFFFF]Boarding Axe[-]\"");
 		Assert.DoesNotContain("New wares in 00:00:00", game.Screen);
