@@ -272,15 +272,16 @@ public class EquipRefinePresenter
             newBattleVal -= oldBattleVal;
 
 
-            // The special refine passes no end action, so the animation stays open. The screen
-            // closes when the player leaves it, either through the hint button or the OK button.
+            // The special refine passes no end action, so the animation stays open. The rank-up
+            // screen on top (the refine screen closed before it) closes when the player leaves it,
+            // either through the hint button or the OK button.
             EquipmentCommonAni.CreateShowData(info3.equipmentData.BaseRank, ResourceMgr.IconKind.IK_PROP, info3.itemData.Icon, GlobalString.EquipmentGodSuccess, null, EquipmentCommonAni.EffectKind.RefineSp, delegate()
             {
-                view.CloseUI();
+                ViewManager.instance.PopView();
                 ItemHintView.CreateShowData(serial);
             }, delegate()
             {
-                view.CloseUI();
+                ViewManager.instance.PopView();
             }, delegate()
             {
                 BattlePowerValueUI.ShowMsg(newBattleVal);

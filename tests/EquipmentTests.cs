@@ -99,8 +99,11 @@ public class EquipmentTests
 		Assert.Null(Item(game, 117));
 		Assert.Equal(2, (int)Item(game, 107)["Num"]);
 		Assert.Equal(12345 - 1500 - 5000, Info(game, "GameCoin"));
-		game.Click("EquipmentCommonAni(Clone)/BtnObj");
+		// OK leaves the player back in the bag, as a card's rank-up does.
+		game.Click("EquipmentCommonAni(Clone)/BtnObj", 2f);
 		Assert.Null(game.Find("EquipmentCommonAni(Clone)"));
+		Assert.Null(game.Find("RefineSp(Clone)"));
+		Assert.Equal(GlobalString.EquipmentBag, Label(game, "MainUI/backTitleRoot/labelTitle"));
 		game.AssertNoExceptions();
 	}
 
