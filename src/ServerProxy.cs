@@ -2646,6 +2646,7 @@ public class ServerProxy
                             if (quest != null) { var _ = Util.toObject(quest, item); }
                         }
                     }
+                    DataStore.player.ModifyTeamShipValues();
                     DataStore.player.notifyChanged();
                 }
                 break;

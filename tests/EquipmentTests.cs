@@ -235,8 +235,11 @@ public class EquipmentTests
 		Assert.Equal(3, (int)Me(game).Data["items"].AsObject().Single(p => (int)p.Value["ID"] == 10503003).Value["Num"]);
 		Assert.NotEqual(0L, (long)Me(game).Info["LastGotShipItemTime"]);
 
-		game.Click(Ships + "myShipInfo/updateBtn", 2f);
+		game.Click(Ships + "myShipInfo/updateBtn", 1f);
 		Assert.Equal(("2", "0/200", "2"), (Label(game, Ships + "myShipInfo/lvLabel"), Label(game, Ships + "myShipInfo/expLabel"), Label(game, Ships + "shipItemNum")));
+		// The boarded ship's level raises the team's power.
+		Shows(game, "BattlePowerValueUI(Clone)/InfoLbl  \"[ffdd55]Power +2[-]\"");
+		game.Run(1f);
 		Assert.Equal(2, (int)Me(game).Data["ships"]["1"]["Level"]);
 
 		game.Drag(Ships + "myShipRoot/shipCollider", -600, 0, 2f);
