@@ -258,7 +258,7 @@ public class BattleTests
 	[Fact]
 	public void AnEnemyMetOnTheMapIsBeatenByClickedCommandsAndTheStageEndsWithTheWinBoard()
 	{
-		using var game = MapPlayTests.EnterStage();
+		using var game = MapPlayTests.EnterStage(team: "[1, 2, 0, 0, 0, 0]"); // the captain and the deckhand
 		Util.seed = 0; // the battle's random sequence, a static the tests share, fresh in a started program
 		ServerPlayer(game)["cards"]["2"]["ExpValue"] = 95; // the deckhand (level 5), 5 exp short of level 6
 		MapPlayTests.ThroughTheGate(game);

@@ -97,7 +97,7 @@ public class CardsTests
 	{
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "PartnerObj");
-		Assert.Contains(Rows + "0/ChildObj/Name  \"[FFFFFF]Captain Test[-]\"", game.Screen);
+		Assert.Contains(Rows + "1/ChildObj/Name  \"[FFFFFF]Captain Test[-]\"", game.Screen);
 		game.Click("BagView(Clone)/Tab2");
 		game.Click("BagView(Clone)/SellSubRoot/SellRankBtn");
 		Assert.Contains("SelectNumLbl  \"Selected 3\"", game.Screen);
@@ -171,7 +171,7 @@ public class CardsTests
 		Assert.Equal(3, Count(game, 10401002));
 		game.Click(FragmentRows + "0/ChildObj/BtnObj", 4f);
 		Assert.Equal(2, Count(game, 10401001));
-		Assert.Equal(3, Me(game).Data["cards"].AsObject().Count(pair => (int)pair.Value["ID"] == 1031001));
+		Assert.Equal(4, Me(game).Data["cards"].AsObject().Count(pair => (int)pair.Value["ID"] == 1031001));
 		Assert.Equal(1, (int)Me(game).Info["CardBook"]["1031001"]);
 	}
 
@@ -185,8 +185,8 @@ public class CardsTests
 		// The stars menu lists 5 stars first: its third button is 3 stars.
 		game.Click("BagSortingView(Clone)/Btns/2");
 		Assert.Contains("FilterLbl  \"3 stars\"", game.Screen);
-		Assert.Contains(Rows + "1/ChildObj/Name  \"[238CEB]Gunner[-]\"", game.Screen);
-		Assert.DoesNotContain(Rows + "2/ChildObj/Name", game.Screen);
+		Assert.Contains(Rows + "2/ChildObj/Name  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.DoesNotContain(Rows + "3/ChildObj/Name", game.Screen);
 		game.Click("BagView(Clone)/SortingBtn");
 		game.Click("BagSortingView(Clone)/Btns/2");
 		game.Click("BagSortingView(Clone)/Btns/3");
@@ -236,25 +236,25 @@ public class CardsTests
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "TeamObj");
 		Assert.Contains("CardDetail(Clone)/NameLbl  \"[FFFFFF]Captain Test[-]\"", game.Screen);
-		game.Click("CardDetail(Clone)/Upper/Grid/2");
+		game.Click("CardDetail(Clone)/Upper/Grid/3");
 		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
 		Assert.Contains(CardRows + "0/BtnObj/BtnLbl  \"In team\"", game.Screen);
-		game.Click(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj", 2f);
-		Assert.Equal(101, (int)Me(game).Info["Team"][2]);
-		Assert.Contains("CardDetail(Clone)/NameLbl  \"[238CEB]Gunner[-]\"", game.Screen);
-		Assert.Contains("CardDetail(Clone)/StrLbl  \"64\"", game.Screen);
+		game.Click(Row(game, CardRows, "LvLbl  \"3\"") + "/BtnObj", 2f);
+		Assert.Equal(103, (int)Me(game).Info["Team"][3]);
+		Assert.Contains("CardDetail(Clone)/NameLbl  \"[00FF00]Navigator[-]\"", game.Screen);
+		Assert.Contains("CardDetail(Clone)/StrLbl  \"54\"", game.Screen);
 
 		game.Click("CardDetail(Clone)/Equips/0", 2f);
 		// A level 1 Cutlass gives 10 STR.
 		game.Click(Row(game, "EquipList(Clone)/ScrollView/Wrap/", "Level  \"1\"") + "/ChildObj/Btn3", 2f);
-		Assert.Contains("CardDetail(Clone)/StrLbl  \"74\"", game.Screen);
-		var weapon = (int)Me(game).Data["cards"]["101"]["Equipment"][0];
-		Assert.Equal(101, (int)Items(game)[weapon.ToString()]["SubData"]["Holder"]);
+		Assert.Contains("CardDetail(Clone)/StrLbl  \"64\"", game.Screen);
+		var weapon = (int)Me(game).Data["cards"]["103"]["Equipment"][0];
+		Assert.Equal(103, (int)Items(game)[weapon.ToString()]["SubData"]["Holder"]);
 
 		game.Click("CardDetail(Clone)/FinishBtn", 2f);
 		Drag(game, "ShipJobUI(Clone)/Posts/1", 150, 0);
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
-		Assert.Equal("[1,101,2,0,0,0]", Me(game).Info["Team"].ToJsonString());
+		Assert.Equal("[1,101,2,103,0,0]", Me(game).Info["Team"].ToJsonString());
 		game.AssertNoExceptions();
 	}
 
@@ -264,10 +264,10 @@ public class CardsTests
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "TeamObj");
 		game.Click("CardDetail(Clone)/FinishBtn", 2f);
-		Drag(game, "ShipJobUI(Clone)/Posts/0", 300, 0);
+		Drag(game, "ShipJobUI(Clone)/Posts/0", 0, -150);
 		Assert.Contains("\"The captain's post cannot be empty.\"", game.Screen);
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
-		Assert.Equal("[1,2,0,0,0,0]", Me(game).Info["Team"].ToJsonString());
+		Assert.Equal("[1,2,101,0,0,0]", Me(game).Info["Team"].ToJsonString());
 	}
 
 	[Fact]
@@ -275,13 +275,9 @@ public class CardsTests
 	{
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "TeamObj");
-		game.Click("CardDetail(Clone)/Upper/Grid/2");
-		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
-		Assert.Equal(2, game.Screen.Split('\n').Count(l => l.StartsWith("UI Root/" + CardRows) && l.Contains("Gunner")));
-		game.Click(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj", 2f);
 		game.Click("CardDetail(Clone)/Upper/Grid/3");
 		game.Click("CardDetail(Clone)/ChangeCardBtn", 2f);
-		// The level 8 Gunner is in the team now, and its level 1 copy may not join beside it.
+		// The level 8 Gunner is in the team, and its level 1 copy may not join beside it.
 		Assert.Equal(1, game.Screen.Split('\n').Count(l => l.StartsWith("UI Root/" + CardRows) && l.Contains("Gunner")));
 		Assert.Contains(Row(game, CardRows, "LvLbl  \"8\"") + "/BtnObj/BtnLbl  \"In team\"", game.Screen);
 	}
@@ -353,7 +349,7 @@ public class CardsTests
 	[Fact]
 	public void AGiftRaisesTheCardsFriendship()
 	{
-		using var game = Harness.Start();
+		using var game = Harness.Start(player => Friendship(player, 0));
 		OpenFromTeamMenu(game, "PartnerObj");
 		game.Click(Row(game, Rows, "Gunner") + "/ChildObj/Btn3", 2f);
 		Assert.Contains("GiftList(Clone)/ScrollView/Wrap/1/ChildObj/NameLbl  \"Bouquet\"", game.Screen);
@@ -391,7 +387,8 @@ public class CardsTests
 	[Fact]
 	public void AfterAStageTheFriendStageOfAMemberWithFullFriendshipIsAnnounced()
 	{
-		using var game = Harness.Start(player => { Friendship(player, 1000); player.Info["Team"] = JsonNode.Parse("[1, 2, 101, 0, 0, 0]"); });
+		// The seed's Gunner in the team: its friendship full, its friend stage not open yet.
+		using var game = Harness.Start();
 		game.Click("buttonGoActivity", 3f);
 		game.Click("UI Root/QuestPanel(Clone)/PagesRoot/StoryBtn", 2f);
 		game.Click("1001", 2f);
@@ -466,13 +463,13 @@ public class CardsTests
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "PartnerObj");
 		// The Deckhand is at the player's level 5 already.
-		game.Click(Rows + "1/ChildObj/Btn1", 0.5f);
+		game.Click(Rows + "2/ChildObj/Btn1", 0.5f);
 		Assert.Contains("\"A card cannot pass your level.\"", game.Screen);
 		Assert.Null(game.Find("CardLvUp(Clone)"));
 
 		// The level 1 Gunner takes two Training Dummies (200 each), the Navigator and the Cook (40 each) and the
 		// level 1 Deckhand (0): 480, levels 1 to 4 (100, 150 and 200) and 30 over.
-		game.Click(Rows + "3/ChildObj/Btn1", 2f);
+		game.Click(Rows + "4/ChildObj/Btn1", 2f);
 		game.Click("CardLvUp(Clone)/NormalGroup/AutoAddBtn", 1f);
 		Assert.Contains("CardLvUp(Clone)/GetExpValueLbl  \"480\"", game.Screen);
 		Assert.Contains("CardLvUp(Clone)/LvAfLbl  \"4\"", game.Screen);
@@ -481,7 +478,7 @@ public class CardsTests
 		var gunner = Me(game).Data["cards"]["102"];
 		Assert.Equal(4, (int)gunner["Lv"]);
 		Assert.Equal(30, (int)gunner["ExpValue"]);
-		Assert.Equal(new[] { "1", "101", "102", "2" }, Me(game).Data["cards"].AsObject().Select(pair => pair.Key).OrderBy(k => k));
+		Assert.Equal(new[] { "1", "101", "102", "108", "2" }, Me(game).Data["cards"].AsObject().Select(pair => pair.Key).OrderBy(k => k));
 		game.Click("CardLvUpAniView(Clone)/OkBtn", 2f);
 		Assert.Contains("CardLvUp(Clone)/LvBefLbl  \"4\"", game.Screen);
 		game.AssertNoExceptions();
@@ -494,7 +491,7 @@ public class CardsTests
 	{
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "PartnerObj");
-		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		game.Click(Rows + "0/ChildObj/Btn2", 2f);
 		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"2000\"", game.Screen);
 		Assert.Contains("CardRefineView(Clone)/Values/Str/Af  \"70\"", game.Screen);
 		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 3f);
@@ -514,7 +511,7 @@ public class CardsTests
 	{
 		using var game = Harness.Start(player => player.Info["GameCoin"] = 1500);
 		OpenFromTeamMenu(game, "PartnerObj");
-		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		game.Click(Rows + "0/ChildObj/Btn2", 2f);
 		Assert.Contains("CardRefineView(Clone)/RefineNObj/CostLbl  \"[ff0000]2000[-]\"", game.Screen);
 		game.Click("CardRefineView(Clone)/RefineNObj/RefineBtn", 1f);
 		Assert.Contains("\"Not enough gold. Exchange gems for gold?\"", game.Screen);
@@ -522,13 +519,14 @@ public class CardsTests
 		Assert.NotNull(Me(game).Data["cards"]["102"]);
 	}
 
-	// At its rank value limit (2 for 3 stars) a card ranks up to its next card for its contract and the cost.
+	// At its rank value limit (2 for 3 stars) a card ranks up to its next card for its contract and the cost: the
+	// seed's third Gunner and Gunner Contract.
 	[Fact]
 	public void ACardAtItsBreakLimitRanksUpForItsContract()
 	{
-		using var game = Harness.Start(player => { player.Data["cards"]["101"]["RankValue"] = 2; player.Data["items"]["120"] = JsonNode.Parse("{\"Serial\": 120, \"ID\": 10501001, \"Num\": 1}"); });
+		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "PartnerObj");
-		game.Click(Rows + "2/ChildObj/Btn2", 2f);
+		game.Click(Row(game, Rows, "Gunner+2") + "/ChildObj/Btn2", 2f);
 		Assert.Contains("CardRefineView(Clone)/RefineSpObj/RefineSpInfoLbl  \"At its limit: rank it up.\"", game.Screen);
 		Assert.DoesNotContain("RefineNObj", game.Screen);
 		game.Click("CardRefineView(Clone)/RefineSpObj/RefineSpBtn", 2f);
@@ -536,7 +534,7 @@ public class CardsTests
 		Assert.Contains("RefineSp(Clone)/CostLbl  \"8000\"", game.Screen);
 		game.Click("RefineSp(Clone)/RefineSpObj", 3f);
 		Assert.Contains("CardRefineSpAniView(Clone)/CardName  \"[C855FA]Master Gunner[-]\"", game.Screen);
-		var card = Me(game).Data["cards"]["101"];
+		var card = Me(game).Data["cards"]["108"];
 		Assert.Equal(1041001, (int)card["ID"]);
 		Assert.Equal(0, (int)card["RankValue"]);
 		Assert.Equal(0, Count(game, 10501001));
@@ -554,11 +552,11 @@ public class CardsTests
 	{
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "PartnerObj");
-		game.Click(Rows + "3/ChildObj/Btn1", 2f);
+		game.Click(Rows + "4/ChildObj/Btn1", 2f);
 		game.Click("CardLvUp(Clone)/NormalGroup/Materials", 2f);
 		const string List = "CardCombineList(Clone)/ScrollView/Wrap/";
 		Assert.Contains(List + "0/NameLbl  \"[FFFFFF]Deckhand[-]\"", game.Screen);
-		Assert.Contains(List + "5/NameLbl  \"[238CEB]Gunner[-]\"", game.Screen);
+		Assert.Contains(List + "5/NameLbl  \"[238CEB]Gunner+2[-]\"", game.Screen);
 		Assert.Contains(List + "5/InfoLbl  \"Exp 60\"", game.Screen);
 		Assert.DoesNotContain(List + "6/", game.Screen);
 		game.Click(List + "1/CheckObj");

@@ -238,7 +238,7 @@ public class EquipmentTests
 		game.Click(Ships + "myShipInfo/updateBtn", 1f);
 		Assert.Equal(("2", "0/200", "2"), (Label(game, Ships + "myShipInfo/lvLabel"), Label(game, Ships + "myShipInfo/expLabel"), Label(game, Ships + "shipItemNum")));
 		// The boarded ship's level raises the team's power.
-		Shows(game, "BattlePowerValueUI(Clone)/InfoLbl  \"[ffdd55]Power +2[-]\"");
+		Shows(game, "BattlePowerValueUI(Clone)/InfoLbl  \"[ffdd55]Power +3[-]\"");
 		game.Run(1f);
 		Assert.Equal(2, (int)Me(game).Data["ships"]["1"]["Level"]);
 
@@ -375,7 +375,7 @@ public class EquipmentTests
 	[Fact]
 	public void AStageLostAndGivenUpEndsWithTheUpgradeHintsWhoseButtonsOpenTheirScreens()
 	{
-		using var game = MapPlayTests.EnterStage(stageId: 1001002);
+		using var game = MapPlayTests.EnterStage(stageId: 1001002, team: "[1, 2, 0, 0, 0, 0]"); // the Gunner free to join
 		game.Drag(MapPlayTests.Screen, 100, 0);
 		Assert.True(game.RunUntil(() => game.Find("BattleUI/arrowToRole") != null && game.Find("BattleUI/Commands/AttackBtn").GetComponent<UIButton>().isEnabled, 60f), game.Screen);
 		game.Click("BattleUI/Commands/AutoBtn", 0f);
@@ -413,7 +413,7 @@ public class EquipmentTests
 	[Fact]
 	public void TheTeamHintsOpenTheFormationAtTheMemberToChange()
 	{
-		using var game = Harness.Start();
+		using var game = Harness.Start(me => me.Info["Team"] = JsonNode.Parse("[1, 2, 0, 0, 0, 0]")); // the Gunner free to join
 		UpgradeHintView.ShowUpgradeHint = true; // as a lost battle leaves it
 		// The first empty slot (2) for a member to join; the captain (0) for a free weapon.
 		foreach (var (title, slot) in new[] { (GlobalString.Text_HintFormation, 2), (GlobalString.Text_HintEquip, 0) })

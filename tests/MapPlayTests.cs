@@ -14,13 +14,15 @@ public class MapPlayTests
 
 	/// <summary>
 	/// The finished player enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest list's chapter,
-	/// the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it, team replaces its team.
 	/// </summary>
-	internal static Harness EnterStage(bool cleared = true, int stageId = Stage)
+	internal static Harness EnterStage(bool cleared = true, int stageId = Stage, string team = null)
 	{
 		var game = Harness.StartAtLogo();
 		if (!cleared)
 			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Data["quests"].AsObject().Remove(stageId.ToString());
+		if (team != null)
+			game.Server.State.Players[Login.hashAccountId(Harness.FinishedPlayerDevice)].Info["Team"] = JsonNode.Parse(team);
 		game.RunUntilMain();
 		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
 		game.Click("buttonGoActivity", 3f);
