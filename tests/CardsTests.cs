@@ -404,8 +404,8 @@ public class CardsTests
 		Assert.Contains("{\"stage\":2003,\"card\":1031001,\"curr\":0}", Me(game).Info["SpecialStage"].ToJsonString());
 	}
 
-	// Job 24: a card's detail popup from the card bag: its stats, a skill learned and one not yet, its traits and
-	// its voices.
+	// Job 24: a card's detail popup from the card bag: its stats, a skill learned and one not yet, its friendship, its
+	// traits and its voices.
 	[Fact]
 	public void TheCardPopupShowsTheCardsSkillsTraitsAndVoices()
 	{
@@ -422,6 +422,10 @@ public class CardsTests
 		Assert.Contains(Hint + "DetailGroup/SkillTab/Skills/Grid/1/BlackMask", game.Screen);
 		game.Click(Hint + "DetailGroup/SkillTab/Skills/Grid/1");
 		Assert.Contains(Hint + "DetailGroup/SkillTab/SkillName  \"Lullaby\"", game.Screen);
+		// Its friendship (FriendshipDataTab 31), off while it wears no Cutlass.
+		game.Click(Hint + "TabBtns/Friend", 2f);
+		Assert.Contains(Hint + "DetailGroup/FriendTab/Friends/Grid/0/Name  \"[ffffff]Steel and Powder[-]\"", game.Screen);
+		Assert.Contains(Hint + "DetailGroup/FriendTab/Friends/Grid/0/Condition  \"Wearing Cutlass\"", game.Screen);
 		game.Click(Hint + "TabBtns/Property", 2f);
 		Assert.Contains(Hint + "DetailGroup/PropertyTab/Properties/Table/11/Value  \"5\"", game.Screen);
 		Assert.DoesNotContain("SkillTab", game.Screen);
