@@ -14,13 +14,16 @@ public class MapPlayTests
 
 	/// <summary>
 	/// The finished player (or the device's) enters stage 1-1 (or another of chapter 1001) from its stage detail: the quest
-	/// list's chapter, the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it.
+	/// list's chapter, the stage, battle preparation, Go; with cleared false the server forgets that the player cleared it,
+	/// team replaces its team.
 	/// </summary>
-	internal static Harness EnterStage(bool cleared = true, int stageId = Stage, string device = Harness.FinishedPlayerDevice)
+	internal static Harness EnterStage(bool cleared = true, int stageId = Stage, string device = Harness.FinishedPlayerDevice, string team = null)
 	{
 		var game = Harness.StartAtLogo(device);
 		if (!cleared)
 			game.Server.State.Players[Login.hashAccountId(device)].Data["quests"].AsObject().Remove(stageId.ToString());
+		if (team != null)
+			game.Server.State.Players[Login.hashAccountId(device)].Info["Team"] = JsonNode.Parse(team);
 		game.RunUntilMain();
 		PlayDataMgr.Instance.ClearDatas(); // a static the tests share, fresh in a started program
 		game.Click("buttonGoActivity", 3f);
