@@ -367,7 +367,7 @@ public class CardsTests
 	}
 
 	[Fact]
-	public void AGiftThatFillsTheFriendshipOpensTheFriendStageButAFullOneWithItsKeyGiftTakesNone()
+	public void AGiftThatFillsTheFriendshipOpensTheFriendStageButAFullOneWithItsKeyGiftOrOneWithoutAFriendStageTakesNone()
 	{
 		using var game = Harness.Start(player => Friendship(player, 950));
 		OpenFromTeamMenu(game, "PartnerObj");
@@ -382,6 +382,7 @@ public class CardsTests
 		using var full = Harness.Start(player => Friendship(player, 1000, true));
 		OpenFromTeamMenu(full, "PartnerObj");
 		Assert.False(full.Find(Row(full, Rows, "Gunner") + "/ChildObj/Btn3").GetComponent<UIButton>().isEnabled);
+		Assert.False(full.Find(Row(full, Rows, "Navigator") + "/ChildObj/Btn3").GetComponent<UIButton>().isEnabled); // it names no friend stage
 	}
 
 	[Fact]
