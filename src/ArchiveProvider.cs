@@ -423,6 +423,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       {
         info1.cancel();
         this.finishUnit(ref unit);
+        return;
       }
       else if (!downloader.isDone)
         return;
