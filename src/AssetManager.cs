@@ -256,7 +256,7 @@ public class AssetManager : Singleton<AssetManager>
 
 					// Otherwise the entry stays in the map, and later callers wait on it until
 					// releaseAll releases it.
-					if(clip.isReadyToPlay || isDownloading || archiveInfo.isArchiveReady)
+					if(cancelled || clip.isReadyToPlay || isDownloading || archiveInfo.isArchiveReady)
 					{
 						instance.removeLoadingAudioStream(path);
 
@@ -621,8 +621,8 @@ public class AssetManager : Singleton<AssetManager>
 		{
 			foreach(var asset in assets)
 			{
-				// Unlike getAsset, this name match is case-sensitive.
-				if(asset.name.Equals(name))
+				// As in getAsset, this name match ignores case.
+				if(string.Compare(asset.name, name, true) == 0)
 				{
 					var atype	= asset.GetType();
 					if(atype.Equals(type) || atype.IsSubclassOf(type))

@@ -119,7 +119,7 @@ public class Content
 	/// The blank placeholder art bundle for a .bdl that data/ lacks; path is lower-case, without
 	/// Bundle_Android/ and .bdl. This is the one place that writes the bundle body the AssetBundle
 	/// stand-in reads: UTF-8 JSON {"assets":[{"name":"BG_for_UI","type":"Texture2D"}, ...]}. The
-	/// client asks in lower case but matches asset names case-sensitively, so the name is the path's
+	/// client asks in lower case, so the name is the path's
 	/// last segment in the case Bundle_Android/names.txt gives it. An avatar manifest
 	/// ("<path>_manifest") is the dependency list AssetLoader.loadAvatarDependencies reads.
 	/// </summary>
