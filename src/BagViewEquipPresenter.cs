@@ -249,10 +249,10 @@ public class BagViewEquipPresenter
             state = string.Format(GlobalString.EquipmentDressed, state);
         }
         CardDataController.SetItemNameLabel(data, listchild.Name);
-        listchild.Level.text = data.SubData.Level.ToString();
+        listchild.Level.text = data.SubData != null ? data.SubData.Level.ToString() : string.Empty;
         listchild.State.text = state;
         // Shown as "+" and the rank value, for example "+3".
-        listchild.IconLv.text = string.Format("+{0}", data.SubData.RankValue);
+        listchild.IconLv.text = data.SubData != null ? string.Format("+{0}", data.SubData.RankValue) : string.Empty;
         CardDataController.SetFrame(eFrameSpKind.item, data.equipmentData.BaseRank, listchild.FrameSp);
         ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, data.itemData.Icon, listchild.Icon);
         listchild.RankGroup.SetEquipRankSp(data.equipmentData);
@@ -265,7 +265,7 @@ public class BagViewEquipPresenter
         {
             listchild.EffectSprite.gameObject.SetActive(true);
             ResourceMgr.SetSkillAgainstSp(data.equipmentData.EffectKind, listchild.EffectSprite);
-            listchild.Effect.text = CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level, data.SubData.RankValue);
+            listchild.Effect.text = data.SubData != null ? CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level, data.SubData.RankValue) : string.Empty;
         }
     }
 

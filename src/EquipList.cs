@@ -522,8 +522,8 @@ public class EquipList : MonoBehaviour
     {
         //已裝備狀態
         string state = string.Empty;
-        // A missing SubData counts as unheld here, but the lines below read SubData without a
-        // check.
+        // A missing SubData counts as unheld here, and its level, effect and rank texts stay
+        // empty.
         int holder = 0;
         if (data.SubData != null)
             holder = data.SubData.Holder;
@@ -541,10 +541,10 @@ public class EquipList : MonoBehaviour
 
         //設置名字
         CardDataController.SetItemNameLabel(data, listchild.Name);
-        listchild.Level.text = data.SubData.Level.ToString();
-        listchild.Effect.text = CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level,data.SubData.RankValue);
+        listchild.Level.text = data.SubData != null ? data.SubData.Level.ToString() : string.Empty;
+        listchild.Effect.text = data.SubData != null ? CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level,data.SubData.RankValue) : string.Empty;
         listchild.State.text = state;
-        listchild.IconLv.text = string.Format("+{0}", data.SubData.RankValue);
+        listchild.IconLv.text = data.SubData != null ? string.Format("+{0}", data.SubData.RankValue) : string.Empty;
 
         //稀有度
         CardDataController.SetFrame(eFrameSpKind.item, data.equipmentData.BaseRank, listchild.FrameSp);
