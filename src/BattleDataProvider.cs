@@ -106,10 +106,10 @@ public class BattleDataProvider : BattleDataProviderBehaviour {
 
 		// prepare infomation
 		controller.initBattleInfo();
-		// enemyShipData is set only on the first battle, so on later battles with a level 5 or
-		// higher enemy ship this reads a null ship.
+		// enemyShipData is set only on the first battle, so the ship is read from enemyShipInfo,
+		// which is fetched on every battle.
 		if ( enemyShipInfo != null && enemyShipInfo.Level >= 5 ) {
-			PlayDataMgr.Instance.EnemyCurrentShipAP = enemyShipData.Burst;
+			PlayDataMgr.Instance.EnemyCurrentShipAP = enemyShipInfo.shipData.Burst;
 		}
 
 		if ( onCompleted != null )
@@ -168,8 +168,8 @@ public class BattleDataProvider : BattleDataProviderBehaviour {
 					}
 					
 					// Uses card, which is null when the role has no card data, so a cut-in skill
-					// on such a role would fail here.
-					if ( skill.Cutin ) {
+					// on such a role is skipped here.
+					if ( card != null && skill.Cutin ) {
 						//card.RoleTextureName is right!
 						group.add <string, AudioClip> (AssetLoader.loadRoleSpecailSkillSound , card.RoleTextureName , (clip) => { return clip;});
 					}
