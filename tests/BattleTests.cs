@@ -90,6 +90,23 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void RolesTiedOnAgilityAndSideActHigherSlotFirstHoweverTheyAreListed()
+	{
+		using var game = Harness.Start();
+		Party();
+		var bandits = Enemies(3, Bandit, Bandit);
+		System.Func<RoleData[], uint[]> slots = roles => {
+			var list = new System.Collections.ArrayList(roles);
+			list.Sort(new BattlePlayCommonDefine.ActionOrderComparer());
+			return list.Cast<RoleData>().Select(r => r.m_RolePos).ToArray();
+		};
+		// A re-sort of the order (a role added back to it) keeps the tied roles where they were.
+		var higherFirst = bandits.Select(r => r.m_RolePos).OrderByDescending(pos => pos).ToArray();
+		Assert.Equal(higherFirst, slots(bandits));
+		Assert.Equal(higherFirst, slots(bandits.Reverse().ToArray()));
+	}
+
+	[Fact]
 	public void AHitIsStrengthLessArmourHalvedByDefenceAndTheBackLineAndScaledByTheLevelGap()
 	{
 		using var game = Harness.Start();

@@ -183,7 +183,7 @@ namespace BattlePlayCommonDefine
 
     /// <summary>
     /// Sorts by card agility plus effect agility, highest first. On a tie, players come before
-    /// non-players.
+    /// non-players, then the higher slot comes first.
     /// </summary>
     public class ActionOrderComparer : IComparer
     {
@@ -192,8 +192,8 @@ namespace BattlePlayCommonDefine
             RoleData Aa = a as RoleData;
             RoleData Bb = b as RoleData;
 
-            // Only the same reference compares as equal. Distinct roles that tie on both keys
-            // return -1.
+            // The same reference compares as equal. Distinct roles that tie on both keys
+            // go by slot, the higher slot first.
             if ((object)Aa == (object)Bb)
                 return 0;
 
@@ -212,7 +212,7 @@ namespace BattlePlayCommonDefine
             if (Aa.bIsPlayer == false && Bb.bIsPlayer == true)
                 return 1;
 
-            return  -1;
+            return Bb.m_RolePos.CompareTo(Aa.m_RolePos);
         }
     }
 }
