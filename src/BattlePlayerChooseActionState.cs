@@ -30,8 +30,9 @@ public class BattlePlayerChooseActionState : BattleState
 			}
 		}
 
-		// roleData is not null-checked here as it is above, so a null role fails at this line.
-		if ( roleData. EffectExists ( eEffectType.ET_CHAOS ) 
+		// A null role goes straight to the action state, as does a role under a disabling effect.
+		if ( null == roleData
+		    || roleData. EffectExists ( eEffectType.ET_CHAOS ) 
 		    || roleData. EffectExists ( eEffectType.ET_PALSY ) 
 		    || roleData. EffectExists ( eEffectType.ET_SLEEP ) ) {
 			myBattleController .ChangeState ( eBattleState.BS_ROLE_ACTION );
