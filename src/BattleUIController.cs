@@ -1326,9 +1326,13 @@ public class BattleUIController : MonoBehaviour
                 myBattleController.m_currentCmdData.iTargetPos = (int)roleData.m_RolePos;
                 break;
             }
-            // With no command chosen yet, tapping any role starts a normal attack on it.
+            // With no command chosen yet, tapping an enemy role starts a normal attack on it.
             default:
             {
+                if (roleData.bIsPlayer)
+                {
+                    return;
+                }
                 myBattleController.m_currentCmdData.eTargetType = BattlePlayCommonDefine.eActionTargetType.AT_ENEMY;
                 myBattleController.m_currentCmdData.eActionCmd = BattlePlayCommonDefine.eRoleActionCommands.RAC_ATTACK;
                 myBattleController.m_currentCmdData.iTargetPos = (int)roleData.m_RolePos;
