@@ -46,8 +46,7 @@ public class BeInvitedPage : MonoBehaviour
 		UIEventListener.Get(sortRuleBtn).onClick = OnSortRuleBtnClicke;
 
 		PlayerInfo info = DataStore.player;
-		// These subscriptions are never removed in this class, so the handlers stay registered on
-		// PlayerInfo after this object is destroyed.
+		// These subscriptions are removed in OnDestroy.
 		info.onAddFriend += OnAddFriend;
 		info.onDelFriend += OnDelFriend;
 		SetFriendCountLabel();
@@ -134,6 +133,13 @@ public class BeInvitedPage : MonoBehaviour
 	void OnDelFriend(MercenaryData data)
 	{
 		SetFriendCountLabel ();
+	}
+
+	void OnDestroy()
+	{
+		PlayerInfo info = DataStore.player;
+		info.onAddFriend -= OnAddFriend;
+		info.onDelFriend -= OnDelFriend;
 	}
 
 	void ReLoadItmes(int sortType)
