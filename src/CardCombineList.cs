@@ -123,7 +123,7 @@ public class CardCombineList : MonoBehaviour
 		}
 		else
 		{
-			// The panel is only reactivated here; the child rows are not rebuilt, because preload
+			// The panel is only reactivated here; the child rows are refreshed below, because preload
 			// runs from Start only once.
 			SetUIActive(true);
 		}
@@ -135,6 +135,27 @@ public class CardCombineList : MonoBehaviour
 		
 		cardComebineList.mCardList = cardlist;
 		cardComebineList.mCheckCanSelect = checkCanSelect;
+
+		if(cardComebineList.ChildObjList.size > 0)
+		{
+			cardComebineList.RefreshChildObj();
+		}
+	}
+
+	private void RefreshChildObj()
+	{
+		WrapContentComp.minIndex = 1 - mCardList.Count;
+		WrapContentComp.enabled = mCardList.Count > ChildObjList.size;
+		for(int i=0; i<ChildObjList.size; i++)
+		{
+			ChildObjList[i].SetActive(i < mCardList.Count);
+		}
+		ScrollViewComp.ResetPosition();
+		WrapContentComp.SortAlphabetically();
+		for(int i=0; i<ChildObjList.size && i<mCardList.Count; i++)
+		{
+			this.SetListChild(ChildObjList[i], i);
+		}
 	}
 	
 	public static void SetUIActive(bool isShow)
