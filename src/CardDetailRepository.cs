@@ -156,6 +156,9 @@ public class CardDetailRepository : ICardDetailRepository {
         }
 
         CardInfo info = DataStore.player.GetCardInfo(DataStore.player.Team[index]);
+        if (info == null) {
+            return 0;
+        }
         return info.FightingPoint;
     }
 
