@@ -305,9 +305,8 @@ public class CardInfo
     {
         get
         {
-            // -1 means not yet computed. AddExp adds to this field directly, so adding before the
-            // first read shifts the sentinel. For example, -1 + 50 gives 49, which is then
-            // returned as the total.
+            // -1 means not yet computed. AddExp adds to this field only once it has been computed,
+            // so the sentinel is never shifted.
             if (mTotalExpValue == -1)
             {
                 mTotalExpValue = DataStore.GetCardTotalExp(data.ExpModel, Lv, ExpValue);
@@ -401,7 +400,10 @@ public class CardInfo
         // longer stored. For example, with ExpValue 80, exp 50 and 100 needed, the level rises by
         // one, ExpValue becomes 30, and the new level is checked again.
         int totalExp = ExpValue + exp;
-        mTotalExpValue += exp;
+        if (mTotalExpValue != -1)
+        {
+            mTotalExpValue += exp;
+        }
 
         int expNeed = DataStore.GetCardExpNeed(data.ExpModel, Lv);
         if (expNeed > 0)
@@ -522,6 +524,7 @@ public class CardInfo
         }
 
         hadLearnedSkills[pos] = skillID;
+        learnedSkillCnt = -1;
         ResetPassitiveSkillValues();
         ResetTotalValues();
     }
@@ -532,6 +535,7 @@ public class CardInfo
         {
             hadLearnedSkills[i] = -1;
         }
+        learnedSkillCnt = -1;
         ResetPassitiveSkillValues();
         ResetTotalValues();
     }
@@ -579,6 +583,7 @@ public class CardInfo
             hadLearnedSkills[hadLearnedSkills.Length - 1] = charSkill.FriendSkillID;
         }
 
+        learnedSkillCnt = -1;
         ResetPassitiveSkillValues();
         ResetTotalValues();
     }
@@ -587,8 +592,8 @@ public class CardInfo
     {
         get
         {
-            // The count is cached once and never reset by LearnSkill, ResetAllSkill or
-            // CheckLearnSkill, so it can differ from the slots after learning changes.
+            // The count is cached and cleared by LearnSkill, ResetAllSkill and CheckLearnSkill
+            // whenever the slots change.
             if (learnedSkillCnt == -1)
             {
                 learnedSkillCnt = 0;
