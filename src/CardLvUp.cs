@@ -456,9 +456,9 @@ public class CardLvUp : MonoBehaviour
 			finalObj.serial = info.Serial;
 			finalObj.exp = info.GetCardLvUpMaterialExp();
 			// The first card that would reach the limit is still taken, with the gain pinned to
-			// limitExp; the next such card ends the loop. For example, with a limit of 1000, a
-			// card total of 600 and materials of 300 each, the first card brings the gain to 300,
-			// the second sets it to 1000, and a third is not added.
+			// the room left below limitExp; the next such card ends the loop. For example, with a
+			// limit of 1000, a card total of 600 and materials of 300 each, the first card brings
+			// the gain to 300, the second sets it to 400, and a third is not added.
 			if (cardTotalExp + mFinalExp + finalObj.exp >= limitExp)
 			{
 				if (noExtraExpSelectCard == true)
@@ -468,7 +468,7 @@ public class CardLvUp : MonoBehaviour
 				else
 				{
 					noExtraExpSelectCard = true;
-					mFinalExp = limitExp;
+					mFinalExp = limitExp - cardTotalExp;
 				}
 			}
 			else
@@ -630,7 +630,7 @@ public class CardLvUp : MonoBehaviour
 		CardInfo targetInfo = DataStore.player.GetCardInfo(mSerial);
 
 		// LvRange is the cap for the working total while picking.
-		LvRange = DataStore.GetCardExpNeed(targetInfo.data.ExpModel, targetInfo.data.LevelLimit);
+		LvRange = DataStore.GetCardTotalExp(targetInfo.data.ExpModel, targetInfo.data.LevelLimit, 0) - targetInfo.TotalExpValue;
 		mTotalExp = mFinalExp;
 		CardCombineList.CreateShowData(mCardList,
 								  CheckCanSelect,

@@ -489,6 +489,42 @@ public class CardsTests
 		game.AssertNoExceptions();
 	}
 
+	// Near the level limit (60) a card gains only the room left, auto-added or chosen: the level 59 Gunner lacks 30 exp.
+	static Harness OpenTheLevelUpOfAGunnerNearItsLimit()
+	{
+		var game = Harness.Start(player =>
+		{
+			player.Info["Level"] = 70;
+			player.Data["cards"]["102"]["Lv"] = 59;
+			player.Data["cards"]["102"]["ExpValue"] = 5470;
+		});
+		OpenFromTeamMenu(game, "PartnerObj");
+		game.Click(Row(game, Rows, "Level  \"59\"") + "/ChildObj/Btn1", 2f);
+		return game;
+	}
+
+	[Fact]
+	public void AutoAddNearTheLevelLimitGainsOnlyTheRoomLeft()
+	{
+		using var game = OpenTheLevelUpOfAGunnerNearItsLimit();
+		game.Click("CardLvUp(Clone)/NormalGroup/AutoAddBtn", 1f);
+		Assert.Contains("CardLvUp(Clone)/GetExpValueLbl  \"30\"", game.Screen);
+		Assert.Contains("CardLvUp(Clone)/LvAfLbl  \"60\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
+	public void AChosenMaterialNearTheLevelLimitGivesOnlyTheRoomLeft()
+	{
+		using var game = OpenTheLevelUpOfAGunnerNearItsLimit();
+		game.Click("CardLvUp(Clone)/NormalGroup/Materials", 2f);
+		game.Click(Row(game, "CardCombineList(Clone)/ScrollView/Wrap/", "Training Dummy") + "/CheckObj");
+		Assert.Contains("CardCombineList(Clone)/SelectExp  \"30\"", game.Screen);
+		game.Click("CardCombineList(Clone)/OkBtnObj", 2f);
+		Assert.Contains("CardLvUp(Clone)/GetExpValueLbl  \"30\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
 	// A break takes a copy of the card outside the team and its rank's cost for the rank value; without another
 	// copy there is nothing to break on.
 	[Fact]
