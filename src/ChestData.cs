@@ -119,17 +119,20 @@ public class ChestData
                     {
                         ig = new ItemGroup();
                         ig.ID = chest.SubData[i].ID;
-                        ig.Num = chest.SubData[i].Num;
+                        ig.Num = chest.SubData[i].Num * num;
                         result.Add(ig);
                     }
                 }
                 else if (chest.Type == ChestType.LuckyBag)
                 {
-                    int rnd = chest.RandomChest();
-                    ig = new ItemGroup();
-                    ig.ID = chest.SubData[rnd].ID;
-                    ig.Num = chest.SubData[rnd].Num;
-                    result.Add(ig);
+                    for (int n = 0; n < num; n++)
+                    {
+                        int rnd = chest.RandomChest();
+                        ig = new ItemGroup();
+                        ig.ID = chest.SubData[rnd].ID;
+                        ig.Num = chest.SubData[rnd].Num;
+                        result.Add(ig);
+                    }
                 }
                 return result;
             }
