@@ -229,10 +229,10 @@ public class ClientSceneEventData
                                         {
                                             ne.moveCamera.block.x = Convert.ToInt32(moveCamera["X"]);
                                             ne.moveCamera.block.y = Convert.ToInt32(moveCamera["Y"]);
-                                            // The sound is loaded only when moveCamera.sound is
-                                            // already set on the new event, and an empty name
-                                            // clears it to null.
-                                            if (ne.moveCamera.sound)
+                                            // The sound is loaded only when the entry has a
+                                            // "Sound" value, and an empty name clears it to
+                                            // null.
+                                            if (moveCamera["Sound"] != null)
                                             {
                                                 string sndName = moveCamera["Sound"].ToString();
                                                 ne.moveCamera.sound = string.IsNullOrEmpty(sndName) ? null : AssetLoader.getCachedSound(sndName);
@@ -342,7 +342,7 @@ public class ClientSceneEventData
                                         {
                                             ne.moveCamera.block.x = Convert.ToInt32(moveCamera["X"]);
                                             ne.moveCamera.block.y = Convert.ToInt32(moveCamera["Y"]);
-                                            if (ne.moveCamera.sound)
+                                            if (moveCamera["Sound"] != null)
                                             {
                                                 string sndName = moveCamera["Sound"].ToString();
                                                 ne.moveCamera.sound = string.IsNullOrEmpty(sndName) ? null : AssetLoader.getCachedSound(sndName);
