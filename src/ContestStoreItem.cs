@@ -20,8 +20,11 @@ public class ContestStoreItem : MonoBehaviour
     public event Action<int> OnInfoAct = null;
     public event Action<int, CoinShopItemInfo> OnBtnAct = null;
 
+    private Color btnNumColor = Color.white;
+
     private void Awake()
     {
+        btnNumColor = BtnNum.color;
         UIEventListener.Get(BtnObj).onClick = OnBtnClick;
         UIEventListener.Get(this.gameObject).onClick = OnInfoClick;
     }
@@ -72,6 +75,9 @@ public class ContestStoreItem : MonoBehaviour
         ItemSprite.mainTexture = null;
         CardDataController.SetFrame(eFrameSpKind.item, 0, FrameSp);
         grayAct(false);
+        ItemNameLbl.text = string.Empty;
+        ItemCntLbl.text = string.Empty;
+        BtnNum.text = string.Empty;
 
         if (ItemInfo != null)
         {
@@ -115,9 +121,9 @@ public class ContestStoreItem : MonoBehaviour
             }
             else
             {        
-                // The red set for short coins is never reset here, so a reused slot can keep red
-                // text.
+                // The red set for short coins is reset here, so a reused slot shows its normal color.
                 BtnNum.text = ItemInfo.Price.ToString();
+                BtnNum.color = btnNumColor;
                 grayAct(true);
                 return;
             }
