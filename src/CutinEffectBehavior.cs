@@ -183,10 +183,12 @@ public class CutinEffectBehavior : MonoBehaviour {
 	void OnEffectFinished() {
 		waitEffectEndCnt--;
 		if(waitEffectEndCnt <= 0) {
-			// Both handlers are dropped here, which needs both effects spawned; with only one, the
-			// other reference may be null or from an earlier cut-in.
-			textEffectFinish.OnEffectKilled -= OnEffectFinished;
-			bgEffectFinish.OnEffectKilled -= OnEffectFinished;
+			// Both handlers are dropped here; with only one effect spawned, the other reference
+			// may be null or from an earlier cut-in.
+			if (textEffectFinish != null)
+				textEffectFinish.OnEffectKilled -= OnEffectFinished;
+			if (bgEffectFinish != null)
+				bgEffectFinish.OnEffectKilled -= OnEffectFinished;
 			MoveOut(0);
 		}
 	}
@@ -448,6 +450,7 @@ public class CutinEffectBehavior : MonoBehaviour {
 		}
 		
 		fxObject = EffectManager.CreateEffect(sceneEffect, roleRoot, false);
+		if (fxObject == null) return;
 		// Includes inactive children so every part of the effect renders on the Effect layer.
 		var transforms = fxObject.GetComponentsInChildren<Transform>(true);
 		foreach(Transform trans in transforms)
