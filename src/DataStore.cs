@@ -2179,20 +2179,24 @@ public class DataStore {
     private static void loadPvpRankReward( Action< bool > callback ) {
         loadL10nData< Dictionary< string, object > >( "PVPRankReward", ( json ) =>
         {
-            processData( json, callback, pvpRankReward );
-            
-            var tempArray = pvpRankReward.toList<KeyValuePair<int, DailyScoreRewardData>>();
-            
-            tempArray.Sort((a, b) =>
-                           {
-                               return -a.Key.CompareTo(b.Key);
-                           });
-            
-            pvpRankReward.Clear();
-            
-            for ( int i = 0; i < tempArray.Count; i++ ) {
-                pvpRankReward.Add( tempArray[ i ].Key, tempArray[ i ].Value );
-            }
+            processData( json, ( ok ) =>
+            {
+                if ( ok ) {
+                    var tempArray = pvpRankReward.toList<KeyValuePair<int, DailyScoreRewardData>>();
+                    
+                    tempArray.Sort((a, b) =>
+                                   {
+                                       return -a.Key.CompareTo(b.Key);
+                                   });
+                    
+                    pvpRankReward.Clear();
+                    
+                    for ( int i = 0; i < tempArray.Count; i++ ) {
+                        pvpRankReward.Add( tempArray[ i ].Key, tempArray[ i ].Value );
+                    }
+                }
+                Util.trigger( callback, ok );
+            }, pvpRankReward );
         } );
     }
     #endregion
