@@ -354,6 +354,7 @@ public class EquipList : MonoBehaviour
         {
             return;
         }
+        equiplist.RenewPage();
         equiplist.RenewAllChild();
     }
 
@@ -405,22 +406,22 @@ public class EquipList : MonoBehaviour
         // and background shrink, and one fewer list row is shown.
         if (IsChangeEquipment(mPartIdx, out baseIDgroup, out data))
         {
+            List_NUM = MAX_EQUIP_LIST_CHILD_NUM;
             SetListData(info, mPartIdx, baseIDgroup);
             SelfEquipObj.gameObject.SetActive(true);
             SetSelfEquipData(data);
             
             mEquipListPanel.baseClipRegion = EQUIP_RANGE;
             SpBg.height = BG_Length;
-            List_NUM = MAX_EQUIP_LIST_CHILD_NUM;
         }
         else
         {
+            List_NUM = MAX_LIST_CHILD_NUM;
             SetListData(info, mPartIdx, baseIDgroup);
             SelfEquipObj.gameObject.SetActive(false);
             
             mEquipListPanel.baseClipRegion = ORI_EQUIP_RANGE;
             SpBg.height = ORI_BG_Length;
-            List_NUM = MAX_LIST_CHILD_NUM;
         }
         
         //如果清單個數數量不夠則不能拖曳
