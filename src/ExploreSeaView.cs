@@ -58,7 +58,7 @@ public class ExploreSeaView : MonoBehaviour
 		SetAllExploreToggle(false);
 
 		// With VIP enabled, the toggle button is shown only if the player's VIP level grants
-		// one-button explore. Otherwise it is hidden only when the non-VIP level has that
+		// one-button explore. Otherwise it is shown only if the non-VIP level has that
 		// function.
 		if(DataStore.OpenVIP)
 		{
@@ -71,7 +71,7 @@ public class ExploreSeaView : MonoBehaviour
 		{
 			if(DataStore.HasVIPFunction(DataStore.GetNoVIPLv, DataStore.VipFuncType.oneButtonExplore))
 			{
-				NGUITools.SetActive(AllExploreToggleObj.cachedGameObject, false);
+				NGUITools.SetActive(AllExploreToggleObj.cachedGameObject, true);
 			}
 		}
 
@@ -160,7 +160,7 @@ public class ExploreSeaView : MonoBehaviour
 		OldLv = DataStore.player.Level;
 		OldAp = DataStore.player.MaxSP;
 
-		// Only Result.NONE is handled. On any other result the mask stays active.
+		// Only Result.NONE shows a result. On any other result the mask comes off.
 		ServerProxy.explore((result, data) =>
 		{
 			if ( result == Result.NONE )
@@ -229,6 +229,10 @@ public class ExploreSeaView : MonoBehaviour
 				// Item takes priority over island, and island over a normal result, even when the
 				// server sends several.
 				ShowExploreResult(successLv, ec, expItem, questId);
+			}
+			else if (MaskObj != null)
+			{
+				NGUITools.SetActive(MaskObj.cachedGameObject, false);
 			}
 		});
 	}
@@ -316,9 +320,12 @@ public class ExploreSeaView : MonoBehaviour
 				{
 					App.playSound(AudioBox.instance.AdventureSound);
 					QuestStageDetailView.Create(questID);
+					bool autoExplore = bAllExploreToggle;
+					bAllExploreToggle = false;
 					EndExploreResult();
-					// Going to the stage hides this screen. EndExploreResult runs first, so auto
-					// mode may start another explore on a hidden screen.
+					bAllExploreToggle = autoExplore;
+					// Going to the stage hides this screen. Auto mode is held off for the call
+					// above, so no explore starts on a hidden screen.
 					gameObject.SetActive(false);
 				});
 				if (bAllExploreToggle)

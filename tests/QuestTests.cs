@@ -278,6 +278,25 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void GoingToAFoundIslandDuringAutoExploreSpendsNoMorePointsAndTheScreenIsFreeOnReturn()
+	{
+		using var game = Harness.Start();
+		game.Click("UI Root/MainUI/FuncBtns/Town", 3f);
+		game.Click("Explore", 2f);
+		game.Click("AllExploreToggleObj");
+		game.Click("ExploreBtnObj", 0f);
+		Assert.True(game.RunUntil(() => game.Find("ExploreQuestPanel(Clone)/StageBtn") != null), game.Screen);
+		game.Click("ExploreQuestPanel(Clone)/StageBtn", 3f);
+		Assert.Contains("QuestStageDetailPanel(Clone)/StageNameLabel  \"Misty Isle\"", game.Screen);
+		Assert.Equal(1, (int)SeedPlayer(game).Data["exploreCount"]);
+		game.Click("CloseBtn", 2f);
+		Assert.NotNull(game.Find("ExploreSeaPanel(Clone)/ExploreBtnObj"));
+		Assert.Null(game.Find("ExploreSeaPanel(Clone)/MaskObj"));
+		Assert.Equal(1, (int)SeedPlayer(game).Data["exploreCount"]);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void AClaimedGiftsItemsShowInTheRewardHintUntilItIsClosed()
 	{
 		using var game = Harness.Start();
