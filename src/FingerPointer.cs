@@ -52,6 +52,11 @@ public class FingerPointer : MonoBehaviour
             // Slides only change the sprite here, because SlideDirector moves the finger.
             case GuideEventDataKind.Slide:
                 FingerSprite.GetComponent<UISprite>().spriteName = "finger_slide";
+                if (fingerTweener != null)
+                {
+                    fingerTweener.Kill();
+                    fingerTweener = null;
+                }
                 break;
             default:
                 break;
