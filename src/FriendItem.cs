@@ -55,13 +55,13 @@ public class FriendItem : MonoBehaviour
 		{
 			lastOnlineTimeLabel.text = string.Format(GlobalString.Text_SomeDaysAgo, offset.Days);
 		}
-		else if (offset.Hours > 1)
+		else if ((int)offset.TotalHours > 1)
 		{
-			lastOnlineTimeLabel.text = string.Format(GlobalString.Text_SomeHoursAgo, offset.Hours);
+			lastOnlineTimeLabel.text = string.Format(GlobalString.Text_SomeHoursAgo, (int)offset.TotalHours);
 		}
-		else if (offset.Minutes > 1)
+		else if ((int)offset.TotalMinutes > 1)
 		{
-			lastOnlineTimeLabel.text = string.Format(GlobalString.Text_SomeMinutesAgo, offset.Minutes);
+			lastOnlineTimeLabel.text = string.Format(GlobalString.Text_SomeMinutesAgo, (int)offset.TotalMinutes);
 		}
 		else
 		{

@@ -63,6 +63,16 @@ public class CardsTests
 	}
 
 	[Fact]
+	public void AFriendOnlineADayAndAnHourAgoShowsItsHoursOffline()
+	{
+		// Last online 25 hours 30 minutes before the device's clock, which the label compares with.
+		long seconds = (long)(System.DateTime.Now.AddMinutes(-(25 * 60 + 30)) - DataStore.unixEpoch).TotalSeconds;
+		using var game = Harness.Start(player => player.Data["friends"][0]["lastOnLineTimeSec"] = seconds);
+		OpenFromTeamMenu(game, "MercenaryFriendObj");
+		Assert.Contains("lastOnlineTimeLabel  \"25 hours ago\"", game.Screen);
+	}
+
+	[Fact]
 	public void AnInviteCodeOfAFriendOrOfNoCaptainIsRefusedWithItsReason()
 	{
 		using var game = Harness.Start();
