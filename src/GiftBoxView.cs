@@ -29,6 +29,7 @@ public class GiftBoxView : MonoBehaviour,IGiftBoxView
 
     private static GiftBoxView mInstance;
     List<GiftRewardChild> mChildGroup = new List<GiftRewardChild>();
+    Coroutine mCreateRoutine;
 
     // Use this for initialization
     void Start()
@@ -140,7 +141,8 @@ public class GiftBoxView : MonoBehaviour,IGiftBoxView
     /// </summary>
     void CreateDataList<T>(List<T> list,Action<int,T, GiftRewardChild> act)
     {
-        StartCoroutine(ResureDataCreate(list, act));
+        if (mCreateRoutine != null) StopCoroutine(mCreateRoutine);
+        mCreateRoutine = StartCoroutine(ResureDataCreate(list, act));
     }
     /// <summary>
     /// データリストを生成する

@@ -26,4 +26,17 @@ public class GiftBoxTests
 		Assert.Equal(350, (int)EventsTests.Info(game)["StoreCoin"]);
 		game.AssertNoExceptions();
 	}
+
+	[Fact]
+	public void TheLevelTabChosenWhileTheLoginGiftsAreStillBuiltShowsOnlyTheLevelGifts()
+	{
+		using var game = Harness.Start();
+		game.Click("buttonPresent", 0f);
+		// The seven login gifts are built four at a time; the level tab is chosen in the pause after the first four.
+		Assert.True(game.RunUntil(() => game.Find("GiftBoxView(Clone)")?.GetComponent<GiftBoxView>().GridComp.transform.childCount == 4), game.Screen);
+		game.Click("TabLevel", 2f);
+		Assert.Contains("Grid/1/Title  \"Level 10 gift\"", game.Screen);
+		Assert.Equal(2, game.Find("GiftBoxView(Clone)").GetComponent<GiftBoxView>().GridComp.transform.childCount);
+		game.AssertNoExceptions();
+	}
 }
