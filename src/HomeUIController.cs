@@ -99,6 +99,8 @@ public class HomeUIController : MonoBehaviour
 				int serial = DataStore.player.Team[i];
 				if (serial > 0) {
 					CardInfo cardInfo = DataStore.player.GetCardInfo(serial);
+					if (cardInfo == null)
+						continue;
 					// Only portraits the resource manager reports as not yet cached are queued for
 					// loading.
 					if (ResourceMgr.NeedPreloadIconTexture(ResourceMgr.IconKind.IK_CHARACTER, cardInfo.data.RoleTextureName)) {
