@@ -111,7 +111,7 @@ public class ItemHintRepository : IItemHintRepository
                     {
                         if (item.Key > newStageTagID)
                         {
-                            newStageSortIndex = 0;
+                            newStageSortIndex = 1;
                             newStageTagID = item.Key;
                             break;
                         }

@@ -471,6 +471,20 @@ public class CardsTests
 		game.AssertNoExceptions();
 	}
 
+	[Fact]
+	public void TheFirstStageOfTheChapterAfterTheLastClearedOneIsASourceThePlayerCanEnter()
+	{
+		using var game = Harness.Start();
+		// The player has cleared 1-5, the last stage of chapter 1; the Cutlass dropping in 2-1 only.
+		DataStore.GetItemData(10110001).FragmentStageNo = new[] { 1002001 };
+		OpenFromTeamMenu(game, "EquipmentObj");
+		game.Click(Row(game, Rows, "Cutlass") + "/ChildObj/HintObj", 2f);
+		const string Hint = "ItemHintView(Clone)/";
+		game.Click(Hint + "Tabs/Collect", 2f);
+		Assert.Contains(Hint + "SourceGroup/Grid/0/NameLbl  \"Chapter 2 Stage 2-1\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
 	// Job 25: a card levelled up from the card bag with the cards auto-added as materials.
 	[Fact]
 	public void ACardLevelsUpOnTheCardsAddedAsMaterials()
