@@ -66,7 +66,7 @@ public class JsonBuilder {
     }
 
     /// <summary>
-    /// Only closes a dictionary; closing the root pops an empty stack, which throws.
+    /// Only closes a dictionary; closing the root leaves no current node.
     /// </summary>
     public JsonBuilder endDictionary() {
         if (this.currentNode == null) 
@@ -116,8 +116,10 @@ public class JsonBuilder {
         if (this.currentNode == null) {
             if (this.root != null)
                 throw new System.InvalidOperationException();
-            else
+            else {
+                this.nodeStack.Push(null);
                 return null;
+            }
         }
         var parent = this.currentNode as T;
         if (parent == null)
