@@ -518,6 +518,10 @@ public class MapPlayController: MonoBehaviour
             objArray = playerRoles;
             rdArray = playerRoleDatas;
         }
+        if(rdArray == null)
+        {
+            return null;
+        }
         
         foreach(var rd in rdArray)
         {

@@ -1654,8 +1654,10 @@ public class RoleController : MonoBehaviour
 	#region 使用技能
 	private void UseSkill(GameObject[] targets) {
 		m_currentTargets.Clear();
-		foreach (GameObject target in targets) {
-			m_currentTargets.Add(target);
+		if (targets != null) {
+			foreach (GameObject target in targets) {
+				m_currentTargets.Add(target);
+			}
 		}
 		
 		if(myBattleController!=null){
