@@ -324,6 +324,7 @@ public class MapPlayUIController : MonoBehaviour
 				myMapPlayController.m_currentCmdData.Reset();
 				AddCurrentMessage(GlobalString.Msg_NotNeedUseItem);
 				characterUI.Show(false);
+				PopUIIfTop(characterUI.gameObject);
                 itemUI.ShowItemUI(true);
 				return;
 			}
@@ -337,19 +338,23 @@ public class MapPlayUIController : MonoBehaviour
 				myMapPlayController.m_currentCmdData.Reset();
 				AddCurrentMessage(GlobalString.Msg_NoSkillTarget);
 				characterUI.Show(false);
+				UIObjects.Clear();
 				return;
 			}
 			break;
 		}
 		case eSelRoleStates.ST_MAX:
 			characterUI.Show(false);
+			UIObjects.Clear();
 			return;
 		}
 		characterUI.Show (true);
 		// Every state that reaches here has a target list on screen, so the character panel is
 		// pushed for the back key to close; early returns above skip the push because nothing is
 		// shown.
-		UIObjects.Push (characterUI.gameObject);
+		if (UIObjects.Count == 0 || UIObjects.Peek () != characterUI.gameObject) {
+			UIObjects.Push (characterUI.gameObject);
+		}
 	}
 	
 	void OnMenu ()
@@ -428,6 +433,7 @@ public class MapPlayUIController : MonoBehaviour
 			case eSelRoleStates.ST_SEL_ITEM_EFFECTED_ROLE:
 				itemUI.ShowItemUI(true);
 				SetCurrentMessage(GlobalString.Msg_ChooseItem);
+				PopUIIfTop(characterUI.gameObject);
 				break;
 			default:
 				SetSelRoleState(eSelRoleStates.ST_MAX);
@@ -489,6 +495,7 @@ public class MapPlayUIController : MonoBehaviour
 	{
 		messageDialog.SetActive(false);
 		ShowTeamStatus (false);
+		UIObjects.Clear();
 		// -1 marks the command as aimed at the whole side rather than one position.
 		myMapPlayController.m_currentCmdData.iTargetPos = -1;
 		UserSelActionCompleted();
@@ -498,6 +505,7 @@ public class MapPlayUIController : MonoBehaviour
 	{
 		messageDialog.SetActive (false);
 		ShowTeamStatus (false);
+		UIObjects.Clear();
 	}
 	
 	void OnSkillCancelBtnClick()
@@ -506,6 +514,7 @@ public class MapPlayUIController : MonoBehaviour
 		// the character panel the player came from.
 		myMapPlayController.m_currentCmdData.Reset();
 		ClearCurrentMessage();
+		PopUIIfTop(skillUI.gameObject);
 		switch (_CurrentSelRoleState)
 		{
 		case eSelRoleStates.ST_SEL_USE_SKILL_ROLE:
@@ -518,6 +527,13 @@ public class MapPlayUIController : MonoBehaviour
 			break;
 		default:
 			break;
+		}
+	}
+	
+	private void PopUIIfTop (GameObject go)
+	{
+		if (UIObjects.Count > 0 && UIObjects.Peek () == go) {
+			UIObjects.Pop ();
 		}
 	}
 	

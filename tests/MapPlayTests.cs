@@ -147,6 +147,21 @@ public class MapPlayTests
 	}
 
 	[Fact]
+	public void PanelsClosedByTheirCancelButtonsLeaveTheBackKeyToOpenTheMenu()
+	{
+		using var game = EnterStage();
+		game.Click("MapPlay/UI/MapPlayUI/SkillButton");
+		game.Click("CharacterUI/Grid/CharacterItemObj(Clone)");
+		game.Click("SkillUI/skillCaneclBtn");
+		Assert.Contains("CharacterUI/Grid/CharacterItemObj(Clone)/nameLabel  \"Deckhand\"", game.Screen);
+		game.Click("CharacterUI/CancelBtn");
+		Input.PressKey(KeyCode.Escape);
+		game.Run(0.5f);
+		Assert.Contains("PlayMenuUI(Clone)/StageName  \"Stage 1-1\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void ABlocksStoryPlaysWhileTheStageIsUnclearedAndTheMapWaitsForIt()
 	{
 		using var game = EnterStage(cleared: false);
