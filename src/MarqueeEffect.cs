@@ -15,6 +15,7 @@ public class MarqueeEffect : MonoBehaviour
     private float Cur_Pos;
     private float End_Pos;
     private float cur_Time;
+    private bool mHasOri;
 
     private float mWaitTime;
     private float mSpeed;
@@ -32,10 +33,11 @@ public class MarqueeEffect : MonoBehaviour
             lbl = this.gameObject.GetComponentInChildren<UILabel>();
         }
 
-        if (lbl != null)
+        if (lbl != null && !mHasOri)
         {
-            // The label's starting x is taken as the reset position each time Init runs.
+            // The label's starting x is taken as the reset position the first time Init finds it.
             Ori_Pos = lbl.transform.localPosition.x;
+            mHasOri = true;
         }
     }
 
