@@ -160,9 +160,10 @@ public class MenuUI : MonoBehaviour
         ShowUI(false, () =>
         {
             // The transfer screen opens only on success when both "transferCode" and "deadline"
-            // are present. Otherwise the menu stays hidden with nothing shown.
+            // are present. Otherwise the menu slides back in.
             ServerProxy.getTransferSetting((Result result, object data ) => 
             {
+                bool opened = false;
                 if( result == Result.SUCCEEDED ) //succeed
                 {
                     Dictionary<string, object> dict = data as Dictionary<string, object>;
@@ -178,9 +179,12 @@ public class MenuUI : MonoBehaviour
                         {
                             deadline = Convert.ToInt32(transferCode);
                             InheritSettingView.Create(tfCode, deadline);
+                            opened = true;
                         }
                     }
                 }
+                if(!opened)
+                    ShowUI(true);
             });
         });
     }
