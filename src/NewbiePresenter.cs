@@ -1176,7 +1176,7 @@ public class NewbiePresenter
                 // handled only by chapters 18 and 19, which jump to step 3, and by chapter 13,
                 // which plays its story and then sets step 2. Any other chapter reached here with
                 // Step -1 falls to its default case and shows nothing.
-                view.Run(GlobalString.Text_Step_12_9, true, () => { RenewChapterStep(); JumpStepTo(-1); RunCurrentStep(); }, NewbieTeachingHead.Head01);
+                view.Run(GlobalString.Text_Step_12_9, true, () => { RenewChapterStep(); JumpStepTo(-1); RunCurrentStep(obj); }, NewbieTeachingHead.Head01);
                 break;
             default:
                 break;
