@@ -22,6 +22,7 @@ public class NpcEventPresenter
 	private int npcEventID = 0;
 	private NpcEventData npcEventData = null;
 	private GameObject trigger = null;
+	private bool isTriggerEvent = false;
 	private int mapRow = 0;
 	private int mapCol = 0;
 	private MapBlockData mapBlock = null;
@@ -149,12 +150,13 @@ public class NpcEventPresenter
 			StaticDatas.npcEventID = NoEvent;
 			if (npcEventData != null) {
 				if (npcEventData.repeat) {
-					// Repeat events rewind and re-enable their trigger so they can fire again.
+					// Repeat events rewind, and NPC events re-enable their trigger so they can fire again.
 					npcEventData.EventIndex = NoEvent;
-					trigger.collider.enabled = true;
+					if (!isTriggerEvent)
+						trigger.collider.enabled = true;
 				}
-				else {
-					// Non-repeating events are marked past the end in the repository and their
+				else if (!isTriggerEvent) {
+					// Non-repeating NPC events are marked past the end in the repository and their
 					// trigger object is destroyed.
 					repository.RemoveEvent (npcEventID);
 					UnityEngine.Object.Destroy (trigger);
@@ -190,6 +192,7 @@ public class NpcEventPresenter
 		// again.
 		StaticDatas.npcEventID = id;
 		npcEventID = id;
+		isTriggerEvent = false;
 		npcEventData = repository.GetNpcEventData(npcEventID);
 		if (npcEventData != null)
 		{
@@ -214,6 +217,7 @@ public class NpcEventPresenter
 	private void InitTriggerEventData(int id)
 	{
 		npcEventID = id;
+		isTriggerEvent = true;
 		npcEventData = repository.GetTriggerEventData(npcEventID);
 		if (npcEventData != null)
 		{
