@@ -1700,10 +1700,14 @@ public class PlayerInfo
             {
                 continue;
             }
-            // The first non-empty slot is added without a null check.
+            // The first non-empty slot with a stored card starts the list.
             if (cardList.size == 0)
             {
-                cardList.Add(GetCardInfo(Team[i]));
+                CardInfo firstCardInfo = GetCardInfo(Team[i]);
+                if (firstCardInfo != null)
+                {
+                    cardList.Add(firstCardInfo);
+                }
             }
             else
             {
