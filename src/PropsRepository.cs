@@ -164,7 +164,7 @@ public class PropsRepository : IPropsRepository
 
     /// <summary>
     /// Order of categories is 2, then 7, then 0, then 5, and items in the same category go by ID.
-    /// Any other category returns 0 from this switch.
+    /// Any other category goes after 2 and 7 and before 0 and 5, and returns 0 against another such category.
     /// </summary>
     private int SortPropsDataList(ItemInfo a, ItemInfo b)
     {
@@ -204,7 +204,11 @@ public class PropsRepository : IPropsRepository
             case 5:
                 return 1;
             default:
-
+                if (b.itemData.Category == 2 || b.itemData.Category == 7
+                    || b.itemData.Category == 0 || b.itemData.Category == 5)
+                {
+                    return -SortPropsDataList(b, a);
+                }
                 return 0;
         }
     }
@@ -284,7 +288,7 @@ public class PropsRepository : IPropsRepository
 
     /// <summary>
     /// Only categories 2, 3, 7, 0 and 5 are kept, and items with no itemData are skipped. Category
-    /// 3 has no case in SortPropsDataList, so it compares as equal to items of other categories.
+    /// 3 has no case in SortPropsDataList, so it is placed between categories 7 and 0.
     /// </summary>
     public List<ItemInfo> GetPropDataList()
     {

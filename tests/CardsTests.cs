@@ -144,8 +144,8 @@ public class CardsTests
 		using var game = Harness.Start();
 		OpenFromTeamMenu(game, "BagObj");
 		Assert.Contains(Rows + "2/ChildObj/NameLbl  \"[FFFFFF]Brass Key[-]\"", game.Screen);
-		Assert.Contains(Rows + "4/ChildObj/NameLbl  \"[FFFFFF]Healing Herb[-]\"", game.Screen);
-		Assert.DoesNotContain(Rows + "4/ChildObj/BtnObj", game.Screen);
+		Assert.Contains(Rows + "6/ChildObj/NameLbl  \"[FFFFFF]Healing Herb[-]\"", game.Screen);
+		Assert.DoesNotContain(Rows + "6/ChildObj/BtnObj", game.Screen);
 		game.Click(Rows + "2/ChildObj/BtnObj", 2f);
 		Assert.Equal(0, Count(game, 10701001));
 		Assert.Equal(0, Count(game, 10212001));
