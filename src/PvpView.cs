@@ -34,6 +34,7 @@ public class PvpView : MonoBehaviour
 
     PvpRankTabView pvpRankTabView;
     PvpReportTabView pvpReportTabView;
+    PvpViewKind currentTab;
 
     public event Action OnUpdateContestView;
 
@@ -108,6 +109,7 @@ public class PvpView : MonoBehaviour
     void OnClickTab(PvpViewKind kind)
     {
         App.playSound(AudioBox.instance.Btn02Sound);
+        currentTab = kind;
         for (int i = 0; i < Tabs.Count; i++)
         {
             var btn = (Tabs[i]).GetComponent<PvpTabBtn>();
@@ -231,8 +233,12 @@ public class PvpView : MonoBehaviour
             {
                 if (result == Result.SUCCEED)
                 {
+                    if (pvpRankTabView != null)
+                        DestroyImmediate(pvpRankTabView.gameObject);
                     var rankObj = NGUITools.AddChild(gameObject, pvpRankPrefab);
                     pvpRankTabView = rankObj.GetComponent<PvpRankTabView>();
+                    if (currentTab != PvpViewKind.Rank)
+                        rankObj.SetActive(false);
                     pvpRankTabView.OnViewTeamMember += TrialRankPresenter.ViewMember;
                     pvpRankTabView.OnChallenge += OnChallenge;
 

@@ -95,6 +95,21 @@ public class ContestTests
 	}
 
 	[Fact]
+	public void TheReportTabChosenBeforeTheRankListArrivesShowsOnlyTheReports()
+	{
+		using var game = StartContest();
+		game.Click("UI Root/MainUI/FuncBtns/Contest", 2f);
+		game.Click("ContestPanel(Clone)/PvpBtn", 0f);
+		game.Run(EngineLoop.FrameTime); // the panel's start asks for the rank list
+		game.Click("PvpPanel(Clone)/ReportTab", 2f);
+		Assert.Contains("Ching Shih lost to Red Beard", game.Screen);
+		Assert.Null(game.Find("RankTabTemplate(Clone)"));
+		game.Click("PvpPanel(Clone)/RankTab");
+		Assert.Contains("RankTabTemplate(Clone)/RankLabel  \"Rank 12\"", game.Screen);
+		game.AssertNoExceptions();
+	}
+
+	[Fact]
 	public void TheTrialTowerClearsKnownFloorsAtOnceAndFightsTheNextToItsResult()
 	{
 		using var game = StartContest();
