@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shared dialog view; one static instance is reused by every Create method until the object is
-/// destroyed.
+/// destroyed, except that the stamina one replaces another resource's dialog.
 /// </summary>
 public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
 {
@@ -15,6 +15,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
     public UILabel RecoverCountLbl;
 
     private static RecoverDialogView instance;
+    private static bool instanceIsSp;
 
     private IView view;
 
@@ -51,7 +52,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
             }
              
             // The prefab of the first Create call stays in use, so a later call for another
-            // resource reuses that same view with a new repository.
+            // resource (except stamina) reuses that same view with a new repository.
             instance = go.GetComponent<RecoverDialogView>();
         }
         RecoverDialogPresenter presenter = new RecoverDialogPresenter(instance, new RecoverExploreRepository());
@@ -59,6 +60,12 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
     }
     public static void CreateRecoerSp()
     {
+        if (instance != null && !instanceIsSp)
+        {
+            ViewManager.instance.RemoveView(instance.view);
+            DestroyImmediate(instance.gameObject);
+            instance = null;
+        }
         if (instance == null)
         {
             var uiGO = GameObject.Find("UI Root");
@@ -83,6 +90,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
             }
 
             instance = go.GetComponent<RecoverDialogView>();
+            instanceIsSp = true;
         }
 
         RecoverDialogPresenter presenter = new RecoverDialogPresenter(instance, new RecoverSpRepository());
@@ -205,6 +213,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
     {
         // Clears the shared reference so the next Create call builds a fresh dialog.
         instance = null;
+        instanceIsSp = false;
     }
 
     private void OnShow()
