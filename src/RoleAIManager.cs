@@ -973,7 +973,13 @@ public class RoleAIManager
 			if(  effectPos != -1)
 			{
 				//对应Effect类型存在
-				if( RoleSkillEffectMgr.Instance.IsChgCharacterBaseValueEffectType( removeEffectType))
+				if( !RoleSkillEffectMgr.Instance.IsChgCharacterBaseValueEffectType( removeEffectType))
+				{
+					skillPos = i;
+
+					break;
+				}
+				else
 				{
 					int skillLev = m_RoleData.m_CardInfo.GetSkillLevelAtPos(i);
 					

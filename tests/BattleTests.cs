@@ -250,6 +250,21 @@ public class BattleTests
 		Assert.False(drawn.ContainsKey("kraken RAC_USE_SKILL 1"));
 	}
 
+	[Fact]
+	public void TheAICuresAPoisonedPartnerWithASkillThatRemovesThePoison()
+	{
+		using var game = Harness.Start();
+		var party = Party();
+		var bandit = Enemies(3, Bandit)[0];
+		var controller = Battle(party);
+		PlayDataMgr.Instance.playerItems.Clear();
+		party[0].AddEffect(Effect(1002, 1), bandit, DataStore.GetSkillTableData(1002), 1);
+		party[1].roleSkillDatas[0] = new SkillTableData { effectDatas = new[] { new EffectData { EffectID = (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_POISON, Values = new[] { 100f } } } };
+		var cure = AI(controller, party[1]).GetCurrentAction();
+		Assert.Equal((BattlePlayCommonDefine.eRoleActionCommands.RAC_USE_SKILL, 0, 0, BattlePlayCommonDefine.eActionTargetType.AT_PARTNER),
+			(cure.eActionCmd, cure.iActinoID, cure.iTargetPos, cure.eTargetType));
+	}
+
 	/// <summary>Clicks the row of the target list that shows the name.</summary>
 	static void ClickTarget(Harness game, string name)
 	{
