@@ -388,8 +388,8 @@ public class RoleController : MonoBehaviour
 			NearAttack(normalAttackTarget);
 			break;
 		case eRoleActionCommands.RAC_DEFENCE:
-			// The flag is set through the player-side array indexed by this role's position.
-			myBattleController.playerRoleDatas[m_RoleData.m_RolePos].m_InDefence = true;
+			// The flag is set on this role's own data.
+			m_RoleData.m_InDefence = true;
 			
 			// Defending hits no target, so the pending target count is lowered here directly.
 			myBattleController.allBattleStates[(int)BattleSystemFSMManager.eBattleFlowState.FCTION_MSG].GetComponent<BattleRoleActionState>().TotalNeedTargets--;
@@ -645,6 +645,7 @@ public class RoleController : MonoBehaviour
 					RoleController role = setting.myRoleController;
 					// The protector takes the whole hit, and the returned controller is the one
 					// holding the result, so callers must read the return value, not this.
+					role.m_updateStatusMsg = m_updateStatusMsg;
 					return role.CalculateNearAttackHurt(attackerRole, true);
 				}
 			}
@@ -736,6 +737,7 @@ public class RoleController : MonoBehaviour
 					
 					RoleSettings setting = protector.GetComponent<RoleSettings>();
 					RoleController role = setting.myRoleController;
+					role.m_updateStatusMsg = m_updateStatusMsg;
 					return role.CalculateSkillAttackHurt(attackerRole, attackerSkillData, skillLv, inputAtkValue, true);
 				}
 			}
@@ -2113,13 +2115,14 @@ public class RoleController : MonoBehaviour
 			
 		}
 		currentSkillHurtTotalResultValue = 0;
-		foreach (GameObject target in m_currentTargets) {
+		for (int idx = 0; idx < m_currentTargets.Count; idx++) {
+			GameObject target = m_currentTargets[idx];
 			RoleSettings settings = target.GetComponent<RoleSettings>();
 			RoleController roleCtrl = settings.myRoleController;
 			// Results are calculated for every target before any hit lands, so the total for the
 			// all-targets message is known in advance.
-			roleCtrl.CalculateSkillAttackHurt(this, m_CurrentSkillData, currentSkillLevel, 0f);
-			currentSkillHurtTotalResultValue += roleCtrl.m_BeAttackedValue;
+			RoleController hurtCtrl = roleCtrl.CalculateSkillAttackHurt(this, m_CurrentSkillData, currentSkillLevel, 0f);
+			currentSkillHurtTotalResultValue += hurtCtrl.m_BeAttackedValue;
 		}
 	}
 	
@@ -2521,6 +2524,7 @@ public class RoleController : MonoBehaviour
   {
 	  RoleSettings settings = targetObj.GetComponent<RoleSettings>();
 	  RoleController defenseCtrl = settings.myRoleController;
+	  RoleController targetCtrl = defenseCtrl;
 	  // Turning status messages off makes the damage calculation take the silent arCommonEffect
 	  // path and skip shield icon updates. The flag is restored once the result is applied.
 	  defenseCtrl.m_updateStatusMsg = false;
@@ -2531,6 +2535,7 @@ public class RoleController : MonoBehaviour
       }
 	  arDoBeAttackedCompleted(defenseCtrl);
 	  defenseCtrl.m_updateStatusMsg = true;
+	  targetCtrl.m_updateStatusMsg = true;
   }
 	
 	private void arDoBeAttackedCompleted(RoleController targetRole){
@@ -2555,6 +2560,7 @@ public class RoleController : MonoBehaviour
 	      }
 	
 	      roleCtrl.m_updateStatusMsg = false;
+	      RoleController targetCtrl = roleCtrl;
 	      roleCtrl = roleCtrl.CalculateSkillAttackHurt(attackRole, currentUseSkill, skillLv, inputAtkValue);
 	
 	      bool isShowHurt = false;
@@ -2581,6 +2587,7 @@ public class RoleController : MonoBehaviour
 	      }
 	      arDoBeAttackedCompleted(roleCtrl);
 	      roleCtrl.m_updateStatusMsg = true;
+	      targetCtrl.m_updateStatusMsg = true;
 	  }
 	  
 	  
