@@ -319,6 +319,7 @@ public class RoleSkillEffectMgr
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HIT:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_POISON_RESIST:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_PARALYSIS_RESIST:
+		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLEEP_RESIST:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CHAOS_RESIST:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SILENCE_RESIST:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLOW_RESIST:
