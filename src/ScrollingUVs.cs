@@ -71,7 +71,7 @@ public class ScrollingUVs : MonoBehaviour
         {
             if (ignoreTimeScale)
             {
-                uvOffset += uvAnimationRate * Time.deltaTime;
+                uvOffset += uvAnimationRate * Time.unscaledDeltaTime;
             }
             else
             {
