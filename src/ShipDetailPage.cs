@@ -103,7 +103,7 @@ public class ShipDetailPage : MonoBehaviour
 			ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_SKILL, skillData.Icon, shipSkillIcons[i]);
 		}
 
-		for(int i = 0 ; i < currentShipData.posAddAttributes.Length ; i ++)
+		for(int i = 0 ; currentShipData.posAddAttributes != null && i < currentShipData.posAddAttributes.Length ; i ++)
 		{
 			ShipPositionAddAttribute	currentAttributeTemplate = currentShipData.posAddAttributes[i];
 
