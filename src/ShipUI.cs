@@ -562,8 +562,8 @@ public class ShipUI : MonoBehaviour {
                 SimpleMsgBox.ShowMsg((object)GlobalString.Text_MaxLevel);
                 return;
             }
-            // The button stays disabled until OnUpdateEffectEnd runs, either when the effect ends
-            // or when the request fails.
+            // The button stays disabled until the effect ends or the request fails; only an
+            // unhandled failure goes through OnUpdateEffectEnd.
             if (updateUIBtn != null)
             {
                 updateUIBtn.isEnabled = false;
@@ -613,6 +613,10 @@ public class ShipUI : MonoBehaviour {
                 else if (result != Result.ERR_HANDLED)
                 {
                     OnUpdateEffectEnd();
+                }
+                else if (updateUIBtn != null)
+                {
+                    updateUIBtn.isEnabled = true;
                 }
             });
         }

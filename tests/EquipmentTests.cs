@@ -339,6 +339,23 @@ public class EquipmentTests
 		}
 	}
 
+	// A refit turned away for maintenance leaves the button usable once the notice is closed with the back key.
+	[Fact]
+	public void ARefitTurnedAwayForMaintenanceCanBeTriedAgain()
+	{
+		using var game = Harness.Start();
+		OpenShips(game);
+		game.Server.Routes.Add("/ship/refit", request => new JsonObject { ["res"] = (int)GameServerStandIn.Result.ERR_MAINTENANCE, ["msg"] = "back at noon" });
+		game.Click(Ships + "myShipInfo/updateBtn", 0.5f);
+		Assert.Contains("back at noon", game.Screen);
+		Input.PressKey(KeyCode.Escape);
+		game.Run(0.5f);
+		game.Server.Routes.Add("/ship/refit", request => new JsonObject { ["UpdateResult"] = 1 });
+		game.Click(Ships + "myShipInfo/updateBtn", 0.5f);
+		Assert.NotNull(game.Find("UpdateSuccess(Clone)"));
+		game.AssertNoExceptions();
+	}
+
 	[Fact]
 	public void AShipIsBoughtOnlyWhenEveryConditionHolds()
 	{
