@@ -347,7 +347,7 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 				if (MapPlayCommonDefine.StaticDatas.oMapData.oMapBlocks[row, col].boss.Count > 0)
 				{
 					// Boss.Position is stored zero-based, so a value of 0 becomes 1 here. That
-					// case means a back-row boss, and it takes one front slot, so 5 enemies split
+					// case means a front-row boss, and it takes one front slot, so 5 enemies split
 					// as 2 front and 3 back.
 					int lBossPosition = MapPlayCommonDefine.StaticDatas.questStageData.Boss.Position + 1;
 					if (lBossPosition == 1) // 뒷줄 ( 프론트 라인에서 한 명 제거 )
@@ -763,8 +763,8 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 			ret.Add(new TreasureItem() { ItemID = lTempList[lIndex].ItemID, Rate = lTempList[lIndex].Rate });
 		}
 
-		// The drawn items are sorted by ascending Rate. InitRareTreasures only reads the list's
-		// count.
+		// The drawn items are sorted by ascending Rate. InitRareTreasures assigns them to the
+		// rare spawns in this order.
 		ret.Sort(delegate(TreasureItem a, TreasureItem b)
 		{
 			return a.Rate.CompareTo(b.Rate);
@@ -832,13 +832,12 @@ public class TestMapPlayDataProvider : MonoBehaviour, IMapPlayDataProvider
 
 		for (int i = 0; i < lSpawns.Count; ++i)
 		{
-			// Only the first rareItems.Count spawns stay rare, and those get their contents from
-			// the regular Treasures table. Every spawn after that is turned into a Regular spawn.
+			// Only the first rareItems.Count spawns stay rare, and those get the drawn rare
+			// items. Every spawn after that is turned into a Regular spawn.
 			if (i < rareItems.Count)
 			{
-				ItemGroup lItemGroup = GetTreasureItem();
-				lSpawns[i].ItemID = lItemGroup.ID;
-				lSpawns[i].amount = lItemGroup.Num;
+				lSpawns[i].ItemID = rareItems[i].ItemID;
+				lSpawns[i].amount = 1;
 			}
 			else
 			{
