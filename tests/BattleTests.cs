@@ -1,4 +1,4 @@
-// Job 36, the stage battle: a battle fought by clicking commands against enemies acting by their AI, won with its
+// The stage battle: a battle fought by clicking commands against enemies acting by their AI, won with its
 // rewards, and lost with reborn or give up; and the rules it rests on.
 using System.Collections.Generic;
 using System.Linq;

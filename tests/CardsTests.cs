@@ -1,4 +1,4 @@
-// Jobs 21 to 25, 27 and 29 (issue 8): the team menu and friends, the bags, team formation, the detail popups, card
+// The team menu and friends, the bags, team formation, the detail popups, card
 // upgrades, gifts and the card book; and the rules they rest on.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -19,7 +19,7 @@ public class CardsTests
 		game.Click("TeamMenu(Clone)/" + button, 2f);
 	}
 
-	// Job 21: the team menu's friends button, the friend list, an invitation by code and one received.
+	// The team menu's friends button, the friend list, an invitation by code and one received.
 	[Fact]
 	public void FriendsListsFriendsInvitesByCodeAndAcceptsAnInvitation()
 	{
@@ -100,7 +100,7 @@ public class CardsTests
 		return Items(game).Where(pair => (int)pair.Value["ID"] == id).Sum(pair => (int)pair.Value["Num"]);
 	}
 
-	// Job 22: the three bags from their team menu buttons: selling the cards of 2 stars and less, opening a chest,
+	// The three bags from their team menu buttons: selling the cards of 2 stars and less, opening a chest,
 	// combining equipment fragments.
 	[Fact]
 	public void BagsSellWeakCardsOpenAChestAndCombineEquipmentFragments()
@@ -238,7 +238,7 @@ public class CardsTests
 		return line.Substring(line.IndexOf(prefix), line.IndexOf('/', line.IndexOf(prefix) + prefix.Length) - line.IndexOf(prefix));
 	}
 
-	// Job 23: the formation screen from the team menu: a member joins an empty slot, wears a weapon, and the crew
+	// The formation screen from the team menu: a member joins an empty slot, wears a weapon, and the crew
 	// change ship posts.
 	[Fact]
 	public void FormationTakesAMemberPutsAWeaponOnItAndMovesTheCrewOnTheShip()
@@ -326,7 +326,7 @@ public class CardsTests
 		game.AssertNoExceptions();
 	}
 
-	// Job 29: the card book from the team menu: a rank's cards, owned, met or unknown, the points the owned ones
+	// The card book from the team menu: a rank's cards, owned, met or unknown, the points the owned ones
 	// give, and a point reward claimed.
 	[Fact]
 	public void TheCardBookShowsARanksCardsAndClaimsAReachedPointReward()
@@ -355,7 +355,7 @@ public class CardsTests
 		game.AssertNoExceptions();
 	}
 
-	// Job 27: a gift from the card bag raises the card's friendship.
+	// A gift from the card bag raises the card's friendship.
 	[Fact]
 	public void AGiftRaisesTheCardsFriendship()
 	{
@@ -415,7 +415,7 @@ public class CardsTests
 		Assert.Contains("{\"stage\":2003,\"card\":1031001,\"curr\":0}", Me(game).Info["SpecialStage"].ToJsonString());
 	}
 
-	// Job 24: a card's detail popup from the card bag: its stats, a skill learned and one not yet, its friendship, its
+	// A card's detail popup from the card bag: its stats, a skill learned and one not yet, its friendship, its
 	// traits and its voices.
 	[Fact]
 	public void TheCardPopupShowsTheCardsSkillsTraitsAndVoices()
@@ -485,7 +485,7 @@ public class CardsTests
 		game.AssertNoExceptions();
 	}
 
-	// Job 25: a card levelled up from the card bag with the cards auto-added as materials.
+	// A card levelled up from the card bag with the cards auto-added as materials.
 	[Fact]
 	public void ACardLevelsUpOnTheCardsAddedAsMaterials()
 	{

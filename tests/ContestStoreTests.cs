@@ -1,4 +1,4 @@
-// Job 16, the contest coin shop (PvP and trial tower), and its rules: one buy of a slot a day, restock prices by the
+// The contest coin shop (PvP and trial tower), and its rules: one buy of a slot a day, restock prices by the
 // restocks made today, each shop paid in its own coin.
 using System;
 using System.Text.Json.Nodes;

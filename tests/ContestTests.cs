@@ -1,4 +1,4 @@
-// Jobs 38 and 39, the contest: the contest menu, the PvP arena and the trial tower; and the rules they rest on.
+// The contest: the contest menu, the PvP arena and the trial tower; and the rules they rest on.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Job 9: download all files (DownloadDialog, ArchiveProvider.downloadAllArchives) over the content service.
+// Download all files (DownloadDialog, ArchiveProvider.downloadAllArchives) over the content service.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 26, 28 and 30 (issue 9): equipment level-up, refine and rank-up; the ship screen; the upgrade hints after a
+// Equipment level-up, refine and rank-up; the ship screen; the upgrade hints after a
 // stage; and the rules they rest on (costs by level and rank, refine materials and caps, ship level effects).
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -47,7 +47,7 @@ public class EquipmentTests
 		me.Data["items"][serial.ToString()]["SubData"]["Holder"] = card;
 	}
 
-	// ---- job 26: equipment level-up, refine and rank-up ----
+	// ---- equipment level-up, refine and rank-up ----
 
 	[Fact]
 	public void EquipmentIsLevelledRefinedAndRankedUpFromTheEquipmentBag()
@@ -216,7 +216,7 @@ public class EquipmentTests
 		}
 	}
 
-	// ---- job 28: the ship screen ----
+	// ---- the ship screen ----
 
 	static void OpenShips(Harness game)
 	{
@@ -374,7 +374,7 @@ public class EquipmentTests
 		game.AssertNoExceptions();
 	}
 
-	// ---- job 30: the upgrade hints after a stage ----
+	// ---- the upgrade hints after a stage ----
 
 	/// <summary>The hint titles in their order, or none when no hint view is open.</summary>
 	static string[] Hints(Harness game)

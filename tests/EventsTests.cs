@@ -1,4 +1,4 @@
-// Job 11, the events screen (every page from the Main scene's events button), and the event rules it rests on.
+// The events screen (every page from the Main scene's events button), and the event rules it rests on.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Job 14, the gift box from the Main scene's present button: today's login gift and the level gifts.
+// The gift box from the Main scene's present button: today's login gift and the level gifts.
 using System.Linq;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 4, the Home page: the everyday missions and their badge (EverydayMissionView, UpdateManager, RemindManager).
+// The Home page: the everyday missions and their badge (EverydayMissionView, UpdateManager, RemindManager).
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;

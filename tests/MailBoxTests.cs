@@ -1,4 +1,4 @@
-// Job 13, the mail box from the Main scene's mail button: list, claim, claim all, delete.
+// The mail box from the Main scene's mail button: list, claim, claim all, delete.
 using System.Linq;
 using Xunit;
 

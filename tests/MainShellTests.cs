@@ -1,4 +1,4 @@
-// Job 3, the Main shell (MainUI, View, ViewManager) and job 6, the system menu's screens.
+// The Main shell (MainUI, View, ViewManager) and the system menu's screens.
 using UnityEngine;
 using Xunit;
 

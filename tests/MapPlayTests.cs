@@ -1,4 +1,4 @@
-// Job 35, stage map play: a stage entered and played block to block to its end; and the rules it rests on
+// Stage map play: a stage entered and played block to block to its end; and the rules it rests on
 // (exits and moves, event replay on reload, treasure rarity, line positions).
 using System.Collections.Generic;
 using System.Linq;

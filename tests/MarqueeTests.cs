@@ -1,4 +1,4 @@
-// Job 10: the marquee ticker (MarqueeCreate, MarqueeView, UpdateManager.UpdateMarqueeList, /getMarquee) and the login
+// The marquee ticker (MarqueeCreate, MarqueeView, UpdateManager.UpdateMarqueeList, /getMarquee) and the login
 // notification (LoginNotificationUI).
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 20, the month-card reminder popup (a login with a held card ending within GlobalConst.MonthCardRemindDays opens it),
+// The month-card reminder popup (a login with a held card ending within GlobalConst.MonthCardRemindDays opens it),
 // the month-card page's buy button (through the billing stand-in), the card's daily gems by mail, and its state.
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Job 12, the special offers: the Main scene's meet button, and the offer a stage's end brings.
+// The special offers: the Main scene's meet button, and the offer a stage's end brings.
 using System.Linq;
 using Xunit;
 

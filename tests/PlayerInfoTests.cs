@@ -1,4 +1,4 @@
-// Job 5, player info and rename (PlayerInfoView, ChangeNameView).
+// Player info and rename (PlayerInfoView, ChangeNameView).
 using Xunit;
 
 public class PlayerInfoTests

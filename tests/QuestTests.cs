@@ -1,4 +1,4 @@
-// Jobs 31 to 34 and 37: the quest list and its rewards, a stage's detail (allies, battle preparation, items,
+// The quest list and its rewards, a stage's detail (allies, battle preparation, items,
 // sweep), the town and sea exploration, story playback and weather, the level-up and battle power popups;
 // and the rules they rest on.
 using System;

@@ -1,4 +1,4 @@
-// Job 17, the refill dialogs (stamina, quest tries, explore, PvP, skill points), and their rules: a day's refills by
+// The refill dialogs (stamina, quest tries, explore, PvP, skill points), and their rules: a day's refills by
 // VIP level, the price of each refill by the refills bought today, and the way to the charge page when gems or
 // refills run out.
 using System;

@@ -1,4 +1,4 @@
-// Job 1, the start: logo, login, server selection, /home, the tables, the Main scene; and what it rests on.
+// The start: logo, login, server selection, /home, the tables, the Main scene; and what it rests on.
 using System.IO;
 using System.Text.Json.Nodes;
 using GameServerStandIn;

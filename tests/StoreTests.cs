@@ -1,4 +1,4 @@
-// Job 15, the store: gacha with its result screens, item shop, VIP info and charge through the billing stand-in; and
+// The store: gacha with its result screens, item shop, VIP info and charge through the billing stand-in; and
 // the rules it rests on (gacha and shop prices, VIP gates, purchase limits, the unpaid charge, a receipt counted once).
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 6, the system menu: announcements, settings, return to login, delete all game data (MenuUI and its screens).
+// The system menu: announcements, settings, return to login, delete all game data (MenuUI and its screens).
 using UnityEngine;
 using Xunit;
 

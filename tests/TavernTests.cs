@@ -1,4 +1,4 @@
-// Jobs 18 and 19, the tavern and the equipment vendor from the town menu, and their rules: each offer taken once,
+// The tavern and the equipment vendor from the town menu, and their rules: each offer taken once,
 // paid in its own coin, a restock paid with a ticket first and else ten gems, the tavern's and the vendor's stock
 // renewed when its time runs out.
 using System;

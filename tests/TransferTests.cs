@@ -1,4 +1,4 @@
-// Jobs 7 and 8: account transfer (InheritSettingView on Main, InheritView on the Login scene) and account binding
+// Account transfer (InheritSettingView on Main, InheritView on the Login scene) and account binding
 // (AccountBindingView through the sign-in stand-in).
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 2, the tutorial: create role, name entry and the guided steps (NewbieView, NewbiePresenter), from a new device.
+// The tutorial: create role, name entry and the guided steps (NewbieView, NewbiePresenter), from a new device.
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;

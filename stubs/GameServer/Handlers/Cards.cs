@@ -1,4 +1,4 @@
-// Team, cards, bags and friends: the calls of the team menu's screens (issue 8).
+// Team, cards, bags and friends: the calls of the team menu's screens.
 // Friends: the seed's "captains" are the other players an invite code (an accountID) can reach; a
 // player's "friends" list and its info's "BeInvitedList" hold them as MercenaryData, "sentInvites" the
 // codes it invited.

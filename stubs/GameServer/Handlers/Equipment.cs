@@ -1,4 +1,4 @@
-// Equipment level-up, refine and rank-up; ships: daily repair items, buy, board and refit (issue 9).
+// Equipment level-up, refine and rank-up; ships: daily repair items, buy, board and refit.
 // Costs come from the client's tables in data/ (equipmentLvUpCost by level, equipmentRefineCost by rank),
 // caps from ConstantTab (16 + BaseRank: the highest refine value) and ShipExpTab (ships end at level 10).
 using System;

@@ -1,4 +1,4 @@
-// Quests, stage detail and the town (issue 10): the stage tags' clear rewards, the ally list, the
+// Quests, stage detail and the town: the stage tags' clear rewards, the ally list, the
 // sweep (instant clear) and sea exploration. Tables are read from data/ as the client reads them.
 using System;
 using System.Collections.Generic;
