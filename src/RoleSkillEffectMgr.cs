@@ -88,8 +88,8 @@ public class RoleSkillEffectMgr
 		}
 		bool result = false;
 		int i = 0;
-		int num = currentSkillData.effectDatas.Length;
-		while (i < num)
+		int effectCount = currentSkillData.effectDatas.Length;
+		while (i < effectCount)
 		{
 			EffectData effectData = currentSkillData.effectDatas[i];
 			// Slots with an ID of zero or below are empty and never make a unit targetable.
@@ -258,37 +258,37 @@ public class RoleSkillEffectMgr
 	/// </summary>
 	public bool ResistBadStatus(CardInfo targetInfo, EffectData effect, int skillLv)
 	{
-		int num = 0;
-		int num2 = 0;
+		int rate = 0;
+		int resistance = 0;
 		switch ((BattlePlayCommonDefine.eEffectType)effect.EffectID)
 		{
 		case BattlePlayCommonDefine.eEffectType.ET_POISON:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iPoisonResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iPoisonResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_PALSY:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iParalysisResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iParalysisResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_SLEEP:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iSleepResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iSleepResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHAOS:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iChaosResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iChaosResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_SILENCE:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iSilenceResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iSilenceResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_SLOW_DOWN:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iSlowResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iSlowResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_WEAK:
-			num = (int)effect.getEffectValue(0, skillLv);
-			num2 = targetInfo.TotalValues.iWeakResistance;
+			rate = (int)effect.getEffectValue(0, skillLv);
+			resistance = targetInfo.TotalValues.iWeakResistance;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HP_RATE:
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_STR_RATE:
@@ -334,8 +334,8 @@ public class RoleSkillEffectMgr
 			// chance then comes from value slot 2 and no resistance stat is subtracted.
 			if (effect.getEffectValue(0, skillLv) < 0f)
 			{
-				num = (int)effect.getEffectValue(2, skillLv);
-				num2 = 0;
+				rate = (int)effect.getEffectValue(2, skillLv);
+				resistance = 0;
 			}
 			else
 			{
@@ -347,18 +347,18 @@ public class RoleSkillEffectMgr
 		}
 		// Chance is the skill's rate minus the target's resistance, clamped to 0..100; e.g. rate
 		// 60 against resistance 25 gives 35, and a resistance of 70 gives 0.
-		int num3 = num - num2;
-		if (num3 < 0)
+		int chance = rate - resistance;
+		if (chance < 0)
 		{
-			num3 = 0;
+			chance = 0;
 		}
-		else if (num3 > 100)
+		else if (chance > 100)
 		{
-			num3 = 100;
+			chance = 100;
 		}
 		// The ailment lands when the roll is at or below the chance; a higher roll means resisted.
 		int nextRand = Util.GetNextRand(1, 101);
-		return nextRand > num3;
+		return nextRand > chance;
 	}
 
 	/// <summary>
@@ -528,141 +528,141 @@ public class RoleSkillEffectMgr
 		// The inner effect type is read at level 0, so it never changes with skill level; only the
 		// amount in slot 3 scales. An inner type not listed, including proficiency itself, returns
 		// the fresh values unchanged.
-		int num = (int)effect.getEffectValue(1, 0);
-		float num2 = effect.getEffectValue(3, skillLv);
-		switch ((BattlePlayCommonDefine.eEffectType)num)
+		int innerEffectType = (int)effect.getEffectValue(1, 0);
+		float amount = effect.getEffectValue(3, skillLv);
+		switch ((BattlePlayCommonDefine.eEffectType)innerEffectType)
 		{
 		case BattlePlayCommonDefine.eEffectType.ET_SLOW_DOWN:
-			result.Agi = -totalValues.Agi * num2 / 100f;
+			result.Agi = -totalValues.Agi * amount / 100f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_SPEED_UP:
-			result.Agi = totalValues.Agi * num2 / 100f;
+			result.Agi = totalValues.Agi * amount / 100f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_WEAK:
-			result.Str = -totalValues.Str * num2 / 100f;
+			result.Str = -totalValues.Str * amount / 100f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_POWER_UP:
-			result.Str = totalValues.Str * num2 / 100f;
+			result.Str = totalValues.Str * amount / 100f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HP_RATE:
-			result.HP = baseValues.HP * num2 * 0.01f;
+			result.HP = baseValues.HP * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_STR_RATE:
-			result.Str = baseValues.Str * num2 * 0.01f;
+			result.Str = baseValues.Str * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_INT_RATE:
-			result.Int = baseValues.Int * num2 * 0.01f;
+			result.Int = baseValues.Int * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_AGI_RATE:
-			result.Agi = baseValues.Agi * num2 * 0.01f;
+			result.Agi = baseValues.Agi * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SKILL_PENETRATE_RATE:
-			result.SkillPenetrate = equipmentValues.SkillPenetrate * num2 * 0.01f;
+			result.SkillPenetrate = equipmentValues.SkillPenetrate * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_ARMOR_BREAK_RATE:
-			result.ArmorBreak = equipmentValues.ArmorBreak * num2 * 0.01f;
+			result.ArmorBreak = equipmentValues.ArmorBreak * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CRI_RATE:
-			result.Cri = baseValues.Cri * num2 * 0.01f;
+			result.Cri = baseValues.Cri * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_DODGE_RATE:
-			result.Dodge = baseValues.Dodge * num2 * 0.01f;
+			result.Dodge = baseValues.Dodge * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CRI_RESIST_RATE:
-			result.CriResistance = equipmentValues.CriResistance * num2 * 0.01f;
+			result.CriResistance = equipmentValues.CriResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HIT_RATE:
-			result.HitRate = equipmentValues.HitRate * num2 * 0.01f;
+			result.HitRate = equipmentValues.HitRate * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_POISON_RESIST_RATE:
-			result.PoisonResistance = baseValues.PoisonResistance * num2 * 0.01f;
+			result.PoisonResistance = baseValues.PoisonResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_PARALYSIS_RESIST_RATE:
-			result.ParalysisResistance = baseValues.ParalysisResistance * num2 * 0.01f;
+			result.ParalysisResistance = baseValues.ParalysisResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLEEP_RESIST_RATE:
-			result.SleepResistance = baseValues.SleepResistance * num2 * 0.01f;
+			result.SleepResistance = baseValues.SleepResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CHAOS_RESIST_RATE:
-			result.ChaosResistance = baseValues.ChaosResistance * num2 * 0.01f;
+			result.ChaosResistance = baseValues.ChaosResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SILENCE_RESIST_RATE:
-			result.SilenceResistance = baseValues.SilenceResistance * num2 * 0.01f;
+			result.SilenceResistance = baseValues.SilenceResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLOW_RESIST_RATE:
-			result.SlowResistance = baseValues.SlowResistance * num2 * 0.01f;
+			result.SlowResistance = baseValues.SlowResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_WEAK_RESIST_RATE:
-			result.WeakResistance = baseValues.WeakResistance * num2 * 0.01f;
+			result.WeakResistance = baseValues.WeakResistance * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HP:
-			result.HP = num2;
+			result.HP = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_STR:
-			result.Str = num2;
+			result.Str = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_INT:
-			result.Int = num2;
+			result.Int = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_AGI:
-			result.Agi = num2;
+			result.Agi = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SKILL_PENETRATE:
-			result.SkillPenetrate = num2;
+			result.SkillPenetrate = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_ARMOR_BREAK:
-			result.ArmorBreak = num2;
+			result.ArmorBreak = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CRI:
-			result.Cri = num2;
+			result.Cri = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_DODGE:
-			result.Dodge = num2;
+			result.Dodge = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CRI_RESIST:
-			result.CriResistance = num2;
+			result.CriResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_HIT:
-			result.HitRate = num2;
+			result.HitRate = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_POISON_RESIST:
-			result.PoisonResistance = num2;
+			result.PoisonResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_PARALYSIS_RESIST:
-			result.ParalysisResistance = num2;
+			result.ParalysisResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLEEP_RESIST:
-			result.SleepResistance = num2;
+			result.SleepResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_CHAOS_RESIST:
-			result.ChaosResistance = num2;
+			result.ChaosResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SILENCE_RESIST:
-			result.SilenceResistance = num2;
+			result.SilenceResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_SLOW_RESIST:
-			result.SlowResistance = num2;
+			result.SlowResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_WEAK_RESIST:
-			result.WeakResistance = num2;
+			result.WeakResistance = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_AC_RATE:
-			result.AC = baseValues.AC * num2 * 0.01f;
+			result.AC = baseValues.AC * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_MR_RATE:
-			result.MR = baseValues.MR * num2 * 0.01f;
+			result.MR = baseValues.MR * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_AC:
-			result.AC = num2;
+			result.AC = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_MR:
-			result.MR = num2;
+			result.MR = amount;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_MP_RATE:
-			result.MP = baseValues.MP * num2 * 0.01f;
+			result.MP = baseValues.MP * amount * 0.01f;
 			break;
 		case BattlePlayCommonDefine.eEffectType.ET_CHG_MP:
-			result.MP = num2;
+			result.MP = amount;
 			break;
 		}
 		return result;
@@ -754,12 +754,12 @@ public class RoleSkillEffectMgr
 	{
 		// With no attacker, inputStr stands in for Str, armour break counts as 0 and there is no
 		// restraint bonus.
-		float num = inputStr;
+		float str = inputStr;
 		if (attackerData != null)
 		{
-			num = attackerData.m_CardInfo.TotalValues.Str + attackerData.TotalEffectValues.Str;
+			str = attackerData.m_CardInfo.TotalValues.Str + attackerData.TotalEffectValues.Str;
 		}
-		float num2 = num;
+		float result = str;
 		// When notRecover is false the raw Str is returned, so healing ignores armour and
 		// matchups.
 		if (notRecover)
@@ -767,21 +767,21 @@ public class RoleSkillEffectMgr
 			float restraintIntensity = this.GetRestraintIntensity(attackerData, beAttackedRoleData);
 			float jobAgainstIntensity = this.GetJobAgainstIntensity(attackerSkillData, beAttackedRoleData);
 			float skillPropertyAgainstIntensity = this.GetSkillPropertyAgainstIntensity(beAttackedRoleData, attackerSkillData);
-			float num3 = 0f;
+			float armorBreak = 0f;
 			if (attackerData != null)
 			{
-				num3 = attackerData.m_CardInfo.TotalValues.ArmorBreak + attackerData.TotalEffectValues.ArmorBreak;
+				armorBreak = attackerData.m_CardInfo.TotalValues.ArmorBreak + attackerData.TotalEffectValues.ArmorBreak;
 			}
 			// Only armour break is floored at zero; AC is not, so the difference can be negative
 			// and reduce the result.
-			num3 = Math.Max(num3, 0f);
-			float num4 = beAttackedRoleData.m_CardInfo.TotalValues.AC + beAttackedRoleData.TotalEffectValues.AC;
-			float num5 = num3 - num4;
+			armorBreak = Math.Max(armorBreak, 0f);
+			float targetAC = beAttackedRoleData.m_CardInfo.TotalValues.AC + beAttackedRoleData.TotalEffectValues.AC;
+			float armorBreakOverAC = armorBreak - targetAC;
 			// E.g. Str 100, break 20, AC 50 gives 100 × 0.7 = 70; with job 1.5, property 1.5 and
 			// restraint 1.3 that becomes 204.75.
-			num2 = num * (1f + num5 / 100f) * jobAgainstIntensity * skillPropertyAgainstIntensity * restraintIntensity;
+			result = str * (1f + armorBreakOverAC / 100f) * jobAgainstIntensity * skillPropertyAgainstIntensity * restraintIntensity;
 		}
-		return num2;
+		return result;
 	}
 
 	/// <summary>
@@ -790,27 +790,27 @@ public class RoleSkillEffectMgr
 	/// </summary>
 	public float GetMagicSkillBaseMK(RoleData attackerData, SkillTableData attackerSkillData, RoleData beAttackedRoleData, float inputInt = 0f, bool notRecover = true)
 	{
-		float num = inputInt;
+		float intValue = inputInt;
 		if (attackerData != null)
 		{
-			num = attackerData.m_CardInfo.TotalValues.Int + attackerData.TotalEffectValues.Int;
+			intValue = attackerData.m_CardInfo.TotalValues.Int + attackerData.TotalEffectValues.Int;
 		}
-		float num2 = num;
+		float result = intValue;
 		if (notRecover)
 		{
 			float restraintIntensity = this.GetRestraintIntensity(attackerData, beAttackedRoleData);
 			float jobAgainstIntensity = this.GetJobAgainstIntensity(attackerSkillData, beAttackedRoleData);
 			float skillPropertyAgainstIntensity = this.GetSkillPropertyAgainstIntensity(beAttackedRoleData, attackerSkillData);
-			float num3 = 0f;
+			float skillPenetrate = 0f;
 			if (attackerData != null)
 			{
-				num3 = attackerData.m_CardInfo.TotalValues.SkillPenetrate + attackerData.TotalEffectValues.SkillPenetrate;
+				skillPenetrate = attackerData.m_CardInfo.TotalValues.SkillPenetrate + attackerData.TotalEffectValues.SkillPenetrate;
 			}
-			num3 = Math.Max(num3, 0f);
-			float num4 = beAttackedRoleData.m_CardInfo.TotalValues.MR + beAttackedRoleData.TotalEffectValues.MR;
-			float num5 = num3 - num4;
-			num2 = num * (1f + num5 / 100f) * jobAgainstIntensity * skillPropertyAgainstIntensity * restraintIntensity;
+			skillPenetrate = Math.Max(skillPenetrate, 0f);
+			float targetMR = beAttackedRoleData.m_CardInfo.TotalValues.MR + beAttackedRoleData.TotalEffectValues.MR;
+			float penetrateOverMR = skillPenetrate - targetMR;
+			result = intValue * (1f + penetrateOverMR / 100f) * jobAgainstIntensity * skillPropertyAgainstIntensity * restraintIntensity;
 		}
-		return num2;
+		return result;
 	}
 }
