@@ -1644,7 +1644,7 @@ public class CardInfo
         for (int i = 0; i < skillData.effectDatas.Length; i++) //用傷害跟治療合併的精神值,不需區分
         {
             EffectData effect = skillData.effectDatas[i];
-            if (effect.EffectID == 11) //計算血量治療的精神值  Damage effect
+            if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_HURT) //計算血量治療的精神值  Damage effect
             {
                 float value1 = GetSB(effect, skillLv);
                 float intensityFloat = value * value1;
@@ -1652,7 +1652,7 @@ public class CardInfo
                 // 10.5 give 11 + 11 = 22, not 21.
                 intensity += (int)Math.Round(intensityFloat, MidpointRounding.AwayFromZero);
             }
-            else if (effect.EffectID == 9) //計算物理,魔法傷害的精神值
+            else if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_RECOVER) //計算物理,魔法傷害的精神值
             {
                 float value1 = GetSB(effect, skillLv);
                 float intensityFloat = value * value1;

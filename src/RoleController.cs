@@ -888,12 +888,12 @@ public class RoleController : MonoBehaviour
 			return isEventMiss;
 		}
 		// These effects change speed-related stats, so the turn order is recalculated.
-		if(effectData.EffectID == 7 ||
-		   effectData.EffectID == 6 ||
-		   effectData.EffectID == 43 ||
-		   effectData.EffectID == 26 ||
-		   effectData.EffectID == 20 ||
-		   effectData.EffectID == 22){
+		if(effectData.EffectID == (int)eEffectType.ET_SPEED_UP ||
+		   effectData.EffectID == (int)eEffectType.ET_SLOW_DOWN ||
+		   effectData.EffectID == (int)eEffectType.ET_CHG_AGI ||
+		   effectData.EffectID == (int)eEffectType.ET_CHG_AGI_RATE ||
+		   effectData.EffectID == (int)eEffectType.ET_REMOVE_SLOW_DOWN ||
+		   effectData.EffectID == (int)eEffectType.ET_REMOVE_ALL_NEGATIVE_STATUS){
 			if(myBattleController!=null){
 				myBattleController.needToRecalculateActionOrder = true;
 			}
@@ -904,23 +904,23 @@ public class RoleController : MonoBehaviour
 			// replaces any hurt value already added.
 			float hurt = this.m_RoleData.MaxHP*effectData.getEffectValue(0,skillLv)/100;
 			this.m_BeAttackedValue =  -(int)System.Math.Round(hurt, MidpointRounding.AwayFromZero);
-		}else if(effectData.EffectID == 14){
+		}else if(effectData.EffectID == (int)eEffectType.ET_REBORN){
 			ShowSkillMsgForOneRole(effectData,attackerData,attackerSkillData, skillLv);
 			// Revival gives HP only to a role that is already down.
 			if(this.m_RoleData.HP <= 0 ){
 				float hurt = this.m_RoleData.MaxHP*effectData.getEffectValue(0,skillLv)/100;
 				this.m_BeAttackedValue =  -(int)System.Math.Round(hurt, MidpointRounding.AwayFromZero);
 			}
-		}else if(effectData.EffectID == 15 || 
-		         effectData.EffectID == 16 || 
-		         effectData.EffectID == 17 ||
-		         effectData.EffectID == 18 ||
-		         effectData.EffectID == 19 ||
-		         effectData.EffectID == 20 ||
-		         effectData.EffectID == 21){
+		}else if(effectData.EffectID == (int)eEffectType.ET_REMOVE_POISON || 
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_PALSY || 
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_SLEEP ||
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_CHAOS ||
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_SILENCE ||
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_SLOW_DOWN ||
+		         effectData.EffectID == (int)eEffectType.ET_REMOVE_WEAK){
 			ShowSkillMsgForOneRole(effectData,attackerData, attackerSkillData, skillLv);
 			this.m_RoleData.RemoveEffect(effectData.EffectID);
-		}else if(effectData.EffectID == 22){
+		}else if(effectData.EffectID == (int)eEffectType.ET_REMOVE_ALL_NEGATIVE_STATUS){
 			ShowSkillMsgForOneRole(effectData,attackerData, attackerSkillData, skillLv);
 			this.m_RoleData.RemoveAllBadEffects();
 		}else{
@@ -2640,12 +2640,12 @@ public class RoleController : MonoBehaviour
 	      if (effectData.EffectID == EffectIDDefine.NONE) {
 	          return isEventMiss;
 	      }
-	      if (effectData.EffectID == 7 ||
-	         effectData.EffectID == 6 ||
-	         effectData.EffectID == 43 ||
-	         effectData.EffectID == 26 ||
-	         effectData.EffectID == 20 ||
-	         effectData.EffectID == 22) {
+	      if (effectData.EffectID == (int)eEffectType.ET_SPEED_UP ||
+	         effectData.EffectID == (int)eEffectType.ET_SLOW_DOWN ||
+	         effectData.EffectID == (int)eEffectType.ET_CHG_AGI ||
+	         effectData.EffectID == (int)eEffectType.ET_CHG_AGI_RATE ||
+	         effectData.EffectID == (int)eEffectType.ET_REMOVE_SLOW_DOWN ||
+	         effectData.EffectID == (int)eEffectType.ET_REMOVE_ALL_NEGATIVE_STATUS) {
 	          if (myBattleController != null) {
 	              myBattleController.needToRecalculateActionOrder = true;
 	          }
@@ -2654,20 +2654,20 @@ public class RoleController : MonoBehaviour
 	      if (effectData.EffectID == EffectIDDefine.RECOVER_RATE) {
 	          float hurt = this.m_RoleData.MaxHP * effectData.getEffectValue(0, skillLv) / 100;
 	          this.m_BeAttackedValue = -(int)System.Math.Round(hurt, MidpointRounding.AwayFromZero);
-	      } else if (effectData.EffectID == 14) {
+	      } else if (effectData.EffectID == (int)eEffectType.ET_REBORN) {
 	          if (this.m_RoleData.HP <= 0) {
 	              float hurt = this.m_RoleData.MaxHP * effectData.getEffectValue(0, skillLv) / 100;
 	              this.m_BeAttackedValue = -(int)System.Math.Round(hurt, MidpointRounding.AwayFromZero);
 	          }
-	      } else if (effectData.EffectID == 15 ||
-	                 effectData.EffectID == 16 ||
-	                 effectData.EffectID == 17 ||
-	                 effectData.EffectID == 18 ||
-	                 effectData.EffectID == 19 ||
-	                 effectData.EffectID == 20 ||
-	                 effectData.EffectID == 21) {
+	      } else if (effectData.EffectID == (int)eEffectType.ET_REMOVE_POISON ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_PALSY ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_SLEEP ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_CHAOS ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_SILENCE ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_SLOW_DOWN ||
+	                 effectData.EffectID == (int)eEffectType.ET_REMOVE_WEAK) {
 	          this.m_RoleData.RemoveEffect(effectData.EffectID);
-	      } else if (effectData.EffectID == 22) {
+	      } else if (effectData.EffectID == (int)eEffectType.ET_REMOVE_ALL_NEGATIVE_STATUS) {
 	          this.m_RoleData.RemoveAllBadEffects();
 	      } else {
 	          if (RoleSkillEffectMgr.Instance.IsBadStatusEffect(effectData)) {

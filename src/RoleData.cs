@@ -143,19 +143,19 @@ public class RoleData
 			// level.
 			m_MyEffects.Remove(effect.EffectID);
 		}
-		if(effect.EffectID == 2 || effect.EffectID == 3)
+		if(effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PALSY || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLEEP)
 		{
 			if(m_MyEffects.ContainsKey(4)) return;
 		}
-		if (effect.EffectID == 7)
+		if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SPEED_UP)
         {
 			m_MyEffects.Remove(6);
         }
-        else if (effect.EffectID == 6)
+        else if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLOW_DOWN)
         {
 			m_MyEffects.Remove(7);
         }
-		else if (effect.EffectID == 8)
+		else if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_WEAK)
 		{
 			m_MyEffects.Remove(10);
 		}
@@ -172,7 +172,7 @@ public class RoleData
 		info.passRounds = 0;	// 默认设置为0
 		info.skillLv = skillLv;// 获得技能等级
 
-		if (effect.EffectID == 1)	//火焰（持续伤害、DCDamage)
+		if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_POISON)	//火焰（持续伤害、DCDamage)
 		{
 			// Burn damage is fixed now from the attacker's stats, so later stat changes do not
 			// alter it.
@@ -374,7 +374,7 @@ public class RoleData
 		foreach (KeyValuePair<int, EffectInfo> pair in m_MyEffects)
 		{
 			// Burning survives the return to the team and keeps its round count.
-			if (pair.Value.data.EffectID != 1/*火焰燃烧不算作一种状态*/)
+			if (pair.Value.data.EffectID != (int)BattlePlayCommonDefine.eEffectType.ET_POISON/*火焰燃烧不算作一种状态*/)
 			{
 				needToRemove.Add(pair.Key);
 			}
@@ -406,7 +406,7 @@ public class RoleData
 				// 判断该技能内部的所有effectData，查看是否存在熟练度技能和守护技能
 				foreach(EffectData ed in std.effectDatas)
 				{
-					if(ed.EffectID == 68)	//熟练度
+					if(ed.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PROFICIENCY)	//熟练度
 					{
 						EffectInfo ei = new EffectInfo();
 						ei.data = ed;
@@ -414,7 +414,7 @@ public class RoleData
 						ei.skillLv = m_CardInfo.GetSkillLevelAtPos(i);// 获得技能等级
 						ProficiencyEffects.Add(ei);
 					}
-					if(ed.EffectID == 63)	//有攻击时一定概率触发守护，避免伤害
+					if(ed.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PROTECT)	//有攻击时一定概率触发守护，避免伤害
 					{
 						EffectInfo ei = new EffectInfo();
 						ei.data = ed;

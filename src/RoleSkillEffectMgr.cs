@@ -31,7 +31,7 @@ public class RoleSkillEffectMgr
 	{
 		// The sign is read at skill level 1, not the caster's level, so a stat change counts as
 		// harmful only if its level-1 value is below zero.
-		if ((effect.EffectID == 1 || effect.EffectID == 2 || effect.EffectID == 3 || effect.EffectID == 4 || effect.EffectID == 5 || effect.EffectID == 6 || effect.EffectID == 8) || (this.IsChgCharacterBaseValueEffect(effect) && effect.getEffectValue(0, 1) < 0f))
+		if ((effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_POISON || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PALSY || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLEEP || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_CHAOS || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SILENCE || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLOW_DOWN || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_WEAK) || (this.IsChgCharacterBaseValueEffect(effect) && effect.getEffectValue(0, 1) < 0f))
 		{
 			return true;
 		}
@@ -95,9 +95,9 @@ public class RoleSkillEffectMgr
 			// Slots with an ID of zero or below are empty and never make a unit targetable.
 			if (effectData.EffectID > 0)
 			{
-				// Effect 14 is the only one that accepts a unit with HP at or below zero; every
+				// ET_REBORN is the only one that accepts a unit with HP at or below zero; every
 				// other branch requires the unit to be alive.
-				if (effectData.EffectID == 14)
+				if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REBORN)
 				{
 					if (data.HP <= 0)
 					{
@@ -107,8 +107,8 @@ public class RoleSkillEffectMgr
 				}
 				else if (data.HP > 0)
 				{
-					// Effects 2 and 3 skip a unit that already has chaos.
-					if (effectData.EffectID == 2 || effectData.EffectID == 3)
+					// ET_PALSY and ET_SLEEP skip a unit that already has chaos.
+					if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PALSY || effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLEEP)
 					{
 						if (!data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_CHAOS))
 						{
@@ -116,9 +116,9 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 9 || effectData.EffectID == 13)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_RECOVER || effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_RECOVER_RATE)
 					{
-						// Effects 9 and 13 need missing HP, so a unit at full health is not a
+						// ET_RECOVER and ET_RECOVER_RATE need missing HP, so a unit at full health is not a
 						// target for them.
 						if (data.HP < data.MaxHP)
 						{
@@ -126,9 +126,9 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 15)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_POISON)
 					{
-						// Effects 15 to 21 each need the matching ailment to be present on the
+						// ET_REMOVE_POISON to ET_REMOVE_WEAK each need the matching ailment to be present on the
 						// unit already.
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_POISON))
 						{
@@ -136,7 +136,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 16)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_PALSY)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_PALSY))
 						{
@@ -144,7 +144,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 17)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_SLEEP)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SLEEP))
 						{
@@ -152,7 +152,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 18)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_CHAOS)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_CHAOS))
 						{
@@ -160,7 +160,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 19)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_SILENCE)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SILENCE))
 						{
@@ -168,7 +168,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 20)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_SLOW_DOWN)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SLOW_DOWN))
 						{
@@ -176,7 +176,7 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 21)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_WEAK)
 					{
 						if (data.EffectExists(BattlePlayCommonDefine.eEffectType.ET_WEAK))
 						{
@@ -184,9 +184,9 @@ public class RoleSkillEffectMgr
 							break;
 						}
 					}
-					else if (effectData.EffectID == 22)
+					else if (effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_REMOVE_ALL_NEGATIVE_STATUS)
 					{
-						// Effect 22 accepts a unit carrying any bad status at all.
+						// ET_REMOVE_ALL_NEGATIVE_STATUS accepts a unit carrying any bad status at all.
 						if (data.HasBadStatus())
 						{
 							result = true;
@@ -236,7 +236,7 @@ public class RoleSkillEffectMgr
 	}
 
 	/// <summary>
-	/// Effect 11 makes a skill harmful even though IsBadStatusEffect does not count it.
+	/// ET_HURT makes a skill harmful even though IsBadStatusEffect does not count it.
 	/// </summary>
 	public bool SkillIsBadToTarget(SkillTableData skilldata)
 	{
@@ -244,7 +244,7 @@ public class RoleSkillEffectMgr
 		for (int i = 0; i < effectDatas.Length; i++)
 		{
 			EffectData effectData = effectDatas[i];
-			if (this.IsBadStatusEffect(effectData) || effectData.EffectID == 11)
+			if (this.IsBadStatusEffect(effectData) || effectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_HURT)
 			{
 				return true;
 			}
