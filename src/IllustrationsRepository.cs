@@ -33,7 +33,7 @@ public class IllustrationsRepository : IIllustrationsRepository
 		foreach (var pair in DataStore.cardData)
 		{
 			//根据图鉴需要求 job is 9 的卡牌不出现 所以这里多加上个限制
-			if(pair.Value.Rank == rank && pair.Value.Job != 9)
+			if(pair.Value.Rank == rank && pair.Value.Job != (int)eJOB.ELEM_MAGIC)
 			{
 				IllustrationKind kind = DataStore.player.GetCardBookKind(pair.Value.ID);
 				list.Add(new IllustrationData(pair.Value,kind));

@@ -321,7 +321,7 @@ public class PropsRepository : IPropsRepository
     /// <returns>The material data list.</returns>
     public List<ItemInfo> GetMaterialDataList()
     {
-        // Only category 4 items whose fragment data has FragmentKind 2 or 3 are kept. They are
+        // Only category 4 items whose fragment data has FragmentKind Prop or Stage are kept. They are
         // sorted so that fragments that have reached their combination count come first.
         List<ItemInfo> ret = new List<ItemInfo>();
 
@@ -347,8 +347,8 @@ public class PropsRepository : IPropsRepository
             }
             
             //素材かメダルのみ格納
-            if (fragData.FragmentKind == 2
-				|| fragData.FragmentKind == 3)
+            if (fragData.FragmentKind == (byte)FragmentType.Prop
+				|| fragData.FragmentKind == (byte)FragmentType.Stage)
             {
                 ret.Add(item);
             }
@@ -441,7 +441,7 @@ public class PropsRepository : IPropsRepository
     /// </summary>
     public List<ItemInfo> GetCardMaterialList(BagFilterSelection curFilterKind, int curFilterParamIdx)
     {
-        // Only category 4 items with FragmentKind 0 are kept. The filter is applied to the card
+        // Only category 4 items with FragmentKind Character are kept. The filter is applied to the card
         // the fragment combines into; when there is no card data, IsCardFilter returns false and
         // the item is dropped.
         List<ItemInfo> ret = new List<ItemInfo>();
@@ -468,7 +468,7 @@ public class PropsRepository : IPropsRepository
             }
             
             //アイテムのみ格納
-            if (fragData.FragmentKind != 0)
+            if (fragData.FragmentKind != (byte)FragmentType.Character)
             {
                 continue;
             }
@@ -518,7 +518,7 @@ public class PropsRepository : IPropsRepository
             
             
             //禁忌クオーレと旧型ドゥランさん判定 20160213
-            if(card.data.Job == 9)
+            if(card.data.Job == (int)eJOB.ELEM_MAGIC)
             {
                 continue;
             }
@@ -581,7 +581,7 @@ public class PropsRepository : IPropsRepository
     /// </summary>
     public List<ItemInfo> GetEquipMaterialList(BagFilterSelection curFilterKind, int curFilterParamIdx)
     {
-        // Keeps only category 4 items with FragmentKind 1. The filter is applied to the equipment
+        // Keeps only category 4 items with FragmentKind Equipment. The filter is applied to the equipment
         // the fragment combines into.
         List<ItemInfo> ret = new List<ItemInfo>();
         
@@ -606,7 +606,7 @@ public class PropsRepository : IPropsRepository
                 continue;
             }
             
-            if (fragData.FragmentKind != 1)
+            if (fragData.FragmentKind != (byte)FragmentType.Equipment)
             {
                 continue;
             }
