@@ -34,8 +34,8 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
     for (int index = 0; index < 10; ++index)
     {
       ArchiveProvider.LoadingUnit loadingUnit = new ArchiveProvider.LoadingUnit();
-      loadingUnit.downloader = (HttpClient) null;
-      loadingUnit.info = (ArchiveProvider.LoadingInfo) null;
+      loadingUnit.downloader = null;
+      loadingUnit.info = null;
       this.loadingUnits[index] = loadingUnit;
     }
     this.numWorkingUnits = 0;
@@ -77,11 +77,11 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
 
   public static string computeHash(byte[] data)
   {
-    HashAlgorithm hashAlgorithm = (HashAlgorithm) new SHA1Managed();
-    byte[] numArray = hashAlgorithm.ComputeHash(data);
+    HashAlgorithm hashAlgorithm = new SHA1Managed();
+    byte[] hash = hashAlgorithm.ComputeHash(data);
     StringBuilder stringBuilder = new StringBuilder();
-    foreach (byte num in numArray)
-      stringBuilder.Append(num.ToString("x2"));
+    foreach (byte b in hash)
+      stringBuilder.Append(b.ToString("x2"));
     return stringBuilder.ToString();
   }
 
@@ -89,7 +89,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   {
     if (File.Exists(path))
       return ArchiveProvider.computeHash(File.ReadAllBytes(path));
-    return (string) null;
+    return null;
   }
 
   public static string localRootPath
@@ -106,12 +106,8 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       host = string.Empty;
     this.contentServer = host.Replace('\\', '/');
     if (!this.contentServer.EndsWith("/"))
-    {
-      string str = this.contentServer;
-      char ch = '/';
-      this.contentServer = str + (object) ch;
-    }
-    Debug.Log((object) ("content server : " + this.contentServer));
+      this.contentServer += "/";
+    Debug.Log("content server : " + this.contentServer);
   }
 
   public void loadServerHash(System.Action<bool> callback = null)
@@ -126,10 +122,10 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   private IEnumerator loadServerHashAsync(System.Action<bool> callback)
   {
     bool success = true;
-    using (HttpClient http = HttpClient.startDownload(this.contentServer, "manifest.json", (System.Action<HttpClient>) null))
+    using (HttpClient http = HttpClient.startDownload(this.contentServer, "manifest.json", null))
     {
       while (!http.isDone)
-        yield return (object) null;
+        yield return null;
       Result result = http.getLastError();
       if (result == Result.NO_ERROR)
       {
@@ -138,26 +134,26 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         Dictionary<string, object> hash = MiniJSON.Json.Deserialize(stringData) as Dictionary<string, object>;
         if (hash == null)
         {
-          Util.LogWarning("could not parse common server hash", new object[0]);
+          Util.LogWarning("could not parse common server hash");
           success = false;
         }
         else
         {
           foreach (KeyValuePair<string, object> pair in hash)
             this.serverHash[pair.Key.ToLower()] = pair.Value as string;
-          Util.Log("server hash loaded", new object[0]);
+          Util.Log("server hash loaded");
         }
       }
       else
       {
-        Util.LogWarning("could not load common server hash", new object[0]);
+        Util.LogWarning("could not load common server hash");
         success = false;
       }
     }
-    using (HttpClient http2 = HttpClient.startDownload(this.contentServer, ArchiveProvider.bundleDir + "manifest.json", (System.Action<HttpClient>) null))
+    using (HttpClient http2 = HttpClient.startDownload(this.contentServer, ArchiveProvider.bundleDir + "manifest.json", null))
     {
       while (!http2.isDone)
-        yield return (object) null;
+        yield return null;
       Result result = http2.getLastError();
       if (result == Result.NO_ERROR)
       {
@@ -166,19 +162,19 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         Dictionary<string, object> hash = MiniJSON.Json.Deserialize(stringData) as Dictionary<string, object>;
         if (hash == null)
         {
-          Util.LogWarning("could not parse bundle server hash", new object[0]);
+          Util.LogWarning("could not parse bundle server hash");
           success = false;
         }
         else
         {
           foreach (KeyValuePair<string, object> pair in hash)
             this.serverBundleHash[pair.Key.ToLower()] = pair.Value as string;
-          Util.Log("bundle server hash loaded", new object[0]);
+          Util.Log("bundle server hash loaded");
         }
       }
       else
       {
-        Util.LogWarning("could not load bundle server hash", new object[0]);
+        Util.LogWarning("could not load bundle server hash");
         success = false;
       }
     }
@@ -195,26 +191,26 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       string stringData = Util.toUtf8String(File.ReadAllBytes(this.localHashFilePath));
       if (stringData == null)
       {
-        Util.LogWarning("could not load local hash", new object[0]);
+        Util.LogWarning("could not load local hash");
       }
       else
       {
         Dictionary<string, object> dictionary = MiniJSON.Json.Deserialize(stringData) as Dictionary<string, object>;
         if (dictionary == null)
         {
-          Util.LogWarning("could parse local hash", new object[0]);
+          Util.LogWarning("could parse local hash");
         }
         else
         {
           foreach (KeyValuePair<string, object> keyValuePair in dictionary)
             this.localHash[keyValuePair.Key.ToLower()] = keyValuePair.Value as string;
-          Util.Log("local hash loaded", new object[0]);
+          Util.Log("local hash loaded");
         }
       }
     }
     catch (Exception ex)
     {
-      Util.LogError("load local hash failed, exception : " + ex.ToString(), new object[0]);
+      Util.LogError("load local hash failed, exception : " + ex.ToString());
     }
   }
 
@@ -236,8 +232,8 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   /// </summary>
   public void update()
   {
-    for (int num = 0; num < 10; ++num)
-      this.updateLoadingUnits(this.loadingUnits[num]);
+    for (int index = 0; index < 10; ++index)
+      this.updateLoadingUnits(this.loadingUnits[index]);
     if (this.numLoadingRequest != 0)
       return;
     this.flushLocalHash();
@@ -288,7 +284,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       if (loadingInfo != null && !loadingInfo.isCanceled && loadingInfo.key == path)
         return loadingInfo;
     }
-    return (ArchiveProvider.LoadingInfo) null;
+    return null;
   }
 
   public void releaseAll(bool force)
@@ -360,12 +356,12 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
     // Done callbacks fire before the unit is cleared, so a callback that queues new work sees this
     // unit still occupied.
     unit.info.fireDoneEvent();
-    unit.info = (ArchiveProvider.LoadingInfo) null;
+    unit.info = null;
     if (unit.downloader != null)
     {
       unit.downloader.cancel();
       unit.downloader.Dispose();
-      unit.downloader = (HttpClient) null;
+      unit.downloader = null;
     }
     --this.numWorkingUnits;
   }
@@ -379,7 +375,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       path = info.serverPath + "?" + hash;
     else
       path = info.serverPath;
-    HttpClient httpClient = unit.downloader = HttpClient.startDownload(this.contentServer, path, (System.Action<HttpClient>) null);
+    HttpClient httpClient = unit.downloader = HttpClient.startDownload(this.contentServer, path, null);
     httpClient.timeoutSeconds = 180f;
     info.setDownloading(true);
     info.fireStartLoadingEvent(httpClient);
@@ -388,26 +384,26 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
 
   private void updateLoadingUnits(ArchiveProvider.LoadingUnit unit)
   {
-    ArchiveProvider.LoadingInfo info1 = unit.info;
-    if (info1 == null)
+    ArchiveProvider.LoadingInfo info = unit.info;
+    if (info == null)
     {
       if (unit.downloader != null)
       {
         unit.downloader.Dispose();
-        unit.downloader = (HttpClient) null;
+        unit.downloader = null;
       }
-      ArchiveProvider.LoadingInfo info2 = this.dequeue();
-      if (info2 == null || info2.isCanceled)
+      ArchiveProvider.LoadingInfo next = this.dequeue();
+      if (next == null || next.isCanceled)
         return;
-      this.startUnit(ref unit, info2);
+      this.startUnit(ref unit, next);
       // A local copy is reused unless the server lists a different hash than the local manifest. A
       // key missing from the server manifest never counts as expired.
-      if (File.Exists(info2.localPath) && !this.isLocalHashExpired(info2.isBundle, info2.key))
+      if (File.Exists(next.localPath) && !this.isLocalHashExpired(next.isBundle, next.key))
       {
-        unit.downloader = HttpClient.startDownload("file://", info2.localPath, (System.Action<HttpClient>) null);
-        info2.fireStartLoadingEvent(unit.downloader);
+        unit.downloader = HttpClient.startDownload("file://", next.localPath, null);
+        next.fireStartLoadingEvent(unit.downloader);
       }
-      else if (info2.priority == LoadingPriority.Low)
+      else if (next.priority == LoadingPriority.Low)
       {
         this.finishUnit(ref unit);
       }
@@ -416,12 +412,12 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         this.startDownload(ref unit);
       }
     }
-    else if (!info1.isDownloading && unit.downloader != null)
+    else if (!info.isDownloading && unit.downloader != null)
     {
       HttpClient downloader = unit.downloader;
       if (downloader.isCanceled)
       {
-        info1.cancel();
+        info.cancel();
         this.finishUnit(ref unit);
         return;
       }
@@ -432,41 +428,41 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         byte[] bytes = downloader.bytes;
         // A local file whose hash fails against the local manifest falls through and is downloaded
         // again unless the priority is Low.
-        if (bytes != null && this.isFileHashValid(info1.isBundle, info1.key, bytes))
+        if (bytes != null && this.isFileHashValid(info.isBundle, info.key, bytes))
         {
-          info1.getArchive().rawData = bytes;
+          info.getArchive().rawData = bytes;
           this.finishUnit(ref unit);
           return;
         }
       }
       else
       {
-        unit.downloader = (HttpClient) null;
+        unit.downloader = null;
         downloader.Dispose();
       }
-      if (info1.priority == LoadingPriority.Low)
+      if (info.priority == LoadingPriority.Low)
       {
         this.finishUnit(ref unit);
         return;
       }
       this.startDownload(ref unit);
     }
-    else if (!info1.isCanceled && info1.isDownloading)
+    else if (!info.isCanceled && info.isDownloading)
     {
       HttpClient downloader = unit.downloader;
       if (downloader == null)
         throw new InvalidOperationException();
       if (downloader.isCanceled)
       {
-        info1.setDownloading(false);
-        info1.cancel();
+        info.setDownloading(false);
+        info.cancel();
         this.finishUnit(ref unit);
       }
       else
       {
         if (!downloader.isDone)
           return;
-        bool flag = false;
+        bool succeeded = false;
         Result lastError = downloader.getLastError();
         if (lastError == Result.NO_ERROR)
         {
@@ -477,7 +473,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
           {
             Archive archive = unit.info.getArchive();
             archive.rawData = bytes;
-            flag = true;
+            succeeded = true;
             // A failed write to disk is only logged. rawData is already set, so the request still
             // counts as succeeded and is not retried.
             try
@@ -486,25 +482,25 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
             }
             catch (Exception ex)
             {
-              Util.LogError("could not flush archive data, exception: " + ex.Message, new object[0]);
+              Util.LogError("could not flush archive data, exception: " + ex.Message);
             }
           }
           else
-            Util.Log("invalid download : " + info1.serverPath, new object[0]);
+            Util.Log("invalid download : " + info.serverPath);
         }
         else
-          Util.LogWarning(info1.serverPath + " download error : " + downloader.error, new object[0]);
+          Util.LogWarning(info.serverPath + " download error : " + downloader.error);
         // The downloader is detached before disposal so that finishUnit does not cancel or dispose
         // it a second time.
-        unit.downloader = (HttpClient) null;
+        unit.downloader = null;
         unit.info.setDownloading(false);
         downloader.Dispose();
         // A failure is retried up to retryNum times (3 by default), always on the same unit,
         // before the request is finished without data.
-        if (!flag && info1.retryNum > 0)
+        if (!succeeded && info.retryNum > 0)
         {
-          Util.LogWarning("retry download : " + info1.serverPath, new object[0]);
-          --info1.retryNum;
+          Util.LogWarning("retry download : " + info.serverPath);
+          --info.retryNum;
           this.startDownload(ref unit);
         }
         else
@@ -540,7 +536,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   private ArchiveProvider.LoadingInfo dequeue()
   {
     if (this.loadingQueue.Count == 0)
-      return (ArchiveProvider.LoadingInfo) null;
+      return null;
     ArchiveProvider.LoadingInfo loadingInfo = this.loadingQueue[0];
     // A low-priority head is handed out only while at most 2 units are busy, so low work never
     // fills more than 3 of the 10 units. Canceled entries are always removed so they cannot block
@@ -550,7 +546,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       this.loadingQueue.RemoveAt(0);
       return loadingInfo;
     }
-    return (ArchiveProvider.LoadingInfo) null;
+    return null;
   }
 
   private void flushLocalHash()
@@ -561,12 +557,12 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       return;
     try
     {
-      string s = MiniJSON.Json.Serialize((object) this.localHash);
+      string s = MiniJSON.Json.Serialize(this.localHash);
       File.WriteAllText(this.localHashFilePath, s, this.encoding);
     }
     catch (Exception ex)
     {
-      Util.LogError("flush local hash failed, execption : " + ex.ToString(), new object[0]);
+      Util.LogError("flush local hash failed, execption : " + ex.ToString());
     }
     finally
     {
@@ -609,20 +605,20 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
   {
     string s = ArchiveProvider.computeHash(data);
     string str;
-    bool flag = true;
+    bool matchesServer = true;
     if (this.getServerHash(isBundle).TryGetValue(key, out str))
-      flag = str == s;
+      matchesServer = str == s;
     if (this.localHash.TryGetValue(key, out str))
     {
-      if (!(str != s))
-        return flag;
+      if (str == s)
+        return matchesServer;
       this.localHash[key] = s;
       this.needToFlush = true;
-      return flag;
+      return matchesServer;
     }
     this.localHash.Add(key, s);
     this.needToFlush = true;
-    return flag;
+    return matchesServer;
   }
 
   private Dictionary<string, string> getServerHash(bool isBundle)
@@ -660,15 +656,15 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
     // Returns null when nothing is outdated, so callers must check for null before attaching
     // handlers.
     if (needDownloadList.Count == 0)
-      return (ArchiveProvider.DownloadProgress) null;
+      return null;
     ArchiveProvider.DownloadProgress progress = new ArchiveProvider.DownloadProgress();
-    int num = this.serverHash.Count + this.serverBundleHash.Count;
+    int serverFileCount = this.serverHash.Count + this.serverBundleHash.Count;
     // Fraction of server-listed files already current, used as the floor for the rest of the bar.
     // With 100 server entries and 20 outdated, this is (100 - 20) / 100 = 0.8. A file listed in
     // both manifests under one key counts twice here but once in the download list.
-    float progress1 = (float) (num - needDownloadList.Count) / (float) num;
-    progress.updateProgress(progress1);
-    this.downloadArchives(needDownloadList, progress1, progress);
+    float startProgress = (float) (serverFileCount - needDownloadList.Count) / serverFileCount;
+    progress.updateProgress(startProgress);
+    this.downloadArchives(needDownloadList, startProgress, progress);
     return progress;
   }
 
@@ -714,7 +710,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       }
     }
     if (downloadList.Count == 0)
-      return (ArchiveProvider.DownloadProgress) null;
+      return null;
     ArchiveProvider.DownloadProgress progress = new ArchiveProvider.DownloadProgress();
     this.downloadArchives(downloadList, 0.0f, progress);
     return progress;
@@ -735,9 +731,9 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
     string path = files[index];
     bool isBundle = downloadList[path];
     ArchiveProvider.LoadingInfo loadingInfo = isBundle ? this.loadAssetbundle(path, LoadingPriority.Normal) : this.loadArchive(path, LoadingPriority.Normal);
-    loadingInfo.onDone((System.Action<ArchiveProvider.LoadingInfo>) (info => this.onDownloadArchveDone(info, downloadList, files, index, startProgress, progress)));
+    loadingInfo.onDone(info => this.onDownloadArchveDone(info, downloadList, files, index, startProgress, progress));
     // Each step replaces the cancel hook, so it always targets the current file.
-    progress.onCancelled = new System.Action(loadingInfo.cancel);
+    progress.onCancelled = loadingInfo.cancel;
   }
 
   private void onDownloadArchveDone(ArchiveProvider.LoadingInfo info, Dictionary<string, bool> downloadList, string[] files, int index, float startProgress, ArchiveProvider.DownloadProgress progress)
@@ -749,20 +745,19 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
     {
       // On failure the caller decides: retry repeats the same index, while declining leaves the
       // chain stopped.
-      progress.notifyError((System.Action<bool>) (retry =>
+      progress.notifyError(retry =>
       {
         if (!retry)
           return;
         this.downloadArchives(downloadList, files, index, startProgress, progress);
-      }));
+      });
     }
     else
     {
       if (progress.cancelled)
         return;
-      int num;
-      index = num = index + 1;
-      if (num >= files.Length)
+      ++index;
+      if (index >= files.Length)
       {
         progress.updateProgress(1f);
       }
@@ -806,7 +801,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       this.isBundle = rhs.isBundle;
       this.downloading = false;
       this.canceled = false;
-      this.doneEvent = (System.Action<ArchiveProvider.LoadingInfo>) null;
+      this.doneEvent = null;
     }
 
     public LoadingInfo(string key, string serverPath, string localPath, bool isBundle, LoadingPriority priority)
@@ -818,7 +813,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
       this.isBundle = isBundle;
       this.downloading = false;
       this.canceled = false;
-      this.doneEvent = (System.Action<ArchiveProvider.LoadingInfo>) null;
+      this.doneEvent = null;
     }
 
     public event System.Action<ArchiveProvider.LoadingInfo, HttpClient> startLoadingEvent;
@@ -918,7 +913,7 @@ public class ArchiveProvider : Singleton<ArchiveProvider>
         return;
       // Callbacks run at most once. The handler list is cleared after the first call.
       this.doneEvent(this);
-      this.doneEvent = (System.Action<ArchiveProvider.LoadingInfo>) null;
+      this.doneEvent = null;
     }
 
     internal void fireStartLoadingEvent(HttpClient http)
