@@ -145,7 +145,7 @@ public class ChestData
     }
 
     /// <summary>
-    /// Returns an index into SubData. With weights 3 and 1, num falls in 1..4: values 1 to 3 pick
+    /// Returns an index into SubData. With weights 3 and 1, roll falls in 1..4: values 1 to 3 pick
     /// index 0, and 4 picks index 1.
     /// </summary>
     public int RandomChest()
@@ -157,14 +157,14 @@ public class ChestData
                 continue;
             total += SubData[i].Weight;
         }
-        int num = UnityEngine.Random.Range(1, total + 1);
+        int roll = UnityEngine.Random.Range(1, total + 1);
         for (int i = 0; i < SubData.Length; i++)
         {
             if (SubData[i].ID == 0)
                 continue;
-            if (num <= SubData[i].Weight)
+            if (roll <= SubData[i].Weight)
                 return i;
-            num -= SubData[i].Weight;
+            roll -= SubData[i].Weight;
         }
         // Reached when every weight is zero or every ID is 0, so index 0 is returned whatever its
         // ID.

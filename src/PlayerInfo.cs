@@ -42,23 +42,23 @@ public class PlayerInfo
         get
         {
             long recoverTime = DataStore.serverConfig.ApRecoverTime;
-            int num = (int)MaxSP;
+            int sp = (int)MaxSP;
             long remainTime = apRefillSeconds;
             if (remainTime > 0)
             {
                 // The division counts the recover periods that are still fully pending.
-                num -= (int)(apRefillSeconds / recoverTime);
+                sp -= (int)(apRefillSeconds / recoverTime);
                 // A partly elapsed period still counts as a missing point, so a value just below a
                 // full bar never rounds up.
                 if (remainTime % recoverTime != 0)
                 {
-                    num--;
-                    if (num < 0)
-                        num = 0;
+                    sp--;
+                    if (sp < 0)
+                        sp = 0;
                 }
             }
             // BonusAP is added after the clamp, so it can lift the total above MaxSP.
-            return (uint)num + BonusAP;                // 加計無上限的額外行動力
+            return (uint)sp + BonusAP;                // 加計無上限的額外行動力
         }
     }
     /// <summary>
@@ -123,22 +123,22 @@ public class PlayerInfo
     {
         get
         {
-            uint num = MaxSkillPoint;
+            uint skillPoint = MaxSkillPoint;
             long recoverTime = SkillPointRecoverTime;
             long remainTime = SkillPointRefillSeconds;
             // This block only runs while a refill is pending, and that is also the only case where
             // recoverTime is used as a divisor.
             if (remainTime > 0)
             {
-                num -= (uint)(SkillPointRefillSeconds / recoverTime);
+                skillPoint -= (uint)(SkillPointRefillSeconds / recoverTime);
                 if (remainTime % recoverTime != 0)
                 {
-                    num--;
-                    if (num < 0)
-                        num = 0;
+                    skillPoint--;
+                    if (skillPoint < 0)
+                        skillPoint = 0;
                 }
             }
-            return num;
+            return skillPoint;
         }
     }
     public long SkillPointRecoverTime
