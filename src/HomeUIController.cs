@@ -45,7 +45,7 @@ public class HomeUIController : MonoBehaviour
 	{
 		GameObject uiRoot = GameObject.Find("UI Root");
 		if (uiRoot == null) {
-			Util.LogError("UI Root not found.", new object[0]);
+			Util.LogError("UI Root not found.");
 			return null;
 		}
 
