@@ -320,12 +320,10 @@ public class ExploreSeaView : MonoBehaviour
 				{
 					App.playSound(AudioBox.instance.AdventureSound);
 					QuestStageDetailView.Create(questID);
-					bool autoExplore = bAllExploreToggle;
-					bAllExploreToggle = false;
-					EndExploreResult();
-					bAllExploreToggle = autoExplore;
-					// Going to the stage hides this screen. Auto mode is held off for the call
-					// above, so no explore starts on a hidden screen.
+					// Going to the stage hides this screen, so only the mask comes off here and no
+					// auto explore starts on a hidden screen.
+					if (MaskObj != null)
+						NGUITools.SetActive(MaskObj.cachedGameObject, false);
 					gameObject.SetActive(false);
 				});
 				if (bAllExploreToggle)
