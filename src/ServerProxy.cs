@@ -73,7 +73,8 @@ public class ServerProxy
                 // url
                 if (json.TryGetValue("url", out obj))
                 {
-                    var url = string.Format("http://" + obj.ToString());
+                    // The game server is reached by the login server's scheme (http or https).
+                    var url = new Uri(provider.identity).Scheme + "://" + obj.ToString();
                     provider.ChangeGameServer(url);
                     Util.Log("url = " + url);
                 }
@@ -274,8 +275,8 @@ public class ServerProxy
                     {
                         itemList = Util.toObjectArray<List<ItemGroup>>(obj as List<object>);
                     }
-                    callback(res, itemList);
                 }
+                callback(res, itemList);
             }
         });
     }
@@ -299,8 +300,8 @@ public class ServerProxy
                     {
                         itemList = Util.toObjectArray<List<ItemGroup>>(obj as List<object>);
                     }
-                    callback(res, itemList);
                 }
+                callback(res, itemList);
             }
         });
     }
@@ -539,8 +540,8 @@ public class ServerProxy
                         DataStore.player.ModifyCardFriendshipEquipValue(oldEquipCardSerial);
                     }
                     DataStore.player.ModifyCardFriendshipEquipValue(cardSerial);
-                    callback(res);
                 }
+                callback(res);
             }
         });
     }
@@ -1227,8 +1228,8 @@ public class ServerProxy
                             DataStore.player.LimitedSaleExchangeNum.Add(updateEventIdx, infoList);
                         }
                     }
-                    callback(res);
                 }
+                callback(res);
             }
         });
     }
