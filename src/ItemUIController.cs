@@ -36,15 +36,10 @@ public class ItemUIController : MonoBehaviour , IBackUI
 	}
     void OnDestroy()
     {
-        // Unsubscribe the same handler that setCallBackFunc chose; it picks by the current newbie
-        // value, so if that value changed after subscribing, the other handler stays attached.
-        if (DataStore.player.newbie == 3)
-        {
-            PlayDataMgr.Instance.OnNewItemAdded -= this.AddNewbieUseItemData;
-        }
-        else {
-            PlayDataMgr.Instance.OnNewItemAdded -= this.AddUseItemData;
-        }
+        // Both handlers are taken off: setCallBackFunc chose one by the newbie value of that time,
+        // which may have changed since.
+        PlayDataMgr.Instance.OnNewItemAdded -= this.AddNewbieUseItemData;
+        PlayDataMgr.Instance.OnNewItemAdded -= this.AddUseItemData;
 
        
     }
@@ -174,8 +169,6 @@ public class ItemUIController : MonoBehaviour , IBackUI
         {
             controllers.ForEach(controller =>
             {
-                // The null check skips controllers whose objects were already destroyed after use,
-                // since they stay in the list.
                 if (controller.gameObject && controller.gameObject == obj)
                 {
                     controller.SetFlashActive(true);
@@ -233,9 +226,9 @@ public class ItemUIController : MonoBehaviour , IBackUI
     void OnItemObjDestory(GameObject obj)
     {
         UseItemObjController itemObjController = obj.GetComponent<UseItemObjController>();
-        // Only the handler is detached and the grid re-laid out; the controller remains in the
-        // controllers list.
+        // The used row leaves the controllers list too, so later clicks do not reach its destroyed object.
         itemObjController.OnItemObjDestroy -= this.OnItemObjDestory;
+        controllers.Remove(itemObjController);
         itemGrid.repositionNow = true;
     }
 
