@@ -137,15 +137,15 @@ public class RoleData
 		//2、已有效果4时，不再添加效果2或3。
 		//3、效果6与效果7互斥，添加一个时去掉另一个；添加效果8时去掉效果10。
 		
+		if(effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PALSY || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLEEP)
+		{
+			if(m_MyEffects.ContainsKey(4)) return;
+		}
 		if (m_MyEffects.ContainsKey(effect.EffectID))
 		{
 			// Re-adding an effect replaces it, restarting its round count and using the new skill
 			// level.
 			m_MyEffects.Remove(effect.EffectID);
-		}
-		if(effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_PALSY || effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SLEEP)
-		{
-			if(m_MyEffects.ContainsKey(4)) return;
 		}
 		if (effect.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_SPEED_UP)
         {

@@ -161,6 +161,11 @@ public class BattleTests
 		Assert.True(kraken.m_RoleData.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SLEEP));
 		kraken.CalculateNearAttackHurt(bandit);
 		Assert.False(kraken.m_RoleData.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SLEEP));
+		// Confusion keeps a new sleep off, and a sleeper lulled again while confused sleeps on.
+		kraken.m_RoleData.AddEffect(Effect(1004, 0), captain, DataStore.GetSkillTableData(1004), 1);
+		kraken.m_RoleData.AddEffect(new EffectData { EffectID = (int)BattlePlayCommonDefine.eEffectType.ET_CHAOS, Values = new[] { 100f } }, null, null, 1);
+		kraken.m_RoleData.AddEffect(Effect(1004, 0), captain, DataStore.GetSkillTableData(1004), 1);
+		Assert.True(kraken.m_RoleData.EffectExists(BattlePlayCommonDefine.eEffectType.ET_SLEEP));
 		// Speeding up ends a slow-down and the other way round.
 		var slow = new EffectData { EffectID = 6, Values = new[] { 100f, 3f, 20f } };
 		var fast = new EffectData { EffectID = 7, Values = new[] { 3f, 20f } };
