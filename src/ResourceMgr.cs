@@ -66,6 +66,8 @@ public class ResourceMgr
 			return string.Format ("Icons/Item/{0}", name);
 		case IconKind.IK_ACTIVITIES:
 			return string.Format ("Icons/Activity/{0}", name);
+		case IconKind.IK_SHIP:
+			return string.Format ("Icons/Ship/{0}", name);
 		case IconKind.IK_EMPTY:
 		case IconKind.IK_UNKNOWN:
 			return string.Format ("Icons/Common/{0}", name);
