@@ -1,5 +1,5 @@
 /// <summary>
-/// WeatherTab row: particle effect, tinted overlay colour, and mist sprite (shown when MistA is not 0).
+/// WeatherTab row: particle effect, tinted overlay colour, and mist sprite with its colour (shown when MistA is not 0).
 /// </summary>
 public class WeatherData
 {
@@ -9,5 +9,8 @@ public class WeatherData
 	public byte TextureB;
 	public byte TextureA;
 	public string MistSpName;
+	public byte MistR;
+	public byte MistG;
+	public byte MistB;
 	public byte MistA;
 }

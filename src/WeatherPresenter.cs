@@ -57,9 +57,7 @@ public class WeatherPresenter
         else
         {
             view.SetMistActive(true);
-            // Mist is tinted with the overlay texture colour; the Mist colour fields are used only
-            // for the on/off check.
-            view.SetMist(new Color32(weatherData.TextureR, weatherData.TextureG, weatherData.TextureB, weatherData.TextureA), weatherData.MistSpName);
+            view.SetMist(new Color32(weatherData.MistR, weatherData.MistG, weatherData.MistB, weatherData.MistA), weatherData.MistSpName);
         }
     }   
 }

@@ -226,6 +226,8 @@ public class QuestTests
 		game.Click("UI Root/MainUI/FuncBtns/Town", 3f);
 		Assert.Contains("ExplorePanel(Clone)/ExploreApLabel  \"Explore 12/12\"", game.Screen);
 		Assert.Contains("WeatherRoot(Clone)/MistRootObj/Mist0  sprite Mist_Sea", game.Screen);
+		// The mist takes its own colour from the weather table, not the overlay's.
+		Assert.Equal(new Color32(220, 225, 235, 120), (Color32)game.Find("MistRootObj/Mist0").GetComponent<UISprite>().color);
 		Assert.Null(game.Find("Myst"));
 		game.Click("Explore", 2f);
 		game.Click("ExploreBtnObj", 2f);
