@@ -46,7 +46,7 @@ public class RecoverDialogPresenter
     private void UpdateChargeCount()
     {
         int chargeCount = repository.GetChargeCount();
-        // Zero or fewer charges shows the out-of-charges text and greys out OK.
+        // Zero or fewer charges shows the out-of-charges text and greys out OK; charges enable it again.
         if (chargeCount <= 0)
         {
             view.SetChargeCount(repository.GetChargeCountOverStr());
@@ -55,6 +55,7 @@ public class RecoverDialogPresenter
         else
         {
             view.SetChargeCount(string.Format(repository.GetChargeCountStr(), chargeCount));
+            view.SetOKBtnEnable(true);
         }
     }
 

@@ -3,6 +3,7 @@
 // refills run out.
 using System;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 public class RecoverDialogTests
@@ -71,6 +72,13 @@ public class RecoverDialogTests
 		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"No more tries can be bought for this stage today.\"");
 		game.Click(Dialog + "/OKBtn");
 		Assert.Equal(280, Shops.Int(Shops.Player(game), "StoreCoin"));
+
+		// The dialog shown again with tries to buy (a new day's) takes OK back.
+		DataStore.player.GetQuestInfo(1001005).lastBuyTime = 0;
+		RecoverDialogView.CreateRecoverQuestCnt(1001005);
+		game.Run(1f);
+		Shops.Shows(game, Dialog + "/ChargeCountLbl  \"Tries you can buy today: 2\"");
+		Assert.True(game.Find(Dialog + "/OKBtn").GetComponent<Collider>().enabled);
 	}
 
 	[Fact]
