@@ -178,7 +178,7 @@ public class ShipJobPresenter {
       
         // Team index 0 is the leader post. A swap that would leave it empty is refused and nothing
         // changes.
-        if (currentIdx == 0 && mTeam[targetidx] == 0) {
+        if ((currentIdx == 0 && mTeam[targetidx] == 0) || (targetidx == 0 && mTeam[currentIdx] == 0)) {
             CentralMsg.ShowMsg(GlobalString.Msg_LeaderJobIsEmpty);
             return;
         }

@@ -276,6 +276,8 @@ public class CardsTests
 		game.Click("CardDetail(Clone)/FinishBtn", 2f);
 		Drag(game, "ShipJobUI(Clone)/Posts/0", 0, -150);
 		Assert.Contains("\"The captain's post cannot be empty.\"", game.Screen);
+		// Nor may an empty post be moved onto the captain's.
+		Drag(game, "ShipJobUI(Clone)/Posts/3", 0, 150);
 		game.Click("MainUI/backTitleRoot/backBtn", 2f);
 		Assert.Equal("[1,2,101,0,0,0]", Me(game).Info["Team"].ToJsonString());
 	}
