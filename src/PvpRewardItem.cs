@@ -16,8 +16,8 @@ public class PvpRewardItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows one reward item; an unknown item id leaves the old name, but the next line then
-    /// dereferences null.
+    /// Shows one reward item; an unknown item id shows the name and id of the ItemData.Null
+    /// placeholder that DataStore.GetItemData returns.
     /// </summary>
     public void SetData(UpdatedItemData data)
     {
